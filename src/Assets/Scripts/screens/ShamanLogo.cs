@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class ShamanLogo : LogoScreen {
+    public override void Awake() {
+        base.Awake();
+    }
+}

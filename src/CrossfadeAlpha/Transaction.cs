@@ -1,0 +1,4 @@
+internal abstract class Transaction
+{
+	public abstract void Execute();
+}

@@ -1,0 +1,10 @@
+namespace MelsaZa
+{
+	public enum Direction {
+		Left,
+		Right,
+		Up,
+		Down,
+		None
+	};
+}

@@ -1,0 +1,6 @@
+public enum CancelMovieAction
+{
+	NoneCancel,
+	CancelOnTap,
+	CancelOnDoubleTap
+};

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class ChipItem : MonoBehaviourEx
+{
+	private Sprite m_selfSprite;
+	public Vector2 cellIndex = Vector2.zero;
+
+	public Sprite selfSprite
+	{
+		get
+		{
+			if (m_selfSprite == null)
+				m_selfSprite = gameObject.GetComponent<Sprite>();
+			return m_selfSprite;
+		}
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class StillRotation : MonoBehaviour
+{
+    private void Update()
+    {
+        gameObject.transform.rotation = Quaternion.identity;
+    }
+}
