@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using BezierPath;
 
 public class Scene_09_mg_chips_in_circle_sb : MinigameScene 
 {

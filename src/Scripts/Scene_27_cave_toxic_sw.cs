@@ -1,5 +1,4 @@
 using UnityEngine;
-using Common;
 
 public class Scene_27_cave_toxic_sw : QuestScene {
     [UnityEngine.SerializeField] ActiveZone m_portalBack;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Common;
 
 public class Scene_27_zoom_arbalest : ZoomSceneBig {
     const float START_OFFSET = 185.0f;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Mp = MouseParams;
 
 public class Scene_03_zoom_frog : ZoomSceneWide {
 

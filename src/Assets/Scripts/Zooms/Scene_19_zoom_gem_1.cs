@@ -1,4 +1,3 @@
-using Common;
 using UnityEngine;
 
 public class Scene_19_zoom_gem_1 : ZoomSceneWide

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Common;
 using UnityEngine;
 
 public class Scene_19_zoom_gem_2 : ZoomSceneTall

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using UnityExtensions;
 
 public class MainMenuHelp : Screen
 {

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 
 using Actions;
-using UnityExtensions;
 
 public class MainMenuScreen : Screen
 {

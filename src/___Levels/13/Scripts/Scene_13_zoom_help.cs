@@ -1,12 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-using PDUnity;
-using PDUnity.Utils;
 
-using PDUnityLoader;
-using PDUnityLoader.Utils;
-using PDUnityLoader.Serialization;
 
 public class Scene_13_zoom_help : ZoomSceneWide
 {

@@ -1,11 +1,6 @@
 using UnityEngine;
 
-using PDUnity;
-using PDUnity.Utils;
 
-using PDUnityLoader;
-using PDUnityLoader.Utils;
-using PDUnityLoader.Serialization;
 
 public class Scene_13_zoom_stuffed_goat : ZoomSceneTall
 {

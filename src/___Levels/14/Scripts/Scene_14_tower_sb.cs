@@ -1,12 +1,8 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-using PDUnity;
-using PDUnity.Actions;
-using PDUnity.Utils;
+using Actions;
 
-using PDUnityLoader;
-using PDUnityLoader.Utils;
 
 public class Scene_14_tower_sb : QuestScene
 {

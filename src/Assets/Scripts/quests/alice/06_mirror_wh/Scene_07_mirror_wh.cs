@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using AI;
 using Actions;
 using Action = System.Action;
 

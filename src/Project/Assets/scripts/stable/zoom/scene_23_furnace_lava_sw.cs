@@ -1,4 +1,3 @@
-using SimpleStateMachine;
 using System;
 using UnityEngine;
 

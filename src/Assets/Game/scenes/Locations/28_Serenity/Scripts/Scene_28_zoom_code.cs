@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Actions = Heyzap.Animation.Actions;
 
 public class Scene_28_zoom_code : ZoomSceneBig {
 	[SerializeField] ActiveZone m_portalMgDrives;

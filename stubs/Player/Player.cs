@@ -1,0 +1,190 @@
+// The short example that does the Unity player's part (a stand-in for the host, not the game's code): it makes
+// scene 0's root app_root with the components that Screen.InitApp lists, then runs the stand-in's frame loop on
+// an input script. Usage: Player [--data DIR] [SCRIPT]   (the script from stdin when no file is given)
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using UnityEngine;
+
+public static class Player
+{
+    /// <summary>Scene 0: app_root with its components as Screen.InitApp sets them up; App.Awake takes it from there.</summary>
+    public static GameObject Start(string dataPath)
+    {
+        Application.dataPath = Path.GetFullPath(dataPath);
+        Directory.CreateDirectory(Application.dataPath);
+
+        var go = new GameObject("app_root");
+        go.SetActive(false);
+        go.tag = "MainCamera";
+        go.AddComponent<global::Console>();
+        go.AddComponent<DebugInformer>();
+        go.AddComponent<AudioSystem>();
+        go.AddComponent<App>();
+        var cam = go.AddComponent<Camera>();
+        cam.orthographic = true;
+        cam.orthographicSize = App.ScreenHeight / 2;
+        cam.transform.position = new Vector3(App.ScreenWidth / 2, App.ScreenHeight / 2, -10000);
+        cam.far = 11000;
+        cam.clearFlags = CameraClearFlags.SolidColor;
+        cam.backgroundColor = Color.black;
+        cam.cullingMask = 267354111;
+        go.AddComponent<AudioListener>();
+        go.AddComponent<PostEffectsSystem>();
+        go.SetActive(true);
+        return go;
+    }
+
+    public static void Frames(int n)
+    {
+        for (int i = 0; i < n && !Engine.quitRequested; i++)
+            Engine.Frame();
+    }
+
+    public static void Click(float x, float y)
+    {
+        UnityEngine.Input.QueueMouseMove(x, y);
+        Frames(1);
+        UnityEngine.Input.QueueMouseButton(0, true);
+        Frames(1);
+        UnityEngine.Input.QueueMouseButton(0, false);
+        Frames(1);
+    }
+
+    /// <summary>The active object of that name (the first one, looking at the nearest first), or null.</summary>
+    public static GameObject Find(string name)
+    {
+        GameObject best = null;
+        foreach (var root in Engine.Roots())
+            foreach (var t in root.GetComponentsInChildren<Transform>())
+                if (t.name == name && (best == null || t.position.z < best.transform.position.z))
+                    best = t.gameObject;
+        return best;
+    }
+
+    /// <summary>The screen point of the object's collider centre (its position when it has none).</summary>
+    public static Vector3 ScreenPoint(GameObject go)
+    {
+        var col = go.GetComponent<Collider>();
+        var world = col != null ? col.bounds.center : go.transform.position;
+        return App.instance.camera.WorldToScreenPoint(world);
+    }
+
+    public static bool Click(string name)
+    {
+        var go = Find(name);
+        if (go == null)
+        {
+            System.Console.WriteLine("no active object named " + name);
+            return false;
+        }
+        var p = ScreenPoint(go);
+        Click(p.x, p.y);
+        return true;
+    }
+
+    public static void Key(KeyCode key)
+    {
+        UnityEngine.Input.QueueKey(key, true);
+        Frames(1);
+        UnityEngine.Input.QueueKey(key, false);
+        Frames(1);
+    }
+
+    public static void Type(string text)
+    {
+        foreach (char c in text)
+        {
+            UnityEngine.Input.QueueText(c.ToString());
+            Frames(1);
+        }
+    }
+
+    /// <summary>The active objects as a tree, with their positions and visible text: what a person would see.</summary>
+    public static void PrintScreen(TextWriter w)
+    {
+        w.WriteLine("--- screen at " + Time.time.ToString("0.00", CultureInfo.InvariantCulture) + " s ---");
+        foreach (var root in Engine.Roots())
+            PrintTree(w, root, 0);
+    }
+
+    static void PrintTree(TextWriter w, Transform t, int indent)
+    {
+        if (!t.gameObject.activeSelf)
+            return;
+        var p = t.position;
+        var text = t.GetComponent<TextMesh>();
+        w.WriteLine(new string(' ', indent * 2) + t.name + string.Format(CultureInfo.InvariantCulture, " ({0:0.#}, {1:0.#}, {2:0.#})", p.x, p.y, p.z)
+            + (text != null && text.text.Length > 0 ? " \"" + text.text.Replace("\n", "\\n") + "\"" : ""));
+        for (int i = 0; i < t.childCount; i++)
+            PrintTree(w, t.GetChild(i), indent + 1);
+    }
+
+    /// <summary>Runs one input-script line: frames N, click X Y, click NAME, key KEYCODE, type TEXT, screen.</summary>
+    public static void Run(string line)
+    {
+        int hash = line.IndexOf('#');
+        string cmd = (hash >= 0 ? line.Substring(0, hash) : line).Trim();
+        if (cmd.Length == 0)
+            return;
+        string word = cmd.Split(' ')[0];
+        string rest = cmd.Substring(word.Length).Trim();
+        switch (word)
+        {
+            case "frames":
+                Frames(int.Parse(rest));
+                break;
+            case "click":
+                var xy = rest.Split(' ');
+                if (xy.Length == 2 && float.TryParse(xy[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float x)
+                    && float.TryParse(xy[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float y))
+                    Click(x, y);
+                else
+                    Click(rest);
+                break;
+            case "key":
+                Key((KeyCode)Enum.Parse(typeof(KeyCode), rest, true));
+                break;
+            case "type":
+                Type(rest);
+                break;
+            case "screen":
+                PrintScreen(System.Console.Out);
+                break;
+            default:
+                System.Console.WriteLine("unknown input word: " + word);
+                break;
+        }
+    }
+
+    public static int Main(string[] args)
+    {
+        string data = "Data";
+        string script = null;
+        for (int i = 0; i < args.Length; i++)
+            if (args[i] == "--data" && i + 1 < args.Length)
+                data = args[++i];
+            else
+                script = args[i];
+        var lines = script != null ? File.ReadAllLines(script) : ReadAll(System.Console.In);
+        Start(data);
+        foreach (var line in lines)
+        {
+            if (Engine.quitRequested)
+                break;
+            Run(line);
+        }
+        if (Engine.quitRequested)
+            System.Console.WriteLine("[player] the game quit");
+        return 0;
+    }
+
+    static string[] ReadAll(TextReader r)
+    {
+        var lines = new List<string>();
+        for (string l; (l = r.ReadLine()) != null;)
+            lines.Add(l);
+        return lines.ToArray();
+    }
+}

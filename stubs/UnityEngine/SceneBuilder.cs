@@ -1,0 +1,256 @@
+// Stand-in for the Unity engine: loading a level. The scenes' files are not here, so a level is built from its
+// name by one rule: a root named the level id carrying the script the scene holds (Scene_<id>, or the class whose
+// name is the id without underscores, case aside, with or without "Screen"). What Unity's deserialisation would
+// fill is filled with blank placeholders; the few values that only a scene held come from scene_values.txt,
+// a small data file shipped with the game's sources.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Loader;
+using System.Text.RegularExpressions;
+
+namespace UnityEngine
+{
+    public static class SceneBuilder
+    {
+        public const int ListLength = 16;
+        const int MaxDepth = 3;
+        const float Cell = 16f;
+        const float ScreenW = 1024f, ScreenH = 768f;
+
+        static readonly List<KeyValuePair<string, bool>> s_pending = new List<KeyValuePair<string, bool>>();
+        static Dictionary<string, Type> s_types;
+        static Dictionary<string, string[]> s_values;
+        static int s_cell;
+
+        /// <summary>The levels built so far, in order (level id); the Player and tests read it.</summary>
+        public static readonly List<string> built = new List<string>();
+
+        internal static void Queue(string name, bool additive) { s_pending.Add(new KeyValuePair<string, bool>(name, additive)); }
+
+        internal static void LoadPending()
+        {
+            while (s_pending.Count > 0)
+            {
+                var next = s_pending[0];
+                s_pending.RemoveAt(0);
+                if (!next.Value)
+                    foreach (var root in Engine.Roots())
+                        Engine.DestroyNow(root.gameObject);
+                Build(next.Key);
+            }
+        }
+
+        public static string LevelId(string levelName) { return Regex.Replace(levelName, "_(shdd|shd|ssdd|ssd)_webp$", ""); }
+
+        static Dictionary<string, Type> Types()
+        {
+            if (s_types != null)
+                return s_types;
+            s_types = new Dictionary<string, Type>(StringComparer.OrdinalIgnoreCase);
+            var alc = AssemblyLoadContext.GetLoadContext(typeof(Engine).Assembly) ?? AssemblyLoadContext.Default;
+            foreach (var asm in alc.Assemblies)
+            {
+                Type[] types;
+                try { types = asm.GetTypes(); }
+                catch (ReflectionTypeLoadException ex) { types = ex.Types.Where(t => t != null).ToArray(); }
+                foreach (var t in types)
+                    if (typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericTypeDefinition && !t.IsNested)
+                        s_types[t.Name] = t;
+            }
+            return s_types;
+        }
+
+        static Dictionary<string, string[]> Values()
+        {
+            if (s_values != null)
+                return s_values;
+            s_values = new Dictionary<string, string[]>();
+            string file = Path.Combine(AppContext.BaseDirectory, "scene_values.txt");
+            if (File.Exists(file))
+                foreach (var line in File.ReadAllLines(file))
+                    if (line.Trim().Length > 0 && !line.StartsWith("#"))
+                    {
+                        var cols = line.Split('\t');
+                        s_values[cols[0]] = cols;
+                    }
+            return s_values;
+        }
+
+        public static Type ScriptFor(string id)
+        {
+            var types = Types();
+            if (Values().TryGetValue(id, out var cols) && cols.Length > 1 && cols[1].Length > 0)
+                return types.TryGetValue(cols[1], out var named) ? named : null;
+            string plain = id.Replace("_", "");
+            foreach (var name in new[] { "Scene_" + id, plain, plain + "Screen" })
+                if (types.TryGetValue(name, out var t))
+                    return t;
+            return null;
+        }
+
+        static void Build(string levelName)
+        {
+            string id = LevelId(levelName);
+            var type = ScriptFor(id);
+            if (type == null)
+            {
+                Debug.LogError("Level '" + levelName + "' (-1) couldn't be loaded because it has not been added to the build settings.");
+                return;
+            }
+            s_cell = 0;
+            GameObject root;
+            Engine.building = true;
+            try
+            {
+                root = new GameObject(id);
+                var script = root.AddComponent(type);
+                Fill(script, root, 0);
+                if (Values().TryGetValue(id, out var cols))
+                    for (int i = 2; i < cols.Length; i++)
+                        Apply(script, cols[i]);
+            }
+            finally
+            {
+                Engine.building = false;
+            }
+            built.Add(id);
+            Application.LevelLoaded(levelName);
+            System.Console.WriteLine("[level] " + id + " (" + type.Name + ")");
+            Engine.Awaken(root);
+        }
+
+        static void Apply(object target, string assignment)
+        {
+            int eq = assignment.IndexOf('=');
+            if (eq <= 0)
+                return;
+            string name = assignment.Substring(0, eq);
+            string value = assignment.Substring(eq + 1);
+            var f = Engine.SerializedFields(target.GetType()).FirstOrDefault(x => x.Name == name);
+            if (f == null)
+            {
+                Debug.LogError("scene_values: no field " + name + " in " + target.GetType().Name);
+                return;
+            }
+            var ft = f.FieldType;
+            object v = ft.IsEnum ? Enum.Parse(ft, value) : Convert.ChangeType(value, ft, System.Globalization.CultureInfo.InvariantCulture);
+            f.SetValue(target, v);
+        }
+
+        static bool IsSerializableClass(Type t)
+        {
+            return t.IsSerializable && !t.IsPrimitive && !t.IsEnum && t != typeof(string) && !typeof(Object).IsAssignableFrom(t)
+                && t.Assembly != typeof(object).Assembly && t.Assembly != typeof(Engine).Assembly && !t.IsGenericType && !t.IsAbstract;
+        }
+
+        static void Fill(object owner, GameObject ownerGo, int depth)
+        {
+            foreach (var f in Engine.SerializedFields(owner.GetType()).ToArray())
+            {
+                var ft = f.FieldType;
+                object cur = f.GetValue(owner);
+                object v = cur;
+                if (ft.IsArray && ft.GetArrayRank() == 1)
+                {
+                    if (cur == null || ((Array)cur).Length == 0)
+                    {
+                        var elem = ft.GetElementType();
+                        var arr = Array.CreateInstance(elem, Count(elem, depth));
+                        for (int i = 0; i < arr.Length; i++)
+                            arr.SetValue(Element(elem, f.Name + "[" + i + "]", ownerGo, depth), i);
+                        v = arr;
+                    }
+                }
+                else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
+                {
+                    var list = (IList)(cur ?? Activator.CreateInstance(ft));
+                    if (list.Count == 0)
+                    {
+                        var elem = ft.GetGenericArguments()[0];
+                        for (int i = 0; i < Count(elem, depth); i++)
+                            list.Add(Element(elem, f.Name + "[" + i + "]", ownerGo, depth));
+                    }
+                    v = list;
+                }
+                else if (ft == typeof(string) || (typeof(Object).IsAssignableFrom(ft) && depth < MaxDepth))
+                {
+                    if (cur == null || (cur is Object o && !o))
+                        v = Element(ft, f.Name, ownerGo, depth);
+                }
+                else if (IsSerializableClass(ft) && depth < MaxDepth)
+                {
+                    v = cur ?? Activator.CreateInstance(ft, true);
+                    Fill(v, ownerGo, depth + 1);
+                }
+                if (!ReferenceEquals(v, cur))
+                    f.SetValue(owner, v);
+            }
+        }
+
+        // Past the depth bound a list of objects stays empty rather than holding nulls.
+        static int Count(Type elem, int depth) { return typeof(Object).IsAssignableFrom(elem) && depth >= MaxDepth ? 0 : ListLength; }
+
+        static object Element(Type t, string name, GameObject parent, int depth)
+        {
+            if (t == typeof(string))
+                return "";
+            if (typeof(Object).IsAssignableFrom(t))
+                return Placeholder(t, name, parent, depth);
+            if (IsSerializableClass(t) && depth < MaxDepth)
+            {
+                var v = Activator.CreateInstance(t, true);
+                Fill(v, parent, depth + 1);
+                return v;
+            }
+            return t.IsValueType ? Activator.CreateInstance(t) : null;
+        }
+
+        static Type Concrete(Type t)
+        {
+            if (!t.IsAbstract)
+                return t;
+            return Types().Values.Where(x => t.IsAssignableFrom(x)).OrderBy(x => x.Name, StringComparer.Ordinal).FirstOrDefault();
+        }
+
+        static object Placeholder(Type t, string name, GameObject parent, int depth)
+        {
+            bool isScene = t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t);
+            if (!isScene)
+                return Resources.Placeholder(name, t);
+            if (t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour))
+                return null;
+            Type concrete = t == typeof(GameObject) || t == typeof(Transform) ? t : Concrete(t);
+            if (concrete == null)
+                return null;
+            var go = new GameObject(name);
+            go.transform.SetParent(parent.transform, false);
+            int k = s_cell++;
+            int cols = (int)((ScreenW - 2 * Cell) / Cell), rows = (int)((ScreenH - 2 * Cell) / Cell);
+            go.transform.position = new Vector3(Cell * 1.5f + (k % cols) * Cell, Cell * 1.5f + (k / cols % rows) * Cell, parent.transform.position.z - 1f);
+            if (t == typeof(GameObject))
+                return go;
+            if (t == typeof(Transform))
+                return go.transform;
+            var comp = go.GetComponent(concrete) ?? go.AddComponent(concrete);
+            if (IsMouseResponder(concrete) && go.GetComponent<Collider>() == null)
+            {
+                var box = go.AddComponent<BoxCollider>();
+                box.size = new Vector3(Cell - 2f, Cell - 2f, 0f);
+            }
+            Fill(comp, go, depth + 1);
+            return comp;
+        }
+
+        static bool IsMouseResponder(Type t)
+        {
+            for (; t != null; t = t.BaseType)
+                if (t.Name == "MouseResponder")
+                    return true;
+            return false;
+        }
+    }
+}
