@@ -44,7 +44,7 @@ public class Scene_21_cave_trolly_sw : QuestScene {
     [SerializeField] private CompositionSequence m_animationTrolleyEndIdle;
     [SerializeField] private CompositionSequence m_animationWaterWheel;
 
-    [SerializeField] private Animator m_animatorFrog;
+    [SerializeField] private UnityEngine.Animator m_animatorFrog;
     [SerializeField] private List<Light> m_lightFrog;
     #region ENGINE
 

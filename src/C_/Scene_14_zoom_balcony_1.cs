@@ -53,7 +53,7 @@ public class Scene_14_zoom_balcony_1 : ZoomSceneTall {
 	[SerializeField]
 	private List<Sprite> m_layerBoneMissing;
 	[SerializeField]
-	private Animator m_animatorFrog;
+	private UnityEngine.Animator m_animatorFrog;
 
 	private int boneDoneCount {
 		get {

@@ -46,8 +46,8 @@ public class Scene_142_zoom_cooker : ZoomSceneBig
     [SerializeField] private CompositionSequence m_animationPlaneBack;
     [SerializeField] private CompositionSequence m_animationPlaneCome;
 
-	[SerializeField] private Animator m_animatorFrog;						// ANIMADORS
-	[SerializeField] private Animator m_animatorFrogShadow;
+	[SerializeField] private UnityEngine.Animator m_animatorFrog;						// ANIMADORS
+	[SerializeField] private UnityEngine.Animator m_animatorFrogShadow;
 
     private int? m_currentPicture;											// CURRENT PICTURE IN PAPER ANIMATION
 

@@ -36,8 +36,8 @@ public class Scene_27_cave_toxic_sw : QuestScene {
     [UnityEngine.SerializeField] CompositionSequence m_animationTrolleyBack;
     [UnityEngine.SerializeField] CompositionSequence m_animationTrolleyCome;
     [UnityEngine.SerializeField] CompositionSequence m_animationTrolleyIdle;
-    [UnityEngine.SerializeField] Animator m_animatorFrog;
-    [UnityEngine.SerializeField] Animator m_animatorFrogShadow;
+    [UnityEngine.SerializeField] UnityEngine.Animator m_animatorFrog;
+    [UnityEngine.SerializeField] UnityEngine.Animator m_animatorFrogShadow;
     [UnityEngine.SerializeField] Transform m_transformPier;
 
     public override void Awake()

@@ -23,7 +23,7 @@ public class Scene_29_zoom_circular_saw : ZoomSceneBig
     [SerializeField] CompositionSequence m_animationSawIdle;
     [SerializeField] CompositionSequence m_animationSawLog;
     [SerializeField] CompositionSequence m_animationWheelIdle;
-    [SerializeField] Animator m_animatorFrog;
+    [SerializeField] UnityEngine.Animator m_animatorFrog;
 
     float m_disableTime = 0;
     Vector3 m_startFrogPos = Vector3.zero;

@@ -22,8 +22,8 @@ public class Scene_30_cableway_sw : QuestScene
 
     [SerializeField] ZonalContainer m_particlesChest;
 
-    [SerializeField] Animator m_animatorFrog;
-    [SerializeField] Animator m_animatorFrogShadow;
+    [SerializeField] UnityEngine.Animator m_animatorFrog;
+    [SerializeField] UnityEngine.Animator m_animatorFrogShadow;
 
     public override void Awake()
     {

@@ -104,23 +104,7 @@ namespace UnityEngine
             return delta;
         }
 
-        // Unity's default-time overloads read Time.deltaTime; looked up at run time so this file builds on its own.
-        static Func<float> s_deltaTime;
-        internal static float DeltaTime()
-        {
-            if (s_deltaTime == null)
-            {
-                Type t = typeof(Mathf).Assembly.GetType("UnityEngine.Time");
-                if (t == null)
-                    foreach (var asm in AppDomain.CurrentDomain.GetAssemblies()) { t = asm.GetType("UnityEngine.Time"); if (t != null) break; }
-                var p = t == null ? null : t.GetProperty("deltaTime", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static);
-                var f = t == null ? null : t.GetField("deltaTime", System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static);
-                if (p != null) s_deltaTime = () => (float)p.GetValue(null);
-                else if (f != null) s_deltaTime = () => (float)f.GetValue(null);
-                else s_deltaTime = () => 1f / 60f;
-            }
-            return s_deltaTime();
-        }
+        internal static float DeltaTime() { return Time.deltaTime; }
 
         public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime) { return SmoothDamp(current, target, ref currentVelocity, smoothTime, Infinity, DeltaTime()); }
         public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed) { return SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, DeltaTime()); }

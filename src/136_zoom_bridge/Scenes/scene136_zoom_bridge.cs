@@ -26,9 +26,9 @@ public class Scene_136_zoom_bridge : ZoomSceneBig
 	[SerializeField]
 	private CompositionSequence m_animationPushBasket;
 	[SerializeField]
-	private Animator m_animatorFrog;
+	private UnityEngine.Animator m_animatorFrog;
 	[SerializeField]
-	private Animator m_animatorFrogShadow;
+	private UnityEngine.Animator m_animatorFrogShadow;
 
 	public override void Awake()
 	{

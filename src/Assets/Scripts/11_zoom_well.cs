@@ -16,7 +16,7 @@ public class Scene_11_zoom_well : ZoomSceneBig
 	[SerializeField]CompositionSequence m_animationBucketDown;
 	[SerializeField]CompositionSequence m_animationBucketUp;
 	[SerializeField]CompositionSequence m_animationPuzzleFall;
-	[SerializeField]Animator m_animatorFrog;
+	[SerializeField]UnityEngine.Animator m_animatorFrog;
 
 	public override void Awake()
 	{

@@ -20,7 +20,7 @@ public class Scene_03_statue_wh : QuestScene {
 	[SerializeField] private CompositionSequence m_animationEyeGlow;
 	[SerializeField] private List<CompositionSequence> m_animRandom;
 
-	[SerializeField] private Animator m_animatorFrog;
+	[SerializeField] private UnityEngine.Animator m_animatorFrog;
 
 	public override void Awake() 
 	{

@@ -15,7 +15,7 @@ public class Scene_03_zoom_frog : ZoomSceneWide {
 	[SerializeField] private CompositionSequence m_layerDiamond;
 	[SerializeField] private List<CompositionSequence> m_animRandom;
 
-	[SerializeField] private Animator m_animatorFrog;
+	[SerializeField] private UnityEngine.Animator m_animatorFrog;
 
 
 	public override void Awake() {

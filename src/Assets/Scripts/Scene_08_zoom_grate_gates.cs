@@ -23,7 +23,7 @@ public class Scene_08_zoom_grate_gates : ZoomSceneTall
 	private List<CompositionSequence> m_animRandom;
 
 	[SerializeField]
-	private Animator m_animatorSpider;
+	private UnityEngine.Animator m_animatorSpider;
 
     // UNITY
     public override void Awake()

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Actions;
 using UnityEngine;
-using Action = System.Action;
 
 public class Scene_17_mg_fireball_wh : MinigameScene {
     private const int GRID_COL = 7;

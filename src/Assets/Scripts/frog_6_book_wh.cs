@@ -1,12 +1,12 @@
 using UnityEngine;
 
-[RequireComponent(typeof(Animator))]
+[RequireComponent(typeof(UnityEngine.Animator))]
 public class frog_6_book_wh : MonoBehaviour {
 	
-	private Animator anim;
+	private UnityEngine.Animator anim;
 	
 	void Start(){
-		anim = GetComponent<Animator>();
+		anim = GetComponent<UnityEngine.Animator>();
 	}
 	void FixedUpdate(){
 		if(Input.GetKeyUp(KeyCode.Q))

@@ -1,6 +1,6 @@
+global using Action = System.Action;
 using System;
 
-public delegate void Action();
 public delegate void Action<in T1, in T2>(T1 arg1, T2 arg2);
 
 public delegate TResult Func<out TResult>();

@@ -51,7 +51,7 @@ public class ConceptArtScreen : Screen
         }
         catch (Exception e)
         {
-            LOG.Log(e.ToString());
+            DebugUtils.Log(e.ToString());
         }
     }
 

@@ -20,8 +20,8 @@ public class Scene_138_island_tower_r : QuestScene
 	[SerializeField] Sprite m_layerVegetableChip;
 	[SerializeField] Sprite m_layerWoodenHandle;
 	[SerializeField] CompositionSequence m_animationFountain;
-	[SerializeField] Animator m_animatorFrog;
-	[SerializeField] Animator m_animatorFrogShadow;
+	[SerializeField] UnityEngine.Animator m_animatorFrog;
+	[SerializeField] UnityEngine.Animator m_animatorFrogShadow;
 
 	public override void Awake ()
 	{

@@ -30,8 +30,8 @@ public class Scene_18_swamp_sw : QuestScene
     [SerializeField] private CompositionSequence m_animationNestMove;
     [SerializeField] private CompositionSequence m_animationNestNear;
     [SerializeField] private List <CompositionSequence> m_animRandom;
-    [SerializeField] private Animator m_animatorFrog;
-    [SerializeField] private Animator m_animatorFrogShadow;
+    [SerializeField] private UnityEngine.Animator m_animatorFrog;
+    [SerializeField] private UnityEngine.Animator m_animatorFrogShadow;
     private bool m_showFrogAnim;
 
     public override void Awake()

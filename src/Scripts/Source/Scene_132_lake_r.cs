@@ -31,8 +31,8 @@ public class Scene_132_lake_r : QuestScene {
 [ SerializeField ] private CompositionSequence m_animationTrolleyMove;
 [ SerializeField ] private CompositionSequence m_animationWoodenWheel;
 [ SerializeField ] private List<CompositionSequence> m_animRandom;
-[ SerializeField ] private Animator m_animatorFrog;
-[ SerializeField ] private Animator m_animatorFrogShadow;
+[ SerializeField ] private UnityEngine.Animator m_animatorFrog;
+[ SerializeField ] private UnityEngine.Animator m_animatorFrogShadow;
 [ SerializeField ] private List<Light> m_lightFrog;
 private Timer m_frogTimer = null;
 public Scene_132_lake_r () {}

@@ -70,9 +70,9 @@ public class AchievementScreen : Screen
 	List<Sprite> m_layerPaperFrog;
 
 	[SerializeField]
-	List<Animator> m_animatorFrog;
+	List<UnityEngine.Animator> m_animatorFrog;
 	[SerializeField]
-	List<Animator> m_animatorFrogShadow;
+	List<UnityEngine.Animator> m_animatorFrogShadow;
 
 	[SerializeField]
 	List<AnimationClip> m_animFrogBlue,
@@ -597,7 +597,7 @@ public class AchievementScreen : Screen
 	/// </summary>
 	void PlayAvatarAnim (Action onFinish)
 	{
-		Animator avatarAnimator = m_animatorFrog[m_avatarIndex];
+		UnityEngine.Animator avatarAnimator = m_animatorFrog[m_avatarIndex];
 		AnimInfo animName = m_animFrog[m_avatarIndex][m_avatarAnim[m_paperIndex]];
 
 		m_avatarSound = PlaySound("achievement/"+GetAvatarFileName());
@@ -605,7 +605,7 @@ public class AchievementScreen : Screen
 		PlayFrogAnimation(m_animatorFrogShadow[m_avatarIndex], animName.anim, animName.time);
 		PlayFrogAnimation(avatarAnimator, animName.anim, animName.time, onFinish);
 	}
-	void PlayFrogAnimation (Animator animator, string anim, float time, Action onFinish = null) 
+	void PlayFrogAnimation (UnityEngine.Animator animator, string anim, float time, Action onFinish = null) 
 	{
 		if (animator != null) {
 			animator.SetBool(anim, true);
@@ -728,9 +728,9 @@ public class AchievementScreen : Screen
 			sequence.StopAndHide();
 		}
 	}
-	void HideObjects (List<Animator> obj)
+	void HideObjects (List<UnityEngine.Animator> obj)
 	{
-		foreach (Animator animator in obj) {
+		foreach (UnityEngine.Animator animator in obj) {
 			if (animator != null) {
 				animator.gameObject.SetActive(false);
 			}

@@ -49,8 +49,8 @@ public static class Localization
                 }
                 catch (System.Exception e)
                 {
-                    LOG.LogError("error parsing localization file " + asset.name);
-                    LOG.LogError(e.ToString());
+                    DebugUtils.LogError("error parsing localization file " + asset.name);
+                    DebugUtils.LogError(e.ToString());
                 }
             }
         }

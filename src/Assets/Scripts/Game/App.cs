@@ -2301,7 +2301,7 @@ public class App : MonoBehaviourEx
 
     public static void DOLOG(string str)
     {
-        LOG.Log(str);
+        DebugUtils.Log(str);
     }
 
     #region Statics

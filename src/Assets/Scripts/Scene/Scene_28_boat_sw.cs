@@ -32,8 +32,8 @@ public class Scene_28_boat_sw : QuestScene {
 	[SerializeField] private CompositionSequence m_animationSailWind;
 	[SerializeField] private CompositionSequence m_animationVioloncelloMove;
 
-	[SerializeField] private Animator m_animatorFrog;
-	[SerializeField] private Animator m_animatorFrogShadow;
+	[SerializeField] private UnityEngine.Animator m_animatorFrog;
+	[SerializeField] private UnityEngine.Animator m_animatorFrogShadow;
 
 
 	public override void Awake() {

@@ -27,8 +27,8 @@ public class Scene_135_boat_r : QuestScene {
 	[SerializeField] private CompositionSequence m_animationBottle;
 	[SerializeField] private CompositionSequence m_animationRodBroken;
 	[SerializeField] private List<CompositionSequence> m_animBeast;
-	[SerializeField] private Animator m_animatorFrog;
-	[SerializeField] private Animator m_animatorFrogShadow;
+	[SerializeField] private UnityEngine.Animator m_animatorFrog;
+	[SerializeField] private UnityEngine.Animator m_animatorFrogShadow;
 	// Vars
 	private Timer m_frogTimer;
 

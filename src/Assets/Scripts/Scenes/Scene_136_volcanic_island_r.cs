@@ -17,8 +17,8 @@ public class Scene_136_volcanic_island_r : QuestScene {
 	[SerializeField] private Sprite m_layerChameleon;
 	[SerializeField] private Sprite m_layerFrog;
 	[SerializeField] private Sprite m_layerTongue;
-	[SerializeField] private Animator m_animatorFrog;
-	[SerializeField] private Animator m_animatorFrogShadow;
+	[SerializeField] private UnityEngine.Animator m_animatorFrog;
+	[SerializeField] private UnityEngine.Animator m_animatorFrogShadow;
 	[SerializeField] private List<Light> m_lightFrog;
 
 	// Methods: public

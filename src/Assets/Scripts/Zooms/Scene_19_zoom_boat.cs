@@ -39,9 +39,9 @@ public class Scene_19_zoom_boat : ZoomSceneWide
     List<CompositionSequence> m_animRandom;
 
     [SerializeField]
-    Animator m_animatorFrog;
+    UnityEngine.Animator m_animatorFrog;
     [SerializeField]
-    Animator m_animatorFrogShadow;
+    UnityEngine.Animator m_animatorFrogShadow;
     #endregion
 
     #region ZoomBackground implementation   

@@ -97,13 +97,13 @@ public class Scene_06_book_wh : SymbolHOScene
   [SerializeField]
   private CompositionSequence m_animationPinkSealDestruction;
   [SerializeField]
-  private Animator m_animatorFrog;
+  private UnityEngine.Animator m_animatorFrog;
   [SerializeField]
-  private Animator m_animatorFrogShadow;
+  private UnityEngine.Animator m_animatorFrogShadow;
   [SerializeField]
-  private Animator m_animatorFrogBlue;
+  private UnityEngine.Animator m_animatorFrogBlue;
   [SerializeField]
-  private Animator m_animatorFrogBlueShadow;
+  private UnityEngine.Animator m_animatorFrogBlueShadow;
   [SerializeField]
   private int m_pageCount = 8;
 

@@ -45,8 +45,8 @@ public class Scene_19_entrance_cave_sw : QuestScene
   [SerializeField] private CompositionSequence m_animationClockHands;
   [SerializeField] private CompositionSequence m_animationDoorOpen;
   [SerializeField] private CompositionSequence m_animationFishingRod;
-  [SerializeField] private Animator m_animatorFrog;
-  [SerializeField] private Animator m_animatorFrogShadow;
+  [SerializeField] private UnityEngine.Animator m_animatorFrog;
+  [SerializeField] private UnityEngine.Animator m_animatorFrogShadow;
   [SerializeField] private List<Light> m_lightFrog;
   [SerializeField] private Transform m_transformBoat;
   [SerializeField] private Transform m_transformDoor;
@@ -352,7 +352,7 @@ public class Scene_19_entrance_cave_sw : QuestScene
   }
 
 
-  private void SetTransform(Animator animator, Transform transform)
+  private void SetTransform(UnityEngine.Animator animator, Transform transform)
   {
     if (animator != null) 
     {

@@ -33,7 +33,7 @@ public class Scene_139_tower_r : QuestScene
     [SerializeField]
     private CompositionSequence m_animationLadder;
     [SerializeField]
-    private Animator m_animatorFrog;
+    private UnityEngine.Animator m_animatorFrog;
 
     public override void Awake()
     {

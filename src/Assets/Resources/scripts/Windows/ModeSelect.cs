@@ -11,15 +11,15 @@ public class ModeSelect : RequestDialog<int>
     {
         base.Start();
 
-        if (Profiles.current.options.gameType == (int)PlayerOptions.GameType.CASUAL)
+        if (Profiles.current.options.gameType == (int)ProfileOptions.GameType.Regular)
         {
             m_checkBoxRegular.Value = true;
         }
-        else if (Profiles.current.options.gameType == (int)PlayerOptions.GameType.EASY)
+        else if (Profiles.current.options.gameType == (int)ProfileOptions.GameType.Expert)
         {
             m_checkBoxCasual.Value = true;
         }
-        else if (Profiles.current.options.gameType == (int)PlayerOptions.GameType.HARD)
+        else if (Profiles.current.options.gameType == (int)ProfileOptions.GameType.Hardcore)
         {
             m_checkBoxExpert.Value = true;
         }
@@ -75,15 +75,15 @@ public class ModeSelect : RequestDialog<int>
     {
         if (m_checkBoxRegular.Value)
         {
-            return (int)PlayerOptions.GameType.CASUAL;
+            return (int)ProfileOptions.GameType.Regular;
         }
         else if (m_checkBoxCasual.Value)
         {
-            return (int)PlayerOptions.GameType.EASY;
+            return (int)ProfileOptions.GameType.Expert;
         }
         else if (m_checkBoxExpert.Value)
         {
-            return (int)PlayerOptions.GameType.HARD;
+            return (int)ProfileOptions.GameType.Hardcore;
         }
 
         return -1;

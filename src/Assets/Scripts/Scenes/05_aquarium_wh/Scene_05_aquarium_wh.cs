@@ -45,7 +45,7 @@ public class Scene_05_aquarium_wh : QuestScene
 	List<CompositionSequence> m_animRandom;
 
 	[SerializeField]
-	Animator m_animatorFrog;
+	UnityEngine.Animator m_animatorFrog;
 	#endregion
 
 	#region Lights

@@ -11,7 +11,7 @@ public class Scene_05_zoom_frog : ZoomSceneQuadrateBig
 	[SerializeField]
 	CompositionSequence m_animationApplyDiamond;
 	[SerializeField]
-	Animator m_animatorFrog;
+	UnityEngine.Animator m_animatorFrog;
 	#endregion
 
 	public override void Awake()

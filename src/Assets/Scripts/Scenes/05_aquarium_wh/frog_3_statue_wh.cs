@@ -1,13 +1,13 @@
 using UnityEngine;
 
-[RequireComponent(typeof(Animator))]
+[RequireComponent(typeof(UnityEngine.Animator))]
 public class frog_3_statue_wh : MonoBehaviour 
 {
-	private Animator anim;
+	private UnityEngine.Animator anim;
 
 	void Start () 
 	{
-		anim = GetComponent<Animator>();
+		anim = GetComponent<UnityEngine.Animator>();
 	}
 	
 	void FixedUpdate () 

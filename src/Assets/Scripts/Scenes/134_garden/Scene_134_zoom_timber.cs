@@ -15,7 +15,7 @@ public class Scene_134_zoom_timber : ZoomSceneBig
     [SerializeField] private List<CompositionSequence> m_animationSaw;
     [SerializeField] private CompositionSequence m_animationWoodenWheel;
     [SerializeField] private List<CompositionSequence> m_animaRandom;
-    [SerializeField] private Animator m_animatorFrog;
+    [SerializeField] private UnityEngine.Animator m_animatorFrog;
 
     private bool m_canPlayAnim = true;
     private Timer m_frogTimer;

@@ -13,8 +13,8 @@ public class Scene_08_zoom_catapult : ZoomSceneBig
 	[SerializeField] private CompositionSequence m_layerCatapult;
 	[SerializeField] private CompositionSequence m_animationCatapultAction;
 	[SerializeField] private CompositionSequence m_animationNetBroken;
-	[SerializeField] private Animator m_animatorFrog;
-	[SerializeField] private Animator m_animatorFrogShadow;
+	[SerializeField] private UnityEngine.Animator m_animatorFrog;
+	[SerializeField] private UnityEngine.Animator m_animatorFrogShadow;
 
 	private Action m_frogAction;
 	

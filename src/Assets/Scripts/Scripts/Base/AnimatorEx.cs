@@ -4,14 +4,14 @@ public class AnimatorEx : MonoBehaviourEx
 {
 
 	private float m_animatorSpeed;
-	private Animator m_instance = null;
+	private UnityEngine.Animator m_instance = null;
 
-	private Animator instance
+	private UnityEngine.Animator instance
 	{
 		get 
 		{
 			if (m_instance == null)
-				m_instance = gameObject.GetComponent<Animator>();
+				m_instance = gameObject.GetComponent<UnityEngine.Animator>();
 
 			return m_instance;
 		}

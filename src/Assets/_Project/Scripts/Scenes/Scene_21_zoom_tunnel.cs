@@ -32,8 +32,8 @@ public class Scene_21_zoom_tunnel : ZoomSceneBig
 	[SerializeField] private CompositionSequence m_animationSnakeIdleUp;
 	[SerializeField] private CompositionSequence m_animationSnakeKlaxon;
 	[SerializeField] private CompositionSequence m_animationTrolleyMove;
-	[SerializeField] private Animator m_animatorFrog;
-	[SerializeField] private Animator m_animatorFrogShadow;
+	[SerializeField] private UnityEngine.Animator m_animatorFrog;
+	[SerializeField] private UnityEngine.Animator m_animatorFrogShadow;
 	
 	private TriggerTask m_klaxonTask;
 	

@@ -135,6 +135,7 @@ public partial class InventoryPanel : GenericPanel<InventoryPanel>
     }
 
     static void GetIconSeek(ref Vector2 iconSeek) { }
+    static void GetTitleSeek(ref Vector3 titleSeek) { }
     
     private void CreateToolTitleEx() 
     {

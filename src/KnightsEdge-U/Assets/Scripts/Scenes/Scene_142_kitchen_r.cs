@@ -28,8 +28,8 @@ public class Scene_142_kitchen_r : QuestScene
     [SerializeField] private CompositionSequence m_animationOpenHatch;
     [SerializeField] private List<CompositionSequence> m_animRandom;
 
-    [SerializeField] private Animator m_animatorFrog;
-    [SerializeField] private Animator m_animatorFrogShadow;
+    [SerializeField] private UnityEngine.Animator m_animatorFrog;
+    [SerializeField] private UnityEngine.Animator m_animatorFrogShadow;
     [SerializeField] private List<Light> m_lightFrog;
 
     private Timer m_frogTimer;

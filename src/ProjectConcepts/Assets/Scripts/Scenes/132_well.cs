@@ -28,8 +28,8 @@ public class Scene_132_zoom_well : ZoomSceneBig
 
 	[SerializeField] private List<CompositionSequence> m_animRandom;
 
-	[SerializeField] private Animator m_animatorFrog;
-	[SerializeField] private Animator m_animatorFrogShadow;
+	[SerializeField] private UnityEngine.Animator m_animatorFrog;
+	[SerializeField] private UnityEngine.Animator m_animatorFrogShadow;
 
 	#endregion
 	/// <summary> Таймер появления лягушки по таймеру. </summary>
@@ -375,7 +375,7 @@ public class Scene_132_zoom_well : ZoomSceneBig
 		}
 	}
 
-	private void RotateObject(Animator anim, float time)
+	private void RotateObject(UnityEngine.Animator anim, float time)
 	{
 		anim.transform.GetActionManager().RunAction(Actions.RotateTo.Create(time, 0));
 	}

@@ -25,7 +25,7 @@ public class Scene_29_trap_hammers_sw : QuestScene
     [SerializeField] private CompositionSequence m_animationDwarfLift;
     [SerializeField] private CompositionSequence m_animationHammerIdle;
     [SerializeField] private CompositionSequence m_animationWaterIdle;
-    [SerializeField] private Animator m_animatorFrog;
+    [SerializeField] private UnityEngine.Animator m_animatorFrog;
     [SerializeField] private List<Light> m_lightFrog;
     private Vector3 m_startFrogPos = Vector3.zero;
     #region Unity lifecycle

@@ -44,8 +44,8 @@ public class Scene_13_mirrors_hall_sb : QuestScene
 	[SerializeField] CompositionSequence m_animationLockOpenSword;
 	[SerializeField] List<CompositionSequence> m_animRandom;
 
-	[SerializeField] Animator m_animatorFrog;
-	[SerializeField] Animator m_animatorFrogShadow;
+	[SerializeField] UnityEngine.Animator m_animatorFrog;
+	[SerializeField] UnityEngine.Animator m_animatorFrogShadow;
 
 	int? m_lockDoneCount;
 	int lockDoneCount

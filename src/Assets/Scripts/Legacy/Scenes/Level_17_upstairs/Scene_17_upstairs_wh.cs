@@ -40,7 +40,7 @@ public class Scene_17_upstairs_wh : QuestScene
 	[SerializeField] private CompositionSequence m_animationPictureDown;
 
 	[SerializeField] private ZonalContainer m_particlesPicture;
-	[SerializeField] private Animator m_animatorBeast;
+	[SerializeField] private UnityEngine.Animator m_animatorBeast;
 	private Timer m_beastTimer;
 	private bool m_startAnimBroom;
 

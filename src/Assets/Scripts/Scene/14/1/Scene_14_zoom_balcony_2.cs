@@ -31,7 +31,7 @@ public class Scene_14_zoom_balcony_2 : ZoomSceneTall
     [SerializeField] CompositionSequence m_animationNoteAction;
     [SerializeField] CompositionSequence m_animationResolve;
 
-    [SerializeField] Animator m_animatorFrog;
+    [SerializeField] UnityEngine.Animator m_animatorFrog;
 
     [SerializeField] GameContainer m_containerFrame;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Action = System.Action;
 #pragma warning disable 0108
 
 
@@ -30,7 +29,7 @@ public class Scene_31_crystal_coffin_sw : QuestScene
 	[SerializeField] CompositionSequence m_animationPushLever;
 	[SerializeField] CompositionSequence m_animationSpiderIdle;
 	[SerializeField] CompositionSequence m_animationSpiderOpen;
-	[SerializeField] Animator m_animatorFrog;
+	[SerializeField] UnityEngine.Animator m_animatorFrog;
 
 	Timer m_frogTimer;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Action = System.Action;
 #pragma warning disable 0108
 
 

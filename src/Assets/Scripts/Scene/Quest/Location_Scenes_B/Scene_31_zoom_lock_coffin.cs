@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Action = System.Action;
 
 public class Scene_31_zoom_lock_coffin : ZoomSceneBig
 {

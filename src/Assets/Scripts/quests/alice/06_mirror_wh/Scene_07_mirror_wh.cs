@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Actions;
-using Action = System.Action;
 
     public class Scene_07_mirror_wh : QuestScene
     {
@@ -54,10 +53,10 @@ using Action = System.Action;
         [SerializeField] CompositionSequence m_animationMirrorWitch;
         [SerializeField] List<CompositionSequence> m_animRandom;
 
-        [SerializeField] Animator m_animatorFrogBlue;
-        [SerializeField] Animator m_animatorFrogBlueShadow;
-        [SerializeField] Animator m_animatorFrogPink;
-        [SerializeField] Animator m_animatorFrogPinkShadow;
+        [SerializeField] UnityEngine.Animator m_animatorFrogBlue;
+        [SerializeField] UnityEngine.Animator m_animatorFrogBlueShadow;
+        [SerializeField] UnityEngine.Animator m_animatorFrogPink;
+        [SerializeField] UnityEngine.Animator m_animatorFrogPinkShadow;
 
         TriggerTask m_taskUsePortraitSb;
         Timer m_frogTimer;

@@ -2896,7 +2896,7 @@ public class Scene : Screen
 		{
 			Vector2 pos = GetRandomPosition(activeApplyToolTaskZones);
 			
-			if (Profiles.current.options.gameType == GameType.GAME_TYPE_CHILD)
+			if (Profiles.current.options.gameType == (int)ProfileOptions.GameType.Regular)
 			{
 				MouseResponder activeZone = this.GetObject<MouseResponder>(lastHintedName, true);
 				int index = activeApplyToolTaskZones.IndexOf(activeZone);

@@ -48,7 +48,7 @@ public class Scene_16_bedroom_sb : QuestScene
     private List<Sprite> m_animRandom;
     
     [SerializeField]
-    private Animator m_animatorFrog;
+    private UnityEngine.Animator m_animatorFrog;
 
     public override void Awake()
     {

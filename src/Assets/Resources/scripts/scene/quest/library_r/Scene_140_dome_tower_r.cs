@@ -87,10 +87,10 @@ public class Scene_140_dome_tower_r : QuestScene
     private List<CompositionSequence> m_animRandom;
 
     [SerializeField]
-    private Animator m_animatorFrog;
+    private UnityEngine.Animator m_animatorFrog;
 
     [SerializeField]
-    private Animator m_animatorFrogShadow;
+    private UnityEngine.Animator m_animatorFrogShadow;
 
     [SerializeField]
     private MonoBehaviourEx m_layerContent;

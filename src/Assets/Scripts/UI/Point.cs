@@ -1,0 +1,34 @@
+using UnityEngine;
+
+public struct Point {
+	public int x;
+	public int y;
+
+	public Point(int x, int y) {
+		this.x = x;
+		this.y = y;
+	}
+
+	public Point(float x, float y) : this((int)x, (int)y) {
+	}
+
+	public static bool operator ==(Point a, Point b) {
+		return a.x == b.x && a.y == b.y;
+	}
+
+	public static bool operator !=(Point a, Point b) {
+		return !(a == b);
+	}
+
+	public override bool Equals(object obj) {
+		return obj is Point && this == (Point)obj;
+	}
+
+	public override int GetHashCode() {
+		return x * 31 + y;
+	}
+
+	public override string ToString() {
+		return "(" + x + ", " + y + ")";
+	}
+}
