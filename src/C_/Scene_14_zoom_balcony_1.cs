@@ -123,7 +123,7 @@ public class Scene_14_zoom_balcony_1 : ZoomSceneTall {
 					StartBoneGame();
 				};
 			} else {
-				m_animationNoteAction.Show().Rewind(true);
+				m_animationNoteAction.Show(); m_animationNoteAction.Rewind(true);
 				StartBoneGame();
 			}
 
@@ -186,7 +186,7 @@ public class Scene_14_zoom_balcony_1 : ZoomSceneTall {
 			m_zonePushFrog2.Hide();
 
 			m_animationBasketIdle.StopAndHide();
-			m_animationBasketMove.Show().Rewind(true);
+			m_animationBasketMove.Show(); m_animationBasketMove.Rewind(true);
 			
 			// выход из сцены
 			if (!task.complete) {

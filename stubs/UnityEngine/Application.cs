@@ -147,6 +147,7 @@ namespace UnityEngine
         public static bool showCursor { get; set; } = true;
         public static float dpi { get { return 96f; } }
         public static Resolution currentResolution { get { return s_display; } }
+        public static Resolution[] GetResolution { get { return resolutions; } }
         public static Resolution[] resolutions
         {
             get

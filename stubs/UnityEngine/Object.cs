@@ -59,6 +59,8 @@ namespace UnityEngine
             if (!IsNull(obj))
                 Engine.DestroyNow(obj);
         }
+        public static void DestroyObject(Object obj) { Destroy(obj, 0f); }
+        public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
         public static void DontDestroyOnLoad(Object target) { }
 
         public static Object Instantiate(Object original) { return Engine.Clone(original, null, null); }

@@ -446,6 +446,7 @@ namespace UnityEngine
         public static void Blit(Texture source, RenderTexture dest, Material mat, int pass) { }
         public static void DrawMeshNow(Mesh mesh, Vector3 position, Quaternion rotation) { }
         public static void DrawMeshNow(Mesh mesh, Matrix4x4 matrix) { }
+        public static void DrawMeshNow(Mesh mesh, Matrix4x4 matrix, int materialIndex) { }
         public static void DrawTexture(Rect screenRect, Texture texture) { }
     }
 }

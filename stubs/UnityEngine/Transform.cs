@@ -68,6 +68,7 @@ namespace UnityEngine
         }
 
         public int childCount { get { return m_children.Count; } }
+        public int GetChildCount() { return m_children.Count; }
         public Transform GetChild(int index) { return m_children[index]; }
         public IEnumerator GetEnumerator() { return new List<Transform>(m_children).GetEnumerator(); }
         public int GetSiblingIndex() { return m_parent != null ? m_parent.m_children.IndexOf(this) : 0; }

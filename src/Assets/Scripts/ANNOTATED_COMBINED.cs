@@ -33,7 +33,7 @@ public static class GlobalHint {
 
     /* ====== GAME INFO ============================================================================= */
 
-    public static void RegisterMiniQuestInfo(string sceneName, string objectName, string readyStateName, bool readyStateValue) {
+    public static void RegisterMiniQuestInfo(string sceneName, string objectName, string readyStateName, bool readyStateValue = true) {
         if (!Available) return;
         ShowLogIfNeeded("+add miniquest info");
 
@@ -819,8 +819,8 @@ public class HOPortal : ActiveZone {
         if (id.Length > 0) {
             switch (state) 
             {
-            case HOState.State.Found:
-            case HOState.State.AeroView:
+            case HOState.State1Enabled:
+            case HOState.State2Enabled:
                 Show();
                 return true;
 

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 public static class ComponentExtensions
 {
 	// The T components of the children (of all descendants when searchRecursively), not of the component's own object.
-	public static List<T>	GetObjects<T>(Component component, bool searchRecursively) where T : Component
+	public static List<T>	GetObjects<T>(this Component component, bool searchRecursively) where T : Component
 	{
 		List<T> result = new List<T>();
 		foreach (Transform child in component.transform)
@@ -23,7 +23,7 @@ public static class ComponentExtensions
 	}
 
 	// The first child (or descendant) named name, any name when it is empty, that has a T component.
-	public static T	GetObject<T>(Component component, string name, bool searchRecursively = false) where T : Component
+	public static T	GetObject<T>(this Component component, string name, bool searchRecursively = false) where T : Component
 	{
 		foreach (T c in GetObjects<T>(component, searchRecursively))
 		{
@@ -35,7 +35,13 @@ public static class ComponentExtensions
 		return null;
 	}
 
-	public static GameObject	GetChild(Component component, string name, bool searchRecursively)
+	public static ActionManager	GetActionManager(this Component component)
+	{
+		ActionManager manager = component.GetComponent<ActionManager>();
+		return manager != null ? manager : component.gameObject.AddComponent<ActionManager>();
+	}
+
+	public static GameObject	GetChild(this Component component, string name, bool searchRecursively)
 	{
 		Transform child = component.transform.Find(name);
 		if (child != null || !searchRecursively)

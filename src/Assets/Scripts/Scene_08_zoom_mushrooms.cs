@@ -86,7 +86,7 @@ public class Scene_08_zoom_mushrooms : ZoomSceneWide
     	if (!GameState.Has("08_mushrooms_first_in"))
         {
         	GameState.Set("08_mushrooms_first_in", true);
-            AddTimer(delay: 1.0f, onFinish: t =>
+            AddTimer(1.0f, t =>
             {
                 ShowTip("08_mushrooms_first_in");
             });
@@ -193,7 +193,7 @@ public class Scene_08_zoom_mushrooms : ZoomSceneWide
 				trigger.Show();
 			}
 			
-			AddTimer(delay: 4.0f, onFinish: t =>
+			AddTimer(4.0f, t =>
 			{
 				if (trigger != null && triggerState != null && !GameState.Has(triggerState))
 				{
@@ -208,7 +208,7 @@ public class Scene_08_zoom_mushrooms : ZoomSceneWide
 				{
 					animShow.Hide();
 					animIdle.ShowAndPlay();
-					AddTimer(delay: animIdle.duration, onFinish: tt =>
+					AddTimer(animIdle.duration, tt =>
 					{
 						animIdle.StopAndHide();
 						onFinish?.Invoke();

@@ -56,7 +56,7 @@ public class Scene_08_zoom_nest : ZoomSceneQuadrateBig
 					m_animationBranchEnd.ShowAndPlay();
 				};
 
-                AddTimer(delay: 2.0f, onFinish: t =>
+                AddTimer(2.0f, t =>
                 {
                     m_zoneTakeSnail.Show();
                 });

@@ -59,7 +59,7 @@ public class Scene_08_zoom_thorns : ZoomSceneWide
         if (!GameState.Has("08_thorns_first_in"))
         {
         	GameState.Set("08_thorns_first_in", true);
-            AddTimer(delay: 1.0f, onFinish: t =>
+            AddTimer(1.0f, t =>
             {
                 ShowTip("08_thorns_first_in");
             });

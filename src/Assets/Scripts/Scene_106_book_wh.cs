@@ -143,9 +143,9 @@ public class Scene_106_book_wh : QuestScene
         //условия для нанесения "зеленая смазка"
 
         AddApplyToolTask(
-            name: "107_golden_sun",
+            toolName: "107_golden_sun",
             trigger: m_zoneApplyGoldenSun,
-            onTask: (task) =>
+            callback: (task) =>
             {
                 m_zoneApplyGoldenSun.Hide();
 

@@ -133,9 +133,9 @@ public class Scene_107_mirror_wh : QuestScene
         }
 
         AddApplyToolTask(
-            name: "106_portrait_r",
+            toolName: "106_portrait_r",
             trigger: m_zoneApplyPortraitR,
-            onTask: (task) =>
+            callback: (task) =>
             {
                 m_zoneApplyPortraitR.Hide();
 

@@ -21,7 +21,7 @@ public class Scene_132_lake_intro : QuestScene
         {
             GameState.Set("132_lake_intro", true);
 
-            Movie movie = PlayMovie("132_intro", 3.6f, onStart: () => 
+            Movie movie = PlayMovie("132_intro", 3.6f, onstart: () => 
             {
                 PlaySound("18/18_intro", false);
             });

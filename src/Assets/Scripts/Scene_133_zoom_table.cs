@@ -134,7 +134,7 @@ public class Scene_133_zoom_table : ZoomSceneBig
         {
             for (int i = 0; i < m_layerDisk.Count; i++)
             {
-                float pos = GameState.Get("133_disk_pos_" + i);
+                float pos = (float)GameState.Get("133_disk_pos_" + i);
                 m_layerDisk[i].transform.eulerAngles = new Vector3(0.0f, 0.0f, pos);
             }
         }

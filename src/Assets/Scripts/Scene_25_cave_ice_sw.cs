@@ -177,7 +177,7 @@ public class Scene_25_cave_ice_sw : QuestScene
 					m_zoneZoomPictureCave.Show();
 				}
 			}
-		}, Cursor.Type.Apply, unload: true);
+		}, Cursor.Type.Apply, multiuse: false);
 		ValidateLayers();
 	}
 
@@ -248,11 +248,11 @@ public class Scene_25_cave_ice_sw : QuestScene
 
 	private void CheckApplySlittingSaws()
 	{
-		GenericPanel<InventoryPanel>.instance.DropActiveTool(pickup: true);
+		GenericPanel<InventoryPanel>.instance.DropActiveTool(true, true);
 		if (GameState.Has("27_slitting_saws_applied"))
 		{
-			Tools.Get("27_slitting_saws").state = Tool.State.Inactive;
-			InventoryPanel.Reload(instant: true);
+			Tools.Get("27_slitting_saws").state = 0;
+			InventoryPanel.Reload(true);
 		}
 	}
 

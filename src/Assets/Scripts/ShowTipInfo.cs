@@ -6,7 +6,7 @@ public class ShowTipInfo
 	int m_count;
 	List<string> m_tips;
 
-	public ShowTipInfo(string[] tips)
+	public ShowTipInfo(params string[] tips)
 	{
 		m_index = 0;
 		m_count = tips.Length;

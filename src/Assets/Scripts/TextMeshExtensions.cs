@@ -10,7 +10,7 @@ public static class TextMeshExtensions
     private static char[] s_asianSep = { '，', '、', '。', '！', '？', '：', '一', '…' };
     private static char[] s_latinNoBraker = { '(', ')', ':' };
 
-    public static void AlignWords(TextMesh tm, float width, float height)
+    public static void AlignWords(this TextMesh tm, float width, float height)
     {
         AlignWords(tm, width);
         if (height > 0.0f)
@@ -49,12 +49,12 @@ public static class TextMeshExtensions
         tm.transform.localScale = tmpScale;
     }
 
-    public static void AlignWords(TextMesh tm, float width)
+    public static void AlignWords(this TextMesh tm, float width)
     {
         AlignWords(tm, width, string.Empty);
     }
 
-    public static void AlignWords(TextMesh tm, float width, string textOnEnter)
+    public static void AlignWords(this TextMesh tm, float width, string textOnEnter)
     {
         var tmpScale = tm.transform.localScale;
         var tmpParent = tm.transform.parent;
@@ -136,7 +136,7 @@ public static class TextMeshExtensions
         tm.text = buffer;
     }
 
-    public static TextMesh CreateTextMesh(string text, string fontName, float fontSize, bool format, float width, string textOnEnter = "")
+    public static TextMesh CreateTextMesh(string text, string fontName, float fontSize, bool format, float width = 0f, string textOnEnter = "")
     {
         Font font = Resources.Load("gui/font/" + fontName) as Font;
         if (font == null)

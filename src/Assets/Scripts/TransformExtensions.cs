@@ -52,7 +52,7 @@ public static class TransformExtensions
 		transform.localPosition = new Vector3(x, y, z);
 	}
 
-	public static void	SetGlobalScale(Transform transform, Vector3 scale)
+	public static void	SetGlobalScale(this Transform transform, Vector3 scale)
 	{
 		Vector3 global = transform.lossyScale;
 

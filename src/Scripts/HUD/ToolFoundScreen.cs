@@ -266,7 +266,7 @@ public class ToolFoundScreen : Screen
 		}
 	}
 
-	public static void Show(Tool tool, System.Action<ToolFoundScreen> onFinishCallback)
+	public static void Show(Tool tool, System.Action<ToolFoundScreen> onFinishCallback = null)
 	{
 		DoShow(tool, onFinishCallback);
 	}

@@ -195,7 +195,7 @@ private void ValidateLayers () {
 	}
 
 	if ( GameState.Has("132_take_cauldron_water") ) {
-		AchievementScreen.TakeAchievement( this, AchievementScreen.Frog.yellow );
+		AchievementScreen.TakeAchievement( this, AchievementScreen.Frog.yellow, 3 );
 
 		m_layerFrog.Show();
 		m_layerFrog.PlayAnimation( ChangeType.StartToEndCycled );

@@ -46,7 +46,7 @@ public class FrameChanger
 				if(m_mode == ChangeType.PingPong || m_mode == ChangeType.PingPongCycled) {
 						m_direction = -m_direction;
 				} else {
-					if(m_mode == ChangeType.OnceForward) {
+					if(m_mode == ChangeType.StartToEnd) {
 						Stop();
 						OnFinish();
 						break;

@@ -29,7 +29,8 @@ public class App : MonoBehaviourEx
         PellaNo,
         Zallelio,
         ixviRen,
-        Valdefen
+        Valdefen,
+        GameHouse, iWin, Wildtangent
     }
 
     public delegate void FullScreenCallback();
@@ -1657,7 +1658,7 @@ public class App : MonoBehaviourEx
         }
     }
 
-    public static void OverrideCursor(Cursor.Type? cursorOverride)
+    public static void OverrideCursor(Cursor.Type? cursorOverride = null)
     {
         if (s_cursorOverride != cursorOverride)
         {

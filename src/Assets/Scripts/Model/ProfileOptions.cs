@@ -25,7 +25,7 @@ public class ProfileOptions {
         m_voiceVolume = 0.5f;
         m_interNoiseVolume = 0.5f;
         
-		m_fullscreen = Screen.fullScreen;
+		m_fullscreen = UnityEngine.Screen.fullScreen;
         m_customCursor = true;
 	}
 

@@ -187,7 +187,7 @@ public class Scene_135_boat_r : QuestScene {
 	private void CheckApplyFruitPicker() {
 		GenericPanel<InventoryPanel>.instance.DropActiveTool(true, true);
 		if (GameState.Has("134_fruit_picker_applied")) {
-			Tools.Get("133_fruit_picker").state = Tool.State.None;
+			Tools.Get("133_fruit_picker").state = 0;
 			InventoryPanel.Reload(true);
 		}
 	}

@@ -247,9 +247,9 @@ public class Screen : GameElement
 		}
 	}
 
-	public AudioItem PlaySound (string soundResourceName, bool cyclic=false)
+	public AudioItem PlaySound (string soundResourceName, bool loop=false)
 	{
-		return audioHost.PlaySound (soundResourceName, cyclic);
+		return audioHost.PlaySound (soundResourceName, loop);
 	}
 	
 	public AudioItem PlaySoundAt (string soundResourceName, float time)

@@ -182,7 +182,7 @@ public static class Input
 		return RepeatedTap(0, 3);
 	}
 
-    public static bool MultiTap(int fingerCount, int tapIterationCount, float deletaBetweenFingers = -1)
+    public static bool MultiTap(int fingerCount, int tapIterationCount = 1, float deletaBetweenFingers = -1)
     {
         if (UnityEngine.Input.touchCount == fingerCount)
         {

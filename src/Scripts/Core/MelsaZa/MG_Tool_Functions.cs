@@ -12,7 +12,7 @@ namespace MelsaZa {
 #if UNITY_IPHONE || UNITY_ANDROID
             return MeshCast(tObj.collider, new Vector3(tMousePos.x, tMousePos.y, -10000), new Vector3(0, 0, 1));
 #endif
-#if UNITY_EDITOR
+#if UNITY_EDITOR || UNITY_STANDALONE
             return MeshCast(tObj.collider, Camera.main.ScreenToWorldPoint(tMousePos), new Vector3(0, 0, 1));
 #endif
         }
@@ -25,7 +25,7 @@ namespace MelsaZa {
 #if UNITY_IPHONE || UNITY_ANDROID
             return MeshCast(tObj, new Vector3(tMousePos.x, tMousePos.y, -10000), new Vector3(0, 0, 1));
 #endif
-#if UNITY_EDITOR
+#if UNITY_EDITOR || UNITY_STANDALONE
             return MeshCast(tObj, Camera.main.ScreenToWorldPoint(tMousePos), new Vector3(0, 0, 1));
 #endif
         }

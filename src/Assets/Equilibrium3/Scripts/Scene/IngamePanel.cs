@@ -386,7 +386,7 @@ public class IngamePanel : MouseResponder
 		}
 	}
 
-	public static void ShowHintCircleOnObject(GameObject obj, Vector3 position, Action onFinish = null)
+	public static void ShowHintCircleOnObject(GameObject obj, Vector3 position = default(Vector3), Action onFinish = null)
 	{
 		ShowHintCircleOnObject(obj, obj.layer, position, onFinish);
 	}

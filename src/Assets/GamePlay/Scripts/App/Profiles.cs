@@ -29,7 +29,7 @@ public static class Profiles {
     /// <param name="name">Имя профиля</param>
     /// <param name="asCurrent">Сделать текущим</param>
     /// <returns>Профиль добавлен (не существовал до добавления)</returns>
-    public static bool AddProfile(string name, bool asCurrent) {
+    public static bool AddProfile(string name, bool asCurrent = false) {
         Profile profile = new Profile(name);
         return Add(profile, asCurrent);
     }

@@ -140,7 +140,7 @@ public class ScrolledView : MonoBehaviourEx
     }
 
     void BeginTracking() {
-        if (!Application.isEditor && Input.touchCount != 1) {
+        if (!Application.isEditor && UnityEngine.Input.touchCount != 1) {
             return;   //Использовать только с мышью или на PC, иначе могут возникать артафакты скроллинга.
         }
 
@@ -274,7 +274,7 @@ public class ScrolledView : MonoBehaviourEx
     }
 
     private Vector2 ScrollMainObject(GameElement obj, Vector2 startPosition) {
-        m_currShift = App.mousePosition - m_statrtScrollPoint;
+        m_currShift = App.mousePosition2D - m_statrtScrollPoint;
         m_currShift = startPosition + m_currShift;
 
         m_currShift = CorrectPos(m_currShift);
@@ -312,7 +312,7 @@ public class ScrolledView : MonoBehaviourEx
 
     private void ScrollObject(GameElement obj, Vector2 startPosiiton) {
         //Подсчитать перемещение
-        Vector2 shift = startPosiiton + (App.mousePosition - m_statrtScrollPoint);
+        Vector2 shift = startPosiiton + (App.mousePosition2D - m_statrtScrollPoint);
         //Сдвинуть объект
         obj.globalPos = shift;
     }

@@ -84,7 +84,7 @@ public class Scene_134_zoom_palm : ZoomSceneTall
         if(GameState.Has("135_fruit_picker_applied"))
         {
             // rewind FruitPicker
-            Tools.Get("133_fruit_picker").state = (int)Item.State.Regular;
+            Tools.Get("133_fruit_picker").state = 1;
 
             InventoryPanel.Reload(true);
         }

@@ -245,7 +245,7 @@ public partial class InventoryPanel : GenericPanel<InventoryPanel>
 
     }
 
-    public void LockInventory(MouseResponder responder)
+    public void LockInventory(MouseResponder responder = null)
     {
         if (responder != null && ReturnOnActiveTool())
             return;
@@ -260,7 +260,7 @@ public partial class InventoryPanel : GenericPanel<InventoryPanel>
         btnInventoryLocked.parentElement.Show();
     }
 
-    public void UnlockInventory(MouseResponder responder) 
+    public void UnlockInventory(MouseResponder responder = null) 
     {
         if (responder != null && ReturnOnActiveTool())
             return;

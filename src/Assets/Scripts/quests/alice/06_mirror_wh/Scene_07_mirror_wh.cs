@@ -749,7 +749,7 @@ using Actions;
         void ChangeMirrorAnimation(CompositionSequence animStart, CompositionSequence animEnd, Action onFinish = null)
         {
             SingleAction hide = Sequence.Create(
-                FadeOut.Create(0.25f),
+                Actions.FadeOut.Create(0.25f),
                 CallFunc.Create(() =>
                 {
                     animStart.StopAndHide();
@@ -759,7 +759,7 @@ using Actions;
                 {
                     animEnd.ShowAndPlay();
                 }),
-                FadeIn.Create(0.25f));
+                Actions.FadeIn.Create(0.25f));
             animStart.RunAction(hide);
             animEnd.RunAction(show);
 

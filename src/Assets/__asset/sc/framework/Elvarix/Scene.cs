@@ -735,7 +735,7 @@ public class Scene : Screen
 		m_fade.onMouseClick = ClosePostCard;
 	}
 
-	public void ClosePostCard (MouseResponder mrsp) {
+	public void ClosePostCard (MouseResponder mrsp = null) {
 
 		if (m_currentPostCard != null) {
 			m_fade.ignoreMouse = true;
@@ -1099,12 +1099,12 @@ public class Scene : Screen
 		}
 	}
 
-	public void PlayFrogAnimation(UnityEngine.Animator animatorFrog, UnityEngine.Animator animatorFrogShadow, string state, float duration, Action onFinish = null) {
-		PlayFrogAnimation(animatorFrog, state, duration, onFinish);
+	public void PlayFrogAnimation(UnityEngine.Animator frogMain, UnityEngine.Animator frogShadow, string animation, float animTime, Action onFinish = null) {
+		PlayFrogAnimation(frogMain, animation, animTime, onFinish);
 
-		if (animatorFrogShadow != null) {
-			animatorFrogShadow.SetBool(state, true);
-			AddTimer(0.1f, (Timer t) => { if (animatorFrogShadow != null) animatorFrogShadow.SetBool(state, false); });
+		if (frogShadow != null) {
+			frogShadow.SetBool(animation, true);
+			AddTimer(0.1f, (Timer t) => { if (frogShadow != null) frogShadow.SetBool(animation, false); });
 		}
 	}
 
@@ -1627,7 +1627,7 @@ public class Scene : Screen
 		}
 	}
 
-	public void ZoomOutAndScroll(Vector2 destination, Action onFinish)
+	public void ZoomOutAndScroll(Vector2 destination, Action onFinish = null)
 	{
 		float timeAction = Mathf.Max(ScrollTo(destination, true), ZoomOut(true));
 		if (timeAction > 0)
@@ -2607,15 +2607,15 @@ public class Scene : Screen
 		};
 	}
 
-	public TriggerTask AddTriggerTask(MouseResponder trigger, Action<Task> callback, Cursor.Type? cursor = null)
+	public TriggerTask AddTriggerTask(MouseResponder trigger, Action<Task> onTask, Cursor.Type? cursor = null)
 	{
 		if (trigger != null)
 		{
 			TriggerTask triggerTask = new TriggerTask(name + trigger.name + "_trg", trigger);
 			triggerTask.onComplete += (a) => { GameState.Remove(trigger.name + "_trigger_active"); RecalcTriggersFlag(true); };
-			if (callback != null)
+			if (onTask != null)
 			{
-				triggerTask.onComplete += callback;
+				triggerTask.onComplete += onTask;
 			}
 			m_globalTask.AddSubtask(triggerTask);
 			

@@ -124,7 +124,7 @@ public class Scene_28_zoom_bag_dwarf : ZoomSceneWide {
 					Profiles.current.journal.AddPage("page_14");
 					m_zoneTakeClockworkKey.Show();
 				}
-			}, ActiveZone.Highlight.HandAnimated
+			}, Cursor.Type.HandAnimated
 		);
 
 		AddFindToolTask(
