@@ -78,7 +78,7 @@ public class Scene_08_zoom_grate_gates : ZoomSceneTall
 			else
 			{
 				Destroy(m_animatorSpider.gameObject);
-				m_animationApplyFeathers.Rewind(atEnd: true);
+				m_animationApplyFeathers.Rewind(complete: true);
                 m_zoneTakeNet.Show();
 			}
 		});
