@@ -7,7 +7,7 @@ public static class Randomizer
 
     public delegate bool Filter<T>(T obj);
 
-    public static T Select<T>(IList<T> container)
+    public static T Select<T>(this IList<T> container)
     {
         if (container.Count == 0)
         {
@@ -17,7 +17,7 @@ public static class Randomizer
         return container[Int(0, container.Count - 1)];
     }
 
-    public static T Select<T>(IList<T> container, Filter<T> filter)
+    public static T Select<T>(this IList<T> container, Filter<T> filter)
     {
         NewRandomGenerator();
         var selected = default(T);
@@ -39,7 +39,7 @@ public static class Randomizer
     }
 
 
-    public static IEnumerable<T> Select<T>(IList<T> container, int count, Filter<T> filter)
+    public static IEnumerable<T> Select<T>(this IList<T> container, int count, Filter<T> filter)
     {
         List<T> objetsToRandom = new List<T>();
         foreach (var i in container)
@@ -57,7 +57,7 @@ public static class Randomizer
         return objetsToRandom;
     }
 
-    public static IEnumerable<T> Select<T>(IList<T> container, int count)
+    public static IEnumerable<T> Select<T>(this IList<T> container, int count)
     {
         List<T> objetsToRandom = new List<T>();
         for (int i = 0; i < container.Count; i++)

@@ -232,7 +232,7 @@ public class Scene_08_zoom_mushrooms : ZoomSceneWide
 				if (m_animSkullGlow != null)
 				{
 					m_animSkullGlow.Hide();
-					AddTimer(delay: Randomizer.Int(5, 10), onFinish: t =>
+					AddTimer(Randomizer.Int(5, 10), t =>
 					{
 						PlayRandomAnimSkullGlow();
 					});

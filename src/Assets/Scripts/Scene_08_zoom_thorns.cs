@@ -31,10 +31,10 @@ public class Scene_08_zoom_thorns : ZoomSceneWide
     private CompositionSequence m_animationSnail;
 
     [SerializeField]
-    private Animator m_animatorFrog;
+    private UnityEngine.Animator m_animatorFrog;
 
     [SerializeField]
-    private Animator m_animatorFrogShadow;
+    private UnityEngine.Animator m_animatorFrogShadow;
 
     // UNITY
     public override void Awake()

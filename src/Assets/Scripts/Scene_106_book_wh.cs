@@ -38,10 +38,10 @@ public class Scene_106_book_wh : QuestScene
     private CompositionSequence m_animationCasketOpen;
 
     [SerializeField]
-    private Animator m_animatorFrogYellow;
+    private UnityEngine.Animator m_animatorFrogYellow;
 
     [SerializeField]
-    private Animator m_animatorFrogShadow;
+    private UnityEngine.Animator m_animatorFrogShadow;
 
     [SerializeField]
     private Button m_buttonLeft;

@@ -47,10 +47,10 @@ public class Scene_107_mirror_wh : QuestScene
     private List<CompositionSequence> m_animRandom;
 
     [SerializeField]
-    private Animator m_animatorFrogYellow;
+    private UnityEngine.Animator m_animatorFrogYellow;
 
     [SerializeField]
-    private Animator m_animatorFrogShadow;
+    private UnityEngine.Animator m_animatorFrogShadow;
 
     private TriggerTask m_taskUsePortraitR;
 

@@ -66,10 +66,10 @@ public class Scene_25_cave_ice_sw : QuestScene
 	private CompositionSequence m_animationTube;
 
 	[SerializeField]
-	private Animator m_animatorFrog;
+	private UnityEngine.Animator m_animatorFrog;
 
 	[SerializeField]
-	private Animator m_animatorFrogShadow;
+	private UnityEngine.Animator m_animatorFrogShadow;
 
 	public override void Awake()
 	{
