@@ -168,9 +168,9 @@ public class MonoBehaviourEx : MonoBehaviour
 		return ComponentExtensions.GetChild(this, name, searchRecursively);
 	}
 
-	public Timer AddTimer(float time, Action<Timer> callback)
+	public Timer AddTimer(float delay, Action<Timer> onFinish)
 	{
-		return AddTimer(time, callback, false);
+		return AddTimer(delay, onFinish, false);
 	}
 
 	public Timer AddTimer(float time, Action<Timer> callback, bool cyclic)

@@ -145,7 +145,7 @@ public class Scene_18_zoom_chest : ZoomSceneWide
 
         // RU: Получение 2 и 3
         // EN: Withdrawing 2 and 3
-        CompositeTask take_reflectors = MakeCompositeTask("18_zoom_chest_unused", t1,
+        Task take_reflectors = MakeCompositeTask("18_zoom_chest_unused", t1,
             // RU: Зеркальце 2
             // EN: Mirror 2
             AddFindToolTask("18_reflector_2", m_layerReflector2.gameObject, m_zoneTakeReflector2, delegate(Task task) {

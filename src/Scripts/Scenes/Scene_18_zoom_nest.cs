@@ -17,7 +17,7 @@ public class Scene_18_zoom_nest : ZoomSceneQuadrateBig
     public override void Start()
     {
         base.Start();
-        CompositeTask items = MakeCompositeTask("18_zoom_nest_unused",
+        Task items = MakeCompositeTask("18_zoom_nest_unused",
             AddFindToolTask("18_gold_miners_symbol", m_layerGoldMinersSymbol.gameObject, m_zoneTakeGoldMinersSymbol, delegate (Task task) {
                 if (!task.complete) {
                     GameState.Set("18_take_gold_miners_symbol", true);

@@ -750,7 +750,7 @@ using Action = System.Action;
         void ChangeMirrorAnimation(CompositionSequence animStart, CompositionSequence animEnd, Action onFinish = null)
         {
             SingleAction hide = Sequence.Create(
-                FadeOut.Create(0.25f),
+                Actions.FadeOut.Create(0.25f),
                 CallFunc.Create(() =>
                 {
                     animStart.StopAndHide();
@@ -760,7 +760,7 @@ using Action = System.Action;
                 {
                     animEnd.ShowAndPlay();
                 }),
-                FadeIn.Create(0.25f));
+                Actions.FadeIn.Create(0.25f));
             animStart.RunAction(hide);
             animEnd.RunAction(show);
 

@@ -417,7 +417,7 @@ public class Scene_140_dome_tower_r : QuestScene
         float time = ZoomIn(true);
         m_movieFade.Show();
         m_movieFade.opacity = 0f;
-        m_movieFade.RunAction(Actions.Sequence.Create(Nop.Create(time - 0.5f), FadeIn.Create(0.5f)));
+        m_movieFade.RunAction(Actions.Sequence.Create(Nop.Create(time - 0.5f), Actions.FadeIn.Create(0.5f)));
         LocalMoveTo action = LocalMoveTo.Create(time, new Vector3(-450f, 0f, 0f));
         m_layerContent.RunAction(Actions.Sequence.Create(action, CallFunc.Create(delegate
         {
@@ -428,7 +428,7 @@ public class Scene_140_dome_tower_r : QuestScene
             movie.onFinish = delegate
             {
                 StopSound("140/140_watch_spyglass");
-                m_movieFade.RunAction(Actions.Sequence.Create(FadeOut.Create(0.5f), CallFunc.Create(delegate
+                m_movieFade.RunAction(Actions.Sequence.Create(Actions.FadeOut.Create(0.5f), CallFunc.Create(delegate
                 {
                     m_movieFade.Hide();
                 })));
