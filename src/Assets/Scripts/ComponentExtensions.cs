@@ -35,12 +35,6 @@ public static class ComponentExtensions
 		return null;
 	}
 
-	public static ActionManager	GetActionManager(this Component component)
-	{
-		ActionManager manager = component.GetComponent<ActionManager>();
-		return manager != null ? manager : component.gameObject.AddComponent<ActionManager>();
-	}
-
 	public static GameObject	GetChild(this Component component, string name, bool searchRecursively)
 	{
 		Transform child = component.transform.Find(name);
