@@ -59,12 +59,16 @@ namespace UnityEngine
             Broadcast("Update");
             RunInvokesAndCoroutines();
             Broadcast("LateUpdate");
-            Broadcast("OnWillRenderObject");
+            Camera.current = Camera.main;
+            foreach (var mb in s_behaviours.ToArray())
+                if (mb.m_started && !mb.m_destroyed && mb.isActiveAndEnabled && mb.GetComponent<Renderer>() is Renderer r && r.enabled)
+                    Send(mb, "OnWillRenderObject", null);
             Broadcast("OnRenderObject");
             foreach (var cam in FindObjects(typeof(Camera), false))
                 foreach (var c in ((Camera)cam).gameObject.GetComponents<MonoBehaviour>())
                     if (c.isActiveAndEnabled && c.m_started)
                         Send(c, "OnPostRender", null);
+            Camera.current = null;
             GUI.RunFrame();
             EndOfFrame();
             Input.EndFrame();

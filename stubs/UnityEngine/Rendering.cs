@@ -251,8 +251,11 @@ namespace UnityEngine
 
     public class TextMesh : Component
     {
+        // Unity's built-in font, which a new text mesh starts with.
+        static Font s_builtinFont;
+
         public string text { get; set; } = "";
-        public Font font { get; set; }
+        public Font font { get; set; } = s_builtinFont ?? (s_builtinFont = new Font { name = "Arial" });
         public int fontSize { get; set; }
         public FontStyle fontStyle { get; set; }
         public float characterSize { get; set; } = 1f;

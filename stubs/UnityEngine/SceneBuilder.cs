@@ -19,7 +19,6 @@ namespace UnityEngine
         public const int ListLength = 16;
         const int MaxDepth = 3;
         const float Cell = 16f;
-        const float ScreenW = 1024f, ScreenH = 768f;
 
         static readonly List<KeyValuePair<string, bool>> s_pending = new List<KeyValuePair<string, bool>>();
         static Dictionary<string, Type> s_types;
@@ -230,21 +229,46 @@ namespace UnityEngine
                 return null;
             var go = new GameObject(name);
             go.transform.SetParent(parent.transform, false);
-            int k = s_cell++;
-            int cols = (int)((ScreenW - 2 * Cell) / Cell), rows = (int)((ScreenH - 2 * Cell) / Cell);
-            go.transform.position = new Vector3(Cell * 1.5f + (k % cols) * Cell, Cell * 1.5f + (k / cols % rows) * Cell, parent.transform.position.z - 1f);
+            go.transform.position = GridPoint(s_cell++, parent.transform.position.z - 1f);
             if (t == typeof(GameObject))
                 return go;
             if (t == typeof(Transform))
                 return go.transform;
-            var comp = go.GetComponent(concrete) ?? go.AddComponent(concrete);
-            if (IsMouseResponder(concrete) && go.GetComponent<Collider>() == null)
+            if (!typeof(Renderer).IsAssignableFrom(concrete) && !typeof(MeshFilter).IsAssignableFrom(concrete))
             {
-                var box = go.AddComponent<BoxCollider>();
-                box.size = new Vector3(Cell - 2f, Cell - 2f, 0f);
+                // a blank quad, as the editor leaves on a scene object that shows something
+                go.AddComponent<MeshFilter>().sharedMesh = Quad(Cell - 2f);
+                go.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse"));
             }
+            var comp = go.GetComponent(concrete) ?? go.AddComponent(concrete);
+            if (comp is TextMesh text)
+                go.GetComponent<Renderer>().sharedMaterial = text.font.material; // as Unity's 3D Text object comes
+            if (IsMouseResponder(concrete) && go.GetComponent<Collider>() == null)
+                go.AddComponent<BoxCollider>();
             Fill(comp, go, depth + 1);
             return comp;
+        }
+
+        static Mesh Quad(float size)
+        {
+            float h = size / 2f;
+            return new Mesh
+            {
+                name = "quad",
+                vertices = new[] { new Vector3(-h, -h, 0f), new Vector3(h, -h, 0f), new Vector3(-h, h, 0f), new Vector3(h, h, 0f) },
+                uv = new[] { new Vector2(0f, 0f), new Vector2(1f, 0f), new Vector2(0f, 1f), new Vector2(1f, 1f) },
+                triangles = new[] { 0, 2, 1, 2, 3, 1 }
+            };
+        }
+
+        // The k-th cell of a grid over what the main camera sees (the 4:3 middle of it when there is no camera).
+        static Vector3 GridPoint(int k, float z)
+        {
+            var cam = Camera.main;
+            Vector3 min = cam != null ? cam.ViewportToWorldPoint(Vector3.zero) : Vector3.zero;
+            Vector3 max = cam != null ? cam.ViewportToWorldPoint(Vector3.one) : new Vector3(1024f, 768f, 0f);
+            int cols = Mathf.Max(1, (int)((max.x - min.x) / Cell) - 2), rows = Mathf.Max(1, (int)((max.y - min.y) / Cell) - 2);
+            return new Vector3(min.x + Cell * 1.5f + (k % cols) * Cell, min.y + Cell * 1.5f + (k / cols % rows) * Cell, z);
         }
 
         static bool IsMouseResponder(Type t)

@@ -136,6 +136,23 @@ public static class TextMeshExtensions
         tm.text = buffer;
     }
 
+    // Fades the text's material colour in from transparent to the given opacity.
+    public static void FadeInOldWay(this TextMesh tm, float to = 1f, float time = 0.5f)
+    {
+        Color color = tm.renderer.material.color;
+        color.a = 0f;
+        tm.renderer.material.color = color;
+        color.a = to;
+        tm.GetActionManager().RunAction(Actions.TintTo.Create(time, color), tm.gameObject);
+    }
+
+    public static void FadeOutOldWay(this TextMesh tm, float time = 0.5f)
+    {
+        Color color = tm.renderer.material.color;
+        color.a = 0f;
+        tm.GetActionManager().RunAction(Actions.TintTo.Create(time, color), tm.gameObject);
+    }
+
     public static TextMesh CreateTextMesh(string text, string fontName, float fontSize, bool format, float width = 0f, string textOnEnter = "")
     {
         Font font = Resources.Load("gui/font/" + fontName) as Font;
