@@ -14,6 +14,9 @@ public static class Player
     {
         Application.dataPath = Path.GetFullPath(dataPath);
         Directory.CreateDirectory(Application.dataPath);
+        // the user's folders that a desktop has (.NET names none that is missing)
+        Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.Create);
+        Environment.GetFolderPath(Environment.SpecialFolder.MyPictures, Environment.SpecialFolderOption.Create);
 
         var go = new GameObject("app_root");
         go.SetActive(false);

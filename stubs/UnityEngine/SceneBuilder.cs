@@ -118,7 +118,7 @@ namespace UnityEngine
             }
             built.Add(id);
             Application.LevelLoaded(levelName);
-            System.Console.WriteLine("[level] " + id + " (" + type.Name + ")");
+            System.Console.WriteLine("[level] " + id + " (" + type.Name + ") at " + Time.time.ToString("0.00", System.Globalization.CultureInfo.InvariantCulture) + " s");
             Engine.Awaken(root);
         }
 

@@ -1,0 +1,34 @@
+// The start: from app_root through the logos to the main menu, as the Player runs it.
+using UnityEngine;
+using Xunit;
+
+public class StartTests
+{
+    [Fact]
+    public void StartGoesThroughTheLogosToTheMainMenuAndItsNewProfileDialog()
+    {
+        Isolated.Run(() =>
+        {
+            Player.Start(Isolated.DataPath);
+            Player.Frames(300);
+            Assert.Equal(new[] { "publisher_logo", "shaman_logo", "loading_screen", "main_menu", "newProfile" }, SceneBuilder.built);
+            Assert.Equal("newProfile", App.screenStack.Top().name);
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void ClickOnTheShamanLogoSkipsIt()
+    {
+        Isolated.Run(() =>
+        {
+            Player.Start(Isolated.DataPath);
+            Player.Frames(30);
+            Assert.Equal("shaman_logo", App.screenStack.Top().name);
+            Assert.DoesNotContain("loading_screen", SceneBuilder.built);
+            Player.Click("m_logo");
+            Assert.Contains("loading_screen", SceneBuilder.built);
+            Assert.True(Time.time < 1.5f);
+        });
+    }
+}
