@@ -30,6 +30,7 @@ namespace UnityEngine
         static string s_nextControlName;
         static string s_focused;
         static string s_focusedAtFrameStart;
+        static bool s_focusSeen;
         static int s_labelIndex;
         static readonly Dictionary<int, string> s_labels = new Dictionary<int, string>();
 
@@ -45,6 +46,7 @@ namespace UnityEngine
         internal static void RunFrame()
         {
             s_focusedAtFrameStart = s_focused;
+            s_focusSeen = false;
             var events = new List<Event> { new Event { type = EventType.Layout } };
             events.AddRange(Input.s_events);
             events.Add(new Event { type = EventType.Repaint });
@@ -57,12 +59,15 @@ namespace UnityEngine
                         Engine.Send(mb, "OnGUI", null);
             }
             Event.current = null;
+            if (!s_focusSeen)
+                s_focused = null; // a control not drawn this frame loses the keyboard focus, as in Unity
         }
 
         internal static string TextField(string text)
         {
             string name = s_nextControlName;
             s_nextControlName = null;
+            s_focusSeen |= name != null && name == s_focused;
             var e = Event.current;
             if (e == null || e.type != EventType.KeyDown || name == null || name != s_focusedAtFrameStart)
                 return text;

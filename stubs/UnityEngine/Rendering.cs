@@ -341,11 +341,11 @@ namespace UnityEngine
         {
             get
             {
-                if (!m_instanced && m_materials.Length > 0 && m_materials[0] != null)
-                {
+                if (m_materials.Length == 0 || m_materials[0] == null)
+                    m_materials = new[] { new Material(Shader.Find("Diffuse")) }; // Unity's default material
+                else if (!m_instanced)
                     m_materials[0] = new Material(m_materials[0]);
-                    m_instanced = true;
-                }
+                m_instanced = true;
                 return sharedMaterial;
             }
             set { sharedMaterial = value; m_instanced = true; }

@@ -122,13 +122,49 @@ namespace UnityEngine
             Engine.Awaken(root);
         }
 
-        static void Apply(object target, string assignment)
+        // One value the scene held: "field=value" sets a serialised field of the level's script; a dotted path
+        // goes through the object a field holds ("m_camera.PanZoomCameraController.m_maxZoom=2"), adding a
+        // component named on the way as the scene had it ("m_camera.PanZoomCameraController"); "name:Type" is a
+        // child object of that name carrying Type, which the script finds by its name.
+        static void Apply(Component script, string assignment)
         {
-            int eq = assignment.IndexOf('=');
-            if (eq <= 0)
+            int colon = assignment.IndexOf(':');
+            if (colon > 0 && assignment.IndexOf('=') < 0)
+            {
+                var type = Types().TryGetValue(assignment.Substring(colon + 1), out var t) ? t : null;
+                if (type == null)
+                {
+                    Debug.LogError("scene_values: no script " + assignment.Substring(colon + 1));
+                    return;
+                }
+                Placeholder(type, assignment.Substring(0, colon), script.gameObject, 1);
                 return;
-            string name = assignment.Substring(0, eq);
-            string value = assignment.Substring(eq + 1);
+            }
+            int eq = assignment.IndexOf('=');
+            string[] path = (eq > 0 ? assignment.Substring(0, eq) : assignment).Split('.');
+            object target = script;
+            for (int i = 0; i < path.Length - (eq > 0 ? 1 : 0); i++)
+            {
+                var field = Engine.SerializedFields(target.GetType()).FirstOrDefault(x => x.Name == path[i]);
+                var go = target is Component c ? c.gameObject : target as GameObject;
+                if (field != null)
+                    target = field.GetValue(target);
+                else if (go != null && Types().TryGetValue(path[i], out var type))
+                {
+                    target = go.GetComponent(type) ?? go.AddComponent(type);
+                    Fill(target, go, MaxDepth);
+                }
+                else
+                    target = null;
+                if (target == null)
+                {
+                    Debug.LogError("scene_values: nothing at " + path[i] + " in " + assignment);
+                    return;
+                }
+            }
+            if (eq < 0)
+                return;
+            string name = path[path.Length - 1], value = assignment.Substring(eq + 1);
             var f = Engine.SerializedFields(target.GetType()).FirstOrDefault(x => x.Name == name);
             if (f == null)
             {
@@ -241,6 +277,8 @@ namespace UnityEngine
                 go.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse"));
             }
             var comp = go.GetComponent(concrete) ?? go.AddComponent(concrete);
+            if (comp is Camera sceneCamera && Camera.main != null)
+                sceneCamera.CopyFrom(Camera.main); // a scene's render camera views the same screen
             if (comp is TextMesh text)
                 go.GetComponent<Renderer>().sharedMaterial = text.font.material; // as Unity's 3D Text object comes
             if (IsMouseResponder(concrete) && go.GetComponent<Collider>() == null)

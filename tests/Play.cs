@@ -1,0 +1,53 @@
+// Shared steps of the tests, done the way the Player does them (same root, same loop, same input).
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public static class Play
+{
+    /// <summary>The cheat console's setting beside the data folder (App.CheatsEnabled reads it at the start).</summary>
+    public static void EnableConsole()
+    {
+        File.WriteAllText(Path.Combine(Isolated.Home, "settings.ini"), "CommandLineInit = 1953658213\n");
+    }
+
+    /// <summary>Starts the game, as the Player does, for a returning player whose profile was saved before.</summary>
+    public static void StartWithProfile(string name = "Tester", int gameType = 0)
+    {
+        Player.Start(Isolated.DataPath);
+        Profiles.AddProfile(name, true);
+        Profiles.current.options.gameType = gameType;
+        Profiles.Save();
+    }
+
+    /// <summary>Runs frames until the screen on top is the one named (at most the given number of frames).</summary>
+    public static void Until(string topScreen, int maxFrames = 600)
+    {
+        for (int i = 0; i < maxFrames && (App.screenStack.Top() == null || App.screenStack.Top().name != topScreen); i++)
+            Player.Frames(1);
+        Assert.Equal(topScreen, App.screenStack.Top()?.name);
+    }
+
+    /// <summary>Opens the console with the backquote key, types the command, runs it with Enter, closes the console
+    /// and gives back what the console printed for it.</summary>
+    public static string Console(string command)
+    {
+        var output = new StringWriter();
+        var old = System.Console.Out;
+        System.Console.SetOut(output);
+        try
+        {
+            Player.Type("`");
+            Player.Type(command);
+            Player.Key(KeyCode.Return);
+            Player.Frames(1);
+            Player.Type("`");
+        }
+        finally
+        {
+            System.Console.SetOut(old);
+        }
+        return output.ToString();
+    }
+}
