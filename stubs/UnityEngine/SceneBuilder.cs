@@ -221,7 +221,7 @@ namespace UnityEngine
                     v = cur ?? Activator.CreateInstance(ft, true);
                     Fill(v, ownerGo, depth + 1);
                 }
-                else if (cur == null && ft.IsClass && ft.Assembly == typeof(Engine).Assembly && ft.GetConstructor(Type.EmptyTypes) != null)
+                else if (cur == null && ft.IsClass && ft.Assembly == typeof(Engine).Assembly && !typeof(Object).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
                     v = Activator.CreateInstance(ft); // an engine value type such as AnimationCurve: empty, as Unity reads it
                 if (!ReferenceEquals(v, cur))
                     f.SetValue(owner, v);
