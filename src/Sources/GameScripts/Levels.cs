@@ -74,6 +74,7 @@ public static class Levels {
 		list.Add("11_zoom_cowherd", "Assets/scenes/11_castle_courtyard_sb/11_zoom_cowherd.unity");
 		list.Add("11_zoom_barnyard", "Assets/scenes/11_castle_courtyard_sb/11_zoom_barnyard.unity");
 		list.Add("11_zoom_well", "Assets/scenes/11_castle_courtyard_sb/11_zoom_well.unity");
+		list.Add("11_zoom_door_owl", "Assets/scenes/11_castle_courtyard_sb/11_zoom_door_owl.unity");
 		
 		list.Add("12_workshop_sb", "Assets/scenes/12_workshop_sb/12_workshop_sb.unity");
 		list.Add("12_zoom_dyeworks", "Assets/scenes/12_workshop_sb/12_zoom_dyeworks.unity");
@@ -104,6 +105,8 @@ public static class Levels {
 		list.Add("16_zoom_clavecin", "Assets/scenes/16_bedroom_sb/16_zoom_clavecin.unity");
 		list.Add("16_zoom_door", "Assets/scenes/16_bedroom_sb/16_zoom_door.unity");
 		list.Add("16_zoom_in_pedestal", "Assets/scenes/16_bedroom_sb/16_zoom_in_pedestal.unity");
+		
+		list.Add("16_mg_telescope_sb", "Assets/scenes/16_mg_telescope_sb/16_mg_telescope_sb.unity");
 		
 		list.Add("17_upstairs_wh", "Assets/scenes/17_upstairs_wh/17_upstairs_wh.unity");
 		list.Add("17_zoom_picture", "Assets/scenes/17_upstairs_wh/17_zoom_picture.unity");
@@ -197,6 +200,7 @@ public static class Levels {
 		list.Add("31_crystal_coffin_sw", "Assets/scenes/31_crystal_coffin_sw/31_crystal_coffin_sw.unity");
 		list.Add("31_zoom_coffin", "Assets/scenes/31_crystal_coffin_sw/31_zoom_coffin.unity");
 		list.Add("31_zoom_lock_coffin", "Assets/scenes/31_crystal_coffin_sw/31_zoom_lock_coffin.unity");
+		list.Add("31_zoom_dwarf_cave", "Assets/scenes/31_crystal_coffin_sw/31_zoom_dwarf_cave.unity");
 		
 		list.Add("31_mg_dwarf_puzzle_sw", "Assets/scenes/31_mg_dwarf_puzzle_sw/31_mg_dwarf_puzzle_sw.unity");
 		
