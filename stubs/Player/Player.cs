@@ -118,6 +118,8 @@ public static class Player
             return;
         var p = t.position;
         var text = t.GetComponent<TextMesh>();
+        if (text != null && t.GetComponent<Renderer>() != null && !t.GetComponent<Renderer>().enabled)
+            text = null; // a text whose renderer is off is not seen
         w.WriteLine(new string(' ', indent * 2) + t.name + string.Format(CultureInfo.InvariantCulture, " ({0:0.#}, {1:0.#}, {2:0.#})", p.x, p.y, p.z)
             + (text != null && text.text.Length > 0 ? " \"" + text.text.Replace("\n", "\\n") + "\"" : ""));
         for (int i = 0; i < t.childCount; i++)

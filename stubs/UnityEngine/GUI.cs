@@ -32,7 +32,8 @@ namespace UnityEngine
         static string s_focusedAtFrameStart;
         static bool s_focusSeen;
         static int s_labelIndex;
-        static readonly Dictionary<int, string> s_labels = new Dictionary<int, string>();
+        static MonoBehaviour s_labelOwner;
+        static readonly Dictionary<(MonoBehaviour, int), string> s_labels = new Dictionary<(MonoBehaviour, int), string>();
 
         public static Color color { get; set; } = Color.white;
         public static int depth { get; set; }
@@ -53,10 +54,13 @@ namespace UnityEngine
             foreach (var e in events)
             {
                 Event.current = e;
-                s_labelIndex = 0;
                 foreach (var mb in Engine.Behaviours())
                     if (mb.m_started && !mb.m_destroyed && mb.isActiveAndEnabled)
+                    {
+                        s_labelOwner = mb;
+                        s_labelIndex = 0;
                         Engine.Send(mb, "OnGUI", null);
+                    }
             }
             Event.current = null;
             if (!s_focusSeen)
@@ -80,14 +84,18 @@ namespace UnityEngine
 
         internal static void Label(string text)
         {
-            int index = s_labelIndex++;
+            var key = (s_labelOwner, s_labelIndex++);
             if (Event.current == null || Event.current.type != EventType.Repaint)
                 return;
-            s_labels.TryGetValue(index, out string old);
+            s_labels.TryGetValue(key, out string old);
             if (text == old)
                 return;
-            s_labels[index] = text;
-            string shown = old != null && text.StartsWith(old) ? text.Substring(old.Length) : text;
+            s_labels[key] = text;
+            // the new lines only: the old text's tail (from a line start) that the new text begins with was seen
+            int from = 0;
+            while (old != null && from >= 0 && !text.StartsWith(old.Substring(from), StringComparison.Ordinal))
+                from = old.IndexOf('\n', from) < 0 ? -1 : old.IndexOf('\n', from) + 1;
+            string shown = old != null && from >= 0 ? text.Substring(old.Length - from) : text;
             if (shown.Length > 0)
                 Console.Write(shown.EndsWith("\n") ? shown : shown + "\n");
         }
