@@ -23,7 +23,7 @@ namespace UnityEngine
         static readonly List<KeyValuePair<string, bool>> s_pending = new List<KeyValuePair<string, bool>>();
         static Dictionary<string, Type> s_types;
         static Dictionary<string, string[]> s_values;
-        static int s_cell;
+        static int s_cell; // runs on from level to level, so that the placeholders of levels open together do not overlap
 
         /// <summary>The levels built so far, in order (level id); the Player and tests read it.</summary>
         public static readonly List<string> built = new List<string>();
@@ -74,7 +74,7 @@ namespace UnityEngine
                     if (line.Trim().Length > 0 && !line.StartsWith("#"))
                     {
                         var cols = line.Split('\t');
-                        s_values[cols[0]] = cols;
+                        s_values[cols[0]] = s_values.TryGetValue(cols[0], out var before) ? before.Concat(cols.Skip(2)).ToArray() : cols;
                     }
             return s_values;
         }
@@ -100,7 +100,6 @@ namespace UnityEngine
                 Debug.LogError("Level '" + levelName + "' (-1) couldn't be loaded because it has not been added to the build settings.");
                 return;
             }
-            s_cell = 0;
             GameObject root;
             Engine.building = true;
             try
@@ -125,19 +124,29 @@ namespace UnityEngine
         // One value the scene held: "field=value" sets a serialised field of the level's script; a dotted path
         // goes through the object a field holds ("m_camera.PanZoomCameraController.m_maxZoom=2"), adding a
         // component named on the way as the scene had it ("m_camera.PanZoomCameraController"); "name:Type" is a
-        // child object of that name carrying Type, which the script finds by its name.
+        // child object of that name carrying Type, which the script finds by its name; "name:Type/a/b" also holds
+        // the objects a and b (the placeholders of fields a and b) as its children.
         static void Apply(Component script, string assignment)
         {
             int colon = assignment.IndexOf(':');
             if (colon > 0 && assignment.IndexOf('=') < 0)
             {
-                var type = Types().TryGetValue(assignment.Substring(colon + 1), out var t) ? t : null;
+                var parts = assignment.Substring(colon + 1).Split('/');
+                var type = Types().TryGetValue(parts[0], out var t) ? t : null;
                 if (type == null)
                 {
-                    Debug.LogError("scene_values: no script " + assignment.Substring(colon + 1));
+                    Debug.LogError("scene_values: no script " + parts[0]);
                     return;
                 }
-                Placeholder(type, assignment.Substring(0, colon), script.gameObject, 1);
+                var holder = (Component)Placeholder(type, assignment.Substring(0, colon), script.gameObject, 1);
+                for (int i = 1; i < parts.Length; i++)
+                {
+                    var child = script.transform.Find(parts[i]);
+                    if (child == null)
+                        Debug.LogError("scene_values: no object " + parts[i] + " in " + assignment);
+                    else
+                        child.SetParent(holder.transform, true);
+                }
                 return;
             }
             int eq = assignment.IndexOf('=');
