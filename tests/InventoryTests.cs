@@ -29,6 +29,14 @@ public class InventoryTests
 
     static InventoryPanel Inventory { get { return InventoryPanel.instance; } }
 
+    // Texts of tips and tools, in the form the game reads beside its data folder (localization.xml).
+    static void Texts()
+    {
+        System.IO.File.WriteAllText(System.IO.Path.Combine(Isolated.Home, "localization.xml"), "<Localization>"
+            + "<tips key_wrong_tool_1=\"It does not fit.\" key_incomplete_tool=\"Not all of its pieces.\"/>"
+            + "<tools key_01_fork=\"Fork\" key_01_collar=\"Collar\"/></Localization>");
+    }
+
     [Fact]
     public void AToolFoundByAClickFliesIntoTheInventory()
     {
@@ -57,7 +65,7 @@ public class InventoryTests
             FindSpoon();
             Player.Click("m_zoneZoomFloor");
             Play.Until("01_zoom_floor");
-            Player.Click("item_slot1");
+            Player.Click("tool_01_spoon");
             Assert.Equal("01_spoon", Inventory.activeTool.name);
             Player.Click("m_zoneApplySpoon");
             Assert.True(GameState.Has(ApplyToolTask.GameStateName("01_zoom_floor", "01_spoon", "m_zoneApplySpoon")));
@@ -74,12 +82,10 @@ public class InventoryTests
     {
         Isolated.Run(() =>
         {
-            // the tips' texts, in the form the game reads beside its data folder
-            System.IO.File.WriteAllText(System.IO.Path.Combine(Isolated.Home, "localization.xml"),
-                "<Localization><tips key_wrong_tool_1=\"It does not fit.\"/></Localization>");
+            Texts();
             ToPrison();
             FindSpoon();
-            Player.Click("item_slot1");
+            Player.Click("tool_01_spoon");
             Player.Click("m_zoneApplyCollar");
             Assert.NotNull(Player.Find("sounds/common/wrong_tool_apply"));
             Assert.Equal("It does not fit.", Player.Find("m_tipText").GetComponent<TextMesh>().text);
@@ -93,24 +99,42 @@ public class InventoryTests
     }
 
     [Fact]
-    public void ToolsAreKeptInTheProfileAcrossARestart()
+    public void ToolsAndPiecesAreKeptInTheProfileAcrossARestart()
     {
         string home = Isolated.NewHome();
         Isolated.Run(() =>
         {
-            ToPrison();
-            FindSpoon();
+            Play.StartWithProfile();
+            Play.Until("main_menu");
+            App.StartPlaying("02_skeleton_wh");
+            Play.Until("02_skeleton_wh");
+            Player.Frames(20);
+            Player.Click("m_zoneZoomReticule");
+            Play.Until("02_zoom_reticule");
+            Player.Click("m_zoneOpenReticule");
+            foreach (var zone in new[] { "m_zoneTakePowderCases", "m_zoneTakePuzzlePart" })
+            {
+                Player.Click(zone);
+                Play.Until("tool_found_screen");
+                Player.Click("m_zoneClose");
+                Player.Frames(40);
+            }
             Engine.SendToAll("OnApplicationQuit", null); // the player closes the game
         }, home);
         Isolated.Run(() =>
         {
+            Texts();
             Player.Start(Isolated.DataPath);
             Play.Until("main_menu");
             App.StartPlaying();
-            Play.Until("01_prison_wh");
+            Play.Until("02_skeleton_wh");
             Player.Frames(1);
-            Assert.Equal("01_spoon", Inventory.slots[0].tool.name);
-            Assert.Null(Player.Find("m_layerSpoon"));
+            Assert.Equal("1/3", Player.Find("pctitle").GetComponent<TextMesh>().text);
+            Assert.NotNull(Player.Find("tool_02_powder_cases"));
+            Player.Click("tool_01_triangular_puzzle");
+            Assert.Null(Inventory.activeTool);
+            Assert.Equal("Not all of its pieces.", Player.Find("m_tipText").GetComponent<TextMesh>().text);
+            Assert.False(Player.Find("m_zoneZoomReticule").GetComponent<ActiveZone>().visible);
             Assert.Empty(Engine.exceptions);
         }, home);
     }
@@ -139,6 +163,30 @@ public class InventoryTests
             UnityEngine.Input.QueueMouseMove(960f, 540f);
             Player.Frames(2);
             Assert.False(Inventory.opened);
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void ToolsFoundAtOnceQueueTheirScreensAndAllFlyIn()
+    {
+        Isolated.Run(() =>
+        {
+            Texts();
+            ToPrison();
+            ToolFoundScreen.Show(Tools.Add("01_fork"), tfs => InventoryPanel.Reload(true)); // as scenes give a tool
+            ToolFoundScreen.Show(Tools.Add("01_collar"), tfs => InventoryPanel.Reload(true));
+            Play.Until("tool_found_screen");
+            Player.Frames(1);
+            Assert.Equal("Collar", Player.Find("m_toolNameTitle").GetComponent<TextMesh>().text);
+            Player.Click("m_zoneClose");
+            Assert.Equal("tool_found_screen", App.screenStack.Top().name);
+            Assert.Equal("Fork", Player.Find("m_toolNameTitle").GetComponent<TextMesh>().text);
+            Player.Click("m_zoneClose");
+            Assert.Equal("01_prison_wh", App.screenStack.Top().name);
+            Player.Frames(40);
+            Assert.NotNull(Player.Find("tool_01_fork"));
+            Assert.NotNull(Player.Find("tool_01_collar"));
             Assert.Empty(Engine.exceptions);
         });
     }
