@@ -190,4 +190,29 @@ public class InventoryTests
             Assert.Empty(Engine.exceptions);
         });
     }
+
+    [Fact]
+    public void MoreToolsThanSlotsShowTheScrollButtonsThatMoveTheRowByOne()
+    {
+        Isolated.Run(() =>
+        {
+            Play.EnableConsole();
+            ToPrison();
+            Play.Console("getalltools");
+            var left = Player.Find("m_buttonScrollLeft").GetComponent<Button>();
+            var right = Player.Find("m_buttonScrollRight").GetComponent<Button>();
+            Assert.False(left.visible || left.parentElement.visible);
+            Assert.True(right.visible && right.parentElement.visible);
+            Tool first = Inventory.slots[0].tool, second = Inventory.slots[1].tool;
+            Player.Click("m_buttonScrollRight");
+            Player.Frames(20);
+            Assert.Same(second, Inventory.slots[0].tool);
+            Assert.True(left.visible);
+            Player.Click("m_buttonScrollLeft");
+            Player.Frames(20);
+            Assert.Same(first, Inventory.slots[0].tool);
+            Assert.False(left.visible);
+            Assert.Empty(Engine.exceptions);
+        });
+    }
 }
