@@ -29,6 +29,50 @@ public static class Play
         Assert.Equal(topScreen, App.screenStack.Top()?.name);
     }
 
+    /// <summary>Plays from the main menu's Play into the level (App.StartPlaying, as the menu calls it with the
+    /// profile's last level), answering no to the tutorial's question when it comes first; the level is on top.</summary>
+    public static void Level(string id)
+    {
+        StartWithProfile();
+        Until("main_menu");
+        App.StartPlaying(id);
+        for (int i = 0; i < 600 && App.screenStack.Top()?.name != id; i++)
+        {
+            if (App.screenStack.Top()?.name == "yesno_dialog")
+            {
+                Player.Frames(20);
+                Player.Click("m_btnCancel");
+            }
+            Player.Frames(1);
+        }
+        Until(id);
+        Player.Frames(20);
+    }
+
+    /// <summary>Gives the player the tool, whole, as the console's addtool does.</summary>
+    public static void GiveTool(string tool)
+    {
+        Tools.Add(tool).piecesFound = Tools.Get(tool).pieces;
+        InventoryPanel.Reload(true);
+        Player.Frames(5);
+    }
+
+    /// <summary>Clicks a find-tool zone, then the tool-found screen, and lets the tool fly into the inventory.</summary>
+    public static void FindTool(string zone)
+    {
+        Player.Click(zone);
+        Until("tool_found_screen");
+        Player.Click("m_zoneClose");
+        Player.Frames(40);
+    }
+
+    /// <summary>Picks the tool in its inventory slot and clicks the zone with it.</summary>
+    public static void ApplyTool(string tool, string zone)
+    {
+        Player.Click("tool_" + tool);
+        Player.Click(zone);
+    }
+
     /// <summary>Opens the console with the backquote key, types the command, runs it with Enter, closes the console
     /// and gives back what the console printed for it.</summary>
     public static string Console(string command)
