@@ -29,6 +29,7 @@ namespace UnityEngine
 
         /// <summary>Set when Application.Quit was called: the Player's run ends.</summary>
         public static bool quitRequested;
+        static bool s_quitSent;
         /// <summary>Every exception a message threw, as Unity logs them; the tests read it.</summary>
         public static readonly List<Exception> exceptions = new List<Exception>();
 
@@ -72,6 +73,11 @@ namespace UnityEngine
             GUI.RunFrame();
             EndOfFrame();
             Input.EndFrame();
+            if (quitRequested && !s_quitSent)
+            {
+                s_quitSent = true; // the player quits after the frame that asked, telling every object first
+                SendToAll("OnApplicationQuit", null);
+            }
         }
 
         static void Broadcast(string message)
