@@ -91,10 +91,10 @@ namespace UnityEngine
             string p = path.ToLowerInvariant();
             if (p.Contains("font"))
                 return typeof(Font);
-            if (p.Contains("particle") || p.Contains("prefab") || p.Contains("achievement/"))
-                return typeof(GameObject);
             if (p.Contains("sound") || p.Contains("music") || p.Contains("voice") || p.Contains("audio") || p.Contains("sfx") || p.Contains("internoise"))
                 return typeof(AudioClip);
+            if (p.Contains("particle") || p.Contains("prefab") || p.Contains("achievement/"))
+                return typeof(GameObject);
             if (p.Contains("movie") || p.Contains("video"))
                 return typeof(MovieTexture);
             return typeof(Texture2D);
