@@ -305,7 +305,8 @@ public class MainMenuTests
             Play.StartWithProfile("Anna");
             Profiles.AddProfile("Bert");
             Profiles.Save();
-            var bertSaved = File.GetLastWriteTimeUtc(ProfileFile("Bert"));
+            var bertSaved = new System.DateTime(2020, 1, 1, 0, 0, 0, System.DateTimeKind.Utc);
+            File.SetLastWriteTimeUtc(ProfileFile("Bert"), bertSaved);
             ToMenu();
             Player.Click("m_exitButton");
             Play.Until("yesno_dialog");
