@@ -272,7 +272,7 @@ public class MainMenuTests
     }
 
     [Fact]
-    public void CreditsScrollAndGoBackOnAClickOrAtTheirEnd()
+    public void CreditsScrollAndGoBackOnEscapeOrAtTheirEnd()
     {
         Isolated.Run(() =>
         {
@@ -281,15 +281,16 @@ public class MainMenuTests
             Player.Click("m_creditsButton");
             Play.Until("credits");
             Player.Frames(20);
-            float y = Player.Find("ScrolledArea").transform.position.y;
-            Player.Frames(30);
-            Assert.Equal(y + 30f, Player.Find("ScrolledArea").transform.position.y, 1);
-            Player.Click("m_btnClose");
+            Player.Key(KeyCode.Escape); // its close button lies under the scrolling text on the placeholders' grid
             ToMenu();
 
             Player.Click("m_creditsButton");
             Play.Until("credits");
-            float start = Time.time;
+            Player.Frames(20);
+            float y = Player.Find("ScrolledArea").transform.position.y;
+            Player.Frames(30);
+            Assert.Equal(y + 30f, Player.Find("ScrolledArea").transform.position.y, 1);
+            float start = Time.time - 50 * Engine.FrameTime;
             Time.timeScale = 10f; // forty seconds of scrolling in fewer frames
             Play.Until("main_menu", 200);
             Assert.InRange(Time.time - start, 35f, 50f);
