@@ -124,8 +124,9 @@ namespace UnityEngine
 
         // One value the scene held: "field=value" sets a serialised field of the level's script; a dotted path
         // goes through the object a field holds ("m_camera.PanZoomCameraController.m_maxZoom=2"), adding a
-        // component named on the way as the scene had it ("m_camera.PanZoomCameraController"); "name:Type" is a
-        // child object of that name carrying Type, which the script finds by its name.
+        // component named on the way as the scene had it ("m_camera.PanZoomCameraController"); "field[i]" is the
+        // i-th element of a list or array field; "name:Type" is a child object of that name carrying Type, which
+        // the script finds by its name, or which the script's field of that name holds (a subclass of its type).
         static void Apply(Component script, string assignment)
         {
             int colon = assignment.IndexOf(':');
@@ -137,7 +138,13 @@ namespace UnityEngine
                     Debug.LogError("scene_values: no script " + assignment.Substring(colon + 1));
                     return;
                 }
-                Placeholder(type, assignment.Substring(0, colon), script.gameObject, 1);
+                string child = assignment.Substring(0, colon);
+                var held = Engine.SerializedFields(script.GetType()).FirstOrDefault(x => x.Name == child && x.FieldType.IsAssignableFrom(type));
+                if (held != null && held.GetValue(script) is Component old && old)
+                    Engine.DestroyNow(old.gameObject);
+                var made = Placeholder(type, child, script.gameObject, held != null ? 0 : 1);
+                if (held != null)
+                    held.SetValue(script, made);
                 return;
             }
             int eq = assignment.IndexOf('=');
@@ -145,10 +152,11 @@ namespace UnityEngine
             object target = script;
             for (int i = 0; i < path.Length - (eq > 0 ? 1 : 0); i++)
             {
+                int index = Index(ref path[i]);
                 var field = Engine.SerializedFields(target.GetType()).FirstOrDefault(x => x.Name == path[i]);
                 var go = target is Component c ? c.gameObject : target as GameObject;
                 if (field != null)
-                    target = field.GetValue(target);
+                    target = index < 0 ? field.GetValue(target) : ((IList)field.GetValue(target))[index];
                 else if (go != null && Types().TryGetValue(path[i], out var type))
                 {
                     target = go.GetComponent(type) ?? go.AddComponent(type);
@@ -165,15 +173,30 @@ namespace UnityEngine
             if (eq < 0)
                 return;
             string name = path[path.Length - 1], value = assignment.Substring(eq + 1);
+            int at = Index(ref name);
             var f = Engine.SerializedFields(target.GetType()).FirstOrDefault(x => x.Name == name);
             if (f == null)
             {
                 Debug.LogError("scene_values: no field " + name + " in " + target.GetType().Name);
                 return;
             }
-            var ft = f.FieldType;
+            var ft = at < 0 ? f.FieldType : f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.GetGenericArguments()[0];
             object v = ft.IsEnum ? Enum.Parse(ft, value) : Convert.ChangeType(value, ft, System.Globalization.CultureInfo.InvariantCulture);
-            f.SetValue(target, v);
+            if (at < 0)
+                f.SetValue(target, v);
+            else
+                ((IList)f.GetValue(target))[at] = v;
+        }
+
+        // "name[i]": the index (name keeps the field's name), or -1.
+        static int Index(ref string name)
+        {
+            int open = name.IndexOf('[');
+            if (open < 0 || !name.EndsWith("]"))
+                return -1;
+            int index = int.Parse(name.Substring(open + 1, name.Length - open - 2));
+            name = name.Substring(0, open);
+            return index;
         }
 
         static bool IsSerializableClass(Type t)
