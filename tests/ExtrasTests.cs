@@ -40,4 +40,42 @@ public class ExtrasTests
             Assert.Empty(Engine.exceptions);
         });
     }
+
+    /// <summary>Small PNG pictures under the data folder's extra_data/FOLDER, named as the code asks for them.</summary>
+    static void Pictures(string folder, params string[] names)
+    {
+        var dir = Path.Combine(Isolated.DataPath, "extra_data", folder);
+        Directory.CreateDirectory(dir);
+        foreach (var name in names)
+            File.WriteAllBytes(Path.Combine(dir, name), new Texture2D(8, 6).EncodeToPNG());
+    }
+
+    [Fact]
+    public void ConceptArtPagesThroughThePicturesAndSavesTheOneShownToThePicturesFolder()
+    {
+        Isolated.Run(() =>
+        {
+            Pictures("concept_art", "concept_art_1.jpg", "concept_art_2.jpg");
+            Play.StartWithProfile();
+            Play.Until("main_menu");
+            App.LoadLevel("concept_art_screen");
+            Shown("concept_art_screen");
+            var viewer = Object.FindObjectOfType<ImageViewer>();
+            Player.Click("m_btnRight");
+            Player.Click("m_btnRight");
+            Player.Click("m_btnRight"); // past the last picture: the button is disabled
+            Assert.Equal("concept_art_3", viewer.CurrentImage.texture.name);
+            Player.Click("m_btnSave"); // its file is not under extra_data: logged, nothing saved
+            Assert.Equal("concept_art_screen", App.screenStack.Top().name);
+            Player.Click("m_btnLeft");
+            Assert.Equal(1, viewer.CurrentIndex);
+            Player.Click("m_btnSave");
+            Play.Until("message_dialog");
+            var pictures = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyPictures);
+            Assert.Equal(new[] { "concept_art_2.jpg" }, Directory.GetFiles(pictures).Select(Path.GetFileName));
+            Assert.Equal(File.ReadAllBytes(Path.Combine(Isolated.DataPath, "extra_data/concept_art/concept_art_2.jpg")),
+                File.ReadAllBytes(Path.Combine(pictures, "concept_art_2.jpg")));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
 }

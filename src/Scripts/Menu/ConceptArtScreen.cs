@@ -41,7 +41,7 @@ public class ConceptArtScreen : Screen
             path += Application.dataPath + "/extra_data/concept_art/";
             path += texture.name + ".jpg";
 
-            char pathChar = '\\';
+            char pathChar = Path.DirectorySeparatorChar;
             string newPath = Environment.GetFolderPath( Environment.SpecialFolder.MyPictures ) + pathChar +
                              texture.name + ".jpg";
             File.Copy( path, newPath, true );
