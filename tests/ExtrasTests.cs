@@ -78,4 +78,27 @@ public class ExtrasTests
             Assert.Empty(Engine.exceptions);
         });
     }
+
+    [Fact]
+    public void MusicPlaysStopsAndSwitchesTheTracks()
+    {
+        Isolated.Run(() =>
+        {
+            Play.StartWithProfile();
+            Play.Until("main_menu");
+            App.LoadLevel("music_screen");
+            Shown("music_screen");
+            Assert.Equal("hero", AudioSystem.Instance.currentMusic.name); // the first track plays at the start
+            Player.Click("m_layerTrack[1]");
+            Assert.Equal("vedma_tango", AudioSystem.Instance.currentMusic.name);
+            Assert.True(AudioSystem.Instance.currentMusic.GetComponent<AudioSource>().isPlaying);
+            // the track that plays (beside the "played" mark laid over its layer): it stops, and none plays
+            var layer = Player.ScreenPoint(Player.Find("m_layerTrack[1]"));
+            Player.Click(layer.x - 5f, layer.y - 5f);
+            Assert.Null(AudioSystem.Instance.currentMusic);
+            Player.Click("m_layerTrack[0]");
+            Assert.Equal("hero", AudioSystem.Instance.currentMusic.name);
+            Assert.Empty(Engine.exceptions);
+        });
+    }
 }
