@@ -14,6 +14,15 @@ public class ExtrasTests
         Player.Frames(20);
     }
 
+    /// <summary>Starts the game with a profile and loads the level by its id from the main menu, as its callers do.</summary>
+    static void StartAt(string level)
+    {
+        Play.StartWithProfile();
+        Play.Until("main_menu");
+        App.LoadLevel(level);
+        Shown(level);
+    }
+
     [Fact]
     public void ExtrasPanelTabsOpenTheirScreensAndCloseGoesBackToTheMainMenu()
     {
@@ -56,10 +65,7 @@ public class ExtrasTests
         Isolated.Run(() =>
         {
             Pictures("concept_art", "concept_art_1.jpg", "concept_art_2.jpg");
-            Play.StartWithProfile();
-            Play.Until("main_menu");
-            App.LoadLevel("concept_art_screen");
-            Shown("concept_art_screen");
+            StartAt("concept_art_screen");
             var viewer = Object.FindObjectOfType<ImageViewer>();
             Player.Click("m_btnRight");
             Player.Click("m_btnRight");
@@ -84,10 +90,7 @@ public class ExtrasTests
     {
         Isolated.Run(() =>
         {
-            Play.StartWithProfile();
-            Play.Until("main_menu");
-            App.LoadLevel("music_screen");
-            Shown("music_screen");
+            StartAt("music_screen");
             Assert.Equal("hero", AudioSystem.Instance.currentMusic.name); // the first track plays at the start
             Player.Click("m_layerTrack[1]");
             Assert.Equal("vedma_tango", AudioSystem.Instance.currentMusic.name);
@@ -98,6 +101,56 @@ public class ExtrasTests
             Assert.Null(AudioSystem.Instance.currentMusic);
             Player.Click("m_layerTrack[0]");
             Assert.Equal("hero", AudioSystem.Instance.currentMusic.name);
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    /// <summary>The values.xml of a key of the registry's stand-in (as Unity's Mono keeps the registry off Windows).</summary>
+    static string RegistryKey(string path)
+    {
+        string file = Path.Combine(Isolated.Home, ".mono/registry/CurrentUser", path, "values.xml");
+        return File.Exists(file) ? File.ReadAllText(file) : null;
+    }
+
+    [Fact]
+    public void WallpaperSetsTheShownPictureWhenItsFileIsThere()
+    {
+        Isolated.Run(() =>
+        {
+            Pictures("wallpapers", "wallpaper_1.bmp", "wallpaper_2.bmp");
+            StartAt("wallpaper_screen");
+            Player.Click("m_btnRight");
+            Player.Click("m_btnRight");
+            Player.Click("m_btnSet"); // wallpaper_3.bmp is not under extra_data: "not set", nothing written
+            Play.Until("message_dialog");
+            Assert.Null(RegistryKey("Control Panel/Desktop"));
+            Player.Click("m_btnOk");
+            Play.Until("wallpaper_screen");
+            Player.Click("m_btnLeft");
+            Player.Click("m_btnSet");
+            Play.Until("message_dialog");
+            Assert.Contains("<value name=\"WallpaperStyle\" type=\"string\">2</value>", RegistryKey("Control Panel/Desktop"));
+            Assert.Contains("<value name=\"TileWallpaper\" type=\"string\">0</value>", RegistryKey("Control Panel/Desktop"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void ScreensaverSetsTheShownOneInTheRegistryAndTheAppConfig()
+    {
+        Isolated.Run(() =>
+        {
+            StartAt("screensaver_screen");
+            var viewer = Object.FindObjectOfType<MovieViewer>();
+            Player.Click("m_btnRight");
+            Player.Click("m_btnRight"); // past the last one: the button is disabled
+            Assert.Equal(1, viewer.CurrentIndex);
+            Player.Click("m_btnSet");
+            Play.Until("message_dialog");
+            Assert.Contains("current_scr = screensaver_2.ogv", File.ReadAllText(Path.Combine(Profiles.GetSavePath(), "app.config")));
+            string scr = Path.Combine(Application.dataPath, "extra_data/screensaver/WitchesPranks_FrogsFortune.scr");
+            Assert.Contains("<value name=\"SCRNSAVE.EXE\" type=\"string\">" + scr + "</value>", RegistryKey("Control Panel/Desktop"));
+            Assert.Contains("<value name=\"ScreenSaveActive\" type=\"string\">1</value>", RegistryKey("Control Panel/Desktop"));
             Assert.Empty(Engine.exceptions);
         });
     }
