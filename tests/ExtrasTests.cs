@@ -154,4 +154,26 @@ public class ExtrasTests
             Assert.Empty(Engine.exceptions);
         });
     }
+
+    [Fact]
+    public void GameVideoPlaysTheChosenMovieForItsTimeAndReturns()
+    {
+        Isolated.Run(() =>
+        {
+            StartAt("game_video_screen");
+            var viewer = Object.FindObjectOfType<MovieViewer>();
+            Player.Click("m_btnLeft"); // before the first movie: the button is disabled
+            Player.Click("m_btnRight");
+            Assert.Equal(1, viewer.CurrentIndex);
+            Player.Click("m_btnPlay");
+            var movie = Player.Find("game_video_2").GetComponent<Movie>();
+            Assert.True(movie.isPlaying);
+            Player.Frames(30);
+            Assert.True(movie); // m_movieTime[1] is 2 s
+            Player.Frames(32);
+            Assert.False(movie);
+            Assert.Equal("game_video_screen", App.screenStack.Top().name);
+            Assert.Empty(Engine.exceptions);
+        });
+    }
 }
