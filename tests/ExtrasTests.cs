@@ -1,5 +1,6 @@
 // The Collector's Edition screens and the edition ends, each loaded by its level id as the game's own callers load
 // it (the edition flags stay as they are), and played with clicks and keys as the Player does.
+using Exception = System.Exception;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -173,6 +174,92 @@ public class ExtrasTests
             Player.Frames(32);
             Assert.False(movie);
             Assert.Equal("game_video_screen", App.screenStack.Top().name);
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    /// <summary>Clicks the object and runs a few frames; gives back what the game printed meanwhile.</summary>
+    static string ClickAndRead(string name, int frames)
+    {
+        var output = new StringWriter();
+        var old = System.Console.Out;
+        System.Console.SetOut(output);
+        try
+        {
+            Player.Click(name);
+            Player.Frames(frames);
+        }
+        finally
+        {
+            System.Console.SetOut(old);
+        }
+        return output.ToString();
+    }
+
+    /// <summary>From the main menu to the extras, as its button does, for a player whose profile holds these states.</summary>
+    static void StartAtExtras(params string[] states)
+    {
+        Play.StartWithProfile();
+        foreach (var state in states)
+            GameState.Set(state, true);
+        Profiles.current.lastLevel = "140_dome_tower_r";
+        Profiles.Save();
+        Play.Until("main_menu");
+        ExtrasPanel.DoLoad();
+        Shown("bonus_gameplay_screen");
+    }
+
+    /// <summary>The exceptions but those of the inventory panel's own start (issue 5's, not these screens').</summary>
+    static Exception[] NotOfTheInventory()
+    {
+        return Engine.exceptions.Where(e => !e.StackTrace.Contains("InventoryPanel.")).ToArray();
+    }
+
+    [Fact]
+    public void BonusGameplayStartsTheCollectorsStoryAtItsIntro()
+    {
+        Isolated.Run(() =>
+        {
+            StartAtExtras("STANDART_GAME_HAS_COMPLETE");
+            string printed = ClickAndRead("m_buttonPlay", 2);
+            Assert.True(GameState.Has("COLLECTORS_GAME_FIRST_IN"));
+            Assert.Equal("", Profiles.current.lastLevel);
+            Assert.Contains("Level '100_intro_", printed); // the level that the first commit lacks
+            Assert.Equal(new[] { "ingame_panel", "inventory_panel", "symbol_ho_panel" }, SceneBuilder.built.Skip(6));
+            Assert.Null(ExtrasPanel.instance);
+            Assert.Empty(NotOfTheInventory());
+        });
+    }
+
+    [Fact]
+    public void BonusGameplayPlayedAgainResetsTheStoryAfterYes()
+    {
+        Isolated.Run(() =>
+        {
+            StartAtExtras("STANDART_GAME_HAS_COMPLETE", "COLLECTORS_GAME_HAS_COMPLETE", "01_prison_wh_complete");
+            Player.Click("m_buttonPlay");
+            Shown("yesno_dialog");
+            string printed = ClickAndRead("m_btnOk", 2);
+            Assert.False(GameState.Has("01_prison_wh_complete"));
+            Assert.False(GameState.Has("COLLECTORS_GAME_HAS_COMPLETE"));
+            Assert.True(GameState.Has("STANDART_GAME_HAS_COMPLETE") && GameState.Has("COLLECTORS_GAME_FIRST_IN") && GameState.Has("SHOW_SE_FINISHED_MESSAGE"));
+            Assert.Equal("", Profiles.current.lastLevel);
+            Assert.Contains("Level '100_intro_", printed);
+            Assert.Empty(NotOfTheInventory());
+        });
+    }
+
+    [Fact]
+    public void BonusGameplayBeforeTheStandardGameIsCompleteOnlySaysSo()
+    {
+        Isolated.Run(() =>
+        {
+            StartAtExtras();
+            Player.Click("m_buttonPlay"); // disabled
+            Play.Until("message_dialog");
+            Assert.False(GameState.Has("COLLECTORS_GAME_FIRST_IN"));
+            Assert.Equal("140_dome_tower_r", Profiles.current.lastLevel);
+            Assert.DoesNotContain("ingame_panel", SceneBuilder.built);
             Assert.Empty(Engine.exceptions);
         });
     }

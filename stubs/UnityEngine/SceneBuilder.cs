@@ -23,7 +23,7 @@ namespace UnityEngine
         static readonly List<KeyValuePair<string, bool>> s_pending = new List<KeyValuePair<string, bool>>();
         static Dictionary<string, Type> s_types;
         static Dictionary<string, string[]> s_values;
-        static int s_cell;
+        static int s_cell; // goes on from level to level: levels loaded together keep their places apart
 
         /// <summary>The levels built so far, in order (level id); the Player and tests read it.</summary>
         public static readonly List<string> built = new List<string>();
@@ -100,7 +100,6 @@ namespace UnityEngine
                 Debug.LogError("Level '" + levelName + "' (-1) couldn't be loaded because it has not been added to the build settings.");
                 return;
             }
-            s_cell = 0;
             GameObject root;
             Engine.building = true;
             try
