@@ -263,4 +263,53 @@ public class ExtrasTests
             Assert.Empty(Engine.exceptions);
         });
     }
+
+    [Fact]
+    public void StrategyGuideReadsItsChaptersAndPagesAndReturnsToTheLocation()
+    {
+        Isolated.Run(() =>
+        {
+            StartAt("02_skeleton_wh");
+            StrategyGuideScreen.Load(); // as the in-game panel's guide button does
+            Shown("strategy_guide");
+            Assert.Equal(3, StrategyGuideScreen.PAGE_COUNT);
+            var index = Player.Find("m_pageIndexText").GetComponent<TextMesh>();
+            Player.Click("text_prison");
+            Assert.Equal("1", index.text);
+            Player.Click("m_btnRight");
+            Assert.Equal("2", index.text);
+            Player.Click("m_btnRight");
+            Assert.Equal("3", index.text); // the next chapter's page
+            Player.Click("m_btnRight");
+            Assert.Equal("1", index.text); // round to the first
+            Player.Click("m_btnLeft");
+            Assert.Equal("3", index.text);
+            var home = Player.ScreenPoint(Player.Find("strategy_guide").transform.Find("m_btnHome").gameObject);
+            Player.Click(home.x, home.y);
+            Player.Click("text_skeleton");
+            Assert.Equal("3", index.text);
+            Assert.Contains("Find the diamond and the violin.", Player.Find("TextMeshObject").GetComponent<TextMesh>().text);
+            Player.Click("m_btnClose");
+            Shown("02_skeleton_wh");
+            StrategyGuideScreen.Load(); // it opens at the page it was closed at
+            Shown("strategy_guide");
+            Assert.Equal("3", Player.Find("m_pageIndexText").GetComponent<TextMesh>().text);
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void StrategyGuideOpenedWithNoLocationUnderItStaysOnClose()
+    {
+        Isolated.Run(() =>
+        {
+            Play.StartWithProfile();
+            Play.Until("main_menu");
+            StrategyGuideScreen.Load();
+            Shown("strategy_guide");
+            Assert.Contains("no return location id", ClickAndRead("m_btnClose", 1));
+            Assert.Equal("strategy_guide", App.screenStack.Top().name);
+            Assert.Empty(Engine.exceptions);
+        });
+    }
 }

@@ -123,9 +123,10 @@ namespace UnityEngine
 
         // One value the scene held: "field=value" sets a serialised field of the level's script; a dotted path
         // goes through the object a field holds ("m_camera.PanZoomCameraController.m_maxZoom=2"), adding a
-        // component named on the way as the scene had it ("m_camera.PanZoomCameraController"); "field[i]" is the
-        // i-th element of a list or array field; "name:Type" is a child object of that name carrying Type, which
-        // the script finds by its name, or which the script's field of that name holds (a subclass of its type).
+        // component named on the way as the scene had it ("m_camera.PanZoomCameraController"), and the place of the
+        // object a field holds ("m_chapters.localPosition=960,540,-1"); "field[i]" is the i-th element of a list or
+        // array field; "name:Type" is a child object of that name carrying Type, which the script finds by its
+        // name, or which the script's field of that name holds (a subclass of its type).
         static void Apply(Component script, string assignment)
         {
             int colon = assignment.IndexOf(':');
@@ -174,6 +175,12 @@ namespace UnityEngine
             string name = path[path.Length - 1], value = assignment.Substring(eq + 1);
             int at = Index(ref name);
             var f = Engine.SerializedFields(target.GetType()).FirstOrDefault(x => x.Name == name);
+            if (f == null && name == "localPosition" && target is Component placed)
+            {
+                var xyz = value.Split(',').Select(x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+                placed.transform.localPosition = new Vector3(xyz[0], xyz[1], xyz[2]);
+                return;
+            }
             if (f == null)
             {
                 Debug.LogError("scene_values: no field " + name + " in " + target.GetType().Name);
