@@ -312,4 +312,76 @@ public class ExtrasTests
             Assert.Empty(Engine.exceptions);
         });
     }
+
+    [Fact]
+    public void DemoEndPlaysItsMovieAndGoesBackToTheMainMenu()
+    {
+        Isolated.Run(() =>
+        {
+            StartAt("demo_screen");
+            Assert.True(Player.Find("demo_movie").GetComponent<Movie>().isPlaying);
+            Assert.NotNull(Player.Find("sounds/common/demo_sound"));
+            Player.Click("button_skip");
+            Shown("main_menu");
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void PromoEndShowsThePictureClickedAndItsExitOpensTheSurvey()
+    {
+        Isolated.Run(() =>
+        {
+            File.WriteAllText(Path.Combine(Isolated.Home, "survey.txt"), "https://survey.example/witches");
+            StartAt("promo_screen");
+            var big = Object.FindObjectOfType<PromoScreen>().GetComponentsInChildren<Sprite>().Where(x => x.name.StartsWith("m_pictureBig")).ToArray();
+            Assert.Equal(new[] { "m_pictureBig[0]" }, big.Where(x => x.visible).Select(x => x.name));
+            Player.Click("m_pictureSmall[2]");
+            Assert.Equal(new[] { "m_pictureBig[2]" }, big.Where(x => x.visible).Select(x => x.name));
+            Player.Click("m_btnExit");
+            Shown("main_menu");
+            Assert.Equal(new[] { "https://survey.example/witches" }, Application.openedUrls);
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void PromoExitWithNoSurveyFileOpensNothing()
+    {
+        Isolated.Run(() =>
+        {
+            StartAt("promo_screen");
+            Player.Click("m_btnExit");
+            Shown("main_menu");
+            Assert.Empty(Application.openedUrls);
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void MainMenuHelpPagesAndCloses()
+    {
+        Isolated.Run(() =>
+        {
+            Play.StartWithProfile();
+            Play.Until("main_menu");
+            App.LoadScreen("main_menu_help");
+            Shown("main_menu_help");
+            var left = Player.Find("m_btnLeft").GetComponent<Button>();
+            var right = Player.Find("m_btnRight").GetComponent<Button>();
+            Assert.False(left.enabled);
+            Player.Click("m_btnRight");
+            Assert.True(left.enabled && right.enabled);
+            Player.Click("m_btnRight");
+            Assert.False(right.enabled); // the last of m_pageCount pages
+            Player.Click("m_btnRight");
+            Player.Click("m_btnLeft");
+            Player.Click("m_btnLeft");
+            Assert.False(left.enabled);
+            Assert.True(right.enabled);
+            Player.Click("m_btnOk");
+            Play.Until("main_menu");
+            Assert.Empty(Engine.exceptions);
+        });
+    }
 }
