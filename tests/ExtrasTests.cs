@@ -15,11 +15,16 @@ public class ExtrasTests
         Player.Frames(20);
     }
 
-    /// <summary>Starts the game with a profile and loads the level by its id from the main menu, as its callers do.</summary>
-    static void StartAt(string level)
+    static void StartAtMainMenu()
     {
         Play.StartWithProfile();
         Play.Until("main_menu");
+    }
+
+    /// <summary>Starts the game with a profile and loads the level by its id from the main menu, as its callers do.</summary>
+    static void StartAt(string level)
+    {
+        StartAtMainMenu();
         App.LoadLevel(level);
         Shown(level);
     }
@@ -29,8 +34,7 @@ public class ExtrasTests
     {
         Isolated.Run(() =>
         {
-            Play.StartWithProfile();
-            Play.Until("main_menu");
+            StartAtMainMenu();
             ExtrasPanel.DoLoad();
             Shown("bonus_gameplay_screen");
             ExtrasPanel.DoLoad(); // a second load while the panel is there: "already exists"
@@ -303,8 +307,7 @@ public class ExtrasTests
     {
         Isolated.Run(() =>
         {
-            Play.StartWithProfile();
-            Play.Until("main_menu");
+            StartAtMainMenu();
             StrategyGuideScreen.Load();
             Shown("strategy_guide");
             Assert.Contains("no return location id", ClickAndRead("m_btnClose", 1));
@@ -363,8 +366,7 @@ public class ExtrasTests
     {
         Isolated.Run(() =>
         {
-            Play.StartWithProfile();
-            Play.Until("main_menu");
+            StartAtMainMenu();
             App.LoadScreen("main_menu_help");
             Shown("main_menu_help");
             var left = Player.Find("m_btnLeft").GetComponent<Button>();
