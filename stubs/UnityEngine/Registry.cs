@@ -8,13 +8,13 @@ using System.Xml;
 
 namespace Microsoft.Win32
 {
-    public enum RegistryValueKind { Unknown = 0, String = 1, ExpandString = 2, Binary = 3, DWord = 4, MultiString = 7, QWord = 11, None = -1 }
+    public enum RegistryValueKind { String = 1 }
 
     public static class Registry
     {
         public static void SetValue(string keyName, string valueName, object value)
         {
-            SetValue(keyName, valueName, value, value is int ? RegistryValueKind.DWord : RegistryValueKind.String);
+            SetValue(keyName, valueName, value, RegistryValueKind.String);
         }
 
         public static void SetValue(string keyName, string valueName, object value, RegistryValueKind valueKind)
@@ -37,7 +37,7 @@ namespace Microsoft.Win32
                 node.SetAttribute("name", valueName);
                 doc.DocumentElement.AppendChild(node);
             }
-            node.SetAttribute("type", valueKind == RegistryValueKind.DWord ? "int" : "string");
+            node.SetAttribute("type", "string"); // the game sets strings only
             node.InnerText = Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture);
             doc.Save(file);
         }

@@ -124,8 +124,8 @@ namespace UnityEngine
         // One value the scene held: "field=value" sets a serialised field of the level's script; a dotted path
         // goes through the object a field holds ("m_camera.PanZoomCameraController.m_maxZoom=2"), adding a
         // component named on the way as the scene had it ("m_camera.PanZoomCameraController"), and the place of the
-        // object a field holds ("m_chapters.localPosition=960,540,-1"); "field[i]" is the i-th element of a list or
-        // array field; "name:Type" is a child object of that name carrying Type, which the script finds by its
+        // object a field holds ("m_chapters.localPosition=960,540,-1"); "field[i]=value" sets the i-th element of a
+        // list or array field; "name:Type" is a child object of that name carrying Type, which the script finds by its
         // name, or which the script's field of that name holds (a subclass of its type).
         static void Apply(Component script, string assignment)
         {
@@ -152,11 +152,10 @@ namespace UnityEngine
             object target = script;
             for (int i = 0; i < path.Length - (eq > 0 ? 1 : 0); i++)
             {
-                int index = Index(ref path[i]);
                 var field = Engine.SerializedFields(target.GetType()).FirstOrDefault(x => x.Name == path[i]);
                 var go = target is Component c ? c.gameObject : target as GameObject;
                 if (field != null)
-                    target = index < 0 ? field.GetValue(target) : ((IList)field.GetValue(target))[index];
+                    target = field.GetValue(target);
                 else if (go != null && Types().TryGetValue(path[i], out var type))
                 {
                     target = go.GetComponent(type) ?? go.AddComponent(type);
