@@ -123,9 +123,12 @@ namespace UnityEngine
 
         // One value the scene held: "field=value" sets a serialised field of the level's script; a dotted path
         // goes through the object a field holds ("m_camera.PanZoomCameraController.m_maxZoom=2"), adding a
-        // component named on the way as the scene had it ("m_camera.PanZoomCameraController"); "name:Type" is a
-        // child object of that name carrying Type, which the script finds by its name; "name:Type/a/b" also holds
-        // the objects a and b (the placeholders of fields a and b) as its children; "field=a,b" is a list.
+        // component named on the way as the scene had it ("m_camera.PanZoomCameraController"), and the place of the
+        // object a field holds ("m_chapters.localPosition=960,540,-1"); "field[i]=value" sets the i-th element of a
+        // list or array field, "field=a,b" the whole list (assets or objects named so, or plain values);
+        // "name:Type" is a child object of that name carrying Type, which the script finds by its name, or which the
+        // script's field of that name holds (a subclass of its type); "name:Type/a/b" also holds the objects a and b
+        // (the placeholders of fields a and b) as its children.
         static void Apply(Component script, string assignment)
         {
             int colon = assignment.IndexOf(':');
@@ -138,14 +141,20 @@ namespace UnityEngine
                     Debug.LogError("scene_values: no script " + parts[0]);
                     return;
                 }
-                var holder = (Component)Placeholder(type, assignment.Substring(0, colon), script.gameObject, 1);
+                string child = assignment.Substring(0, colon);
+                var held = Engine.SerializedFields(script.GetType()).FirstOrDefault(x => x.Name == child && x.FieldType.IsAssignableFrom(type));
+                if (held != null && held.GetValue(script) is Component old && old)
+                    Engine.DestroyNow(old.gameObject);
+                var made = (Component)Placeholder(type, child, script.gameObject, held != null ? 0 : 1);
+                if (held != null)
+                    held.SetValue(script, made);
                 for (int i = 1; i < parts.Length; i++)
                 {
-                    var child = script.transform.Find(parts[i]);
-                    if (child == null)
+                    var inner = script.transform.Find(parts[i]);
+                    if (inner == null)
                         Debug.LogError("scene_values: no object " + parts[i] + " in " + assignment);
                     else
-                        child.SetParent(holder.transform, true);
+                        inner.SetParent(made.transform, true);
                 }
                 return;
             }
@@ -174,7 +183,14 @@ namespace UnityEngine
             if (eq < 0)
                 return;
             string name = path[path.Length - 1], value = assignment.Substring(eq + 1);
+            int at = Index(ref name);
             var f = Engine.SerializedFields(target.GetType()).FirstOrDefault(x => x.Name == name);
+            if (f == null && name == "localPosition" && target is Component placed)
+            {
+                var xyz = value.Split(',').Select(x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+                placed.transform.localPosition = new Vector3(xyz[0], xyz[1], xyz[2]);
+                return;
+            }
             if (f == null)
             {
                 Debug.LogError("scene_values: no field " + name + " in " + target.GetType().Name);
@@ -187,7 +203,11 @@ namespace UnityEngine
                 f.SetValue(target, Parse(ft, value));
                 return;
             }
-            // a list the scene held, an item a name ("m_clips=walk,run"): assets or objects named so, or plain values
+            if (at >= 0)
+            {
+                ((IList)f.GetValue(target))[at] = Parse(elem, value);
+                return;
+            }
             var items = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(elem));
             foreach (var item in value.Split(','))
                 items.Add(typeof(Object).IsAssignableFrom(elem) ? Placeholder(elem, item, (target as Component ?? script).gameObject, 1) : Parse(elem, item));
@@ -204,6 +224,17 @@ namespace UnityEngine
         static object Parse(Type t, string value)
         {
             return t.IsEnum ? Enum.Parse(t, value) : Convert.ChangeType(value, t, System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        // "name[i]": the index (name keeps the field's name), or -1.
+        static int Index(ref string name)
+        {
+            int open = name.IndexOf('[');
+            if (open < 0 || !name.EndsWith("]"))
+                return -1;
+            int index = int.Parse(name.Substring(open + 1, name.Length - open - 2));
+            name = name.Substring(0, open);
+            return index;
         }
 
         static bool IsSerializableClass(Type t)
