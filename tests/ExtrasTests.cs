@@ -213,12 +213,6 @@ public class ExtrasTests
         Shown("bonus_gameplay_screen");
     }
 
-    /// <summary>The exceptions but those of the inventory panel's own start (issue 5's, not these screens').</summary>
-    static Exception[] NotOfTheInventory()
-    {
-        return Engine.exceptions.Where(e => !e.StackTrace.Contains("InventoryPanel.")).ToArray();
-    }
-
     [Fact]
     public void BonusGameplayStartsTheCollectorsStoryAtItsIntro()
     {
@@ -231,7 +225,7 @@ public class ExtrasTests
             Assert.Contains("Level '100_intro_", printed); // the level that the first commit lacks
             Assert.Equal(new[] { "ingame_panel", "inventory_panel", "symbol_ho_panel" }, SceneBuilder.built.Skip(6));
             Assert.Null(ExtrasPanel.instance);
-            Assert.Empty(NotOfTheInventory());
+            Assert.Empty(Engine.exceptions);
         });
     }
 
@@ -249,7 +243,7 @@ public class ExtrasTests
             Assert.True(GameState.Has("STANDART_GAME_HAS_COMPLETE") && GameState.Has("COLLECTORS_GAME_FIRST_IN") && GameState.Has("SHOW_SE_FINISHED_MESSAGE"));
             Assert.Equal("", Profiles.current.lastLevel);
             Assert.Contains("Level '100_intro_", printed);
-            Assert.Empty(NotOfTheInventory());
+            Assert.Empty(Engine.exceptions);
         });
     }
 
