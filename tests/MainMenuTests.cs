@@ -239,6 +239,7 @@ public class MainMenuTests
             Player.Frames(40);
             Assert.Equal(new[] { "main_menu", "ingame_panel", "inventory_panel", "symbol_ho_panel", "01_prison_wh" },
                 SceneBuilder.built.GetRange(3, 5));
+            Assert.Empty(Engine.exceptions);
         }, home);
     }
 
