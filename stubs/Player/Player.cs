@@ -95,6 +95,13 @@ public static class Player
         Frames(1);
     }
 
+    /// <summary>The game's window loses the focus (another window is chosen) or gets it back.</summary>
+    public static void Focus(bool focus)
+    {
+        UnityEngine.Input.QueueFocus(focus);
+        Frames(1);
+    }
+
     public static void Type(string text)
     {
         foreach (char c in text)
@@ -126,7 +133,7 @@ public static class Player
             PrintTree(w, t.GetChild(i), indent + 1);
     }
 
-    /// <summary>Runs one input-script line: frames N, click X Y, click NAME, key KEYCODE, type TEXT, screen.</summary>
+    /// <summary>Runs one input-script line: frames N, click X Y, click NAME, key KEYCODE, type TEXT, focus off|on, screen.</summary>
     public static void Run(string line)
     {
         int hash = line.IndexOf('#');
@@ -153,6 +160,9 @@ public static class Player
                 break;
             case "type":
                 Type(rest);
+                break;
+            case "focus":
+                Focus(rest == "on");
                 break;
             case "screen":
                 PrintScreen(System.Console.Out);

@@ -25,6 +25,8 @@ namespace UnityEngine
         public static RuntimePlatform platform { get { return RuntimePlatform.WindowsPlayer; } }
         public static int targetFrameRate { get; set; }
         public static bool runInBackground { get; set; }
+        /// <summary>Whether the game's window has the focus (Input.QueueFocus changes it; a click on the window gives it back).</summary>
+        public static bool isFocused { get; internal set; } = true;
         public static string loadedLevelName { get; private set; } = "";
         /// <summary>Every URL the game asked to open; the stand-in only records them.</summary>
         public static readonly List<string> openedUrls = new List<string>();

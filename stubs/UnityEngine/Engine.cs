@@ -42,6 +42,8 @@ namespace UnityEngine
         {
             Time.Advance(FrameTime);
             Input.BeginFrame();
+            if (Input.TakeFocusChange() is bool focus)
+                SendToAll("OnApplicationFocus", focus);
 
             for (int pass = 0; pass < 8; pass++)
             {

@@ -43,6 +43,7 @@ namespace UnityEngine
         static readonly List<KeyValuePair<KeyCode, bool>> s_queued = new List<KeyValuePair<KeyCode, bool>>();
         static string s_queuedText = "";
         static Vector3 s_queuedMouse = new Vector3(-1f, -1f, 0f);
+        static bool? s_queuedFocus;
         internal static readonly List<Event> s_events = new List<Event>();
 
         public static Vector3 mousePosition { get; private set; } = new Vector3(-1f, -1f, 0f);
@@ -67,6 +68,22 @@ namespace UnityEngine
         public static void QueueMouseButton(int button, bool down) { s_queued.Add(new KeyValuePair<KeyCode, bool>(KeyCode.Mouse0 + button, down)); }
         public static void QueueKey(KeyCode key, bool down) { s_queued.Add(new KeyValuePair<KeyCode, bool>(key, down)); }
         public static void QueueText(string text) { s_queuedText += text; }
+        /// <summary>The window loses or gets the focus (the user switches to another window and back).</summary>
+        public static void QueueFocus(bool focus) { s_queuedFocus = focus; }
+
+        // The window's focus as it changes at this frame, if it does: a mouse press on the window while another
+        // window has the focus gives it back, as the desktop does.
+        internal static bool? TakeFocusChange()
+        {
+            bool? focus = s_queuedFocus;
+            s_queuedFocus = null;
+            if (focus == null && !Application.isFocused && s_down.Overlaps(new[] { KeyCode.Mouse0, KeyCode.Mouse1, KeyCode.Mouse2 }))
+                focus = true;
+            if (focus == null || focus == Application.isFocused)
+                return null;
+            Application.isFocused = focus.Value;
+            return focus;
+        }
 
         internal static void BeginFrame()
         {
