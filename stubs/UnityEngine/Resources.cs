@@ -93,7 +93,7 @@ namespace UnityEngine
                 return typeof(Font);
             if (p.Contains("sound") || p.Contains("music") || p.Contains("voice") || p.Contains("audio") || p.Contains("sfx") || p.Contains("internoise"))
                 return typeof(AudioClip);
-            if (p.Contains("particle") || p.Contains("prefab") || p.Contains("achievement/"))
+            if (p.Contains("particle") || p.Contains("prefab") || p.Contains("achievement/") || p.Contains("diary/"))
                 return typeof(GameObject);
             if (p.Contains("movie") || p.Contains("video"))
                 return typeof(MovieTexture);
