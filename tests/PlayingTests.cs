@@ -27,6 +27,95 @@ public class PlayingTests
     static string Text(string name) { return Player.Find(name).GetComponent<TextMesh>().text; }
 
     [Fact]
+    public void IntroPlaysItsMovieWithSubtitlesForItsLengthAndSkipLeadsToThePrisonWithThePanels()
+    {
+        Isolated.Run(() =>
+        {
+            Localize("<table_00_intro.srt><Subtitle id='1' timeStart='1' timeEnd='3' text='Long ago'/>"
+                + "<Subtitle id='2' timeStart='4' timeEnd='6' text='The frogs'/></table_00_intro.srt>");
+            Play.StartWithProfile();
+            Player.Frames(10);
+            App.StartPlaying();
+            Player.Frames(60);
+            Assert.Equal("00_intro", App.screenStack.Top().name);
+            Assert.False(IngamePanel.visible);
+            var subtitle = Player.Find("Subtitle text").GetComponent<TextMesh>();
+            Assert.Equal("Long ago", subtitle.text);
+            Assert.True(subtitle.renderer.enabled);
+            Player.Frames(45);
+            Assert.False(subtitle.renderer.enabled);
+            Player.Frames(30);
+            Assert.Equal("The frogs", subtitle.text);
+            // the movie file is not there: it plays for the length the scene gives (78.96 s), 4.5 s of it gone
+            Assert.Equal(78.96f - 4.5f, Player.Find("intro_w1280").GetComponent<Timer>().timeToFire, 1);
+            Player.Click(960, 540);
+            Assert.Equal("00_intro", App.screenStack.Top().name);
+            Player.Click("button_skip");
+            Player.Frames(2);
+            Assert.Equal(new[] { "ingame_panel", "inventory_panel", "symbol_ho_panel", "00_intro", "01_prison_wh", "yesno_dialog" }, SceneBuilder.built.Skip(2));
+            Assert.True(IngamePanel.visible);
+            Assert.True(GenericPanel<InventoryPanel>.visible);
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void HintShowsAnOpenTaskThenCoolsDownAsTheGameStatesHintCooldown()
+    {
+        Isolated.Run(() =>
+        {
+            Localize("<table_tips key_hint_being_cooldowned='Wait for the hint'/>");
+            StartAt("01_prison_wh");
+            Player.Click("m_hintButton");
+            var circle = IngamePanel.instance.hintCircle;
+            Assert.True(circle.visible);
+            Assert.Equal((Vector2)Player.Find("m_zoneTakeSpoon").transform.position, (Vector2)circle.transform.position);
+            Assert.Equal(30f, (float)GameState.Get("hint_cooldown"), 1);
+            Player.Frames(100);
+            Assert.False(circle.visible);
+            Player.Click("m_hintButton");
+            Assert.Equal("Wait for the hint", Text("m_tipText"));
+            Assert.InRange((float)GameState.Get("hint_cooldown"), 28.7f, 29f); // 3.4 s gone, counted at a third of the speed in an expert game
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void MenuButtonAndEscOpenTheIngameMenuWhoseMainMenuAsksFirstAndSavesTheProfile()
+    {
+        Isolated.Run(() =>
+        {
+            StartAt("01_prison_wh");
+            Player.Click("m_menuButton");
+            Play.Until("ingame_menu");
+            Player.Click("m_btnHelp");
+            Play.Until("main_menu_help");
+            Player.Key(KeyCode.Escape);
+            Play.Until("ingame_menu");
+            Player.Click("m_btnContinue");
+            Play.Until("01_prison_wh");
+            Player.Key(KeyCode.Escape);
+            Play.Until("ingame_menu");
+            Player.Click("m_btnOptions");
+            Play.Until("options");
+            Player.Key(KeyCode.Escape);
+            Play.Until("ingame_menu");
+            Player.Click("m_btnMainMenu");
+            Play.Until("yesno_dialog");
+            Player.Click("m_btnCancel");
+            Play.Until("ingame_menu");
+            Player.Click("m_btnMainMenu");
+            Play.Until("yesno_dialog");
+            Player.Click("m_btnOk");
+            Play.Until("main_menu");
+            Assert.False(IngamePanel.visible);
+            var profile = File.ReadAllText(Directory.GetFiles(Isolated.Home, "Tester.xml", SearchOption.AllDirectories).Single());
+            Assert.Contains("LastLevel=\"01_prison_wh\"", profile);
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
     public void DiaryShowsTheJournalsPagesAndTheAchievementPapersAndClearsTheNewEntryMark()
     {
         Isolated.Run(() =>
@@ -54,6 +143,34 @@ public class PlayingTests
         });
     }
 
+    [Fact]
+    public void TransitionArrowsShowTheWaysTheTipBarShowsTipsAndTheReturnButtonLeavesAZoom()
+    {
+        Isolated.Run(() =>
+        {
+            Localize("<table_tips key_01_no_collar_1='No collar' key_01_no_collar_2='Still no collar'/>");
+            StartAt("01_prison_wh", gameType: 0);
+            Player.Click("m_btnCancel"); // no tutorial
+            Player.Click("m_zoneTransition");
+            Assert.NotNull(Player.Find("m_zoneZoomFloor").transform.Find("cursorHint"));
+            Assert.Null(Player.Find("m_zoneZoomHandbrake").transform.Find("cursorHint")); // not open yet
+            Player.Click("m_zoneApplyCollar");
+            Player.Frames(10);
+            Assert.Equal("No collar", Text("m_tipText"));
+            float shownY = Player.Find("m_tipBg").transform.position.y;
+            Player.Click("m_zoneApplyCollar");
+            Assert.Equal("Still no collar", Text("m_tipText"));
+            Player.Frames(200); // a tip stays 6 s
+            Assert.Equal(shownY - 100f, Player.Find("m_tipBg").transform.position.y, 1);
+            Assert.False(IngamePanel.instance.btnReturn.visible);
+            Player.Click("m_zoneZoomFloor");
+            Play.Until("01_zoom_floor");
+            Assert.True(IngamePanel.instance.btnReturn.visible);
+            Player.Click("m_returnButton");
+            Play.Until("01_prison_wh");
+            Assert.Empty(Engine.exceptions);
+        });
+    }
 
     [Fact]
     public void MinigameHelpOpensTheInfoWindowAndSkipAfterItsCooldownAsksThenCompletesItAsSkipped()
@@ -88,7 +205,6 @@ public class PlayingTests
         });
     }
 
-
     [Fact]
     public void SymbolHOPanelAssemblesTheScenesItemsFromTheirPiecesAndTheLastOneCompletesTheScene()
     {
@@ -121,7 +237,6 @@ public class PlayingTests
         });
     }
 
-
     [Fact]
     public void LosingTheFocusMutesAndShowsThePauseScreenAndAClickGoesBack()
     {
@@ -143,4 +258,74 @@ public class PlayingTests
         });
     }
 
+    [Fact]
+    public void TutorialIsAskedFirstThenLeadsTheInputToTheCurrentStep()
+    {
+        Isolated.Run(() =>
+        {
+            Localize("<table_tutorial key_01_take_spoon='Take the spoon' key_01_can_zoom='Look closer' key_01_apply_spoon='Use the spoon'/>");
+            StartAt("01_prison_wh", gameType: 0);
+            Assert.Equal("yesno_dialog", App.screenStack.Top().name);
+            Player.Click("m_btnOk");
+            Assert.Equal("Take the spoon", Text("text_area"));
+            Assert.True(Shown("tutorial_arrow"));
+            Player.Click("m_zoneZoomFloor"); // not this step's
+            Assert.Equal("01_prison_wh", App.screenStack.Top().name);
+            Assert.Equal(0, Tutorial.currentStep);
+            Player.Click("m_zoneTakeSpoon");
+            Play.Until("tool_found_screen");
+            Player.Click("m_zoneClose");
+            Play.Until("01_prison_wh");
+            Assert.Equal(2, Tutorial.currentStep);
+            Assert.Equal("Look closer", Text("text_area"));
+            Player.Frames(30); // the spoon flies into the inventory
+            Player.Click("m_zoneZoomFloor");
+            Play.Until("01_zoom_floor");
+            Assert.Equal(3, Tutorial.currentStep);
+            Assert.Equal("Use the spoon", Text("text_area"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TutorialQuestionHoldsThePanelUntilAnsweredAndNoEndsTheTutorial()
+    {
+        Isolated.Run(() =>
+        {
+            Localize("<table_tutorial key_want_tutorial='Do you want the tutorial?'/>");
+            StartAt("01_prison_wh", gameType: 0);
+            Assert.Equal("Do you want the tutorial?", Text("m_textMesh"));
+            Player.Click("m_hintButton"); // held while asked
+            Assert.False(IngamePanel.instance.hintCircle.visible);
+            Player.Click("m_btnCancel");
+            Assert.True(Tutorial.isComplete);
+            Assert.Null(Player.Find("tutorial"));
+            Player.Click("m_hintButton");
+            Assert.True(IngamePanel.instance.hintCircle.visible);
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void PlayAgainFromTheMainMenuLoadsTheProfilesLastLevelWithItsHintCooldown()
+    {
+        Isolated.Run(() =>
+        {
+            StartAt("01_prison_wh");
+            Player.Click("m_hintButton");
+            Player.Key(KeyCode.Escape);
+            Player.Click("m_btnMainMenu");
+            Player.Click("m_btnOk");
+            Play.Until("main_menu");
+            float cooldown = (float)GameState.Get("hint_cooldown");
+            Player.Frames(120);
+            Player.Click("m_playButton");
+            Play.Until("01_prison_wh");
+            Assert.Equal(2, SceneBuilder.built.Count(l => l == "01_prison_wh"));
+            Assert.DoesNotContain("00_intro", SceneBuilder.built);
+            Assert.True(IngamePanel.visible);
+            Assert.Equal(cooldown, IngamePanel.instance.hintCooldown, 0);
+            Assert.Empty(Engine.exceptions);
+        });
+    }
 }
