@@ -123,37 +123,25 @@ namespace UnityEngine
 
         // One value the scene held: "field=value" sets a serialised field of the level's script; a dotted path
         // goes through the object a field holds ("m_camera.PanZoomCameraController.m_maxZoom=2"), adding a
-        // component named on the way as the scene had it ("m_camera.PanZoomCameraController"); "name:Type" is a
-        // child object of that name carrying Type, which the script finds by its name; "name:Type/a/b" also holds
-        // the objects a and b (the placeholders of fields a and b) as its children.
-        static void Apply(Component script, string assignment)
+        // component named on the way as the scene had it ("m_camera.PanZoomCameraController"), and through each
+        // element of a list it meets ("m_circles.Sprite"); "name:Type" is a child object of that name carrying
+        // Type, which the script finds by its name (a child of the object the path reaches: "m_anim.frame:Type");
+        // "name:Type/a/b" also holds the objects a and b (the placeholders of fields a and b) as its children.
+        static void Apply(Component script, string assignment) { Apply(script, script, assignment, assignment); }
+
+        static void Apply(Component script, object target, string rest, string assignment)
         {
-            int colon = assignment.IndexOf(':');
-            if (colon > 0 && assignment.IndexOf('=') < 0)
+            int eq = rest.IndexOf('=');
+            string[] path = (eq > 0 ? rest.Substring(0, eq) : rest).Split('.');
+            int colon = path[path.Length - 1].IndexOf(':');
+            for (int i = 0; i < path.Length - (eq > 0 || colon > 0 ? 1 : 0); i++)
             {
-                var parts = assignment.Substring(colon + 1).Split('/');
-                var type = Types().TryGetValue(parts[0], out var t) ? t : null;
-                if (type == null)
+                if (target is IList list)
                 {
-                    Debug.LogError("scene_values: no script " + parts[0]);
+                    foreach (var element in list)
+                        Apply(script, element, string.Join(".", path.Skip(i)) + (eq > 0 ? rest.Substring(eq) : ""), assignment);
                     return;
                 }
-                var holder = (Component)Placeholder(type, assignment.Substring(0, colon), script.gameObject, 1);
-                for (int i = 1; i < parts.Length; i++)
-                {
-                    var child = script.transform.Find(parts[i]);
-                    if (child == null)
-                        Debug.LogError("scene_values: no object " + parts[i] + " in " + assignment);
-                    else
-                        child.SetParent(holder.transform, true);
-                }
-                return;
-            }
-            int eq = assignment.IndexOf('=');
-            string[] path = (eq > 0 ? assignment.Substring(0, eq) : assignment).Split('.');
-            object target = script;
-            for (int i = 0; i < path.Length - (eq > 0 ? 1 : 0); i++)
-            {
                 var field = Engine.SerializedFields(target.GetType()).FirstOrDefault(x => x.Name == path[i]);
                 var go = target is Component c ? c.gameObject : target as GameObject;
                 if (field != null)
@@ -171,9 +159,30 @@ namespace UnityEngine
                     return;
                 }
             }
+            if (colon > 0)
+            {
+                var parts = path[path.Length - 1].Substring(colon + 1).Split('/');
+                var type = Types().TryGetValue(parts[0], out var t) ? t : null;
+                var parent = target is Component pc ? pc.gameObject : target as GameObject;
+                if (type == null || parent == null)
+                {
+                    Debug.LogError("scene_values: no script " + parts[0] + " or no object for it in " + assignment);
+                    return;
+                }
+                var holder = (Component)Placeholder(type, path[path.Length - 1].Substring(0, colon), parent, 1);
+                for (int i = 1; i < parts.Length; i++)
+                {
+                    var child = script.transform.Find(parts[i]);
+                    if (child == null)
+                        Debug.LogError("scene_values: no object " + parts[i] + " in " + assignment);
+                    else
+                        child.SetParent(holder.transform, true);
+                }
+                return;
+            }
             if (eq < 0)
                 return;
-            string name = path[path.Length - 1], value = assignment.Substring(eq + 1);
+            string name = path[path.Length - 1], value = rest.Substring(eq + 1);
             var f = Engine.SerializedFields(target.GetType()).FirstOrDefault(x => x.Name == name);
             if (f == null)
             {
