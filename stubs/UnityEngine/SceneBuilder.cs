@@ -124,7 +124,7 @@ namespace UnityEngine
         // One value the scene held: "field=value" sets a serialised field of the level's script; a dotted path
         // goes through the object a field holds ("m_camera.PanZoomCameraController.m_maxZoom=2"), adding a
         // component named on the way as the scene had it ("m_camera.PanZoomCameraController"), and through each
-        // element of a list it meets ("m_circles.Sprite"); "name:Type" is a child object of that name carrying
+        // element of a list it meets ("m_circles.Sprite"); "list=N" keeps the first N elements of a list; "name:Type" is a child object of that name carrying
         // Type, which the script finds by its name (a child of the object the path reaches: "m_anim.frame:Type");
         // "name:Type/a/b" also holds the objects a and b (the placeholders of fields a and b) as its children.
         static void Apply(Component script, string assignment) { Apply(script, script, assignment, assignment); }
@@ -190,6 +190,26 @@ namespace UnityEngine
                 return;
             }
             var ft = f.FieldType;
+            if (ft.IsArray || typeof(IList).IsAssignableFrom(ft))
+            {
+                // a list holds as many elements as the scene gave it; the placeholders past them go
+                var old = (IList)f.GetValue(target);
+                int n = int.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
+                var kept = ft.IsArray ? Array.CreateInstance(ft.GetElementType(), n) : (IList)Activator.CreateInstance(ft);
+                for (int i = 0; i < old.Count; i++)
+                    if (i >= n)
+                    {
+                        var gone = old[i] is Component c ? c.gameObject : old[i] as GameObject;
+                        if (gone != null)
+                            Object.DestroyImmediate(gone);
+                    }
+                    else if (ft.IsArray)
+                        kept[i] = old[i];
+                    else
+                        kept.Add(old[i]);
+                f.SetValue(target, kept);
+                return;
+            }
             object v = ft.IsEnum ? Enum.Parse(ft, value) : Convert.ChangeType(value, ft, System.Globalization.CultureInfo.InvariantCulture);
             f.SetValue(target, v);
         }

@@ -1,0 +1,204 @@
+// The levels of chapters 21 to 31 (issue 9), from the trolley cave to the crystal coffin, played on the stand-in:
+// each reached the way the game reaches it, acted on once, and what the level's own code computes asserted.
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class Levels21To31Tests
+{
+    // A tips table with no texts: a tip shows the game's own "$No str <key> in #tips." for its key.
+    static void Tips()
+    {
+        File.WriteAllText(Path.Combine(Isolated.Home, "localization.xml"), "<Localization><tips/></Localization>");
+    }
+
+    static string Tip { get { return Player.Find("m_tipText").GetComponent<TextMesh>().text; } }
+
+    // Loads the level again, as its portal would, with the states that other levels' tasks leave behind.
+    static void Again(string id, params string[] states)
+    {
+        foreach (var state in states)
+            GameState.Set(state);
+        App.LoadLevel(id);
+        Play.Until(id);
+        Player.Frames(20);
+    }
+
+    // Clicks a zoom's portal in the level under it and waits for the zoom on top.
+    static void Zoom(string zone, string zoom)
+    {
+        Player.Click(zone);
+        Play.Until(zoom);
+        Player.Frames(10);
+    }
+
+    static int Pieces(string tool) { return Tools.Have(tool) ? Tools.Get(tool).piecesFound : 0; }
+
+    [Fact]
+    public void TrollyCave_ATipZoneAnswersWithItsTip()
+    {
+        Isolated.Run(() =>
+        {
+            Tips();
+            Play.Level("21_cave_trolly_sw");
+            Player.Click("m_zoneTipCaveIce");
+            Assert.Contains("21_tip_cave_ice", Tip);
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+    // --- chapter 21: the trolley cave ---
+
+    [Fact]
+    public void TrollyCave_ATipZoneAnswers_AndItsPortalLeadsToTheLavaCave()
+    {
+        Isolated.Run(() =>
+        {
+            Tips();
+            Play.Level("21_cave_trolly_sw");
+            Player.Click("m_zoneTipCaveIce");
+            Assert.Contains("21_tip_cave_ice", Tip);
+            Player.Click("m_portalForwardCaveLava");
+            Play.Until("22_cave_lava_sw");
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void DwarfShunterZoom_TheCandleAppliedLightsTheDwarf_AndTheZoomClosesBack()
+    {
+        Isolated.Run(() =>
+        {
+            Play.Level("21_cave_trolly_sw");
+            Zoom("m_zoneZoomDwarfShunter", "21_zoom_dwarf_shunter");
+            Play.GiveTool("21_candle");
+            Play.ApplyTool("21_candle", "m_zoneApplyCandle");
+            Assert.True(GameState.Has(ApplyToolTask.GameStateName("21_zoom_dwarf_shunter", "21_candle", "m_zoneApplyCandle")));
+            Assert.True(GameState.Has("21_candle_applied"));
+            Assert.False(Tools.HaveAlive("21_candle"));
+            Player.Frames(10);
+            Assert.NotNull(Player.Find("m_zoneZoomInDwarf"));
+            Player.Click("close_button");
+            Play.Until("21_cave_trolly_sw");
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void InDwarfZoom_TheWrongLeverOnlyTellsSo_AndTheAppleIsTaken()
+    {
+        Isolated.Run(() =>
+        {
+            Tips();
+            Play.Level("21_cave_trolly_sw");
+            Zoom("m_zoneZoomDwarfShunter", "21_zoom_dwarf_shunter");
+            Play.GiveTool("21_candle");
+            Play.ApplyTool("21_candle", "m_zoneApplyCandle");
+            Player.Frames(10);
+            Zoom("m_zoneZoomInDwarf", "21_zoom_in_dwarf");
+            Player.Click("m_zoneClickLever");
+            Player.Frames(5);
+            Assert.Contains("21_lever_wrong", Tip);
+            Assert.False(GameState.Has("21_dwarf_push_lever"));
+            Play.FindTool("m_zoneTakeGemstoneApple");
+            Assert.Equal(1, Pieces("20_gemstone_apple"));
+            Assert.True(GameState.Has("21_take_gemstone_apple"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void FurnaceTrolleyZoom_TheLidOpensTheDoorToTheMoleMinigame()
+    {
+        Isolated.Run(() =>
+        {
+            Play.Level("21_cave_trolly_sw");
+            Zoom("m_zoneZoomFurnaceTrolley", "21_zoom_furnace_trolley");
+            Play.FindTool("m_zoneTakeForgedStar");
+            Assert.Equal(1, Pieces("20_forged_stars"));
+            Play.GiveTool("18_lid_with_a_mole");
+            Play.ApplyTool("18_lid_with_a_mole", "m_zoneApplyLidWithAMole");
+            Assert.True(GameState.Has("21_lid_with_a_mole_applied"));
+            Player.Frames(5);
+            Player.Click("m_zoneDoorOpen");
+            Assert.True(GameState.Has("21_trolley_door_open"));
+            Player.Frames(5);
+            Player.Click("m_portalMgMole");
+            Play.Until("21_mg_mole_sw");
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void MoleMinigame_WantsTheCrystalsFirst_AndItsWinReturnsToTheCaveWithTheTrolleyReady()
+    {
+        Isolated.Run(() =>
+        {
+            Tips();
+            Play.EnableConsole();
+            Play.Level("21_mg_mole_sw");
+            Player.Click("m_applyCrystalsZone");
+            Assert.Contains("21_no_energy_crystal", Tip);
+            Play.GiveTool("21_energy_crystal");
+            Play.ApplyTool("21_energy_crystal", "m_applyCrystalsZone");
+            Player.Frames(5);
+            Assert.True(GameState.Has("21_mg_crystal_applied"));
+            Assert.Contains("trying to win mg 21_mg_mole_sw", Play.Console("win"));
+            Play.Until("21_zoom_furnace_trolley");
+            Assert.True(GameState.Has("21_mg_mole_sw_complete"));
+            Assert.True(GameState.Has("21_trolley_ready"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void MechanismZoom_TheHoopAppliedOpensTheGateToTheTunnel()
+    {
+        Isolated.Run(() =>
+        {
+            Play.Level("21_cave_trolly_sw");
+            Again("21_cave_trolly_sw", "23_trolley_move_back", "21_ice_lava");
+            Zoom("m_zoneZoomMechanism", "21_zoom_mechanism");
+            Play.GiveTool("26_hoop");
+            Play.ApplyTool("26_hoop", "m_zoneApplyHoop");
+            Assert.True(GameState.Has("21_hoop_applied"));
+            Play.Until("21_cave_trolly_sw");
+            Player.Frames(5);
+            Assert.True(GameState.Has("21_open_gate"));
+            Assert.NotNull(Player.Find("m_zoneZoomTunnel"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TunnelZoom_TheCandleIsTaken()
+    {
+        Isolated.Run(() =>
+        {
+            Play.Level("21_cave_trolly_sw");
+            Again("21_cave_trolly_sw", "21_hoop_applied", "21_open_gate");
+            Zoom("m_zoneZoomTunnel", "21_zoom_tunnel");
+            Play.FindTool("m_zoneTakeCandle");
+            Assert.True(Tools.HaveAlive("21_candle"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void WaterWheelZoom_ThePickBreaksTheIcicles_WhichStayBrokenWhenOpenedAgain()
+    {
+        Isolated.Run(() =>
+        {
+            Play.Level("21_cave_trolly_sw");
+            Zoom("m_zoneZoomWaterWheel", "21_zoom_water_wheel");
+            Play.GiveTool("22_pick");
+            Play.ApplyTool("22_pick", "m_zoneApplyPick");
+            Assert.True(GameState.Has("21_pick_applied"));
+            Player.Click("close_button");
+            Play.Until("21_cave_trolly_sw");
+            Zoom("m_zoneZoomWaterWheel", "21_zoom_water_wheel");
+            Play.FindTool("m_zoneTakeIcicles");
+            Assert.True(Tools.HaveAlive("21_icicles"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+}
