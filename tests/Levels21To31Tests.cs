@@ -24,6 +24,14 @@ public class Levels21To31Tests
         Player.Frames(20);
     }
 
+    // Clicks a level's portal and waits until the level it links to is on top and takes clicks.
+    static void Go(string portal, string level)
+    {
+        Player.Click(portal);
+        Play.Until(level);
+        Player.Frames(20);
+    }
+
     // Clicks a zoom's portal in the level under it and waits for the zoom on top.
     static void Zoom(string zone, string zoom)
     {
@@ -57,8 +65,7 @@ public class Levels21To31Tests
             Play.Level("21_cave_trolly_sw");
             Player.Click("m_zoneTipCaveIce");
             Assert.Contains("21_tip_cave_ice", Tip);
-            Player.Click("m_portalForwardCaveLava");
-            Play.Until("22_cave_lava_sw");
+            Go("m_portalForwardCaveLava", "22_cave_lava_sw");
             Assert.Empty(Engine.exceptions);
         });
     }
@@ -122,8 +129,7 @@ public class Levels21To31Tests
             Player.Click("m_zoneDoorOpen");
             Assert.True(GameState.Has("21_trolley_door_open"));
             Player.Frames(5);
-            Player.Click("m_portalMgMole");
-            Play.Until("21_mg_mole_sw");
+            Go("m_portalMgMole", "21_mg_mole_sw");
             Assert.Empty(Engine.exceptions);
         });
     }
@@ -198,6 +204,117 @@ public class Levels21To31Tests
             Zoom("m_zoneZoomWaterWheel", "21_zoom_water_wheel");
             Play.FindTool("m_zoneTakeIcicles");
             Assert.True(Tools.HaveAlive("21_icicles"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    // --- chapters 22 to 24: the lava cave, the furnace and the table ---
+
+    [Fact]
+    public void LavaCave_ATipZoneAnswers_AndItsPortalsLeadToTheFurnaceAndTheTable()
+    {
+        Isolated.Run(() =>
+        {
+            Tips();
+            Play.Level("22_cave_lava_sw");
+            Player.Click("m_zoneTipCanal");
+            Assert.Contains("22_tip_canal", Tip);
+            Go("m_portalForwardFurnaceLava", "23_furnace_lava_sw");
+            Go("portal_back", "22_cave_lava_sw");
+            Go("m_portalForwardTableLavaCave", "24_table_lava_cave_sw");
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void DwarfSmithZoom_TheAppleTakenLowersTheLever_WhichBreaksThePicksChain()
+    {
+        Isolated.Run(() =>
+        {
+            Play.Level("22_cave_lava_sw");
+            Zoom("m_zoneZoomDwarfSmith", "22_zoom_dwarf_smith");
+            Play.FindTool("m_zoneTakeGemstoneApple");
+            Assert.True(GameState.Has("22_take_gemstone_apple"));
+            Player.Click("m_zoneLeverChain");
+            Assert.True(GameState.Has("22_destroy_pick_chain"));
+            Player.Frames(30);
+            Play.FindTool("m_zoneTakePick");
+            Assert.True(Tools.HaveAlive("22_pick"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void FurnaceLava_TheTrolleyTakesTheIciclesBackToTheTrolleyCave()
+    {
+        Isolated.Run(() =>
+        {
+            Play.Level("23_furnace_lava_sw");
+            Again("23_furnace_lava_sw", "23_stars_done", "23_gate_open");
+            Player.Click("m_zoneTrolleyMove");
+            Assert.True(GameState.Has("23_trolley_move"));
+            Player.Frames(5);
+            Play.GiveTool("21_icicles");
+            Play.ApplyTool("21_icicles", "m_zoneApplyIcicles");
+            Assert.True(GameState.Has("23_icicles_applied"));
+            Player.Click("m_zoneTrolleyMoveBack");
+            Assert.True(GameState.Has("23_trolley_move_back"));
+            Play.Until("21_cave_trolly_sw");
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void StarsZoom_TheMoldIsTaken_AndTheForgedStarsApplied()
+    {
+        Isolated.Run(() =>
+        {
+            Play.Level("23_furnace_lava_sw");
+            Zoom("m_zoneZoomStars", "23_zoom_stars");
+            Play.FindTool("m_zoneTakeMoldForChess");
+            Assert.Equal(1, Pieces("21_mold_for_chess"));
+            Assert.False(GameState.Has("23_cannot_move_star_0"));
+            Play.GiveTool("20_forged_stars");
+            Play.ApplyTool("20_forged_stars", "m_zoneApplyForgedStars");
+            Assert.True(GameState.Has("23_forged_stars_applied"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TableLavaCave_TheMoldFilledGivesTheLiquidChess()
+    {
+        Isolated.Run(() =>
+        {
+            Play.Level("24_table_lava_cave_sw");
+            Play.GiveTool("21_mold_for_chess");
+            Play.ApplyTool("21_mold_for_chess", "m_zoneApplyMoldForChess");
+            Assert.True(GameState.Has(ApplyToolTask.GameStateName("24_table_lava_cave_sw", "21_mold_for_chess", "m_zoneApplyMoldForChess")));
+            Player.Click("m_zoneFormClose");
+            Player.Frames(5);
+            Player.Click("m_zonePushTap");
+            Player.Frames(5);
+            Play.FindTool("m_zoneTakeLiquidChess");
+            Assert.True(Tools.HaveAlive("24_liquid_chess"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void BirdZoom_TheScrewdriverFreesTheMegaphone_AndTheZoomClosesForGood()
+    {
+        Isolated.Run(() =>
+        {
+            Play.Level("24_table_lava_cave_sw");
+            Zoom("m_zoneZoomBird", "24_zoom_bird");
+            Play.GiveTool("21_screwdriver");
+            Play.ApplyTool("21_screwdriver", "m_zoneApplyScrewdriver");
+            Player.Frames(5);
+            Play.FindTool("m_zoneTakeMegaphone");
+            Assert.True(Tools.HaveAlive("24_megaphone"));
+            Assert.True(GameState.Has("24_take_megaphone"));
+            Play.Until("24_table_lava_cave_sw");
+            Assert.True(GameState.Has("24_zoom_bird_disabled"));
             Assert.Empty(Engine.exceptions);
         });
     }
