@@ -318,4 +318,68 @@ public class Levels21To31Tests
             Assert.Empty(Engine.exceptions);
         });
     }
+
+    // --- chapter 25: the ice cave ---
+
+    [Fact]
+    public void IceCaveIntro_OpensFromTheTrolleyCaveOnceTheIceIsGone_AndGoesOnIntoTheIceCave()
+    {
+        Isolated.Run(() =>
+        {
+            Play.Level("21_cave_trolly_sw");
+            Again("21_cave_trolly_sw", "23_trolley_move_back", "21_ice_lava");
+            Player.Click("m_portalForwardCaveIce");
+            Play.Until("25_cave_ice_sw");
+            Assert.Contains("25_cave_ice_intro", SceneBuilder.built);
+            Assert.True(GameState.Has("25_cave_ice_intro"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void IceCave_AWrongToolOnlyTellsSo_TheWaterBuildsTheBridge_WhoseChapter26IsNotWritten()
+    {
+        Isolated.Run(() =>
+        {
+            Tips();
+            Play.Level("25_cave_ice_sw");
+            Play.GiveTool("22_pick");
+            Play.ApplyTool("22_pick", "m_zoneApplyBucketOfWater");
+            Assert.Contains("wrong_tool_", Tip);
+            Assert.True(Tools.HaveAlive("22_pick"));
+            Assert.False(GameState.Has("25_bucket_of_water_applied"));
+            Player.Click("tool_22_pick");
+            Play.GiveTool("23_bucket_of_water");
+            Play.ApplyTool("23_bucket_of_water", "m_zoneApplyBucketOfWater");
+            Assert.True(GameState.Has("25_bucket_of_water_applied"));
+            Assert.False(Tools.HaveAlive("23_bucket_of_water"));
+            Player.Frames(220); // the bridge's movie, 6.93 s
+            Player.Click("m_portalForwardIceHead");
+            Player.Frames(5);
+            Assert.Null(App.screenStack.Top());
+            Assert.DoesNotContain("26_ice_head_intro", SceneBuilder.built);
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void ChessTableZoom_TheIceChessGivesTheSquirrel_AndTheTubeSoundsInTheCave()
+    {
+        Isolated.Run(() =>
+        {
+            Play.Level("25_cave_ice_sw");
+            Zoom("m_zoneZoomChessTable", "25_zoom_chess_table");
+            Play.FindTool("m_zoneTakeEnergyCrystal");
+            Assert.Equal(1, Pieces("21_energy_crystal"));
+            Play.GiveTool("26_ice_chess");
+            Play.ApplyTool("26_ice_chess", "m_zoneApplyIceChess");
+            Player.Frames(5);
+            Play.FindTool("m_zoneTakeIceSquirrel");
+            Assert.True(Tools.HaveAlive("25_ice_squirrel"));
+            Play.Until("25_cave_ice_sw");
+            Player.Frames(5);
+            Assert.True(GameState.Has("25_tube_sound"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
 }
