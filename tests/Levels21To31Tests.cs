@@ -382,4 +382,111 @@ public class Levels21To31Tests
             Assert.Empty(Engine.exceptions);
         });
     }
+
+    // --- chapter 27: the toxic cave ---
+
+    [Fact]
+    public void TunnelZoom_TheMegaphoneAndTheFrogDriveTheTrolleyToTheToxicCave()
+    {
+        Isolated.Run(() =>
+        {
+            Play.Level("21_cave_trolly_sw");
+            Again("21_cave_trolly_sw", "21_hoop_applied", "21_open_gate", "21_trolley_ready", "21_trolley_tunnel");
+            Zoom("m_zoneZoomTunnel", "21_zoom_tunnel");
+            Play.GiveTool("24_megaphone");
+            Play.ApplyTool("24_megaphone", "m_zoneApplyMegaphone");
+            Assert.True(GameState.Has("21_megaphone_applied"));
+            Player.Frames(5);
+            Player.Click("m_zonePushKlaxonFirst");
+            Assert.True(GameState.Has("21_first_push_klaxon"));
+            Player.Frames(130); // the frog's lever animation, 4.04 s
+            Player.Click("m_zonePushFrog");
+            Play.Until("27_cave_toxic_sw");
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void ToxicCave_ATipZoneAnswers_AndTheTrolleyBackOpensTheTunnelInTheTrolleyCave()
+    {
+        Isolated.Run(() =>
+        {
+            Tips();
+            Play.Level("27_cave_toxic_sw");
+            Player.Click("m_zoneTipGate");
+            Assert.Contains("27_gate_close", Tip);
+            Player.Click("m_portalBack");
+            Play.Until("21_zoom_tunnel");
+            Assert.True(GameState.Has("21_tunnel_first_after_cave_toxic"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void PierZoom_TheRopeBringsTheChest_WhichHoldsTheSlittingSaws()
+    {
+        Isolated.Run(() =>
+        {
+            Play.Level("27_cave_toxic_sw");
+            Zoom("m_zoneZoomPier", "27_zoom_pier");
+            Play.GiveTool("27_rope");
+            Play.ApplyTool("27_rope", "m_zoneApplyRope");
+            Assert.True(GameState.Has("27_rope_applied"));
+            Player.Frames(20);
+            Player.Click("m_zoneChestOpen");
+            Assert.True(GameState.Has("27_open_chest"));
+            Player.Frames(5);
+            Play.FindTool("m_zoneTakeSlittingSaws");
+            Assert.True(Tools.HaveAlive("27_slitting_saws"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void ArbalestZoom_OpensWhenItsPartsAreOn_AMissShootsNothing_AndAShotDropsAWeight()
+    {
+        Isolated.Run(() =>
+        {
+            Tips();
+            Play.Level("27_cave_toxic_sw");
+            Zoom("m_zoneZoomPier", "27_zoom_pier");
+            foreach (var part in new[] { "27_slitting_saws", "25_spyglass", "28_string_cello" })
+            {
+                Play.GiveTool(part);
+                Play.ApplyTool(part, "m_zoneApplyArbalestPart");
+            }
+            Player.Frames(5);
+            Assert.True(GameState.Has("27_arbalest_ready"));
+            Zoom("m_zoneZoomArbalest", "27_zoom_arbalest");
+            Player.Click("m_zoneShotDefault");
+            Player.Frames(15);
+            Assert.Contains("27_wrong_shot", Tip);
+            Player.Click("m_zoneShot[0]");
+            Player.Frames(15);
+            Assert.Equal(1f, GameState.Get("27_arbalest_current_weight_down"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void PipelineZoom_TheDentedHandwheelDoesNotFit_TheWholeOneTurnsTheMechanism()
+    {
+        Isolated.Run(() =>
+        {
+            Tips();
+            Play.Level("27_cave_toxic_sw");
+            Zoom("m_zoneZoomPipeline", "27_zoom_pipeline");
+            Play.FindTool("m_zoneTakeDentedHandwheel");
+            Play.ApplyTool("27_dented_handwheel", "m_zoneApplyHandwheel");
+            Assert.Contains("27_wrong_apply_dented_handwheel", Tip);
+            Assert.False(GameState.Has("27_handwheel_applied"));
+            Play.GiveTool("22_handwheel");
+            Play.ApplyTool("22_handwheel", "m_zoneApplyHandwheel");
+            Assert.True(GameState.Has("27_handwheel_applied"));
+            Player.Frames(5);
+            Player.Click("m_zonePushHandwheel");
+            Assert.True(GameState.Has("27_push_handwheel"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
 }
