@@ -489,4 +489,119 @@ public class Levels21To31Tests
             Assert.Empty(Engine.exceptions);
         });
     }
+
+    // --- chapter 28: the boat ---
+
+    [Fact]
+    public void Boat_ReachedFromTheToxicCave_TakesTheSteeringWheel()
+    {
+        Isolated.Run(() =>
+        {
+            Play.Level("27_cave_toxic_sw");
+            Go("m_portalForwardBoat", "28_boat_sw");
+            Play.GiveTool("25_steering_wheel");
+            Play.ApplyTool("25_steering_wheel", "m_zoneApplySteeringWheel");
+            Assert.True(GameState.Has("28_steering_wheel_applied"));
+            Assert.False(Tools.HaveAlive("25_steering_wheel"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void DrivesMinigame_ADriveTurns_AndTheWinGoesOnToTheHammersTrap()
+    {
+        Isolated.Run(() =>
+        {
+            Play.EnableConsole();
+            Play.Level("28_boat_sw");
+            Again("28_boat_sw", "28_code_open_door");
+            Go("m_portalMgDrives", "28_mg_drives_sw");
+            Player.Click("m_circles[0]");
+            Assert.Equal(1f, GameState.Get("28_pos_m_circles[0]"));
+            Assert.Contains("trying to win mg 28_mg_drives_sw", Play.Console("win"));
+            Play.Until("29_trap_hammers_intro");
+            Assert.True(GameState.Has("28_mg_drives_sw_complete"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void BagDwarfZoom_ThePartOfTheIronFishStartsItsPuzzle()
+    {
+        Isolated.Run(() =>
+        {
+            Tips();
+            Play.Level("28_boat_sw");
+            Zoom("m_zoneZoomBagDwarf", "28_zoom_bag_dwarf");
+            Play.GiveTool("27_part_of_iron_fish");
+            Play.ApplyTool("27_part_of_iron_fish", "m_zoneApplyPartOfIronFish");
+            Assert.True(GameState.Has("28_part_of_iron_fish_applied"));
+            Player.Frames(5);
+            Player.Click("m_layerFishPart[0]");
+            Assert.True(GameState.Has("28_fish_first_click"));
+            Assert.Contains("28_fish_first_click", Tip);
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void CodeZoom_FourFiguresNotOfTheCodeAreAWrongCode()
+    {
+        Isolated.Run(() =>
+        {
+            Tips();
+            Play.Level("28_boat_sw");
+            Again("28_boat_sw", "27_arbalest_shot_done");
+            Zoom("m_zoneZoomCode", "28_zoom_code");
+            Play.GiveTool("28_metal_stingray");
+            Play.ApplyTool("28_metal_stingray", "m_zoneApplyMetalStingray");
+            Assert.True(GameState.Has("28_metal_stingray_applied"));
+            Player.Frames(40);
+            for (int i = 0; i < 4; i++)
+                Player.Click("m_btnFigure[" + i + "]");
+            Assert.Contains("28_wrong_code", Tip);
+            Player.Frames(20);
+            Assert.False(GameState.Has("28_push_figure_0"));
+            Assert.False(GameState.Has("28_code_open_door"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void InBoatZoom_TheClockworkKeyOpensTheDwarfsHead_AndTheBambooIsTaken()
+    {
+        Isolated.Run(() =>
+        {
+            Play.Level("28_boat_sw");
+            Zoom("m_zoneZoomInBoat", "28_zoom_in_boat");
+            Play.GiveTool("28_clockwork_key");
+            Play.ApplyTool("28_clockwork_key", "m_zoneApplyClockworkKey");
+            Assert.True(GameState.Has("28_clockwork_key_applied"));
+            Play.FindTool("m_zoneTakeBamboo");
+            Assert.Equal(1, Pieces("28_bamboo"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void VioloncelloZoom_ThePliersTakeTheStringOfTheCello()
+    {
+        Isolated.Run(() =>
+        {
+            Play.Level("28_boat_sw");
+            Again("28_boat_sw", "28_boat_move");
+            Zoom("m_zoneZoomVioloncello", "28_zoom_violoncello");
+            Player.Click("m_zoneStringDestroy");
+            Assert.True(GameState.Has("28_string_destroy"));
+            Player.Frames(5);
+            Play.GiveTool("25_pliers");
+            Play.ApplyTool("25_pliers", "m_zoneApplyPliers");
+            Assert.True(GameState.Has("28_pliers_applied"));
+            Play.Until("tool_found_screen");
+            Player.Click("m_zoneClose");
+            Player.Frames(40);
+            Assert.True(Tools.HaveAlive("28_string_cello"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
 }

@@ -23,6 +23,7 @@ namespace UnityEngine
         static readonly List<KeyValuePair<string, bool>> s_pending = new List<KeyValuePair<string, bool>>();
         static Dictionary<string, Type> s_types;
         static Dictionary<string, string[]> s_values;
+        static Camera s_camera; // the main camera while a level is built (looked up once: a lookup walks every object)
         static int s_cell; // runs on from level to level, so that the placeholders of levels open together do not overlap
 
         /// <summary>The levels built so far, in order (level id); the Player and tests read it.</summary>
@@ -102,6 +103,7 @@ namespace UnityEngine
             }
             GameObject root;
             Engine.building = true;
+            s_camera = Camera.main;
             try
             {
                 root = new GameObject(id);
@@ -124,7 +126,7 @@ namespace UnityEngine
         // One value the scene held: "field=value" sets a serialised field of the level's script; a dotted path
         // goes through the object a field holds ("m_camera.PanZoomCameraController.m_maxZoom=2"), adding a
         // component named on the way as the scene had it ("m_camera.PanZoomCameraController"), and through each
-        // element of a list it meets ("m_circles.Sprite"); "list=N" keeps the first N elements of a list; "name:Type" is a child object of that name carrying
+        // element of a list it meets ("m_circles.Sprite"); "list=N" keeps the first N elements of a list; "field=" is a reference the scene left empty; "name:Type" is a child object of that name carrying
         // Type, which the script finds by its name (a child of the object the path reaches: "m_anim.frame:Type");
         // "name:Type/a/b" also holds the objects a and b (the placeholders of fields a and b) as its children.
         static void Apply(Component script, string assignment) { Apply(script, script, assignment, assignment); }
@@ -134,7 +136,7 @@ namespace UnityEngine
             int eq = rest.IndexOf('=');
             string[] path = (eq > 0 ? rest.Substring(0, eq) : rest).Split('.');
             int colon = path[path.Length - 1].IndexOf(':');
-            for (int i = 0; i < path.Length - (eq > 0 || colon > 0 ? 1 : 0); i++)
+            for (int i = 0; i <= path.Length - (eq > 0 || colon > 0 ? 1 : 0); i++)
             {
                 if (target is IList list)
                 {
@@ -142,6 +144,8 @@ namespace UnityEngine
                         Apply(script, element, string.Join(".", path.Skip(i)) + (eq > 0 ? rest.Substring(eq) : ""), assignment);
                     return;
                 }
+                if (i == path.Length - (eq > 0 || colon > 0 ? 1 : 0))
+                    break;
                 var field = Engine.SerializedFields(target.GetType()).FirstOrDefault(x => x.Name == path[i]);
                 var go = target is Component c ? c.gameObject : target as GameObject;
                 if (field != null)
@@ -149,6 +153,8 @@ namespace UnityEngine
                 else if (go != null && Types().TryGetValue(path[i], out var type))
                 {
                     target = go.GetComponent(type) ?? go.AddComponent(type);
+                    if (IsMouseResponder(type) && go.GetComponent<Collider>() == null)
+                        go.AddComponent<BoxCollider>();
                     Fill(target, go, MaxDepth);
                 }
                 else
@@ -190,6 +196,15 @@ namespace UnityEngine
                 return;
             }
             var ft = f.FieldType;
+            if (value.Length == 0 && typeof(Object).IsAssignableFrom(ft))
+            {
+                // a reference the scene left empty: its placeholder goes
+                var gone = f.GetValue(target) is Component held ? held.gameObject : f.GetValue(target) as GameObject;
+                if (gone != null)
+                    Object.DestroyImmediate(gone);
+                f.SetValue(target, null);
+                return;
+            }
             if (ft.IsArray || typeof(IList).IsAssignableFrom(ft))
             {
                 // a list holds as many elements as the scene gave it; the placeholders past them go
@@ -340,7 +355,7 @@ namespace UnityEngine
         // The k-th cell of a grid over what the main camera sees (the 4:3 middle of it when there is no camera).
         static Vector3 GridPoint(int k, float z)
         {
-            var cam = Camera.main;
+            var cam = s_camera;
             Vector3 min = cam != null ? cam.ViewportToWorldPoint(Vector3.zero) : Vector3.zero;
             Vector3 max = cam != null ? cam.ViewportToWorldPoint(Vector3.one) : new Vector3(1024f, 768f, 0f);
             int cols = Mathf.Max(1, (int)((max.x - min.x) / Cell) - 2), rows = Mathf.Max(1, (int)((max.y - min.y) / Cell) - 2);
