@@ -604,4 +604,117 @@ public class Levels21To31Tests
             Assert.Empty(Engine.exceptions);
         });
     }
+
+    // --- chapter 29: the hammers trap ---
+
+    // Into the trap, whose first visit shows an achievement (a click puts it away) and plays the frog (its input
+    // blocked) before it answers.
+    static void Trap()
+    {
+        Play.Level("29_trap_hammers_sw");
+        Player.Frames(20);
+        Player.Click("achievement");
+        Player.Frames(200);
+    }
+
+    [Fact]
+    public void HammersTrapIntro_PlaysItsMovie_AndGoesOnIntoTheTrap()
+    {
+        Isolated.Run(() =>
+        {
+            Play.Level("29_trap_hammers_intro");
+            Play.Until("29_trap_hammers_sw", 700); // the intro's movie, 20.56 s
+            Assert.True(GameState.Has("29_trap_hammers_intro"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void HammersTrap_ATipZoneAnswers_AndTheWaterOnTheHammersOpensTheWayToTheCableway()
+    {
+        Isolated.Run(() =>
+        {
+            Tips();
+            Trap();
+            Player.Click("m_zoneTipPass");
+            Assert.Contains("29_tip_pass", Tip);
+            Again("29_trap_hammers_sw", "29_bamboo_applied", "29_after_hammers");
+            Go("m_portalForwardCableway", "30_cableway_sw");
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void BambooSinkZoom_TheStalkDoesNotFit_TheBambooStopsTheHammers()
+    {
+        Isolated.Run(() =>
+        {
+            Tips();
+            Trap();
+            Zoom("m_zoneZoomBambooSink", "29_zoom_bamboo_sink");
+            Play.GiveTool("29_bamboo_stalk");
+            Play.ApplyTool("29_bamboo_stalk", "m_zoneApplyBamboo");
+            Assert.Contains("29_wrong_apply_bamboo_stalk", Tip);
+            Play.GiveTool("28_bamboo");
+            Play.ApplyTool("28_bamboo", "m_zoneApplyBamboo");
+            Assert.True(GameState.Has("29_bamboo_applied"));
+            Play.Until("29_trap_hammers_sw");
+            Player.Frames(5);
+            Assert.True(GameState.Has("29_after_hammers"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void CircularSawZoom_TheBeltIsApplied_AndThePuzzlePieceTaken()
+    {
+        Isolated.Run(() =>
+        {
+            Trap();
+            Zoom("m_zoneZoomCircularSaw", "29_zoom_circular_saw");
+            Play.GiveTool("29_belt_transmission");
+            Play.ApplyTool("29_belt_transmission", "m_zoneApplyBelt");
+            Assert.True(GameState.Has("29_belt_transmission_applied"));
+            Play.FindTool("m_zoneTakePuzzle");
+            Assert.Equal(1, Pieces("29_puzzle"));
+            Assert.True(GameState.Has("29_take_puzzle"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void DwarfZoom_TheWrenchFreesTheFlatSpring()
+    {
+        Isolated.Run(() =>
+        {
+            Trap();
+            Again("29_trap_hammers_sw", "29_bamboo_applied", "29_after_hammers");
+            Zoom("m_zoneZoomDwarf", "29_zoom_dwarf");
+            Play.GiveTool("30_wrench");
+            Play.ApplyTool("30_wrench", "m_zoneApplyWrench");
+            Assert.True(GameState.Has(ApplyToolTask.GameStateName("29_zoom_dwarf", "30_wrench", "m_zoneApplyWrench")));
+            Player.Frames(5);
+            Play.FindTool("m_zoneTakeFlatSpring");
+            Assert.True(Tools.HaveAlive("29_flat_spring"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void WoodBlockZoom_ThePuzzlePieceTakenLetsTheCoverTurn()
+    {
+        Isolated.Run(() =>
+        {
+            Tips();
+            Trap();
+            Zoom("m_zoneZoomWoodBlock", "29_zoom_wood_block");
+            Play.FindTool("m_zoneTakePuzzle");
+            Assert.Equal(1, Pieces("29_puzzle"));
+            Player.Click("m_layerCover");
+            Assert.Contains("29_tip_cover", Tip);
+            Assert.Equal(150f, GameState.Get("29_cover_rotation"));
+            Assert.False(GameState.Has("29_cover_open"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
 }
