@@ -40,6 +40,13 @@ public class Levels21To31Tests
         Player.Frames(10);
     }
 
+    // Gives the tool, whole, and applies it on the zone.
+    static void Use(string tool, string zone)
+    {
+        Play.GiveTool(tool);
+        Play.ApplyTool(tool, zone);
+    }
+
     static int Pieces(string tool) { return Tools.Have(tool) ? Tools.Get(tool).piecesFound : 0; }
 
     [Fact]
@@ -77,8 +84,7 @@ public class Levels21To31Tests
         {
             Play.Level("21_cave_trolly_sw");
             Zoom("m_zoneZoomDwarfShunter", "21_zoom_dwarf_shunter");
-            Play.GiveTool("21_candle");
-            Play.ApplyTool("21_candle", "m_zoneApplyCandle");
+            Use("21_candle", "m_zoneApplyCandle");
             Assert.True(GameState.Has(ApplyToolTask.GameStateName("21_zoom_dwarf_shunter", "21_candle", "m_zoneApplyCandle")));
             Assert.True(GameState.Has("21_candle_applied"));
             Assert.False(Tools.HaveAlive("21_candle"));
@@ -98,8 +104,7 @@ public class Levels21To31Tests
             Tips();
             Play.Level("21_cave_trolly_sw");
             Zoom("m_zoneZoomDwarfShunter", "21_zoom_dwarf_shunter");
-            Play.GiveTool("21_candle");
-            Play.ApplyTool("21_candle", "m_zoneApplyCandle");
+            Use("21_candle", "m_zoneApplyCandle");
             Player.Frames(10);
             Zoom("m_zoneZoomInDwarf", "21_zoom_in_dwarf");
             Player.Click("m_zoneClickLever");
@@ -122,8 +127,7 @@ public class Levels21To31Tests
             Zoom("m_zoneZoomFurnaceTrolley", "21_zoom_furnace_trolley");
             Play.FindTool("m_zoneTakeForgedStar");
             Assert.Equal(1, Pieces("20_forged_stars"));
-            Play.GiveTool("18_lid_with_a_mole");
-            Play.ApplyTool("18_lid_with_a_mole", "m_zoneApplyLidWithAMole");
+            Use("18_lid_with_a_mole", "m_zoneApplyLidWithAMole");
             Assert.True(GameState.Has("21_lid_with_a_mole_applied"));
             Player.Frames(5);
             Player.Click("m_zoneDoorOpen");
@@ -144,8 +148,7 @@ public class Levels21To31Tests
             Play.Level("21_mg_mole_sw");
             Player.Click("m_applyCrystalsZone");
             Assert.Contains("21_no_energy_crystal", Tip);
-            Play.GiveTool("21_energy_crystal");
-            Play.ApplyTool("21_energy_crystal", "m_applyCrystalsZone");
+            Use("21_energy_crystal", "m_applyCrystalsZone");
             Player.Frames(5);
             Assert.True(GameState.Has("21_mg_crystal_applied"));
             Assert.Contains("trying to win mg 21_mg_mole_sw", Play.Console("win"));
@@ -164,8 +167,7 @@ public class Levels21To31Tests
             Play.Level("21_cave_trolly_sw");
             Again("21_cave_trolly_sw", "23_trolley_move_back", "21_ice_lava");
             Zoom("m_zoneZoomMechanism", "21_zoom_mechanism");
-            Play.GiveTool("26_hoop");
-            Play.ApplyTool("26_hoop", "m_zoneApplyHoop");
+            Use("26_hoop", "m_zoneApplyHoop");
             Assert.True(GameState.Has("21_hoop_applied"));
             Play.Until("21_cave_trolly_sw");
             Player.Frames(5);
@@ -196,8 +198,7 @@ public class Levels21To31Tests
         {
             Play.Level("21_cave_trolly_sw");
             Zoom("m_zoneZoomWaterWheel", "21_zoom_water_wheel");
-            Play.GiveTool("22_pick");
-            Play.ApplyTool("22_pick", "m_zoneApplyPick");
+            Use("22_pick", "m_zoneApplyPick");
             Assert.True(GameState.Has("21_pick_applied"));
             Player.Click("close_button");
             Play.Until("21_cave_trolly_sw");
@@ -254,8 +255,7 @@ public class Levels21To31Tests
             Player.Click("m_zoneTrolleyMove");
             Assert.True(GameState.Has("23_trolley_move"));
             Player.Frames(5);
-            Play.GiveTool("21_icicles");
-            Play.ApplyTool("21_icicles", "m_zoneApplyIcicles");
+            Use("21_icicles", "m_zoneApplyIcicles");
             Assert.True(GameState.Has("23_icicles_applied"));
             Player.Click("m_zoneTrolleyMoveBack");
             Assert.True(GameState.Has("23_trolley_move_back"));
@@ -274,8 +274,7 @@ public class Levels21To31Tests
             Play.FindTool("m_zoneTakeMoldForChess");
             Assert.Equal(1, Pieces("21_mold_for_chess"));
             Assert.False(GameState.Has("23_cannot_move_star_0"));
-            Play.GiveTool("20_forged_stars");
-            Play.ApplyTool("20_forged_stars", "m_zoneApplyForgedStars");
+            Use("20_forged_stars", "m_zoneApplyForgedStars");
             Assert.True(GameState.Has("23_forged_stars_applied"));
             Assert.Empty(Engine.exceptions);
         });
@@ -287,8 +286,7 @@ public class Levels21To31Tests
         Isolated.Run(() =>
         {
             Play.Level("24_table_lava_cave_sw");
-            Play.GiveTool("21_mold_for_chess");
-            Play.ApplyTool("21_mold_for_chess", "m_zoneApplyMoldForChess");
+            Use("21_mold_for_chess", "m_zoneApplyMoldForChess");
             Assert.True(GameState.Has(ApplyToolTask.GameStateName("24_table_lava_cave_sw", "21_mold_for_chess", "m_zoneApplyMoldForChess")));
             Player.Click("m_zoneFormClose");
             Player.Frames(5);
@@ -307,8 +305,7 @@ public class Levels21To31Tests
         {
             Play.Level("24_table_lava_cave_sw");
             Zoom("m_zoneZoomBird", "24_zoom_bird");
-            Play.GiveTool("21_screwdriver");
-            Play.ApplyTool("21_screwdriver", "m_zoneApplyScrewdriver");
+            Use("21_screwdriver", "m_zoneApplyScrewdriver");
             Player.Frames(5);
             Play.FindTool("m_zoneTakeMegaphone");
             Assert.True(Tools.HaveAlive("24_megaphone"));
@@ -343,14 +340,12 @@ public class Levels21To31Tests
         {
             Tips();
             Play.Level("25_cave_ice_sw");
-            Play.GiveTool("22_pick");
-            Play.ApplyTool("22_pick", "m_zoneApplyBucketOfWater");
+            Use("22_pick", "m_zoneApplyBucketOfWater");
             Assert.Contains("wrong_tool_", Tip);
             Assert.True(Tools.HaveAlive("22_pick"));
             Assert.False(GameState.Has("25_bucket_of_water_applied"));
             Player.Click("tool_22_pick");
-            Play.GiveTool("23_bucket_of_water");
-            Play.ApplyTool("23_bucket_of_water", "m_zoneApplyBucketOfWater");
+            Use("23_bucket_of_water", "m_zoneApplyBucketOfWater");
             Assert.True(GameState.Has("25_bucket_of_water_applied"));
             Assert.False(Tools.HaveAlive("23_bucket_of_water"));
             Player.Frames(220); // the bridge's movie, 6.93 s
@@ -371,8 +366,7 @@ public class Levels21To31Tests
             Zoom("m_zoneZoomChessTable", "25_zoom_chess_table");
             Play.FindTool("m_zoneTakeEnergyCrystal");
             Assert.Equal(1, Pieces("21_energy_crystal"));
-            Play.GiveTool("26_ice_chess");
-            Play.ApplyTool("26_ice_chess", "m_zoneApplyIceChess");
+            Use("26_ice_chess", "m_zoneApplyIceChess");
             Player.Frames(5);
             Play.FindTool("m_zoneTakeIceSquirrel");
             Assert.True(Tools.HaveAlive("25_ice_squirrel"));
@@ -393,8 +387,7 @@ public class Levels21To31Tests
             Play.Level("21_cave_trolly_sw");
             Again("21_cave_trolly_sw", "21_hoop_applied", "21_open_gate", "21_trolley_ready", "21_trolley_tunnel");
             Zoom("m_zoneZoomTunnel", "21_zoom_tunnel");
-            Play.GiveTool("24_megaphone");
-            Play.ApplyTool("24_megaphone", "m_zoneApplyMegaphone");
+            Use("24_megaphone", "m_zoneApplyMegaphone");
             Assert.True(GameState.Has("21_megaphone_applied"));
             Player.Frames(5);
             Player.Click("m_zonePushKlaxonFirst");
@@ -429,8 +422,7 @@ public class Levels21To31Tests
         {
             Play.Level("27_cave_toxic_sw");
             Zoom("m_zoneZoomPier", "27_zoom_pier");
-            Play.GiveTool("27_rope");
-            Play.ApplyTool("27_rope", "m_zoneApplyRope");
+            Use("27_rope", "m_zoneApplyRope");
             Assert.True(GameState.Has("27_rope_applied"));
             Player.Frames(20);
             Player.Click("m_zoneChestOpen");
@@ -452,8 +444,7 @@ public class Levels21To31Tests
             Zoom("m_zoneZoomPier", "27_zoom_pier");
             foreach (var part in new[] { "27_slitting_saws", "25_spyglass", "28_string_cello" })
             {
-                Play.GiveTool(part);
-                Play.ApplyTool(part, "m_zoneApplyArbalestPart");
+                Use(part, "m_zoneApplyArbalestPart");
             }
             Player.Frames(5);
             Assert.True(GameState.Has("27_arbalest_ready"));
@@ -480,8 +471,7 @@ public class Levels21To31Tests
             Play.ApplyTool("27_dented_handwheel", "m_zoneApplyHandwheel");
             Assert.Contains("27_wrong_apply_dented_handwheel", Tip);
             Assert.False(GameState.Has("27_handwheel_applied"));
-            Play.GiveTool("22_handwheel");
-            Play.ApplyTool("22_handwheel", "m_zoneApplyHandwheel");
+            Use("22_handwheel", "m_zoneApplyHandwheel");
             Assert.True(GameState.Has("27_handwheel_applied"));
             Player.Frames(5);
             Player.Click("m_zonePushHandwheel");
@@ -499,8 +489,7 @@ public class Levels21To31Tests
         {
             Play.Level("27_cave_toxic_sw");
             Go("m_portalForwardBoat", "28_boat_sw");
-            Play.GiveTool("25_steering_wheel");
-            Play.ApplyTool("25_steering_wheel", "m_zoneApplySteeringWheel");
+            Use("25_steering_wheel", "m_zoneApplySteeringWheel");
             Assert.True(GameState.Has("28_steering_wheel_applied"));
             Assert.False(Tools.HaveAlive("25_steering_wheel"));
             Assert.Empty(Engine.exceptions);
@@ -533,8 +522,7 @@ public class Levels21To31Tests
             Tips();
             Play.Level("28_boat_sw");
             Zoom("m_zoneZoomBagDwarf", "28_zoom_bag_dwarf");
-            Play.GiveTool("27_part_of_iron_fish");
-            Play.ApplyTool("27_part_of_iron_fish", "m_zoneApplyPartOfIronFish");
+            Use("27_part_of_iron_fish", "m_zoneApplyPartOfIronFish");
             Assert.True(GameState.Has("28_part_of_iron_fish_applied"));
             Player.Frames(5);
             Player.Click("m_layerFishPart[0]");
@@ -553,8 +541,7 @@ public class Levels21To31Tests
             Play.Level("28_boat_sw");
             Again("28_boat_sw", "27_arbalest_shot_done");
             Zoom("m_zoneZoomCode", "28_zoom_code");
-            Play.GiveTool("28_metal_stingray");
-            Play.ApplyTool("28_metal_stingray", "m_zoneApplyMetalStingray");
+            Use("28_metal_stingray", "m_zoneApplyMetalStingray");
             Assert.True(GameState.Has("28_metal_stingray_applied"));
             Player.Frames(40);
             for (int i = 0; i < 4; i++)
@@ -574,8 +561,7 @@ public class Levels21To31Tests
         {
             Play.Level("28_boat_sw");
             Zoom("m_zoneZoomInBoat", "28_zoom_in_boat");
-            Play.GiveTool("28_clockwork_key");
-            Play.ApplyTool("28_clockwork_key", "m_zoneApplyClockworkKey");
+            Use("28_clockwork_key", "m_zoneApplyClockworkKey");
             Assert.True(GameState.Has("28_clockwork_key_applied"));
             Play.FindTool("m_zoneTakeBamboo");
             Assert.Equal(1, Pieces("28_bamboo"));
@@ -594,8 +580,7 @@ public class Levels21To31Tests
             Player.Click("m_zoneStringDestroy");
             Assert.True(GameState.Has("28_string_destroy"));
             Player.Frames(5);
-            Play.GiveTool("25_pliers");
-            Play.ApplyTool("25_pliers", "m_zoneApplyPliers");
+            Use("25_pliers", "m_zoneApplyPliers");
             Assert.True(GameState.Has("28_pliers_applied"));
             Play.Until("tool_found_screen");
             Player.Click("m_zoneClose");
@@ -652,11 +637,9 @@ public class Levels21To31Tests
             Tips();
             Trap();
             Zoom("m_zoneZoomBambooSink", "29_zoom_bamboo_sink");
-            Play.GiveTool("29_bamboo_stalk");
-            Play.ApplyTool("29_bamboo_stalk", "m_zoneApplyBamboo");
+            Use("29_bamboo_stalk", "m_zoneApplyBamboo");
             Assert.Contains("29_wrong_apply_bamboo_stalk", Tip);
-            Play.GiveTool("28_bamboo");
-            Play.ApplyTool("28_bamboo", "m_zoneApplyBamboo");
+            Use("28_bamboo", "m_zoneApplyBamboo");
             Assert.True(GameState.Has("29_bamboo_applied"));
             Play.Until("29_trap_hammers_sw");
             Player.Frames(5);
@@ -672,8 +655,7 @@ public class Levels21To31Tests
         {
             Trap();
             Zoom("m_zoneZoomCircularSaw", "29_zoom_circular_saw");
-            Play.GiveTool("29_belt_transmission");
-            Play.ApplyTool("29_belt_transmission", "m_zoneApplyBelt");
+            Use("29_belt_transmission", "m_zoneApplyBelt");
             Assert.True(GameState.Has("29_belt_transmission_applied"));
             Play.FindTool("m_zoneTakePuzzle");
             Assert.Equal(1, Pieces("29_puzzle"));
@@ -690,8 +672,7 @@ public class Levels21To31Tests
             Trap();
             Again("29_trap_hammers_sw", "29_bamboo_applied", "29_after_hammers");
             Zoom("m_zoneZoomDwarf", "29_zoom_dwarf");
-            Play.GiveTool("30_wrench");
-            Play.ApplyTool("30_wrench", "m_zoneApplyWrench");
+            Use("30_wrench", "m_zoneApplyWrench");
             Assert.True(GameState.Has(ApplyToolTask.GameStateName("29_zoom_dwarf", "30_wrench", "m_zoneApplyWrench")));
             Player.Frames(5);
             Play.FindTool("m_zoneTakeFlatSpring");
@@ -714,6 +695,188 @@ public class Levels21To31Tests
             Assert.Contains("29_tip_cover", Tip);
             Assert.Equal(150f, GameState.Get("29_cover_rotation"));
             Assert.False(GameState.Has("29_cover_open"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    // --- chapter 30: the cableway ---
+
+    [Fact]
+    public void Cableway_ALeverClickOnlyTellsSo_AndTheCrystalAtWorkTakesTheCabinToTheCoffin()
+    {
+        Isolated.Run(() =>
+        {
+            Tips();
+            Play.Level("30_cableway_sw");
+            Player.Click("m_zonePushLever");
+            Player.Frames(5);
+            Assert.Contains("30_tip_lever", Tip);
+            Again("30_cableway_sw", "30_energy_crystal_work", "30_load_crystal_coffin");
+            Player.Click("m_portalForwardCrystalCoffin");
+            Play.Until("31_crystal_coffin_sw", 700); // the cabin, then the coffin's intro movie, 11.96 s
+            Assert.True(GameState.Has("31_crystal_coffin_intro"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void ChestSymbolHO_AnEmptyBatTellsSo_ItsPiecesAreFound_AndWhenDoneTheDiskIsTaken()
+    {
+        Isolated.Run(() =>
+        {
+            Tips();
+            Play.EnableConsole();
+            Play.Level("30_cableway_sw");
+            Go("m_zoneZoomChest", "30_zoom_chest");
+            Player.Click("m_zoneBat[0]");
+            Assert.Contains("30_tip_empty_bat", Tip);
+            Use("30_shovel", "m_zoneApplyShovel");
+            Assert.True(GameState.Has("30_shovel_applied"));
+            Player.Frames(5);
+            Assert.True(GameState.Has("30_zoom_chest_ho_ready_to_play"));
+            Player.Click("m_layerBatPart[0]");
+            Player.Frames(20);
+            Assert.Null(Player.Find("m_layerBatPart[0]"));
+            Player.Key(KeyCode.Return); // the cheat that places every item
+            Player.Frames(60);
+            Assert.True(GameState.Has("30_chest_open"));
+            Player.Click("m_zoneTakeDiskWithPicks");
+            Play.Until("tool_found_screen");
+            Player.Click("m_zoneClose");
+            Play.Until("30_cableway_sw");
+            Assert.True(Tools.HaveAlive("30_disk_with_picks"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void DoorLockZoom_TheDiskWithPicksStartsTheLock_WhoseButtonsMoveTheLine()
+    {
+        Isolated.Run(() =>
+        {
+            Play.Level("30_cableway_sw");
+            Zoom("m_zoneZoomDoorLock", "30_zoom_door_lock");
+            Use("30_disk_with_picks", "m_zoneApplyDiskWithPicks");
+            Assert.True(GameState.Has("30_disk_with_picks_applied"));
+            Player.Frames(5);
+            Player.Click("m_buttonDown");
+            Assert.Equal(2f, GameState.Get("30_door_lock_current_pos"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void RiversideZoom_TheAquariumCatchesTheGlowingFish()
+    {
+        Isolated.Run(() =>
+        {
+            Play.Level("30_cableway_sw");
+            Zoom("m_zoneZoomRiverside", "30_zoom_riverside");
+            Use("31_aquarium", "m_zoneApplyAquarium");
+            Play.Until("tool_found_screen");
+            Player.Click("m_zoneClose");
+            Player.Frames(40);
+            Assert.True(Tools.HaveAlive("30_glowing_fish"));
+            Play.FindTool("m_zoneTakeShovel");
+            Assert.True(Tools.HaveAlive("30_shovel"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TechnicalRoomZoom_TheCrystalAppliedAndTheLeverPushedTakeTheCabinToTheCoffin()
+    {
+        Isolated.Run(() =>
+        {
+            Play.Level("30_cableway_sw");
+            Again("30_cableway_sw", "30_door_lock_open", "30_door_open");
+            Zoom("m_zoneZoomTechnicalRoom", "30_zoom_technical_room");
+            Use("28_energy_crystal", "m_zoneApplyEnergyCrystal");
+            Player.Frames(5);
+            Player.Click("m_zonePushLever");
+            Assert.True(GameState.Has("30_energy_crystal_work"));
+            Play.Until("31_crystal_coffin_intro");
+            Assert.True(GameState.Has("30_load_crystal_coffin"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    // --- chapter 31: the crystal coffin ---
+
+    [Fact]
+    public void CrystalCoffin_TheLogDoesNotFit_TheBoardOpensTheDwarfCave()
+    {
+        Isolated.Run(() =>
+        {
+            Tips();
+            Play.Level("31_crystal_coffin_sw");
+            Use("30_log", "m_zoneApplyBoard");
+            Assert.Contains("31_wrong_apply_log", Tip);
+            Use("29_board", "m_zoneApplyBoard");
+            Assert.True(GameState.Has(ApplyToolTask.GameStateName("31_crystal_coffin_sw", "29_board", "m_zoneApplyBoard")));
+            Player.Frames(5);
+            Zoom("m_zoneZoomDwarfCave", "31_zoom_dwarf_cave");
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void CoffinZoom_GivesItsAchievement_AndThePuzzlePieceIsTaken()
+    {
+        Isolated.Run(() =>
+        {
+            Play.Level("31_crystal_coffin_sw");
+            Zoom("m_zoneZoomCoffin", "31_zoom_coffin");
+            Player.Frames(20);
+            Player.Click("achievement");
+            Player.Frames(60);
+            Play.FindTool("m_zoneTakePuzzle");
+            Assert.Equal(1, Pieces("29_puzzle"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void DwarfCaveZoom_TheGlowingFishLightsTheCave_WhosePuzzleMinigameIsNotWritten()
+    {
+        Isolated.Run(() =>
+        {
+            Play.Level("31_crystal_coffin_sw");
+            Again("31_crystal_coffin_sw", ApplyToolTask.GameStateName("31_crystal_coffin_sw", "29_board", "m_zoneApplyBoard"));
+            Zoom("m_zoneZoomDwarfCave", "31_zoom_dwarf_cave");
+            Play.FindTool("m_zoneTakeAquarium");
+            Assert.True(GameState.Has("31_take_aquarium"));
+            Use("30_glowing_fish", "m_zoneApplyGlowingFish");
+            Assert.True(GameState.Has("31_glowing_fish_applied"));
+            Player.Frames(5);
+            Player.Click("m_portalMgDwarfPuzzle");
+            Player.Frames(5);
+            Assert.Null(App.screenStack.Top());
+            Assert.DoesNotContain("31_mg_dwarf_puzzle_sw", SceneBuilder.built);
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void LockCoffinZoom_TheGemstoneAppleStartsTheApples_WhoseSwapIsKeptWhenItCloses()
+    {
+        Isolated.Run(() =>
+        {
+            Play.Level("31_crystal_coffin_sw");
+            Zoom("m_zoneZoomCoffin", "31_zoom_coffin");
+            Player.Frames(20);
+            Player.Click("achievement");
+            Player.Frames(60);
+            Zoom("m_zoneZoomLockCoffin", "31_zoom_lock_coffin");
+            Use("20_gemstone_apple", "m_zoneApplyGemstoneApple");
+            Player.Frames(5);
+            Player.Click("m_layerApple[0]");
+            Player.Click("m_layerApple[1]");
+            Player.Frames(20);
+            Player.Click("close_button");
+            Play.Until("31_zoom_coffin");
+            Assert.Equal(1f, GameState.Get("31_apple_pos_0"));
+            Assert.False(GameState.Has("31_lock_open"));
             Assert.Empty(Engine.exceptions);
         });
     }
