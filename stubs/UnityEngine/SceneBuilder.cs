@@ -23,6 +23,7 @@ namespace UnityEngine
         static readonly List<KeyValuePair<string, bool>> s_pending = new List<KeyValuePair<string, bool>>();
         static Dictionary<string, Type> s_types;
         static Dictionary<string, string[]> s_values;
+        static Camera s_camera; // the main camera while a level is built (looked up once: a lookup walks every object)
         static int s_cell; // runs on from level to level, so that the placeholders of levels open together do not overlap
 
         /// <summary>The levels built so far, in order (level id); the Player and tests read it.</summary>
@@ -102,6 +103,7 @@ namespace UnityEngine
             }
             GameObject root;
             Engine.building = true;
+            s_camera = Camera.main;
             try
             {
                 root = new GameObject(id);
@@ -121,48 +123,35 @@ namespace UnityEngine
             Engine.Awaken(root);
         }
 
-        // One value the scene held: "field=value" sets a serialised field of the level's script; a dotted path
-        // goes through the object a field holds ("m_camera.PanZoomCameraController.m_maxZoom=2"), adding a
-        // component named on the way as the scene had it ("m_camera.PanZoomCameraController"), and the place of the
-        // object a field holds ("m_chapters.localPosition=960,540,-1"); "field[i]=value" sets the i-th element of a
-        // list or array field, "field=a,b" the whole list (assets or objects named so, or plain values);
-        // "name:Type" is a child object of that name carrying Type, which the script finds by its name, or which the
-        // script's field of that name holds (a subclass of its type); "name:Type/a/b" also holds the objects a and b
-        // (the placeholders of fields a and b) as its children.
-        static void Apply(Component script, string assignment)
+        // One value the scene held, a dotted path of fields from the level's script to a value:
+        // - "field=value" sets a serialised field; "field[i]=value" the i-th element of a list or array; for a list,
+        //   "field=a,b" gives its items (assets or objects named so, or plain values) and "field=N" keeps the first
+        //   N of its objects (as many as the scene gave it); "field=" is a reference the scene left empty;
+        //   "field.localPosition=x,y,z" places the object the field holds;
+        // - a path goes through the object a field holds ("m_camera.PanZoomCameraController.m_maxZoom=2"), adding a
+        //   component named on the way as the scene had it ("m_camera.PanZoomCameraController"), and through each
+        //   element of a list it meets ("m_circles.Sprite");
+        // - "name:Type" (at the end of a path or alone) is a child object of that name carrying Type, which a script
+        //   finds by its name, or which the field of that name holds (a subclass of its type); "name:Type/a/b" also
+        //   holds the objects a and b (the placeholders of the script's fields a and b) as its children.
+        static void Apply(Component script, string assignment) { Apply(script, script, assignment, assignment); }
+
+        static void Apply(Component script, object target, string rest, string assignment)
         {
-            int colon = assignment.IndexOf(':');
-            if (colon > 0 && assignment.IndexOf('=') < 0)
+            int eq = rest.IndexOf('=');
+            string[] path = (eq > 0 ? rest.Substring(0, eq) : rest).Split('.');
+            int colon = path[path.Length - 1].IndexOf(':');
+            int steps = path.Length - (eq > 0 || colon > 0 ? 1 : 0);
+            for (int i = 0; i <= steps; i++)
             {
-                var parts = assignment.Substring(colon + 1).Split('/');
-                var type = Types().TryGetValue(parts[0], out var t) ? t : null;
-                if (type == null)
+                if (target is IList list)
                 {
-                    Debug.LogError("scene_values: no script " + parts[0]);
+                    foreach (var element in list)
+                        Apply(script, element, string.Join(".", path.Skip(i)) + (eq > 0 ? rest.Substring(eq) : ""), assignment);
                     return;
                 }
-                string child = assignment.Substring(0, colon);
-                var held = Engine.SerializedFields(script.GetType()).FirstOrDefault(x => x.Name == child && x.FieldType.IsAssignableFrom(type));
-                if (held != null && held.GetValue(script) is Component old && old)
-                    Engine.DestroyNow(old.gameObject);
-                var made = (Component)Placeholder(type, child, script.gameObject, held != null ? 0 : 1);
-                if (held != null)
-                    held.SetValue(script, made);
-                for (int i = 1; i < parts.Length; i++)
-                {
-                    var inner = script.transform.Find(parts[i]);
-                    if (inner == null)
-                        Debug.LogError("scene_values: no object " + parts[i] + " in " + assignment);
-                    else
-                        inner.SetParent(made.transform, true);
-                }
-                return;
-            }
-            int eq = assignment.IndexOf('=');
-            string[] path = (eq > 0 ? assignment.Substring(0, eq) : assignment).Split('.');
-            object target = script;
-            for (int i = 0; i < path.Length - (eq > 0 ? 1 : 0); i++)
-            {
+                if (i == steps)
+                    break;
                 var field = Engine.SerializedFields(target.GetType()).FirstOrDefault(x => x.Name == path[i]);
                 var go = target is Component c ? c.gameObject : target as GameObject;
                 if (field != null)
@@ -170,6 +159,8 @@ namespace UnityEngine
                 else if (go != null && Types().TryGetValue(path[i], out var type))
                 {
                     target = go.GetComponent(type) ?? go.AddComponent(type);
+                    if (IsMouseResponder(type) && go.GetComponent<Collider>() == null)
+                        go.AddComponent<BoxCollider>();
                     Fill(target, go, MaxDepth);
                 }
                 else
@@ -180,9 +171,14 @@ namespace UnityEngine
                     return;
                 }
             }
+            if (colon > 0)
+            {
+                Child(script, target, path[path.Length - 1], colon, assignment);
+                return;
+            }
             if (eq < 0)
                 return;
-            string name = path[path.Length - 1], value = assignment.Substring(eq + 1);
+            string name = path[path.Length - 1], value = rest.Substring(eq + 1);
             int at = Index(ref name);
             var f = Engine.SerializedFields(target.GetType()).FirstOrDefault(x => x.Name == name);
             if (f == null && name == "localPosition" && target is Component placed)
@@ -197,6 +193,13 @@ namespace UnityEngine
                 return;
             }
             var ft = f.FieldType;
+            if (value.Length == 0 && typeof(Object).IsAssignableFrom(ft))
+            {
+                // a reference the scene left empty: its placeholder goes
+                Remove(f.GetValue(target));
+                f.SetValue(target, null);
+                return;
+            }
             var elem = ft.IsArray ? ft.GetElementType() : ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? ft.GetGenericArguments()[0] : null;
             if (elem == null)
             {
@@ -209,8 +212,19 @@ namespace UnityEngine
                 return;
             }
             var items = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(elem));
-            foreach (var item in value.Split(','))
-                items.Add(typeof(Object).IsAssignableFrom(elem) ? Placeholder(elem, item, (target as Component ?? script).gameObject, 1) : Parse(elem, item));
+            if (typeof(Object).IsAssignableFrom(elem) && int.TryParse(value, out int n))
+            {
+                // a list of as many objects as the scene gave it: the placeholders past them go
+                var old = (IList)f.GetValue(target);
+                for (int i = 0; i < old.Count; i++)
+                    if (i < n)
+                        items.Add(old[i]);
+                    else
+                        Remove(old[i]);
+            }
+            else
+                foreach (var item in value.Split(','))
+                    items.Add(typeof(Object).IsAssignableFrom(elem) ? Placeholder(elem, item, (target as Component ?? script).gameObject, 1) : Parse(elem, item));
             if (ft.IsArray)
             {
                 var arr = Array.CreateInstance(elem, items.Count);
@@ -219,6 +233,41 @@ namespace UnityEngine
             }
             else
                 f.SetValue(target, items);
+        }
+
+        // "name:Type/a/b" on the object a path reached: see Apply.
+        static void Child(Component script, object target, string last, int colon, string assignment)
+        {
+            var parts = last.Substring(colon + 1).Split('/');
+            var type = Types().TryGetValue(parts[0], out var t) ? t : null;
+            var parent = target is Component pc ? pc.gameObject : target as GameObject;
+            if (type == null || parent == null)
+            {
+                Debug.LogError("scene_values: no script " + parts[0] + " or no object for it in " + assignment);
+                return;
+            }
+            string name = last.Substring(0, colon);
+            var held = Engine.SerializedFields(target.GetType()).FirstOrDefault(x => x.Name == name && x.FieldType.IsAssignableFrom(type));
+            if (held != null)
+                Remove(held.GetValue(target));
+            var made = (Component)Placeholder(type, name, parent, held != null ? 0 : 1);
+            if (held != null)
+                held.SetValue(target, made);
+            for (int i = 1; i < parts.Length; i++)
+            {
+                var inner = script.transform.Find(parts[i]);
+                if (inner == null)
+                    Debug.LogError("scene_values: no object " + parts[i] + " in " + assignment);
+                else
+                    inner.SetParent(made.transform, true);
+            }
+        }
+
+        static void Remove(object placeholder)
+        {
+            var gone = placeholder is Component c ? c.gameObject : placeholder as GameObject;
+            if (gone != null)
+                Object.DestroyImmediate(gone);
         }
 
         static object Parse(Type t, string value)
@@ -363,7 +412,7 @@ namespace UnityEngine
         // The k-th cell of a grid over what the main camera sees (the 4:3 middle of it when there is no camera).
         static Vector3 GridPoint(int k, float z)
         {
-            var cam = Camera.main;
+            var cam = s_camera;
             Vector3 min = cam != null ? cam.ViewportToWorldPoint(Vector3.zero) : Vector3.zero;
             Vector3 max = cam != null ? cam.ViewportToWorldPoint(Vector3.one) : new Vector3(1024f, 768f, 0f);
             int cols = Mathf.Max(1, (int)((max.x - min.x) / Cell) - 2), rows = Mathf.Max(1, (int)((max.y - min.y) / Cell) - 2);
