@@ -125,7 +125,7 @@ namespace UnityEngine
         // goes through the object a field holds ("m_camera.PanZoomCameraController.m_maxZoom=2"), adding a
         // component named on the way as the scene had it ("m_camera.PanZoomCameraController"); "name:Type" is a
         // child object of that name carrying Type, which the script finds by its name; "name:Type/a/b" also holds
-        // the objects a and b (the placeholders of fields a and b) as its children.
+        // the objects a and b (the placeholders of fields a and b) as its children; "field=a,b" is a list.
         static void Apply(Component script, string assignment)
         {
             int colon = assignment.IndexOf(':');
@@ -181,8 +181,29 @@ namespace UnityEngine
                 return;
             }
             var ft = f.FieldType;
-            object v = ft.IsEnum ? Enum.Parse(ft, value) : Convert.ChangeType(value, ft, System.Globalization.CultureInfo.InvariantCulture);
-            f.SetValue(target, v);
+            var elem = ft.IsArray ? ft.GetElementType() : ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) ? ft.GetGenericArguments()[0] : null;
+            if (elem == null)
+            {
+                f.SetValue(target, Parse(ft, value));
+                return;
+            }
+            // a list the scene held, an item a name ("m_clips=walk,run"): assets or objects named so, or plain values
+            var items = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(elem));
+            foreach (var item in value.Split(','))
+                items.Add(typeof(Object).IsAssignableFrom(elem) ? Placeholder(elem, item, (target as Component ?? script).gameObject, 1) : Parse(elem, item));
+            if (ft.IsArray)
+            {
+                var arr = Array.CreateInstance(elem, items.Count);
+                items.CopyTo(arr, 0);
+                f.SetValue(target, arr);
+            }
+            else
+                f.SetValue(target, items);
+        }
+
+        static object Parse(Type t, string value)
+        {
+            return t.IsEnum ? Enum.Parse(t, value) : Convert.ChangeType(value, t, System.Globalization.CultureInfo.InvariantCulture);
         }
 
         static bool IsSerializableClass(Type t)
