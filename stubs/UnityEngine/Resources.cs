@@ -89,6 +89,8 @@ namespace UnityEngine
         static Type GuessType(string path)
         {
             string p = path.ToLowerInvariant();
+            if (p.Contains("page_"))
+                return typeof(GameObject); // the pages of the book and of the diary are prefabs
             if (p.Contains("font"))
                 return typeof(Font);
             if (p.Contains("particle") || p.Contains("prefab") || p.Contains("achievement/"))
