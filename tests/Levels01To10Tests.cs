@@ -159,4 +159,61 @@ public class Levels01To10Tests
             Assert.Empty(Engine.exceptions);
         });
     }
+
+    [Fact]
+    public void Skeleton_ThePushedSkeletonDropsTheDiamondWhichIsFoundAndItsPortalLeadsBack()
+    {
+        Isolated.Run(() =>
+        {
+            Play.Level("02_skeleton_wh");
+            Player.Click("m_zonePushSkeleton");
+            Player.Frames(30);
+            Assert.True(GameState.Has("02_diamond_glow"));
+            Play.FindTool("m_zoneTakeDiamond");
+            Assert.True(Tools.HaveAlive("02_diamond"));
+            Assert.True(GameState.Has("02_take_diamond"));
+            Open("m_portalBack", "01_prison_wh");
+            Assert.False(Player.Find("m_layerDiamond").GetComponent<Sprite>().visible);
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void ZoomPoster_TheBrokenPosterGivesAPuzzlePieceAndTheZoomClosesForGood()
+    {
+        Isolated.Run(() =>
+        {
+            Play.Level("02_skeleton_wh");
+            Open("m_zoneZoomPoster", "02_zoom_poster");
+            Player.Click("m_zoneBreakPoster");
+            Player.Frames(5);
+            Assert.True(GameState.Has("02_break_poster"));
+            Play.FindTool("m_zoneTakePuzzlePart");
+            Assert.Equal(1, Tools.Get("01_triangular_puzzle").piecesFound);
+            Play.Until("02_skeleton_wh");
+            Assert.True(GameState.Has("02_zoom_poster_disabled"));
+            Assert.False(Player.Find("m_layerPosterPart").GetComponent<Sprite>().visible);
+            Assert.True(Player.Find("m_zoneTipPoster").GetComponent<ActiveZone>().visible);
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void ZoomReticule_TheReticuleOpenedThereShowsOpenInTheLocationAfterTheZoomCloses()
+    {
+        Isolated.Run(() =>
+        {
+            Play.Level("02_skeleton_wh");
+            Open("m_zoneZoomReticule", "02_zoom_reticule");
+            Player.Click("m_zoneOpenReticule");
+            Assert.True(GameState.Has("02_open_reticule"));
+            Assert.True(Player.Find("m_zoneTakePowderCases").GetComponent<ActiveZone>().visible);
+            Player.Click("close_button");
+            Play.Until("02_skeleton_wh");
+            Player.Frames(5);
+            Assert.True(Player.Find("m_layerReticuleOpen").GetComponent<Sprite>().visible);
+            Assert.False(Player.Find("m_layerReticuleClose").GetComponent<Sprite>().visible);
+            Assert.Empty(Engine.exceptions);
+        });
+    }
 }
