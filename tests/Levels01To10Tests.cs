@@ -17,6 +17,8 @@ public class Levels01To10Tests
 
     static string TipKey(string key) { return "$No str " + key + " in #tips."; }
 
+    static bool Shown(string name) { return Player.Find(name).GetComponent<GameElement>().visible; }
+
     static string Top { get { return App.screenStack.Top().name; } }
 
     // Clicks a zone and runs frames until the screen on top is the one named.
@@ -56,7 +58,7 @@ public class Levels01To10Tests
             PrisonGateOpen();
             Assert.True(GameState.Has(ApplyToolTask.GameStateName("01_prison_wh", "01_collar", "m_zoneApplyCollar")));
             Assert.False(Tools.HaveAlive("01_collar"));
-            Assert.True(Player.Find("m_zoneZoomHandbrake").GetComponent<ActiveZone>().visible);
+            Assert.True(Shown("m_zoneZoomHandbrake"));
             Open("m_portalForwardStatue", "03_statue_wh");
             Assert.Contains("03_statue_wh", SceneBuilder.built);
             Assert.Empty(Engine.exceptions);
@@ -70,14 +72,14 @@ public class Levels01To10Tests
         {
             Tips();
             Prison();
-            Assert.False(Player.Find("m_zonePushCollar").GetComponent<ActiveZone>().visible);
+            Assert.False(Shown("m_zonePushCollar"));
             Player.Click("m_zoneApplyCollar");
             Assert.Equal(TipKey("01_no_collar_1"), Tip);
             Play.GiveTool("01_fork");
             Play.ApplyTool("01_fork", "m_zoneApplyCollar");
             Assert.Equal(TipKey("01_wrong_fork"), Tip);
             Assert.True(Tools.HaveAlive("01_fork"));
-            Assert.False(Player.Find("m_portalForwardStatue").GetComponent<ActiveZone>().visible);
+            Assert.False(Shown("m_portalForwardStatue"));
             Assert.Empty(Engine.exceptions);
         });
     }
@@ -98,8 +100,8 @@ public class Levels01To10Tests
             Assert.True(Tools.HaveAlive("01_collar"));
             Play.Until("01_prison_wh");
             Assert.True(GameState.Has("01_zoom_dog_disabled"));
-            Assert.False(Player.Find("m_zoneZoomDog").GetComponent<ActiveZone>().visible);
-            Assert.True(Player.Find("m_layerDogEnd").GetComponent<Sprite>().visible);
+            Assert.False(Shown("m_zoneZoomDog"));
+            Assert.True(Shown("m_layerDogEnd"));
             Assert.Empty(Engine.exceptions);
         });
     }
@@ -155,7 +157,7 @@ public class Levels01To10Tests
             Play.Until("01_prison_wh");
             Player.Frames(30);
             Assert.True(GameState.Has("01_push_middle_handle"));
-            Assert.True(Player.Find("m_portalForwardSkeleton").GetComponent<ActiveZone>().visible);
+            Assert.True(Shown("m_portalForwardSkeleton"));
             Assert.Empty(Engine.exceptions);
         });
     }
@@ -173,7 +175,7 @@ public class Levels01To10Tests
             Assert.True(Tools.HaveAlive("02_diamond"));
             Assert.True(GameState.Has("02_take_diamond"));
             Open("m_portalBack", "01_prison_wh");
-            Assert.False(Player.Find("m_layerDiamond").GetComponent<Sprite>().visible);
+            Assert.False(Shown("m_layerDiamond"));
             Assert.Empty(Engine.exceptions);
         });
     }
@@ -192,8 +194,8 @@ public class Levels01To10Tests
             Assert.Equal(1, Tools.Get("01_triangular_puzzle").piecesFound);
             Play.Until("02_skeleton_wh");
             Assert.True(GameState.Has("02_zoom_poster_disabled"));
-            Assert.False(Player.Find("m_layerPosterPart").GetComponent<Sprite>().visible);
-            Assert.True(Player.Find("m_zoneTipPoster").GetComponent<ActiveZone>().visible);
+            Assert.False(Shown("m_layerPosterPart"));
+            Assert.True(Shown("m_zoneTipPoster"));
             Assert.Empty(Engine.exceptions);
         });
     }
@@ -207,12 +209,138 @@ public class Levels01To10Tests
             Open("m_zoneZoomReticule", "02_zoom_reticule");
             Player.Click("m_zoneOpenReticule");
             Assert.True(GameState.Has("02_open_reticule"));
-            Assert.True(Player.Find("m_zoneTakePowderCases").GetComponent<ActiveZone>().visible);
+            Assert.True(Shown("m_zoneTakePowderCases"));
             Player.Click("close_button");
             Play.Until("02_skeleton_wh");
             Player.Frames(5);
-            Assert.True(Player.Find("m_layerReticuleOpen").GetComponent<Sprite>().visible);
-            Assert.False(Player.Find("m_layerReticuleClose").GetComponent<Sprite>().visible);
+            Assert.True(Shown("m_layerReticuleOpen"));
+            Assert.False(Shown("m_layerReticuleClose"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    // 01_prison_wh with its gate open and the right lever down (the handle applied in the handbrake zoom): the
+    // statue's gate is open.
+    static void PrisonRightLeverDown()
+    {
+        PrisonGateOpen();
+        Open("m_zoneZoomHandbrake", "01_zoom_handbrake");
+        Play.GiveTool("05_handle");
+        Play.ApplyTool("05_handle", "m_zoneApplyHandle");
+        Player.Frames(5);
+        Player.Click("m_zonePushLeverRight");
+        Play.Until("01_prison_wh");
+        Player.Frames(10);
+    }
+
+    [Fact]
+    public void Statue_TheRubyInTheStatueOpensTheLinkToTheTeethMinigame()
+    {
+        Isolated.Run(() =>
+        {
+            PrisonRightLeverDown();
+            Open("m_portalForwardStatue", "03_statue_wh");
+            Play.GiveTool("06_ruby");
+            Play.ApplyTool("06_ruby", "m_zoneApplyRuby");
+            Player.Frames(5);
+            Assert.True(GameState.Has("03_ruby_applied"));
+            Assert.False(Tools.HaveAlive("06_ruby"));
+            Open("m_portalMgTeethStatue", "03_mg_teeth_statue_wh");
+            Assert.Contains("03_mg_teeth_statue_wh", SceneBuilder.built);
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TeethStatue_TheTeethPutInOrderWinAndTheStatueShowsThemDone()
+    {
+        Isolated.Run(() =>
+        {
+            Play.Level("03_mg_teeth_statue_wh");
+            var mg = (Scene_03_mg_teeth_statue_wh)App.screenStack.Top();
+            var winPos = (System.Collections.Generic.List<Vector3>)typeof(Scene_03_mg_teeth_statue_wh)
+                .GetField("m_winPos", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(mg);
+            var teeth = mg.GetComponentsInChildren<Sprite>();
+            for (int i = 0; i < winPos.Count; i++)
+            {
+                var tooth = Player.Find("m_teeth[" + i + "]");
+                if (tooth.transform.localPosition == winPos[i])
+                    continue;
+                var there = System.Array.Find(teeth, t => t.name.StartsWith("m_teeth[") && t.transform.localPosition == winPos[i]);
+                Player.Click("m_teeth[" + i + "]");
+                Player.Click(there.name);
+                Player.Frames(30);
+            }
+            Assert.True(GameState.Has("03_mg_teeth_statue_wh_complete"));
+            Play.Until("03_statue_wh", 200);
+            Player.Frames(5);
+            Assert.True(Shown("m_layerTeethDone"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TeethStatue_TheBellRungBeforeTheTeethAreInOrderSaysItIsNotSolved()
+    {
+        Isolated.Run(() =>
+        {
+            Tips();
+            Play.Level("03_mg_teeth_statue_wh");
+            Player.Click("m_zonePushBell");
+            Player.Frames(5);
+            Assert.Equal(TipKey("03_mg_not_resolve"), Tip);
+            Assert.False(GameState.Has("03_mg_teeth_statue_wh_complete"));
+            Assert.Equal("03_mg_teeth_statue_wh", Top);
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void ZoomFrog_TheDiamondInTheFrogsHandsFreesThePinkFrogWhoseAchievementThePrisonGives()
+    {
+        Isolated.Run(() =>
+        {
+            Play.EnableConsole();
+            Play.Level("03_mg_teeth_statue_wh");
+            Play.Console("setstate 01_push_right_handle true");
+            Play.Console("win");
+            Play.Until("03_statue_wh");
+            Player.Frames(30);
+            Open("m_zoneZoomFrog", "03_zoom_frog");
+            Play.GiveTool("02_diamond");
+            Play.ApplyTool("02_diamond", "m_zoneApplyDiamond");
+            Assert.True(GameState.Has("03_diamond_applied"));
+            Play.Until("03_statue_wh");
+            Assert.True(GameState.Has("03_zoom_frog_disabled"));
+            Assert.True(GameState.Has("03_frog_pink_getout"));
+            Play.Until("01_prison_wh", 300);
+            Player.Frames(300);
+            Assert.True(GameState.Has("01_frog_getout"));
+            Assert.Equal("1", GameState.Get("achievement_frog_0", "").ToString());
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void FrogStatues_TheirKeysToggleTheFrogsAnimationsInTheStatueAndTheBook()
+    {
+        Isolated.Run(() =>
+        {
+            Play.EnableConsole();
+            Play.Level("03_statue_wh");
+            var frog = Player.Find("m_animatorFrog").GetComponent<UnityEngine.Animator>();
+            Assert.NotNull(frog.GetComponent<frog_3_statue_wh>());
+            Player.Key(KeyCode.E);
+            Assert.True(frog.GetBool("jump"));
+            Player.Key(KeyCode.E);
+            Assert.False(frog.GetBool("jump"));
+            Play.Console("setstate 03_frog_pink_getout true"); // the pink frog, out of the statue, sits in the book
+            Play.Console("loadlevel 6 book");
+            Play.Until("06_book_wh");
+            Player.Frames(2);
+            frog = Player.Find("m_animatorFrog").GetComponent<UnityEngine.Animator>();
+            Player.Key(KeyCode.W);
+            Assert.True(frog.GetBool("casket"));
             Assert.Empty(Engine.exceptions);
         });
     }
