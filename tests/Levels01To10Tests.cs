@@ -26,7 +26,7 @@ public class Levels01To10Tests
     {
         Player.Click(zone);
         Play.Until(screen);
-        Player.Frames(10);
+        Player.Frames(30);
     }
 
     // Into 01_prison_wh, whose tutorial asks its question over it: no.
@@ -341,6 +341,68 @@ public class Levels01To10Tests
             frog = Player.Find("m_animatorFrog").GetComponent<UnityEngine.Animator>();
             Player.Key(KeyCode.W);
             Assert.True(frog.GetBool("casket"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void FirstFloor_ItsPortalLeadsToTheAquarium()
+    {
+        Isolated.Run(() =>
+        {
+            Play.Level("04_first_floor_wh");
+            Assert.True(GameState.Has("04_first_in"));
+            Open("m_portalForwardAquarium", "05_aquarium_wh");
+            Assert.Contains("05_aquarium_wh", SceneBuilder.built);
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void Spiderweb_TheWebAppliedStartsTheGameWhoseWinOpensTheDoorUpstairs()
+    {
+        Isolated.Run(() =>
+        {
+            Play.EnableConsole();
+            Play.Level("04_first_floor_wh");
+            Open("m_portalMgSpiderweb", "04_mg_spiderweb_wh");
+            Play.GiveTool("06_spiderweb");
+            Play.ApplyTool("06_spiderweb", "m_zoneApplySpiderweb");
+            Player.Frames(5);
+            Assert.True(GameState.Has("04_spiderweb_applied"));
+            Play.Console("win");
+            Play.Until("04_first_floor_wh");
+            Assert.True(GameState.Has("04_mg_spiderweb_wh_complete"));
+            Player.Frames(40);
+            Assert.True(Shown("m_portalForwardUpstair"));
+            Assert.False(Shown("m_portalMgSpiderweb"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void ZoomFloor_AfterTheStormbringersChapterItOpensAndItsPaperShowsThePinkCrystal()
+    {
+        Isolated.Run(() =>
+        {
+            Play.EnableConsole();
+            Play.Level("04_first_floor_wh");
+            Play.Console("setstate 16_finished true"); // chapter 16 done
+            Play.Console("loadlevel 4 first_floor");
+            Play.Until("04_first_floor_wh");
+            Player.Frames(10);
+            Assert.True(GameState.Has("04_after_sb_finish"));
+            Player.Click("button_skip"); // the movie, skipped
+            Player.Frames(18);
+            Assert.Equal("5", GameState.Get("achievement_frog_0", "").ToString());
+            Player.Click("achievement"); // its paper, read, flies to the diary
+
+            Open("m_zoneZoomFloor", "04_zoom_floor");
+            Player.Click("m_zoneTakePaper");
+            Player.Click("m_layerPaperBig");
+            Play.FindTool("m_zoneTakeCrystalPink");
+            Assert.Contains("page_13", Profiles.current.journal.pages);
+            Assert.True(Tools.HaveAlive("04_crystal_pink"));
             Assert.Empty(Engine.exceptions);
         });
     }
