@@ -406,4 +406,49 @@ public class Levels01To10Tests
             Assert.Empty(Engine.exceptions);
         });
     }
+
+    [Fact]
+    public void Aquarium_TheHandleIsFoundAndTheMeatForTheFishLiftsTheFrogsBall()
+    {
+        Isolated.Run(() =>
+        {
+            Play.Level("05_aquarium_wh");
+            Play.FindTool("m_zoneTakeHandle");
+            Assert.True(Tools.HaveAlive("05_handle"));
+            Assert.True(GameState.Has("05_take_handle"));
+            Assert.False(Shown("m_zoneZoomFrog"));
+            Play.GiveTool("17_meat");
+            Play.ApplyTool("17_meat", "m_zoneApplyMeat");
+            Player.Frames(5);
+            Assert.True(GameState.Has("05_meat_applied"));
+            Assert.False(Tools.HaveAlive("17_meat"));
+            Assert.True(Shown("m_zoneZoomFrog"));
+            Assert.False(Shown("m_layerBallSecond"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void ZoomFrogBlue_TheDiamondFreesTheBlueFrogWhoseAchievementTheFirstFloorGives()
+    {
+        Isolated.Run(() =>
+        {
+            Play.Level("05_aquarium_wh");
+            Play.GiveTool("17_meat");
+            Play.ApplyTool("17_meat", "m_zoneApplyMeat");
+            Player.Frames(5);
+            Play.GiveTool("02_diamond");
+            Open("m_zoneZoomFrog", "05_zoom_frog");
+            Play.ApplyTool("02_diamond", "m_zoneApplyDiamond");
+            Assert.True(GameState.Has("05_diamond_applied"));
+            Play.Until("05_aquarium_wh");
+            Assert.True(GameState.Has("05_zoom_frog_disabled"));
+            Assert.True(GameState.Has("05_frog_blue_getout"));
+            Player.Frames(5);
+            Open("portal_back", "04_first_floor_wh");
+            Assert.Equal("2", GameState.Get("achievement_frog_1", "").ToString());
+            Assert.True(Shown("m_layerFrogBlueCalling"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
 }
