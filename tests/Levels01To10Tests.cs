@@ -451,4 +451,50 @@ public class Levels01To10Tests
             Assert.Empty(Engine.exceptions);
         });
     }
+
+    // 06_book_wh: its sixteen stones clicked, pair by pair they fill the symbol panel's slots.
+    static void BookStonesFound()
+    {
+        Play.Level("06_book_wh");
+        for (int i = 0; i < 16; i++)
+            Player.Click("m_layerStone[" + i + "]");
+        Player.Frames(20);
+    }
+
+    [Fact]
+    public void Book_TheStonesSetInTheClaspOpenTheBookWhoseFirstPageHoldsTheWitchsPortrait()
+    {
+        Isolated.Run(() =>
+        {
+            BookStonesFound();
+            for (int i = 0; i < 8; i++)
+            {
+                Player.Click("m_slots[0]");
+                Player.Click("m_zoneDragStone");
+                Assert.True(GameState.Has("06_book_done_stone_" + i));
+            }
+            Assert.True((bool)GameState.Get("06_book_wh_ho_complete", false));
+            Player.Frames(140);
+            Assert.True(GameState.Has("06_book_opened"));
+            Play.FindTool("m_zoneTakeWitchPortrait");
+            Assert.True(Tools.HaveAlive("06_portrait_witch"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void Book_AStoneDroppedBesideTheClaspIsNotSetIn()
+    {
+        Isolated.Run(() =>
+        {
+            Tips();
+            BookStonesFound();
+            Player.Click("m_slots[0]");
+            Player.Click(5f, 540f);
+            Assert.Equal(TipKey("06_stone_not_done"), Tip);
+            Assert.False(GameState.Has("06_book_done_stone_0"));
+            Assert.False((bool)GameState.Get("06_book_wh_ho_complete", false));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
 }
