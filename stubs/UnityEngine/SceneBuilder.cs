@@ -329,11 +329,13 @@ namespace UnityEngine
             };
         }
 
-        // The k-th cell of a grid over what the main camera sees (the 4:3 middle of it when there is no camera).
+        // The k-th cell of a grid over what the main camera sees (the 4:3 middle of it when there is no camera),
+        // above the bottom band where the game puts its own return portals (a minigame's covers 150 pixels), as a
+        // scene's objects sit where the player can reach them.
         static Vector3 GridPoint(int k, float z)
         {
             var cam = Camera.main;
-            Vector3 min = cam != null ? cam.ViewportToWorldPoint(Vector3.zero) : Vector3.zero;
+            Vector3 min = (cam != null ? cam.ViewportToWorldPoint(Vector3.zero) : Vector3.zero) + new Vector3(0f, 150f, 0f);
             Vector3 max = cam != null ? cam.ViewportToWorldPoint(Vector3.one) : new Vector3(1024f, 768f, 0f);
             int cols = Mathf.Max(1, (int)((max.x - min.x) / Cell) - 2), rows = Mathf.Max(1, (int)((max.y - min.y) / Cell) - 2);
             return new Vector3(min.x + Cell * 1.5f + (k % cols) * Cell, min.y + Cell * 1.5f + (k / cols % rows) * Cell, z);
