@@ -39,6 +39,17 @@ public class Levels01To10Tests
         Play.Until("01_prison_wh");
     }
 
+    // Loads a level by the console's loadlevel and waits until it is built and on top.
+    static void LoadLevel(string command, string id)
+    {
+        int built = SceneBuilder.built.Count;
+        Play.Console(command);
+        for (int i = 0; i < 100 && SceneBuilder.built.Count == built; i++)
+            Player.Frames(1);
+        Play.Until(id);
+        Player.Frames(30);
+    }
+
     // 01_prison_wh: the collar on the dog's gate, then a push on it, opens the gate to the statue.
     static void PrisonGateOpen()
     {
@@ -494,6 +505,53 @@ public class Levels01To10Tests
             Assert.Equal(TipKey("06_stone_not_done"), Tip);
             Assert.False(GameState.Has("06_book_done_stone_0"));
             Assert.False((bool)GameState.Get("06_book_wh_ho_complete", false));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void MagicPrint_TheBlueCrystalTurnedToItsPlaceWinsAndBreaksTheBooksBlueSeal()
+    {
+        Isolated.Run(() =>
+        {
+            Play.EnableConsole();
+            Play.Level("06_book_wh");
+            Play.Console("setstate 06_book_opened true"); // the book open at its second page
+            Play.Console("setstate 06_book_wh_ho_complete true");
+            Play.Console("setstate 06_book_current_page 2");
+            LoadLevel("loadlevel 6 book", "06_book_wh");
+            Open("m_portalMgMagicPrintBlue", "06_mg_magic_print_blue_wh");
+            Play.GiveTool("07_crystal_blue");
+            Play.ApplyTool("07_crystal_blue", "m_zoneApplyCrystal");
+            Player.Frames(5);
+            Assert.True(GameState.Has("07_crystal_blue_applied"));
+            for (int i = 0; i < 3; i++)
+                Player.Click("m_layerCrystal[0]"); // turned round to where it was
+            Assert.True(GameState.Has("06_mg_magic_print_blue_wh_complete"));
+            Play.Until("06_book_wh");
+            Assert.True(GameState.Has("06_blue_seal_destruction"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void MagicPrint_ThePinkAndGreenPrintsTakeTheirOwnCrystalsOnly()
+    {
+        Isolated.Run(() =>
+        {
+            Play.EnableConsole();
+            Play.Level("06_mg_magic_print_pink_wh");
+            Play.GiveTool("07_crystal_blue");
+            Play.ApplyTool("07_crystal_blue", "m_zoneApplyCrystal");
+            Assert.False(GameState.Has("07_crystal_blue_applied"));
+            Player.Frames(15); // the wrong crystal goes back
+            Play.GiveTool("04_crystal_pink");
+            Play.ApplyTool("04_crystal_pink", "m_zoneApplyCrystal");
+            Assert.True(GameState.Has("04_crystal_pink_applied"));
+            LoadLevel("loadlevel 6 green", "06_mg_magic_print_green_wh");
+            Play.GiveTool("17_crystal_green");
+            Play.ApplyTool("17_crystal_green", "m_zoneApplyCrystal");
+            Assert.True(GameState.Has("17_crystal_green_applied"));
             Assert.Empty(Engine.exceptions);
         });
     }
