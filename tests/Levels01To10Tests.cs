@@ -555,4 +555,104 @@ public class Levels01To10Tests
             Assert.Empty(Engine.exceptions);
         });
     }
+
+    // 07_mirror_wh with the witch's portrait put in its frame: the mirror shows the witch.
+    static void MirrorWithTheWitch()
+    {
+        Play.Level("07_mirror_wh");
+        Play.GiveTool("06_portrait_witch");
+        Play.ApplyTool("06_portrait_witch", "m_zoneApplyPortraitWitch");
+        Player.Frames(40);
+    }
+
+    [Fact]
+    public void Mirror_TheWitchsPortraitInTheFrameShowsHerMirrorWhereTheNoteGivesTheBlueCrystal()
+    {
+        Isolated.Run(() =>
+        {
+            MirrorWithTheWitch();
+            Assert.True(GameState.Has(ApplyToolTask.GameStateName("07_mirror_wh", "06_portrait_witch", "m_zoneApplyPortraitWitch")));
+            Assert.False(Shown("m_zoneZoomMirrorEye"));
+            Open("m_zoneZoomMirrorWitch", "07_zoom_mirror_witch");
+            Player.Click("m_zoneTakeNote");
+            Player.Frames(5);
+            Player.Click("m_layerNoteBig");
+            Player.Frames(5);
+            Play.FindTool("m_zoneTakeCrystal");
+            Assert.True(Tools.HaveAlive("07_crystal_blue"));
+            Assert.Contains("page_4", Profiles.current.journal.pages);
+            Open("portal_back", "07_mirror_wh");
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void Mirror_TheEyesMirrorTellsOfTheEye()
+    {
+        Isolated.Run(() =>
+        {
+            Tips();
+            Play.Level("07_mirror_wh");
+            Open("m_zoneZoomMirrorEye", "07_zoom_mirror_eye");
+            Player.Click("m_zoneTipEye");
+            Assert.Equal(TipKey("07_tip_eye"), Tip);
+            Open("portal_back", "07_mirror_wh");
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void Mirror_TheStormbringersPortraitShowsTheCastleWhosePortalLeadsToIt()
+    {
+        Isolated.Run(() =>
+        {
+            MirrorWithTheWitch();
+            Play.GiveTool("06_portrait_sb");
+            Play.ApplyTool("06_portrait_sb", "m_zoneApplyPortraitSb");
+            Player.Frames(10);
+            Assert.True(GameState.Has("07_portrait_sb_applied"));
+            Open("m_zoneZoomMirrorCastle", "07_zoom_mirror_castle");
+            Assert.True(GameState.Has("07_mirror_castle_first"));
+            Open("m_portalForwardCastle", "08_castle_intro");
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void Mirror_TheSwampWitchsPortraitShowsTheSwampWhosePortalLeadsToIt()
+    {
+        Isolated.Run(() =>
+        {
+            MirrorWithTheWitch();
+            Play.GiveTool("06_portrait_sb");
+            Play.ApplyTool("06_portrait_sb", "m_zoneApplyPortraitSb");
+            Player.Frames(10);
+            Play.GiveTool("06_portrait_sw");
+            Play.ApplyTool("06_portrait_sw", "m_zoneApplyPortraitSw");
+            Player.Frames(10);
+            Assert.True(GameState.Has("07_portrait_sw_applied"));
+            Open("m_zoneZoomMirrorSwamp", "07_zoom_mirror_swamp");
+            Assert.True(GameState.Has("07_swamp_first_in"));
+            Open("m_portalForwardSwamp", "18_swamp_intro");
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void Mirror_AfterTheSwampChapterTheSwampPortraitBurnsAndTheBlueFrogsAchievementComes()
+    {
+        Isolated.Run(() =>
+        {
+            Play.EnableConsole();
+            Play.Level("07_mirror_wh");
+            Play.Console("setstate 31_finished true"); // chapter 31 done
+            LoadLevel("loadlevel 7 mirror", "07_mirror_wh");
+            Assert.True(GameState.Has("07_burn_portrait_sw"));
+            Player.Click("button_skip");
+            Player.Frames(18);
+            Assert.Equal("0", GameState.Get("achievement_frog_1", "").ToString());
+            Assert.True(Shown("m_zoneTakePaper"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
 }
