@@ -655,4 +655,193 @@ public class Levels01To10Tests
             Assert.Empty(Engine.exceptions);
         });
     }
+
+    // Into 08_castle_sb, whose first visit gives the pink frog's second achievement: its paper, read, flies away.
+    static void Castle()
+    {
+        Play.Level("08_castle_sb");
+        Player.Click("achievement");
+        Player.Frames(5);
+    }
+
+    // 08_castle_sb after the thorns' poison (chapter 8's frog saved): the catapult and the grate gates open.
+    static void CastleAfterThorns()
+    {
+        Play.EnableConsole();
+        Castle();
+        Play.Console("setstate 08_caustic_poison_applied true");
+        Play.Console("setstate 08_plants_destroy true");
+        LoadLevel("loadlevel 8 castle_sb", "08_castle_sb");
+    }
+
+    [Fact]
+    public void CastleIntro_ItsMovieLeadsIntoTheCastleWithThePinkFrogsSecondAchievement()
+    {
+        Isolated.Run(() =>
+        {
+            Play.Level("08_castle_intro");
+            Assert.True(GameState.Has("08_castle_intro"));
+            Player.Click("button_skip");
+            Play.Until("08_castle_sb");
+            Player.Frames(20);
+            Assert.True(GameState.Has("08_first_in"));
+            Assert.Equal("2", GameState.Get("achievement_frog_0", "").ToString());
+            Assert.NotNull(Player.Find("achievement"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void Castle_AnArrowIsFoundAndTheDoorsMinigameLinkOpensIt()
+    {
+        Isolated.Run(() =>
+        {
+            Castle();
+            Play.FindTool("m_zoneTakeArrow");
+            Assert.Equal(1, Tools.Get("08_arrow").piecesFound);
+            Open("m_portalMgMedicineDoor", "08_mg_medicine_door_sb");
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void MedicineDoor_TheWingedHeartStartsTheGameWhoseWinOpensTheDoorToTheHealersTent()
+    {
+        Isolated.Run(() =>
+        {
+            Play.EnableConsole();
+            Play.Level("08_mg_medicine_door_sb");
+            Play.GiveTool("08_winged_heart");
+            Play.ApplyTool("08_winged_heart", "m_zoneApplyWingedHeart");
+            Player.Frames(5);
+            Assert.True(GameState.Has("08_winged_heart_applied"));
+            Player.Click("m_buttonUp[0]");
+            Play.Console("win");
+            Play.Until("08_castle_sb");
+            Assert.True(GameState.Has("08_mg_medicine_door_sb_complete"));
+            Assert.Equal("0_37", GameState.Get("08_mg_medicine_door_part_pos_0"));
+            Player.Frames(40);
+            Player.Click("achievement"); // the castle's first visit
+            Assert.False(Shown("m_portalMgMedicineDoor"));
+            Open("m_portalForwardTentHealer", "09_tent_healer_sb");
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void ZoomThorns_TheWingedHeartIsFoundAndThePoisonFreesTheFrog()
+    {
+        Isolated.Run(() =>
+        {
+            Castle();
+            Open("m_zoneZoomThorns", "08_zoom_thorns");
+            Play.FindTool("m_zoneTakeWingedHeart");
+            Assert.True(Tools.HaveAlive("08_winged_heart"));
+            Play.GiveTool("10_caustic_poison");
+            Play.ApplyTool("10_caustic_poison", "m_zoneApplyCausticPoison");
+            Assert.True(GameState.Has("08_caustic_poison_applied"));
+            Assert.True(Shown("m_layerCausticPoison"));
+            Assert.False(Shown("m_zoneTipFrog"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void ZoomNest_TheBranchPushedShowsTheSnailAndBothFindsCloseTheZoom()
+    {
+        Isolated.Run(() =>
+        {
+            Castle();
+            Open("m_zoneZoomNest", "08_zoom_nest");
+            Player.Click("m_zonePushBranch");
+            Player.Frames(62);
+            Play.FindTool("m_zoneTakeSnail");
+            Play.FindTool("m_zoneTakeEggShell");
+            Assert.True(Tools.HaveAlive("08_egg_shell"));
+            Assert.Equal(1, Tools.Get("08_snail").piecesFound);
+            Play.Until("08_castle_sb");
+            Assert.True(GameState.Has("08_zoom_nest_disabled"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void ZoomMushrooms_TheSnailFeedsOnTheMushroomsAndTheBerriesAreFound()
+    {
+        Isolated.Run(() =>
+        {
+            Castle();
+            Open("m_zoneZoomMushrooms", "08_zoom_mushrooms");
+            Play.GiveTool("08_snail");
+            Play.ApplyTool("08_snail", "m_zoneApplySnail");
+            Assert.True((bool)GameState.Get("08_mq_need_take_skull_medallion", false));
+            Play.FindTool("m_zoneTakeBerries");
+            Assert.True(Tools.HaveAlive("08_berries"));
+            Assert.True(GameState.Has("08_take_berries"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void ZoomFlowers_TheCasketUnderThePushedFlowerGathersItsPollen()
+    {
+        Isolated.Run(() =>
+        {
+            Castle();
+            Open("m_zoneZoomFlowers", "08_zoom_flowers");
+            Play.GiveTool("10_casket");
+            Play.ApplyTool("10_casket", "m_zoneApplyCasket");
+            Assert.True(GameState.Has("08_casket_applied"));
+            Player.Click("m_zonePushFlowerBack");
+            Player.Frames(5);
+            Play.FindTool("m_zoneTakePollen");
+            Assert.True(Tools.HaveAlive("08_pollen"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void ZoomGrateGates_TheFeathersChaseTheSpiderAndTheNetIsFound()
+    {
+        Isolated.Run(() =>
+        {
+            CastleAfterThorns();
+            Open("m_zoneZoomGrateGates", "08_zoom_grate_gates");
+            Assert.True(GameState.Has("08_grate_gates_first_in"));
+            Play.GiveTool("09_feathers");
+            Play.ApplyTool("09_feathers", "m_zoneApplyFeathers");
+            Player.Frames(5);
+            Play.FindTool("m_zoneTakeNet");
+            Assert.True(Tools.HaveAlive("08_net"));
+            Assert.True(Shown("m_zoneTipLever"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void ZoomCatapult_TheFrogUnderTheUmbrellaFlysOverTheGateWhichOpensForThePinkFrogsThirdAchievement()
+    {
+        Isolated.Run(() =>
+        {
+            CastleAfterThorns();
+            Open("m_zoneZoomCatapult", "08_zoom_catapult");
+            Play.GiveTool("08_net");
+            Play.ApplyTool("08_net", "m_zoneApplyNet");
+            Assert.True(GameState.Has("08_net_applied"));
+            Play.GiveTool("09_umbrella");
+            Play.ApplyTool("09_umbrella", "m_zoneApplyUmbrella");
+            Assert.True(GameState.Has("08_umbrella_applied"));
+            Player.Frames(100); // the frog jumps into the catapult
+            Player.Click("m_zonePushLever");
+            Assert.True(GameState.Has("08_push_catapult_lever"));
+            Play.Until("08_castle_sb");
+            Assert.True(GameState.Has("08_zoom_catapult_disabled"));
+            Player.Frames(5);
+            Player.Click("button_skip");
+            Player.Frames(18);
+            Assert.Equal("2_3", GameState.Get("achievement_frog_0", "").ToString());
+            Assert.True(Shown("m_portalForwardCastleCourtyard"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
 }
