@@ -844,4 +844,132 @@ public class Levels01To10Tests
             Assert.Empty(Engine.exceptions);
         });
     }
+
+    [Fact]
+    public void Tent_TheFeathersAreTakenAndItsPortalLeadsToTheHealersTable()
+    {
+        Isolated.Run(() =>
+        {
+            Play.Level("09_tent_healer_sb");
+            Player.Click("m_zoneTakeFeathers");
+            Play.Until("tool_found_screen");
+            Player.Click("m_zoneClose");
+            Player.Frames(40);
+            Assert.True(Tools.HaveAlive("09_feathers"));
+            Open("m_portalForwardHealerTable", "10_healer_table_sb");
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void ZoomLizard_TheChiliInTheCageCatchesTheFireSalamander()
+    {
+        Isolated.Run(() =>
+        {
+            Play.Level("09_tent_healer_sb");
+            Player.Click("m_zonePushPeppers");
+            Player.Frames(10);
+            Open("m_zoneZoomLizard", "09_zoom_lizard");
+            Player.Click("m_zonePushLizard");
+            Player.Frames(5);
+            Assert.True(GameState.Has("09_lizard_getout"));
+            Play.FindTool("m_zoneTakeChiliPepper");
+            Play.GiveTool("10_cage");
+            Play.ApplyTool("10_cage", "m_zoneApplyCage");
+            Assert.True(GameState.Has("09_cage_applied"));
+            Play.ApplyTool("09_chili_pepper", "m_zoneApplyChiliPepper");
+            Assert.True(GameState.Has("09_chili_papper_applied"));
+            Player.Frames(5);
+            Play.FindTool("m_zoneTakeFireSalamander");
+            Assert.True(Tools.HaveAlive("09_fire_salamander"));
+            Play.Until("09_tent_healer_sb");
+            Assert.True(GameState.Has("09_zoom_lizard_disabled"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void ZoomFlowerpot_ThePinkTeapotWatersTheFlowerWhichIsFoundAndThePotGoesInItsPlace()
+    {
+        Isolated.Run(() =>
+        {
+            Play.Level("09_tent_healer_sb");
+            Open("m_zoneZoomFlowerpot", "09_zoom_flowerpot");
+            Player.Click("m_zonePushTeapotPink");
+            Player.Frames(5);
+            Assert.True(GameState.Has("09_show_flower_pink"));
+            Play.FindTool("m_zoneTakeFlower");
+            Assert.True(Tools.HaveAlive("09_flower"));
+            Play.GiveTool("13_flowerpot");
+            Play.ApplyTool("13_flowerpot", "m_zoneApplyFlowerpot");
+            Assert.True(GameState.Has("09_flowerpot_applied"));
+            Assert.True(Shown("m_zonePushTeapotRed"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void ZoomUmbrella_TheArrowMendsTheUmbrellaWhichIsFound()
+    {
+        Isolated.Run(() =>
+        {
+            Play.Level("09_tent_healer_sb");
+            Open("m_zoneZoomUmbrella", "09_zoom_umbrella");
+            Play.GiveTool("08_arrow");
+            Play.ApplyTool("08_arrow", "m_zoneApplyArrow");
+            Assert.False(Tools.HaveAlive("08_arrow"));
+            Play.FindTool("m_zoneTakeUmbrella");
+            Assert.True(Tools.HaveAlive("09_umbrella"));
+            Assert.True(GameState.Has("09_take_umbrella"));
+            Assert.True(Shown("m_zoneTakePuzzle"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void ChipsInCircle_TheDiskStartsTheGameWhoseWinOpensTheDoorToTheBottles()
+    {
+        Isolated.Run(() =>
+        {
+            Play.EnableConsole();
+            Play.Level("09_tent_healer_sb");
+            Open("m_portalMgChipsInCircle", "09_mg_chips_in_circle_sb");
+            Play.GiveTool("10_disk");
+            Play.ApplyTool("10_disk", "m_zoneApplyDisk");
+            Assert.True(GameState.Has("09_disk_applied"));
+            Play.Console("win");
+            Play.Until("09_tent_healer_sb");
+            Assert.True(GameState.Has("09_mg_chips_in_circle_sb_complete"));
+            Player.Frames(40);
+            Open("m_zoneZoomBottle", "09_zoom_bottle");
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void ZoomBottle_TheLabelsOnTheBottlesGiveTheLiqueursAndLeadBackToTheTent()
+    {
+        Isolated.Run(() =>
+        {
+            Play.Level("09_zoom_bottle");
+            Play.GiveTool("02_powder_cases");
+            Play.ApplyTool("02_powder_cases", "m_zoneApplyPowderCases");
+            Assert.True(GameState.Has("09_powder_cases_applied"));
+            Player.Frames(5);
+            for (int i = 0; i < 16; i++)
+                Player.Click("m_layerLabel[" + i + "]");
+            Player.Frames(20);
+            for (int i = 0; i < 8; i++)
+            {
+                Player.Click("m_slots[0]");
+                Player.Click("m_zoneBottle[" + i + "]");
+                Assert.True(GameState.Has("09_bottle_label_show_" + i));
+            }
+            Assert.True((bool)GameState.Get("09_zoom_bottle_ho_complete", false));
+            Play.FindTool("m_zoneTakeBottleOfLiqueurs");
+            Assert.True(Tools.HaveAlive("09_bottles_of_liqueurs"));
+            Play.Until("09_tent_healer_sb");
+            Assert.Empty(Engine.exceptions);
+        });
+    }
 }
