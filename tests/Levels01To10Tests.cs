@@ -972,4 +972,50 @@ public class Levels01To10Tests
             Assert.Empty(Engine.exceptions);
         });
     }
+
+    // 10_healer_table_sb: the note read, the skull medallion opens the recipe book.
+    static void TableBookOpen()
+    {
+        Play.Level("10_healer_table_sb");
+        Player.Click("m_zoneTakeNote");
+        Player.Click("m_layerNoteBig");
+        Player.Frames(40);
+        Play.GiveTool("08_skull_medallion");
+        Play.ApplyTool("08_skull_medallion", "m_zoneApplySkullMedallion");
+        Player.Frames(5);
+    }
+
+    [Fact]
+    public void HealerTable_TheNoteAndTheSkullMedallionOpenTheRecipeBookAndTheFirstComponentGoesIn()
+    {
+        Isolated.Run(() =>
+        {
+            TableBookOpen();
+            Assert.Contains("page_5", Profiles.current.journal.pages);
+            Assert.True(GameState.Has(ApplyToolTask.GameStateName("10_healer_table_sb", "08_skull_medallion", "m_zoneApplySkullMedallion")));
+            Assert.True(Shown("m_zoneZoomBook"));
+            Play.GiveTool("08_berries");
+            Play.ApplyTool("08_berries", "m_zoneApplyComponents");
+            Assert.True(GameState.Has(ApplyToolTask.GameStateName("10_healer_table_sb", "08_berries", "m_zoneApplyComponents")));
+            Assert.True(Shown("m_layerBerries"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void ZoomBook_TheRecipeBooksZoomGivesTheDiskAndClosesBackToTheTable()
+    {
+        Isolated.Run(() =>
+        {
+            TableBookOpen();
+            Open("m_zoneZoomBook", "10_zoom_book");
+            Play.FindTool("m_zoneTakeDisk");
+            Assert.True(Tools.HaveAlive("10_disk"));
+            Player.Click(5f, 540f); // beside the page
+            Play.Until("10_healer_table_sb");
+            Player.Frames(5);
+            Assert.False(Shown("m_layerDisk"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
 }
