@@ -1018,4 +1018,69 @@ public class Levels01To10Tests
             Assert.Empty(Engine.exceptions);
         });
     }
+
+    // A Collector's Edition level, behind its gate: loaded by the console's loadlevel while playing.
+    static void CollectorsLevel(string command, string id)
+    {
+        Play.EnableConsole();
+        Play.Level("04_first_floor_wh");
+        LoadLevel(command, id);
+    }
+
+    [Fact]
+    public void Book106_TheGoldenSunOpensTheCasketWhoseFrogGivesTheSorceresssPortrait()
+    {
+        Isolated.Run(() =>
+        {
+            Tips();
+            CollectorsLevel("loadlevel 106 book", "106_book_wh");
+            Player.Click("m_zoneClickFrogFirst");
+            Assert.Equal(TipKey("106_frog_no_golden_sun"), Tip);
+            Play.GiveTool("107_golden_sun");
+            Play.ApplyTool("107_golden_sun", "m_zoneApplyGoldenSun");
+            Assert.True(GameState.Has("106_golden_sun_applied"));
+            Player.Frames(5);
+            Player.Click("m_zonePushFrogYellow");
+            Assert.True(GameState.Has("106_push_frog_yellow"));
+            Player.Frames(75);
+            Play.FindTool("m_zoneTakePortraitR");
+            Assert.True(Tools.HaveAlive("106_portrait_r"));
+            Assert.True(GameState.Has("106_frog_yellow_getout"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void Mirror107_ThePortraitShowsTheLakeWhosePortalLeadsToIt()
+    {
+        Isolated.Run(() =>
+        {
+            CollectorsLevel("loadlevel 107 mirror", "107_mirror_wh");
+            Assert.True(GameState.Has("107_first_in"));
+            Play.GiveTool("106_portrait_r");
+            Play.ApplyTool("106_portrait_r", "m_zoneApplyPortraitR");
+            Assert.True(GameState.Has("107_portrait_r_applied"));
+            Player.Frames(10);
+            Assert.False(Shown("m_zoneZoomMirrorWitch"));
+            Open("m_zoneZoomMirrorLake", "107_zoom_mirror_lake");
+            Open("m_portalForwardLake", "132_lake_intro");
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void ZoomMirrorWitch107_TheGoldenSunIsTakenForTheWitchFrogsAchievement()
+    {
+        Isolated.Run(() =>
+        {
+            CollectorsLevel("loadlevel 107 mirror", "107_mirror_wh");
+            Open("m_zoneZoomMirrorWitch", "107_zoom_mirror_witch");
+            Assert.True(GameState.Has("107_witch_first"));
+            Play.FindTool("m_zoneTakeGoldenSun");
+            Assert.True(Tools.HaveAlive("107_golden_sun"));
+            Assert.Equal("1", GameState.Get("achievement_frog_2", "").ToString());
+            Open("portal_back", "107_mirror_wh");
+            Assert.Empty(Engine.exceptions);
+        });
+    }
 }
