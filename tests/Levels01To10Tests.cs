@@ -325,7 +325,9 @@ public class Levels01To10Tests
             Assert.True(GameState.Has("03_zoom_frog_disabled"));
             Assert.True(GameState.Has("03_frog_pink_getout"));
             Play.Until("01_prison_wh", 300);
-            Player.Frames(300);
+            Player.Frames(5);
+            Player.Click("button_skip"); // the frog's movie
+            Player.Frames(18);
             Assert.True(GameState.Has("01_frog_getout"));
             Assert.Equal("1", GameState.Get("achievement_frog_0", "").ToString());
             Assert.Empty(Engine.exceptions);
