@@ -1,8 +1,9 @@
 // Stand-in for the Unity engine: loading a level. The scenes' files are not here, so a level is built from its
 // name by one rule: a root named the level id carrying the script the scene holds (Scene_<id>, or the class whose
 // name is the id without underscores, case aside, with or without "Screen"). What Unity's deserialisation would
-// fill is filled with blank placeholders; the few values that only a scene held come from scene_values.txt,
-// a small data file shipped with the game's sources.
+// fill is filled with blank placeholders, but a camera: an extra camera renders a scene into a picture, which only
+// the scrolling scenes had, and the few values that only a scene held (such a camera among them) come from
+// scene_values.txt, a small data file shipped with the game's sources.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -155,7 +156,7 @@ namespace UnityEngine
                 var field = Engine.SerializedFields(target.GetType()).FirstOrDefault(x => x.Name == path[i]);
                 var go = target is Component c ? c.gameObject : target as GameObject;
                 if (field != null)
-                    target = field.GetValue(target);
+                    target = field.GetValue(target) ?? (go != null && typeof(Component).IsAssignableFrom(field.FieldType) ? MadeFor(field, target, go) : null);
                 else if (go != null && Types().TryGetValue(path[i], out var type))
                 {
                     target = go.GetComponent(type) ?? go.AddComponent(type);
@@ -263,6 +264,14 @@ namespace UnityEngine
             }
         }
 
+        // The object a field left empty by the builder (a scene's camera) holds when the scene values name it.
+        static object MadeFor(System.Reflection.FieldInfo field, object owner, GameObject go)
+        {
+            var made = Placeholder(field.FieldType, field.Name, go, 1);
+            field.SetValue(owner, made);
+            return made;
+        }
+
         static void Remove(object placeholder)
         {
             var gone = placeholder is Component c ? c.gameObject : placeholder as GameObject;
@@ -321,7 +330,7 @@ namespace UnityEngine
                     }
                     v = list;
                 }
-                else if (ft == typeof(string) || (typeof(Object).IsAssignableFrom(ft) && depth < MaxDepth))
+                else if (ft == typeof(string) || (typeof(Object).IsAssignableFrom(ft) && depth < MaxDepth && !typeof(Camera).IsAssignableFrom(ft)))
                 {
                     if (cur == null || (cur is Object o && !o))
                         v = Element(ft, f.Name, ownerGo, depth);
