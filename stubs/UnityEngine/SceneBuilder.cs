@@ -125,7 +125,8 @@ namespace UnityEngine
         // goes through the object a field holds ("m_camera.PanZoomCameraController.m_maxZoom=2"), adding a
         // component named on the way as the scene had it ("m_camera.PanZoomCameraController"); "name:Type" is a
         // child object of that name carrying Type, which the script finds by its name; "name:Type/a/b" also holds
-        // the objects a and b (the placeholders of fields a and b) as its children.
+        // the objects a and b (the placeholders of fields a and b) as its children. A path through a list or array
+        // goes on through each of its elements ("m_items.Item": every element carries an Item).
         static void Apply(Component script, string assignment)
         {
             int colon = assignment.IndexOf(':');
@@ -149,19 +150,35 @@ namespace UnityEngine
                 }
                 return;
             }
+            Set(script, assignment, 0);
+        }
+
+        // The path of an assignment from an object (the script, or an element of a list on the way) at a depth.
+        static void Set(object target, string assignment, int depth)
+        {
             int eq = assignment.IndexOf('=');
             string[] path = (eq > 0 ? assignment.Substring(0, eq) : assignment).Split('.');
-            object target = script;
             for (int i = 0; i < path.Length - (eq > 0 ? 1 : 0); i++)
             {
+                if (target is IList items)
+                {
+                    string rest = string.Join(".", path.Skip(i)) + (eq > 0 ? assignment.Substring(eq) : "");
+                    foreach (var item in items)
+                        if (item != null)
+                            Set(item, rest, depth);
+                    return;
+                }
                 var field = Engine.SerializedFields(target.GetType()).FirstOrDefault(x => x.Name == path[i]);
                 var go = target is Component c ? c.gameObject : target as GameObject;
                 if (field != null)
+                {
                     target = field.GetValue(target);
+                    depth++;
+                }
                 else if (go != null && Types().TryGetValue(path[i], out var type))
                 {
                     target = go.GetComponent(type) ?? go.AddComponent(type);
-                    Fill(target, go, MaxDepth);
+                    Fill(target, go, depth);
                 }
                 else
                     target = null;

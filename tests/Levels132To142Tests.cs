@@ -1,0 +1,529 @@
+// The bonus chapter, levels 132 to 142, and the outro (issue 10). The chapter sits behind the Collector's Edition
+// gate (100_intro is not in the first commit): its first level is reached with the console's loadlevel, the rest by
+// the levels' own links. Tips are read in the tip panel with an empty tips table, which names the tip asked for.
+using UnityEngine;
+using Xunit;
+
+public class Levels132To142Tests
+{
+    // An empty tips table beside the data folder: a tip shows as "$No str <tip> in #tips.".
+    static void Texts()
+    {
+        System.IO.File.WriteAllText(System.IO.Path.Combine(Isolated.Home, "localization.xml"), "<Localization><tips/></Localization>");
+    }
+
+    static string Tip()
+    {
+        return Player.Find("m_tipText").GetComponent<TextMesh>().text;
+    }
+
+    static void AssertTip(string tip)
+    {
+        Assert.Equal("$No str " + tip + " in #tips.", Tip());
+    }
+
+    static bool Visible(string name)
+    {
+        return Player.Find(name).GetComponent<GameElement>().visible;
+    }
+
+    // Into the location, then its zoom through the zoom link; the zoom is on top.
+    static void Zoom(string location, string zone, string zoom)
+    {
+        Texts();
+        Play.Level(location);
+        Player.Click(zone);
+        Play.Until(zoom);
+        Player.Frames(20);
+    }
+
+    // Into the location with the states its earlier tasks saved (set on the profile before it is loaded).
+    static void LevelAfter(string id, params string[] states)
+    {
+        Texts();
+        Play.StartWithProfile();
+        Play.Until("main_menu");
+        foreach (var state in states)
+            GameState.Set(state, true);
+        App.StartPlaying(id);
+        Play.Until(id);
+        Player.Frames(20);
+    }
+
+    static string Applied(string scene, string tool, string zone)
+    {
+        return ApplyToolTask.GameStateName(scene, tool, zone);
+    }
+
+    [Fact]
+    public void TheChapterBeginsWithLoadlevelAtTheLakeIntroWhoseMovieGoesOnToTheLake()
+    {
+        Isolated.Run(() =>
+        {
+            Play.EnableConsole();
+            Play.StartWithProfile();
+            Play.Until("main_menu");
+            Assert.Contains("loading level 132_lake_intro", Play.Console("loadlevel 132"));
+            Play.Until("132_lake_intro");
+            Assert.True(GameState.Has("132_lake_intro"));
+            Play.Until("132_lake_r");
+            Assert.True(GameState.Has("132_first_in"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TheLakeIntroSeenBeforeGoesStraightOnToTheLake()
+    {
+        Isolated.Run(() =>
+        {
+            Play.StartWithProfile();
+            Play.Until("main_menu");
+            GameState.Set("132_lake_intro", true);
+            App.StartPlaying("132_lake_intro");
+            Play.Until("132_lake_r");
+            Assert.Contains("132_lake_intro", SceneBuilder.built);
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TheLakesFrogAnswersAClickWithItsTipAndItsPortalLeadsToTheBoat()
+    {
+        Isolated.Run(() =>
+        {
+            Texts();
+            Play.Level("132_lake_r");
+            Player.Click("m_zoneClickFrog");
+            AssertTip("132_tip_frog");
+            Player.Click("m_portalForwardBoat");
+            Play.Until("135_boat_r");
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TheLakeLoadedAfterTheHandsawShowsTheOpenGateAndItsPortalToTheGarden()
+    {
+        Isolated.Run(() =>
+        {
+            Play.StartWithProfile();
+            Play.Until("main_menu");
+            GameState.Set("132_handsaw_applied", true);
+            GameState.Set("132_frog_getout", true);
+            App.StartPlaying("132_lake_r");
+            Play.Until("132_lake_r");
+            Player.Frames(20);
+            Assert.False(Visible("m_layerGateClose"));
+            Assert.True(Visible("m_layerGateOpen"));
+            Player.Click("m_portalForwardGarden");
+            Play.Until("134_garden_r");
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TheFishingTacklesPartOfLockGoesIntoTheInventory()
+    {
+        Isolated.Run(() =>
+        {
+            Zoom("132_lake_r", "m_zoneZoomFishingTackle", "132_zoom_fishing_tackle");
+            Play.FindTool("m_zoneTakePartOfLock");
+            Assert.Equal(1, Tools.Get("132_part_of_lock").piecesFound);
+            Player.Click("close_button");
+            Play.Until("132_lake_r");
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TheGatesLockTakesThePartOfLockAndOpensItsButtons()
+    {
+        Isolated.Run(() =>
+        {
+            Zoom("132_lake_r", "m_zoneZoomGate", "132_zoom_gate");
+            Play.GiveTool("132_part_of_lock");
+            Play.ApplyTool("132_part_of_lock", "m_zoneApplyPartOfLock");
+            Assert.True(GameState.Has(Applied("132_zoom_gate", "132_part_of_lock", "m_zoneApplyPartOfLock")));
+            Assert.False(Tools.HaveAlive("132_part_of_lock"));
+            Player.Frames(30);
+            Assert.True(Visible("m_layerPartLight[0]"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TheGateTakesNoWrongToolAndKeepsIt()
+    {
+        Isolated.Run(() =>
+        {
+            Zoom("132_lake_r", "m_zoneZoomGate", "132_zoom_gate");
+            Play.GiveTool("134_ladle");
+            Play.ApplyTool("134_ladle", "m_zoneApplyPartOfLock");
+            AssertTip("wrong_tool_1");
+            Assert.False(GameState.Has(Applied("132_zoom_gate", "132_part_of_lock", "m_zoneApplyPartOfLock")));
+            Assert.True(Tools.HaveAlive("134_ladle"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TheTrolleyTakesTheWoodenWheelAndIsPushedToTheDoor()
+    {
+        Isolated.Run(() =>
+        {
+            Zoom("132_lake_r", "m_zoneZoomTrolley", "132_zoom_trolley");
+            Play.GiveTool("134_wooden_wheel");
+            Play.ApplyTool("134_wooden_wheel", "m_zoneApplyWoodenWheel");
+            Assert.True(GameState.Has("132_wooden_wheel_applied"));
+            Player.Frames(30);
+            Player.Click("m_zonePushTrolley");
+            Assert.True(GameState.Has("132_push_trolley"));
+            Play.Until("132_lake_r");
+            Assert.True(GameState.Has("132_zoom_trolley_disabled"));
+            Player.Frames(30);
+            Assert.True(GameState.Has("132_trolley_move"));
+            Player.Click("m_portalForwardRangerHouse");
+            Play.Until("133_ranger_house_r");
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TheWellsOrangeFruitGoesIntoTheInventory()
+    {
+        Isolated.Run(() =>
+        {
+            Zoom("132_lake_r", "m_zoneZoomWell", "132_zoom_well");
+            Play.FindTool("m_zoneTakeOrangeFruit");
+            Assert.True(Tools.HaveAlive("132_orange_fruit"));
+            Assert.True(GameState.Has("132_take_orange_fruit"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TheRangersHouseGivesTheFruitPickerAndItsBackPortalLeadsToTheLake()
+    {
+        Isolated.Run(() =>
+        {
+            Play.Level("133_ranger_house_r");
+            Player.Click("m_zoneTakeFruitPicker");
+            Play.Until("tool_found_screen");
+            Player.Click("m_zoneClose");
+            Player.Frames(40);
+            Assert.True(Tools.HaveAlive("133_fruit_picker"));
+            Player.Click("portal_back");
+            Play.Until("132_lake_r");
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TheHearthTakesTheFlammableFruit()
+    {
+        Isolated.Run(() =>
+        {
+            Zoom("133_ranger_house_r", "m_zoneZoomHearth", "133_zoom_hearth");
+            Player.Click("m_zonePrepareCauldron");
+            AssertTip("133_no_flammable_fruit");
+            Play.GiveTool("134_flammable_fruit");
+            Play.ApplyTool("134_flammable_fruit", "m_zonePrepareCauldron");
+            Assert.True(GameState.Has("133_flammable_fruit_applied"));
+            Assert.False(Tools.HaveAlive("134_flammable_fruit"));
+            Player.Frames(40);
+            Assert.True(Visible("m_animationFire"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void ThePictureOfTheBoatsPaperGoesToTheDiaryAndShowsTheKey()
+    {
+        Isolated.Run(() =>
+        {
+            Zoom("133_ranger_house_r", "m_zoneZoomPictureOfBoat", "133_zoom_picture_of_boat");
+            Player.Click("m_zoneTakePaper");
+            Assert.True(GameState.Has("133_take_paper"));
+            AssertTip("133_tip_paper");
+            Player.Frames(20);
+            Player.Click("m_layerPaperBig");
+            Player.Frames(40);
+            Assert.True(Profiles.current.journal.pages.Contains("page_18"));
+            Play.FindTool("m_zoneTakeKey");
+            Assert.True(Tools.HaveAlive("133_key"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TheRangersPortraitTakesTheSecateursAndGivesTheCircle()
+    {
+        Isolated.Run(() =>
+        {
+            Zoom("133_ranger_house_r", "m_zoneZoomPortraitRanger", "133_zoom_portrait_ranger");
+            Play.GiveTool("134_secateurs");
+            Play.ApplyTool("134_secateurs", "m_zoneApplySecateurs");
+            Assert.True(GameState.Has("133_secateurs_applied"));
+            Player.Frames(30);
+            Play.FindTool("m_zoneTakeCircle");
+            Assert.True(Tools.HaveAlive("133_circle"));
+            Assert.True(GameState.Has("133_take_circle"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TheTablesWoodDiskStartsItsDisksWhichStandRightAndOpenTheFigurinesPlace()
+    {
+        Isolated.Run(() =>
+        {
+            Zoom("133_ranger_house_r", "m_zoneZoomTable", "133_zoom_table");
+            Play.GiveTool("135_wood_disk");
+            Play.ApplyTool("135_wood_disk", "m_zoneApplyWoodDisk");
+            Assert.True(GameState.Has("133_wood_disk_applied"));
+            Player.Frames(30);
+            Assert.True(GameState.Has("133_disk_done"));
+            AssertTip("133_after_apply_wood_disk");
+            Assert.True(Visible("m_zoneApplyPreciousFigurine"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TheGardensGrapesGoIntoTheInventoryAndItsBackPortalLeadsToTheLake()
+    {
+        Isolated.Run(() =>
+        {
+            Texts();
+            Play.Level("134_garden_r");
+            AssertTip("134_first_in");
+            Play.FindTool("m_zoneTakeGrapes");
+            Assert.True(Tools.HaveAlive("134_grapes"));
+            Player.Click("portal_back");
+            Play.Until("132_lake_r");
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TheCatsTakeTheFishAndLeaveTheFigurine()
+    {
+        Isolated.Run(() =>
+        {
+            Zoom("134_garden_r", "m_zoneZoomCatFlower", "134_zoom_cat_flower");
+            Play.GiveTool("132_fish");
+            Play.ApplyTool("132_fish", "m_zoneApplyFish");
+            Assert.True(GameState.Has("134_fish_applied"));
+            Player.Frames(30);
+            AssertTip("134_after_apply_fish");
+            Play.FindTool("m_zoneTakePreciousFigurine");
+            Assert.True(Tools.HaveAlive("134_precious_figurine"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void ThePalmTakesTheFruitPickerAndGivesTheFlammableFruit()
+    {
+        Isolated.Run(() =>
+        {
+            Zoom("134_garden_r", "m_zoneZoomPalm", "134_zoom_palm");
+            Play.GiveTool("133_fruit_picker");
+            Play.ApplyTool("133_fruit_picker", "m_zoneApplyFruitPicker");
+            Assert.True(GameState.Has("134_fruit_picker_applied"));
+            Play.Until("tool_found_screen");
+            Player.Click("m_zoneClose");
+            Player.Frames(40);
+            Assert.True(Tools.HaveAlive("134_flammable_fruit"));
+            Play.Until("134_garden_r");
+            Assert.True(GameState.Has("134_zoom_palm_disabled"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TheStoreroomsBambooStalkGoesIntoTheInventoryAndShowsTheLock()
+    {
+        Isolated.Run(() =>
+        {
+            Zoom("134_garden_r", "m_zoneZoomStoreroom", "134_zoom_storeroom");
+            Play.FindTool("m_zoneTakeBambooStalk");
+            Assert.True(Tools.HaveAlive("134_bamboo_stalk"));
+            Assert.True(GameState.Has("134_take_bamboo_stalk"));
+            Assert.True(Visible("m_zoneApplyKey"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TheTimbersFirstSawIsPushedAndTheNextComes()
+    {
+        Isolated.Run(() =>
+        {
+            Zoom("134_garden_r", "m_zoneZoomTimber", "134_zoom_timber");
+            Player.Click("m_zonePushSaw[0]");
+            Assert.True(GameState.Has("134_zoom_timberm_zonePushSaw[0]_trg"));
+            Player.Frames(90);
+            Assert.True(Visible("m_zonePushSaw[1]"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TheBoatsWoodDiskGoesIntoTheInventoryAndItsBackPortalLeadsToTheLake()
+    {
+        Isolated.Run(() =>
+        {
+            Play.Level("135_boat_r");
+            Play.FindTool("m_zoneTakeWoodDisk");
+            Assert.True(Tools.HaveAlive("135_wood_disk"));
+            Player.Click("portal_back");
+            Play.Until("132_lake_r");
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TheBoatMendedWithTheBottleOfCompoteSailsToTheVolcanicIslandWhoseIntroGoesOn()
+    {
+        Isolated.Run(() =>
+        {
+            Texts();
+            Play.Level("135_boat_r");
+            Play.FindTool("m_zoneTakeHandsaw");
+            Assert.True(GameState.Has("135_take_handsaw"));
+            foreach (var step in new[] { "134_bamboo_stalk", "m_zoneApplyBambooStalk", "135_rope_loop", "m_zoneApplyRopeLoop" })
+                if (step.StartsWith("m_"))
+                    Player.Click(step);
+                else
+                {
+                    Play.GiveTool(step);
+                    Player.Click("tool_" + step);
+                }
+            Assert.True(GameState.Has("135_rope_loop_applied"));
+            Play.GiveTool("133_bottle_compote");
+            Play.ApplyTool("133_bottle_compote", "m_zoneApplyBottleCompote");
+            Play.Until("136_volcanic_island_intro");
+            Assert.True(GameState.Has("136_volcanic_island_intro"));
+            Play.Until("136_volcanic_island_r", 600);
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TheBoatsRopeLoopPlaceTellsTheBottleOfCompoteItsTurnIsNext()
+    {
+        Isolated.Run(() =>
+        {
+            LevelAfter("135_boat_r", "135_take_handsaw", Applied("135_boat_r", "134_bamboo_stalk", "m_zoneApplyBambooStalk"));
+            Play.GiveTool("133_bottle_compote");
+            Play.ApplyTool("133_bottle_compote", "m_zoneApplyRopeLoop");
+            AssertTip("135_no_rope_loop");
+            Assert.False(GameState.Has(Applied("135_boat_r", "135_rope_loop", "m_zoneApplyRopeLoop")));
+            Assert.True(Tools.HaveAlive("133_bottle_compote"));
+            Assert.Null(InventoryPanel.instance.activeTool);
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TheAnchorsCirclesStandRightOnceTheCircleIsInAndTheTentOpens()
+    {
+        Isolated.Run(() =>
+        {
+            Zoom("135_boat_r", "m_zoneZoomAnchor", "135_zoom_anchor");
+            Play.GiveTool("133_circle");
+            Play.ApplyTool("133_circle", "m_zoneApplyCircle");
+            Assert.True(GameState.Has("135_circle_applied"));
+            Play.Until("135_boat_r");
+            Assert.True(GameState.Has("135_tent_open"));
+            Assert.True(Visible("m_layerTentOpen"));
+            Assert.True(Visible("m_zoneZoomInBoat"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TheBoatsRopeLoopGoesIntoTheInventory()
+    {
+        Isolated.Run(() =>
+        {
+            LevelAfter("135_boat_r", "135_tent_open");
+            Player.Click("m_zoneZoomInBoat");
+            Play.Until("135_zoom_in_boat");
+            Player.Frames(20);
+            Play.FindTool("m_zoneTakeRopeLoop");
+            Assert.True(Tools.HaveAlive("135_rope_loop"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TheVolcanicIslandsFrogAnswersAClickAndItsPortalLeadsToTheFieryCave()
+    {
+        Isolated.Run(() =>
+        {
+            Texts();
+            Play.Level("136_volcanic_island_r");
+            Player.Click("m_zoneClickFrog");
+            AssertTip("136_tip_frog");
+            Player.Click("m_portalForwardFieryCave");
+            Play.Until("137_fiery_cave_r");
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TheBridgeTakesTheBasketAndLeadsOnToTheIslandTower()
+    {
+        Isolated.Run(() =>
+        {
+            LevelAfter("136_volcanic_island_r", "136_metal_paw_applied", "136_tongue_done");
+            Player.Click("m_zoneZoomBridge");
+            Play.Until("136_zoom_bridge");
+            Player.Frames(20);
+            Play.GiveTool("136_basket");
+            Play.ApplyTool("136_basket", "m_zoneApplyBasket");
+            Assert.True(GameState.Has("136_basket_applied"));
+            Assert.False(Tools.HaveAlive("136_basket"));
+            Player.Click("m_portalForwardIslandTower");
+            Play.Until("138_island_tower_r");
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TheBoatAtTheIslandTakesTheWillowTwigsAndGivesTheBasket()
+    {
+        Isolated.Run(() =>
+        {
+            Zoom("136_volcanic_island_r", "m_zoneZoomInBoat", "136_zoom_in_boat");
+            Play.GiveTool("138_willow_twigs");
+            Play.ApplyTool("138_willow_twigs", "m_zoneApplyWillowTwigs");
+            Assert.True(GameState.Has("136_willow_twigs_applied"));
+            AssertTip("136_after_apply_willow_twigs");
+            Play.FindTool("m_zoneTakeBasket");
+            Assert.True(Tools.HaveAlive("136_basket"));
+            Play.Until("136_volcanic_island_r");
+            Assert.True(GameState.Has("136_zoom_in_boat_disabled"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TheMuzzleTakesTheMetalPawAndTheIslandShowsTheTongueAndTheBridge()
+    {
+        Isolated.Run(() =>
+        {
+            Zoom("136_volcanic_island_r", "m_zoneZoomMuzzle", "136_zoom_muzzle");
+            Play.GiveTool("137_metal_paw");
+            Play.ApplyTool("137_metal_paw", "m_zoneApplyMetalPaw");
+            Assert.True(GameState.Has("136_metal_paw_applied"));
+            Play.Until("136_volcanic_island_r");
+            Assert.True(GameState.Has("136_tongue_done"));
+            Assert.True(Visible("m_zoneZoomBridge"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+}
