@@ -27,11 +27,29 @@ public class Levels132To142Tests
         return Player.Find(name).GetComponent<GameElement>().visible;
     }
 
+    // Closes an achievement on show (a postcard the player clicks away).
+    static void CloseAchievement()
+    {
+        if (Player.Find("achievement") != null)
+        {
+            Player.Click("achievement");
+            Player.Frames(60);
+        }
+    }
+
+    // Clicks the child of that name of the object named (names repeat under other objects).
+    static void ClickIn(string parent, string child)
+    {
+        var p = Player.ScreenPoint(Player.Find(parent).transform.Find(child).gameObject);
+        Player.Click(p.x, p.y);
+    }
+
     // Into the location, then its zoom through the zoom link; the zoom is on top.
     static void Zoom(string location, string zone, string zoom)
     {
         Texts();
         Play.Level(location);
+        CloseAchievement();
         Player.Click(zone);
         Play.Until(zoom);
         Player.Frames(20);
@@ -40,7 +58,6 @@ public class Levels132To142Tests
     // Into the location with the states its earlier tasks saved (set on the profile before it is loaded).
     static void LevelAfter(string id, params string[] states)
     {
-        Texts();
         Play.StartWithProfile();
         Play.Until("main_menu");
         foreach (var state in states)
@@ -48,6 +65,7 @@ public class Levels132To142Tests
         App.StartPlaying(id);
         Play.Until(id);
         Player.Frames(20);
+        CloseAchievement();
     }
 
     static string Applied(string scene, string tool, string zone)
@@ -416,6 +434,7 @@ public class Levels132To142Tests
     {
         Isolated.Run(() =>
         {
+            Texts();
             LevelAfter("135_boat_r", "135_take_handsaw", Applied("135_boat_r", "134_bamboo_stalk", "m_zoneApplyBambooStalk"));
             Play.GiveTool("133_bottle_compote");
             Play.ApplyTool("133_bottle_compote", "m_zoneApplyRopeLoop");
@@ -523,6 +542,492 @@ public class Levels132To142Tests
             Play.Until("136_volcanic_island_r");
             Assert.True(GameState.Has("136_tongue_done"));
             Assert.True(Visible("m_zoneZoomBridge"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TheFieryCavesChameleonPieceGoesIntoTheInventoryAndItsBackPortalLeadsToTheIsland()
+    {
+        Isolated.Run(() =>
+        {
+            Texts();
+            Play.Level("137_fiery_cave_r");
+            CloseAchievement();
+            AssertTip("137_first_in");
+            Play.FindTool("m_zoneFindChameleon");
+            Assert.Equal(1, Tools.Get("136_chameleon").piecesFound);
+            Player.Click("portal_back");
+            Play.Until("136_volcanic_island_r");
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TheWaterDropKeyOpensTheRightVentWhoseMinigameItLinks()
+    {
+        Isolated.Run(() =>
+        {
+            Zoom("137_fiery_cave_r", "m_zoneZoomWaterDropKey", "137_zoom_water_drop_key");
+            Play.GiveTool("136_drops_key");
+            Play.ApplyTool("136_drops_key", "m_zoneApplyKey");
+            Assert.True(GameState.Has("137_drops_key_applied"));
+            Player.Frames(30);
+            Player.Click("m_zoneMgFireSalamanderDrop");
+            Play.Until("137_mg_drops");
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TheDropsMinigameWonReturnsToTheCaveWhoseRightFireIsOut()
+    {
+        Isolated.Run(() =>
+        {
+            Texts();
+            Play.EnableConsole();
+            Play.Level("137_mg_drops");
+            Assert.Contains("trying to win mg 137_mg_drops", Play.Console("win"));
+            Assert.True(GameState.Has("137_mg_drops_complete"));
+            Play.Until("137_fiery_cave_r");
+            Player.Frames(20);
+            Assert.True(GameState.Has("137_no_fire_right"));
+            Assert.True(Visible("m_zoneZoomSnowflakeKey"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TheSnowflakesMinigameWonByItsPiecesReturnsToTheCave()
+    {
+        Isolated.Run(() =>
+        {
+            Play.Level("137_mg_snowflakes");
+            Player.Click("m_elements[0]");
+            Player.Frames(15);
+            Assert.True(GameState.Has("m_elements[0]_is_win_pos"));
+            for (int i = 1; i < SceneBuilder.ListLength; i++)
+                Player.Click("m_elements[" + i + "]");
+            Play.Until("137_fiery_cave_r");
+            Assert.True(GameState.Has("137_mg_snowflakes_complete"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TheSnowflakeKeyOpensTheLeftVentWhoseMinigameItLinks()
+    {
+        Isolated.Run(() =>
+        {
+            LevelAfter("137_fiery_cave_r", "137_mg_drops_complete", "137_no_fire_right");
+            Player.Click("m_zoneZoomSnowflakeKey");
+            Play.Until("137_zoom_snowflake_key");
+            Player.Frames(20);
+            Play.GiveTool("138_snowflake_key");
+            Play.ApplyTool("138_snowflake_key", "m_zoneApplyKey");
+            Assert.True(GameState.Has("137_snowflake_key_applied"));
+            Player.Frames(30);
+            Player.Click("m_zoneMgSnowflake");
+            Play.Until("137_mg_snowflakes");
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    // The witch's symbol scene: each frog of two pieces, found by clicks, is placed from the panel on its zone.
+    [Fact]
+    public void TheWitchsFrogsPlacedBreakTheBallAndItsStarGoesBackToTheCave()
+    {
+        Isolated.Run(() =>
+        {
+            LevelAfter("137_fiery_cave_r", "137_mg_snowflakes_complete", "137_no_fire_left");
+            Player.Click("m_zoneZoomWitch");
+            Play.Until("137_zoom_witch");
+            Player.Frames(20);
+            for (int i = 0; i < SceneBuilder.ListLength; i++)
+                Player.Click("m_layerFrogPart[" + i + "]");
+            Player.Frames(30);
+            for (int i = 0; i < SceneBuilder.ListLength / 2; i++)
+            {
+                Player.Click("item_137_frog_" + i);
+                Player.Click("m_zoneFrog[" + i + "]");
+                Assert.True(GameState.Has("137_frog_done_" + i));
+            }
+            Assert.True(GameState.Has("137_zoom_witch_ho_complete"));
+            Player.Frames(60);
+            Player.Click("m_zoneFindStar");
+            Play.Until("tool_found_screen");
+            Player.Click("m_zoneClose");
+            Play.Until("137_fiery_cave_r");
+            Assert.True(Tools.HaveAlive("137_part_of_puzzle"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TheWitchsFrogZoneWithoutItsFrogAsksForIt()
+    {
+        Isolated.Run(() =>
+        {
+            Texts();
+            LevelAfter("137_fiery_cave_r", "137_mg_snowflakes_complete", "137_no_fire_left");
+            Player.Click("m_zoneZoomWitch");
+            Play.Until("137_zoom_witch");
+            Player.Frames(20);
+            Player.Click("m_zoneFrog[0]");
+            AssertTip("137_tip_no_frog");
+            Assert.False(GameState.Has("137_frog_done_0"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TheIslandTowersFrogAnswersAClickAndItsBackPortalLeadsToTheIsland()
+    {
+        Isolated.Run(() =>
+        {
+            Texts();
+            LevelAfter("138_island_tower_r", "136_push_basket");
+            Player.Click("m_zoneClickFrog");
+            AssertTip("138_tip_frog");
+            Player.Click("portal_back");
+            Play.Until("136_volcanic_island_r");
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TheIslandTowerLoadedWithItsDoorOpenLeadsOnToTheTower()
+    {
+        Isolated.Run(() =>
+        {
+            LevelAfter("138_island_tower_r", "138_door_lock_open", "138_door_open");
+            Assert.True(Visible("m_layerDoorOpen"));
+            Player.Click("m_portalForwardTower");
+            Play.Until("139_tower_r");
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TheAlcoveTakesTheChameleonAndStartsItsPuzzle()
+    {
+        Isolated.Run(() =>
+        {
+            Zoom("138_island_tower_r", "m_zoneZoomAlcove", "138_zoom_alcove");
+            Play.GiveTool("136_chameleon");
+            Play.ApplyTool("136_chameleon", "m_zoneApplyChameleon");
+            Assert.True(GameState.Has("138_chameleon_applied"));
+            AssertTip("138_after_apply_chameleon");
+            Assert.True(Visible("m_containerChameleon"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TheDoorsWoodenHandleGoesIntoTheInventoryAndItTakesThePartOfPuzzle()
+    {
+        Isolated.Run(() =>
+        {
+            Zoom("138_island_tower_r", "m_zoneZoomDoor", "138_zoom_door");
+            Play.FindTool("m_zoneTakeWoodenHandle");
+            Assert.Equal(1, Tools.Get("138_wooden_handle").piecesFound);
+            Play.GiveTool("137_part_of_puzzle");
+            Play.ApplyTool("137_part_of_puzzle", "m_zoneApplyPartOfPuzzle");
+            Assert.True(GameState.Has(Applied("138_zoom_door", "137_part_of_puzzle", "m_zoneApplyPartOfPuzzle")));
+            AssertTip("138_after_apply_part_of_puzzle");
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TheFountainTakesTheDolphinStatueAndItsWheelStartsTheWater()
+    {
+        Isolated.Run(() =>
+        {
+            Zoom("138_island_tower_r", "m_zoneZoomFountain", "138_zoom_fountain");
+            Play.GiveTool("139_dolphin_statue");
+            Play.ApplyTool("139_dolphin_statue", "m_zoneApplyDolphinStatue");
+            Assert.True(GameState.Has("138_dolphin_statue_applied"));
+            Player.Frames(30);
+            Player.Click("m_zonePushWheel");
+            Assert.True(GameState.Has("138_push_wheel"));
+            Player.Frames(30);
+            Play.FindTool("m_zoneTakeVegetableChip");
+            Assert.Equal(1, Tools.Get("138_vegetable_chip").piecesFound);
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TheOsierTreeTakesTheSecateursAndGivesTheWillowTwigs()
+    {
+        Isolated.Run(() =>
+        {
+            Zoom("138_island_tower_r", "m_zoneZoomOsierTree", "138_zoom_osier_tree");
+            Play.GiveTool("134_secateurs");
+            Play.ApplyTool("134_secateurs", "m_zoneApplySecateurs");
+            Assert.True(GameState.Has(Applied("138_zoom_osier_tree", "134_secateurs", "m_zoneApplySecateurs")));
+            Play.Until("tool_found_screen");
+            Player.Click("m_zoneClose");
+            Player.Frames(40);
+            Assert.True(Tools.HaveAlive("138_willow_twigs"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TheTowersWoodenHandleLiftsTheFrogAndOpensTheWayToTheDomeTower()
+    {
+        Isolated.Run(() =>
+        {
+            Texts();
+            Play.Level("139_tower_r");
+            Play.GiveTool("138_wooden_handle");
+            Play.ApplyTool("138_wooden_handle", "m_zoneApplyWoodenHandle");
+            Assert.True(GameState.Has("139_wooden_handle_applied"));
+            Assert.False(Tools.HaveAlive("138_wooden_handle"));
+            Player.Frames(30);
+            Player.Click("button_skip");
+            Player.Frames(30);
+            AssertTip("139_lift_up");
+            Assert.True(Visible("m_zoneZoomWindow"));
+            Player.Click("m_portalForwardDomeTower");
+            Play.Until("140_dome_tower_r");
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TheTowersMinigamePortalAndBackPortalLeadThere()
+    {
+        Isolated.Run(() =>
+        {
+            Play.Level("139_tower_r");
+            Player.Click("m_portalMgVegetables");
+            Play.Until("139_mg_vegetables_r");
+            Player.Frames(20);
+            Player.Click(960, 30);
+            Play.Until("139_tower_r");
+            Player.Frames(20);
+            Player.Click("portal_back");
+            Play.Until("138_island_tower_r");
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TheWindowTakesTheMopStickAndGivesTheEggs()
+    {
+        Isolated.Run(() =>
+        {
+            LevelAfter("139_tower_r", Applied("139_tower_r", "138_wooden_handle", "m_zoneApplyWoodenHandle"));
+            Player.Click("m_zoneZoomWindow");
+            Play.Until("139_zoom_window");
+            Player.Frames(20);
+            Play.GiveTool("142_mop_stick");
+            Play.ApplyTool("142_mop_stick", "m_zoneApplyMopStick");
+            Assert.True(GameState.Has(Applied("139_zoom_window", "142_mop_stick", "m_zoneApplyMopStick")));
+            Play.Until("tool_found_screen");
+            Player.Click("m_zoneClose");
+            Player.Frames(40);
+            Assert.True(Tools.HaveAlive("139_eggs"));
+            Play.Until("139_tower_r");
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TheVegetablesMinigameWithoutTheChipsAsksForThem()
+    {
+        Isolated.Run(() =>
+        {
+            Texts();
+            Play.Level("139_mg_vegetables_r");
+            Player.Click("m_zoneApplyItems");
+            AssertTip("139_no_vegetable_chip");
+            Assert.False(MinigameScene.GetReadyToPlayState("139_mg_vegetables_r"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TheVegetablesMinigameTakesTheChipsIsWonByAnExchangeAndOpensTheKitchenDoor()
+    {
+        Isolated.Run(() =>
+        {
+            Play.Level("139_mg_vegetables_r");
+            Play.GiveTool("138_vegetable_chip");
+            Play.ApplyTool("138_vegetable_chip", "m_zoneApplyItems");
+            Assert.True(MinigameScene.GetReadyToPlayState("139_mg_vegetables_r"));
+            ClickIn("m_fieldVisualPart1[0]", "m_disableElement");
+            var neighbour = Player.Find("m_fieldVisualPart1[0]").GetComponent<Item>().Cell.Bisades[0].Item; // its arrow shows it
+            ClickIn(neighbour.name, "m_disableElement");
+            Assert.True(GameState.Has("139_mg_vegetables_r_complite"));
+            Play.Until("139_tower_r");
+            Assert.True(GameState.Has("139_mg_vegetables_r_complete"));
+            Player.Frames(40);
+            Player.Click("m_portalForwardKitchen");
+            Play.Until("142_kitchen_r");
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TheDomeTowersFrogAnswersAClickAndItsBackPortalLeadsToTheTower()
+    {
+        Isolated.Run(() =>
+        {
+            Texts();
+            Play.Level("140_dome_tower_r");
+            Player.Click("m_zoneClickFrog");
+            AssertTip("140_frog_doll");
+            Player.Click("m_portalBack");
+            Play.Until("139_tower_r");
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    // The outro: the crank pushed once the cake is in plays its movie, marks the story complete and goes to credits.
+    [Fact]
+    public void TheLastCrankPlaysTheOutroWhichCompletesTheStoryAndShowsTheCredits()
+    {
+        Isolated.Run(() =>
+        {
+            LevelAfter("140_dome_tower_r", "140_cake_with_frog_applied");
+            Player.Click("m_zonePushCrankLast");
+            Play.Until("177_outro");
+            Assert.True(GameState.Has("COLLECTORS_GAME_HAS_COMPLETE"));
+            Play.Until("credits", 1200);
+            Assert.Contains("177_outro", SceneBuilder.built);
+            Assert.DoesNotContain(Engine.exceptions, e => e.StackTrace.Contains("Scene_177_outro"));
+        });
+    }
+
+    [Fact]
+    public void ThePuppetsPaperGoesToTheDiaryAndShowsTheVegetableChip()
+    {
+        Isolated.Run(() =>
+        {
+            Zoom("140_dome_tower_r", "m_zoneZoomPuppet", "140_zoom_puppet");
+            Player.Click("m_zoneTakePaper");
+            Assert.True(GameState.Has("140_take_paper"));
+            AssertTip("140_tip_paper");
+            Player.Frames(20);
+            Player.Click("m_layerPaperBig");
+            Player.Frames(40);
+            Assert.True(Profiles.current.journal.pages.Contains("page_19"));
+            Play.FindTool("m_zoneTakeVegetableChip");
+            Assert.Equal(1, Tools.Get("138_vegetable_chip").piecesFound);
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TheSpyglassCodeFromThePaperStandsRightAndGivesTheVegetableChip()
+    {
+        Isolated.Run(() =>
+        {
+            LevelAfter("140_dome_tower_r", "140_take_paper");
+            Player.Click("m_zoneZoomSpyglass");
+            Play.Until("140_zoom_spyglass");
+            Player.Frames(40);
+            Assert.True(GameState.Has("140_code_done"));
+            Play.FindTool("m_zoneTakeVegetableChip");
+            Assert.True(GameState.Has("140_take_vegetable_chip"));
+            Play.Until("140_dome_tower_r");
+            Assert.True(GameState.Has("140_zoom_spyglass_disabled"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TheCharmsTrolleysBookOpensToTheBookWhoseClockworkKeyIsTakenAndTheBookGoesToTheDiary()
+    {
+        Isolated.Run(() =>
+        {
+            LevelAfter("140_dome_tower_r", "140_dome_tower_rm_zonePushCrank_trg");
+            Player.Click("m_zoneZoomCharmsTrolley");
+            Play.Until("140_zoom_charms_trolley");
+            Player.Frames(20);
+            Player.Click("m_zoneBookOpen");
+            Assert.True(GameState.Has("140_book_open"));
+            Player.Frames(30);
+            Player.Click("m_zoneZoomBook");
+            Play.Until("140_zoom_book");
+            Player.Frames(20);
+            Play.FindTool("m_zoneTakeClockworkKey");
+            Assert.True(Tools.HaveAlive("140_clockwork_key"));
+            Player.Click("m_background");
+            Play.Until("140_zoom_charms_trolley");
+            Assert.True(GameState.Has("140_take_book"));
+            Player.Frames(60);
+            Assert.True(Profiles.current.journal.pages.Contains("page_20"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TheKitchensMopStickGoesIntoTheInventoryAndItsBackPortalLeadsToTheTower()
+    {
+        Isolated.Run(() =>
+        {
+            Play.Level("142_kitchen_r");
+            Play.FindTool("m_zoneTakeMopStick");
+            Assert.True(Tools.HaveAlive("142_mop_stick"));
+            Player.Click("portal_back");
+            Play.Until("139_tower_r");
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TheBoxTakesTheTailAndGivesTheButter()
+    {
+        Isolated.Run(() =>
+        {
+            Zoom("142_kitchen_r", "m_zoneZoomBox", "142_zoom_box");
+            Play.GiveTool("142_tail");
+            Play.ApplyTool("142_tail", "m_zoneApplyTail");
+            Assert.True(GameState.Has("142_tail_applied"));
+            Player.Frames(30);
+            Play.FindTool("m_zoneTakeButter");
+            Assert.True(Tools.HaveAlive("142_butter"));
+            Assert.True(GameState.Has("142_take_butter"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TheCookerStartedByTheClockworkKeyGivesTheTail()
+    {
+        Isolated.Run(() =>
+        {
+            Zoom("142_kitchen_r", "m_zoneZoomCooker", "142_zoom_cooker");
+            Play.GiveTool("140_clockwork_key");
+            Play.ApplyTool("140_clockwork_key", "m_zoneApplyClockworkKey");
+            Assert.True(GameState.Has(Applied("142_zoom_cooker", "140_clockwork_key", "m_zoneApplyClockworkKey")));
+            Player.Frames(30);
+            Play.FindTool("m_zoneTakeTail");
+            Assert.True(Tools.HaveAlive("142_tail"));
+            Assert.True(Visible("m_zoneApplyEggs"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TheFurnaceTakesTheToyKitchenBoyAndGivesTheShortcakes()
+    {
+        Isolated.Run(() =>
+        {
+            Zoom("142_kitchen_r", "m_zoneZoomFurnace", "142_zoom_furnace");
+            Play.GiveTool("142_toy_kitchen_boy");
+            Play.ApplyTool("142_toy_kitchen_boy", "m_zoneApplyToyKitchenBoy");
+            Assert.True(GameState.Has("142_toy_kitchen_boy_applied"));
+            Player.Frames(30);
+            Play.FindTool("m_zoneTakeShortcakes");
+            Assert.True(Tools.HaveAlive("142_shortcakes"));
+            Play.Until("142_kitchen_r");
+            Assert.True(GameState.Has("142_zoom_furnace_disabled"));
             Assert.Empty(Engine.exceptions);
         });
     }
