@@ -44,11 +44,15 @@ public class Levels132To142Tests
         Player.Click(p.x, p.y);
     }
 
-    // Into the location, then its zoom through the zoom link; the zoom is on top.
-    static void Zoom(string location, string zone, string zoom)
+    // Into the location (with the states its earlier tasks saved, if any), then its zoom through the zoom link;
+    // the zoom is on top.
+    static void Zoom(string location, string zone, string zoom, params string[] states)
     {
         Texts();
-        Play.Level(location);
+        if (states.Length > 0)
+            LevelAfter(location, states);
+        else
+            Play.Level(location);
         CloseAchievement();
         Player.Click(zone);
         Play.Until(zoom);
@@ -66,6 +70,21 @@ public class Levels132To142Tests
         Play.Until(id);
         Player.Frames(20);
         CloseAchievement();
+    }
+
+    // The tool given and applied on the zone.
+    static void Use(string tool, string zone)
+    {
+        Play.GiveTool(tool);
+        Play.ApplyTool(tool, zone);
+    }
+
+    // Closes the tool-found screen and lets the tool fly into the inventory.
+    static void CloseToolFound()
+    {
+        Play.Until("tool_found_screen");
+        Player.Click("m_zoneClose");
+        Player.Frames(40);
     }
 
     static string Applied(string scene, string tool, string zone)
@@ -160,8 +179,7 @@ public class Levels132To142Tests
         Isolated.Run(() =>
         {
             Zoom("132_lake_r", "m_zoneZoomGate", "132_zoom_gate");
-            Play.GiveTool("132_part_of_lock");
-            Play.ApplyTool("132_part_of_lock", "m_zoneApplyPartOfLock");
+            Use("132_part_of_lock", "m_zoneApplyPartOfLock");
             Assert.True(GameState.Has(Applied("132_zoom_gate", "132_part_of_lock", "m_zoneApplyPartOfLock")));
             Assert.False(Tools.HaveAlive("132_part_of_lock"));
             Player.Frames(30);
@@ -176,8 +194,7 @@ public class Levels132To142Tests
         Isolated.Run(() =>
         {
             Zoom("132_lake_r", "m_zoneZoomGate", "132_zoom_gate");
-            Play.GiveTool("134_ladle");
-            Play.ApplyTool("134_ladle", "m_zoneApplyPartOfLock");
+            Use("134_ladle", "m_zoneApplyPartOfLock");
             AssertTip("wrong_tool_1");
             Assert.False(GameState.Has(Applied("132_zoom_gate", "132_part_of_lock", "m_zoneApplyPartOfLock")));
             Assert.True(Tools.HaveAlive("134_ladle"));
@@ -191,8 +208,7 @@ public class Levels132To142Tests
         Isolated.Run(() =>
         {
             Zoom("132_lake_r", "m_zoneZoomTrolley", "132_zoom_trolley");
-            Play.GiveTool("134_wooden_wheel");
-            Play.ApplyTool("134_wooden_wheel", "m_zoneApplyWoodenWheel");
+            Use("134_wooden_wheel", "m_zoneApplyWoodenWheel");
             Assert.True(GameState.Has("132_wooden_wheel_applied"));
             Player.Frames(30);
             Player.Click("m_zonePushTrolley");
@@ -227,9 +243,7 @@ public class Levels132To142Tests
         {
             Play.Level("133_ranger_house_r");
             Player.Click("m_zoneTakeFruitPicker");
-            Play.Until("tool_found_screen");
-            Player.Click("m_zoneClose");
-            Player.Frames(40);
+            CloseToolFound();
             Assert.True(Tools.HaveAlive("133_fruit_picker"));
             Player.Click("portal_back");
             Play.Until("132_lake_r");
@@ -245,8 +259,7 @@ public class Levels132To142Tests
             Zoom("133_ranger_house_r", "m_zoneZoomHearth", "133_zoom_hearth");
             Player.Click("m_zonePrepareCauldron");
             AssertTip("133_no_flammable_fruit");
-            Play.GiveTool("134_flammable_fruit");
-            Play.ApplyTool("134_flammable_fruit", "m_zonePrepareCauldron");
+            Use("134_flammable_fruit", "m_zonePrepareCauldron");
             Assert.True(GameState.Has("133_flammable_fruit_applied"));
             Assert.False(Tools.HaveAlive("134_flammable_fruit"));
             Player.Frames(40);
@@ -280,8 +293,7 @@ public class Levels132To142Tests
         Isolated.Run(() =>
         {
             Zoom("133_ranger_house_r", "m_zoneZoomPortraitRanger", "133_zoom_portrait_ranger");
-            Play.GiveTool("134_secateurs");
-            Play.ApplyTool("134_secateurs", "m_zoneApplySecateurs");
+            Use("134_secateurs", "m_zoneApplySecateurs");
             Assert.True(GameState.Has("133_secateurs_applied"));
             Player.Frames(30);
             Play.FindTool("m_zoneTakeCircle");
@@ -297,8 +309,7 @@ public class Levels132To142Tests
         Isolated.Run(() =>
         {
             Zoom("133_ranger_house_r", "m_zoneZoomTable", "133_zoom_table");
-            Play.GiveTool("135_wood_disk");
-            Play.ApplyTool("135_wood_disk", "m_zoneApplyWoodDisk");
+            Use("135_wood_disk", "m_zoneApplyWoodDisk");
             Assert.True(GameState.Has("133_wood_disk_applied"));
             Player.Frames(30);
             Assert.True(GameState.Has("133_disk_done"));
@@ -330,8 +341,7 @@ public class Levels132To142Tests
         Isolated.Run(() =>
         {
             Zoom("134_garden_r", "m_zoneZoomCatFlower", "134_zoom_cat_flower");
-            Play.GiveTool("132_fish");
-            Play.ApplyTool("132_fish", "m_zoneApplyFish");
+            Use("132_fish", "m_zoneApplyFish");
             Assert.True(GameState.Has("134_fish_applied"));
             Player.Frames(30);
             AssertTip("134_after_apply_fish");
@@ -347,12 +357,9 @@ public class Levels132To142Tests
         Isolated.Run(() =>
         {
             Zoom("134_garden_r", "m_zoneZoomPalm", "134_zoom_palm");
-            Play.GiveTool("133_fruit_picker");
-            Play.ApplyTool("133_fruit_picker", "m_zoneApplyFruitPicker");
+            Use("133_fruit_picker", "m_zoneApplyFruitPicker");
             Assert.True(GameState.Has("134_fruit_picker_applied"));
-            Play.Until("tool_found_screen");
-            Player.Click("m_zoneClose");
-            Player.Frames(40);
+            CloseToolFound();
             Assert.True(Tools.HaveAlive("134_flammable_fruit"));
             Play.Until("134_garden_r");
             Assert.True(GameState.Has("134_zoom_palm_disabled"));
@@ -420,8 +427,7 @@ public class Levels132To142Tests
                     Player.Click("tool_" + step);
                 }
             Assert.True(GameState.Has("135_rope_loop_applied"));
-            Play.GiveTool("133_bottle_compote");
-            Play.ApplyTool("133_bottle_compote", "m_zoneApplyBottleCompote");
+            Use("133_bottle_compote", "m_zoneApplyBottleCompote");
             Play.Until("136_volcanic_island_intro");
             Assert.True(GameState.Has("136_volcanic_island_intro"));
             Play.Until("136_volcanic_island_r", 600);
@@ -436,8 +442,7 @@ public class Levels132To142Tests
         {
             Texts();
             LevelAfter("135_boat_r", "135_take_handsaw", Applied("135_boat_r", "134_bamboo_stalk", "m_zoneApplyBambooStalk"));
-            Play.GiveTool("133_bottle_compote");
-            Play.ApplyTool("133_bottle_compote", "m_zoneApplyRopeLoop");
+            Use("133_bottle_compote", "m_zoneApplyRopeLoop");
             AssertTip("135_no_rope_loop");
             Assert.False(GameState.Has(Applied("135_boat_r", "135_rope_loop", "m_zoneApplyRopeLoop")));
             Assert.True(Tools.HaveAlive("133_bottle_compote"));
@@ -452,8 +457,7 @@ public class Levels132To142Tests
         Isolated.Run(() =>
         {
             Zoom("135_boat_r", "m_zoneZoomAnchor", "135_zoom_anchor");
-            Play.GiveTool("133_circle");
-            Play.ApplyTool("133_circle", "m_zoneApplyCircle");
+            Use("133_circle", "m_zoneApplyCircle");
             Assert.True(GameState.Has("135_circle_applied"));
             Play.Until("135_boat_r");
             Assert.True(GameState.Has("135_tent_open"));
@@ -468,10 +472,7 @@ public class Levels132To142Tests
     {
         Isolated.Run(() =>
         {
-            LevelAfter("135_boat_r", "135_tent_open");
-            Player.Click("m_zoneZoomInBoat");
-            Play.Until("135_zoom_in_boat");
-            Player.Frames(20);
+            Zoom("135_boat_r", "m_zoneZoomInBoat", "135_zoom_in_boat", "135_tent_open");
             Play.FindTool("m_zoneTakeRopeLoop");
             Assert.True(Tools.HaveAlive("135_rope_loop"));
             Assert.Empty(Engine.exceptions);
@@ -498,12 +499,8 @@ public class Levels132To142Tests
     {
         Isolated.Run(() =>
         {
-            LevelAfter("136_volcanic_island_r", "136_metal_paw_applied", "136_tongue_done");
-            Player.Click("m_zoneZoomBridge");
-            Play.Until("136_zoom_bridge");
-            Player.Frames(20);
-            Play.GiveTool("136_basket");
-            Play.ApplyTool("136_basket", "m_zoneApplyBasket");
+            Zoom("136_volcanic_island_r", "m_zoneZoomBridge", "136_zoom_bridge", "136_metal_paw_applied", "136_tongue_done");
+            Use("136_basket", "m_zoneApplyBasket");
             Assert.True(GameState.Has("136_basket_applied"));
             Assert.False(Tools.HaveAlive("136_basket"));
             Player.Click("m_portalForwardIslandTower");
@@ -518,8 +515,7 @@ public class Levels132To142Tests
         Isolated.Run(() =>
         {
             Zoom("136_volcanic_island_r", "m_zoneZoomInBoat", "136_zoom_in_boat");
-            Play.GiveTool("138_willow_twigs");
-            Play.ApplyTool("138_willow_twigs", "m_zoneApplyWillowTwigs");
+            Use("138_willow_twigs", "m_zoneApplyWillowTwigs");
             Assert.True(GameState.Has("136_willow_twigs_applied"));
             AssertTip("136_after_apply_willow_twigs");
             Play.FindTool("m_zoneTakeBasket");
@@ -536,8 +532,7 @@ public class Levels132To142Tests
         Isolated.Run(() =>
         {
             Zoom("136_volcanic_island_r", "m_zoneZoomMuzzle", "136_zoom_muzzle");
-            Play.GiveTool("137_metal_paw");
-            Play.ApplyTool("137_metal_paw", "m_zoneApplyMetalPaw");
+            Use("137_metal_paw", "m_zoneApplyMetalPaw");
             Assert.True(GameState.Has("136_metal_paw_applied"));
             Play.Until("136_volcanic_island_r");
             Assert.True(GameState.Has("136_tongue_done"));
@@ -569,8 +564,7 @@ public class Levels132To142Tests
         Isolated.Run(() =>
         {
             Zoom("137_fiery_cave_r", "m_zoneZoomWaterDropKey", "137_zoom_water_drop_key");
-            Play.GiveTool("136_drops_key");
-            Play.ApplyTool("136_drops_key", "m_zoneApplyKey");
+            Use("136_drops_key", "m_zoneApplyKey");
             Assert.True(GameState.Has("137_drops_key_applied"));
             Player.Frames(30);
             Player.Click("m_zoneMgFireSalamanderDrop");
@@ -619,12 +613,8 @@ public class Levels132To142Tests
     {
         Isolated.Run(() =>
         {
-            LevelAfter("137_fiery_cave_r", "137_mg_drops_complete", "137_no_fire_right");
-            Player.Click("m_zoneZoomSnowflakeKey");
-            Play.Until("137_zoom_snowflake_key");
-            Player.Frames(20);
-            Play.GiveTool("138_snowflake_key");
-            Play.ApplyTool("138_snowflake_key", "m_zoneApplyKey");
+            Zoom("137_fiery_cave_r", "m_zoneZoomSnowflakeKey", "137_zoom_snowflake_key", "137_mg_drops_complete", "137_no_fire_right");
+            Use("138_snowflake_key", "m_zoneApplyKey");
             Assert.True(GameState.Has("137_snowflake_key_applied"));
             Player.Frames(30);
             Player.Click("m_zoneMgSnowflake");
@@ -639,10 +629,7 @@ public class Levels132To142Tests
     {
         Isolated.Run(() =>
         {
-            LevelAfter("137_fiery_cave_r", "137_mg_snowflakes_complete", "137_no_fire_left");
-            Player.Click("m_zoneZoomWitch");
-            Play.Until("137_zoom_witch");
-            Player.Frames(20);
+            Zoom("137_fiery_cave_r", "m_zoneZoomWitch", "137_zoom_witch", "137_mg_snowflakes_complete", "137_no_fire_left");
             for (int i = 0; i < SceneBuilder.ListLength; i++)
                 Player.Click("m_layerFrogPart[" + i + "]");
             Player.Frames(30);
@@ -668,11 +655,7 @@ public class Levels132To142Tests
     {
         Isolated.Run(() =>
         {
-            Texts();
-            LevelAfter("137_fiery_cave_r", "137_mg_snowflakes_complete", "137_no_fire_left");
-            Player.Click("m_zoneZoomWitch");
-            Play.Until("137_zoom_witch");
-            Player.Frames(20);
+            Zoom("137_fiery_cave_r", "m_zoneZoomWitch", "137_zoom_witch", "137_mg_snowflakes_complete", "137_no_fire_left");
             Player.Click("m_zoneFrog[0]");
             AssertTip("137_tip_no_frog");
             Assert.False(GameState.Has("137_frog_done_0"));
@@ -714,8 +697,7 @@ public class Levels132To142Tests
         Isolated.Run(() =>
         {
             Zoom("138_island_tower_r", "m_zoneZoomAlcove", "138_zoom_alcove");
-            Play.GiveTool("136_chameleon");
-            Play.ApplyTool("136_chameleon", "m_zoneApplyChameleon");
+            Use("136_chameleon", "m_zoneApplyChameleon");
             Assert.True(GameState.Has("138_chameleon_applied"));
             AssertTip("138_after_apply_chameleon");
             Assert.True(Visible("m_containerChameleon"));
@@ -731,8 +713,7 @@ public class Levels132To142Tests
             Zoom("138_island_tower_r", "m_zoneZoomDoor", "138_zoom_door");
             Play.FindTool("m_zoneTakeWoodenHandle");
             Assert.Equal(1, Tools.Get("138_wooden_handle").piecesFound);
-            Play.GiveTool("137_part_of_puzzle");
-            Play.ApplyTool("137_part_of_puzzle", "m_zoneApplyPartOfPuzzle");
+            Use("137_part_of_puzzle", "m_zoneApplyPartOfPuzzle");
             Assert.True(GameState.Has(Applied("138_zoom_door", "137_part_of_puzzle", "m_zoneApplyPartOfPuzzle")));
             AssertTip("138_after_apply_part_of_puzzle");
             Assert.Empty(Engine.exceptions);
@@ -745,8 +726,7 @@ public class Levels132To142Tests
         Isolated.Run(() =>
         {
             Zoom("138_island_tower_r", "m_zoneZoomFountain", "138_zoom_fountain");
-            Play.GiveTool("139_dolphin_statue");
-            Play.ApplyTool("139_dolphin_statue", "m_zoneApplyDolphinStatue");
+            Use("139_dolphin_statue", "m_zoneApplyDolphinStatue");
             Assert.True(GameState.Has("138_dolphin_statue_applied"));
             Player.Frames(30);
             Player.Click("m_zonePushWheel");
@@ -764,12 +744,9 @@ public class Levels132To142Tests
         Isolated.Run(() =>
         {
             Zoom("138_island_tower_r", "m_zoneZoomOsierTree", "138_zoom_osier_tree");
-            Play.GiveTool("134_secateurs");
-            Play.ApplyTool("134_secateurs", "m_zoneApplySecateurs");
+            Use("134_secateurs", "m_zoneApplySecateurs");
             Assert.True(GameState.Has(Applied("138_zoom_osier_tree", "134_secateurs", "m_zoneApplySecateurs")));
-            Play.Until("tool_found_screen");
-            Player.Click("m_zoneClose");
-            Player.Frames(40);
+            CloseToolFound();
             Assert.True(Tools.HaveAlive("138_willow_twigs"));
             Assert.Empty(Engine.exceptions);
         });
@@ -782,8 +759,7 @@ public class Levels132To142Tests
         {
             Texts();
             Play.Level("139_tower_r");
-            Play.GiveTool("138_wooden_handle");
-            Play.ApplyTool("138_wooden_handle", "m_zoneApplyWoodenHandle");
+            Use("138_wooden_handle", "m_zoneApplyWoodenHandle");
             Assert.True(GameState.Has("139_wooden_handle_applied"));
             Assert.False(Tools.HaveAlive("138_wooden_handle"));
             Player.Frames(30);
@@ -820,16 +796,10 @@ public class Levels132To142Tests
     {
         Isolated.Run(() =>
         {
-            LevelAfter("139_tower_r", Applied("139_tower_r", "138_wooden_handle", "m_zoneApplyWoodenHandle"));
-            Player.Click("m_zoneZoomWindow");
-            Play.Until("139_zoom_window");
-            Player.Frames(20);
-            Play.GiveTool("142_mop_stick");
-            Play.ApplyTool("142_mop_stick", "m_zoneApplyMopStick");
+            Zoom("139_tower_r", "m_zoneZoomWindow", "139_zoom_window", Applied("139_tower_r", "138_wooden_handle", "m_zoneApplyWoodenHandle"));
+            Use("142_mop_stick", "m_zoneApplyMopStick");
             Assert.True(GameState.Has(Applied("139_zoom_window", "142_mop_stick", "m_zoneApplyMopStick")));
-            Play.Until("tool_found_screen");
-            Player.Click("m_zoneClose");
-            Player.Frames(40);
+            CloseToolFound();
             Assert.True(Tools.HaveAlive("139_eggs"));
             Play.Until("139_tower_r");
             Assert.Empty(Engine.exceptions);
@@ -856,8 +826,7 @@ public class Levels132To142Tests
         Isolated.Run(() =>
         {
             Play.Level("139_mg_vegetables_r");
-            Play.GiveTool("138_vegetable_chip");
-            Play.ApplyTool("138_vegetable_chip", "m_zoneApplyItems");
+            Use("138_vegetable_chip", "m_zoneApplyItems");
             Assert.True(MinigameScene.GetReadyToPlayState("139_mg_vegetables_r"));
             ClickIn("m_fieldVisualPart1[0]", "m_disableElement");
             var neighbour = Player.Find("m_fieldVisualPart1[0]").GetComponent<Item>().Cell.Bisades[0].Item; // its arrow shows it
@@ -945,10 +914,7 @@ public class Levels132To142Tests
     {
         Isolated.Run(() =>
         {
-            LevelAfter("140_dome_tower_r", "140_dome_tower_rm_zonePushCrank_trg");
-            Player.Click("m_zoneZoomCharmsTrolley");
-            Play.Until("140_zoom_charms_trolley");
-            Player.Frames(20);
+            Zoom("140_dome_tower_r", "m_zoneZoomCharmsTrolley", "140_zoom_charms_trolley", "140_dome_tower_rm_zonePushCrank_trg");
             Player.Click("m_zoneBookOpen");
             Assert.True(GameState.Has("140_book_open"));
             Player.Frames(30);
@@ -986,8 +952,7 @@ public class Levels132To142Tests
         Isolated.Run(() =>
         {
             Zoom("142_kitchen_r", "m_zoneZoomBox", "142_zoom_box");
-            Play.GiveTool("142_tail");
-            Play.ApplyTool("142_tail", "m_zoneApplyTail");
+            Use("142_tail", "m_zoneApplyTail");
             Assert.True(GameState.Has("142_tail_applied"));
             Player.Frames(30);
             Play.FindTool("m_zoneTakeButter");
@@ -1003,8 +968,7 @@ public class Levels132To142Tests
         Isolated.Run(() =>
         {
             Zoom("142_kitchen_r", "m_zoneZoomCooker", "142_zoom_cooker");
-            Play.GiveTool("140_clockwork_key");
-            Play.ApplyTool("140_clockwork_key", "m_zoneApplyClockworkKey");
+            Use("140_clockwork_key", "m_zoneApplyClockworkKey");
             Assert.True(GameState.Has(Applied("142_zoom_cooker", "140_clockwork_key", "m_zoneApplyClockworkKey")));
             Player.Frames(30);
             Play.FindTool("m_zoneTakeTail");
@@ -1020,8 +984,7 @@ public class Levels132To142Tests
         Isolated.Run(() =>
         {
             Zoom("142_kitchen_r", "m_zoneZoomFurnace", "142_zoom_furnace");
-            Play.GiveTool("142_toy_kitchen_boy");
-            Play.ApplyTool("142_toy_kitchen_boy", "m_zoneApplyToyKitchenBoy");
+            Use("142_toy_kitchen_boy", "m_zoneApplyToyKitchenBoy");
             Assert.True(GameState.Has("142_toy_kitchen_boy_applied"));
             Player.Frames(30);
             Play.FindTool("m_zoneTakeShortcakes");
