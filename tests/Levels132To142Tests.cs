@@ -72,6 +72,20 @@ public class Levels132To142Tests
         CloseAchievement();
     }
 
+    // A click on the portal (or link) that loads the level, which comes on top.
+    static void Go(string portal, string level)
+    {
+        Player.Click(portal);
+        Play.Until(level);
+    }
+
+    // The tool found on its zone is in the inventory.
+    static void Take(string zone, string tool)
+    {
+        Play.FindTool(zone);
+        Assert.True(Tools.HaveAlive(tool));
+    }
+
     // The tool given and applied on the zone.
     static void Use(string tool, string zone)
     {
@@ -133,8 +147,7 @@ public class Levels132To142Tests
             Play.Level("132_lake_r");
             Player.Click("m_zoneClickFrog");
             AssertTip("132_tip_frog");
-            Player.Click("m_portalForwardBoat");
-            Play.Until("135_boat_r");
+            Go("m_portalForwardBoat", "135_boat_r");
             Assert.Empty(Engine.exceptions);
         });
     }
@@ -153,8 +166,7 @@ public class Levels132To142Tests
             Player.Frames(20);
             Assert.False(Visible("m_layerGateClose"));
             Assert.True(Visible("m_layerGateOpen"));
-            Player.Click("m_portalForwardGarden");
-            Play.Until("134_garden_r");
+            Go("m_portalForwardGarden", "134_garden_r");
             Assert.Empty(Engine.exceptions);
         });
     }
@@ -167,8 +179,7 @@ public class Levels132To142Tests
             Zoom("132_lake_r", "m_zoneZoomFishingTackle", "132_zoom_fishing_tackle");
             Play.FindTool("m_zoneTakePartOfLock");
             Assert.Equal(1, Tools.Get("132_part_of_lock").piecesFound);
-            Player.Click("close_button");
-            Play.Until("132_lake_r");
+            Go("close_button", "132_lake_r");
             Assert.Empty(Engine.exceptions);
         });
     }
@@ -217,8 +228,7 @@ public class Levels132To142Tests
             Assert.True(GameState.Has("132_zoom_trolley_disabled"));
             Player.Frames(30);
             Assert.True(GameState.Has("132_trolley_move"));
-            Player.Click("m_portalForwardRangerHouse");
-            Play.Until("133_ranger_house_r");
+            Go("m_portalForwardRangerHouse", "133_ranger_house_r");
             Assert.Empty(Engine.exceptions);
         });
     }
@@ -229,8 +239,7 @@ public class Levels132To142Tests
         Isolated.Run(() =>
         {
             Zoom("132_lake_r", "m_zoneZoomWell", "132_zoom_well");
-            Play.FindTool("m_zoneTakeOrangeFruit");
-            Assert.True(Tools.HaveAlive("132_orange_fruit"));
+            Take("m_zoneTakeOrangeFruit", "132_orange_fruit");
             Assert.True(GameState.Has("132_take_orange_fruit"));
             Assert.Empty(Engine.exceptions);
         });
@@ -245,8 +254,7 @@ public class Levels132To142Tests
             Player.Click("m_zoneTakeFruitPicker");
             CloseToolFound();
             Assert.True(Tools.HaveAlive("133_fruit_picker"));
-            Player.Click("portal_back");
-            Play.Until("132_lake_r");
+            Go("portal_back", "132_lake_r");
             Assert.Empty(Engine.exceptions);
         });
     }
@@ -281,8 +289,7 @@ public class Levels132To142Tests
             Player.Click("m_layerPaperBig");
             Player.Frames(40);
             Assert.True(Profiles.current.journal.pages.Contains("page_18"));
-            Play.FindTool("m_zoneTakeKey");
-            Assert.True(Tools.HaveAlive("133_key"));
+            Take("m_zoneTakeKey", "133_key");
             Assert.Empty(Engine.exceptions);
         });
     }
@@ -296,8 +303,7 @@ public class Levels132To142Tests
             Use("134_secateurs", "m_zoneApplySecateurs");
             Assert.True(GameState.Has("133_secateurs_applied"));
             Player.Frames(30);
-            Play.FindTool("m_zoneTakeCircle");
-            Assert.True(Tools.HaveAlive("133_circle"));
+            Take("m_zoneTakeCircle", "133_circle");
             Assert.True(GameState.Has("133_take_circle"));
             Assert.Empty(Engine.exceptions);
         });
@@ -327,10 +333,8 @@ public class Levels132To142Tests
             Texts();
             Play.Level("134_garden_r");
             AssertTip("134_first_in");
-            Play.FindTool("m_zoneTakeGrapes");
-            Assert.True(Tools.HaveAlive("134_grapes"));
-            Player.Click("portal_back");
-            Play.Until("132_lake_r");
+            Take("m_zoneTakeGrapes", "134_grapes");
+            Go("portal_back", "132_lake_r");
             Assert.Empty(Engine.exceptions);
         });
     }
@@ -345,8 +349,7 @@ public class Levels132To142Tests
             Assert.True(GameState.Has("134_fish_applied"));
             Player.Frames(30);
             AssertTip("134_after_apply_fish");
-            Play.FindTool("m_zoneTakePreciousFigurine");
-            Assert.True(Tools.HaveAlive("134_precious_figurine"));
+            Take("m_zoneTakePreciousFigurine", "134_precious_figurine");
             Assert.Empty(Engine.exceptions);
         });
     }
@@ -373,8 +376,7 @@ public class Levels132To142Tests
         Isolated.Run(() =>
         {
             Zoom("134_garden_r", "m_zoneZoomStoreroom", "134_zoom_storeroom");
-            Play.FindTool("m_zoneTakeBambooStalk");
-            Assert.True(Tools.HaveAlive("134_bamboo_stalk"));
+            Take("m_zoneTakeBambooStalk", "134_bamboo_stalk");
             Assert.True(GameState.Has("134_take_bamboo_stalk"));
             Assert.True(Visible("m_zoneApplyKey"));
             Assert.Empty(Engine.exceptions);
@@ -401,10 +403,8 @@ public class Levels132To142Tests
         Isolated.Run(() =>
         {
             Play.Level("135_boat_r");
-            Play.FindTool("m_zoneTakeWoodDisk");
-            Assert.True(Tools.HaveAlive("135_wood_disk"));
-            Player.Click("portal_back");
-            Play.Until("132_lake_r");
+            Take("m_zoneTakeWoodDisk", "135_wood_disk");
+            Go("portal_back", "132_lake_r");
             Assert.Empty(Engine.exceptions);
         });
     }
@@ -473,8 +473,7 @@ public class Levels132To142Tests
         Isolated.Run(() =>
         {
             Zoom("135_boat_r", "m_zoneZoomInBoat", "135_zoom_in_boat", "135_tent_open");
-            Play.FindTool("m_zoneTakeRopeLoop");
-            Assert.True(Tools.HaveAlive("135_rope_loop"));
+            Take("m_zoneTakeRopeLoop", "135_rope_loop");
             Assert.Empty(Engine.exceptions);
         });
     }
@@ -488,8 +487,7 @@ public class Levels132To142Tests
             Play.Level("136_volcanic_island_r");
             Player.Click("m_zoneClickFrog");
             AssertTip("136_tip_frog");
-            Player.Click("m_portalForwardFieryCave");
-            Play.Until("137_fiery_cave_r");
+            Go("m_portalForwardFieryCave", "137_fiery_cave_r");
             Assert.Empty(Engine.exceptions);
         });
     }
@@ -503,8 +501,7 @@ public class Levels132To142Tests
             Use("136_basket", "m_zoneApplyBasket");
             Assert.True(GameState.Has("136_basket_applied"));
             Assert.False(Tools.HaveAlive("136_basket"));
-            Player.Click("m_portalForwardIslandTower");
-            Play.Until("138_island_tower_r");
+            Go("m_portalForwardIslandTower", "138_island_tower_r");
             Assert.Empty(Engine.exceptions);
         });
     }
@@ -518,8 +515,7 @@ public class Levels132To142Tests
             Use("138_willow_twigs", "m_zoneApplyWillowTwigs");
             Assert.True(GameState.Has("136_willow_twigs_applied"));
             AssertTip("136_after_apply_willow_twigs");
-            Play.FindTool("m_zoneTakeBasket");
-            Assert.True(Tools.HaveAlive("136_basket"));
+            Take("m_zoneTakeBasket", "136_basket");
             Play.Until("136_volcanic_island_r");
             Assert.True(GameState.Has("136_zoom_in_boat_disabled"));
             Assert.Empty(Engine.exceptions);
@@ -552,8 +548,7 @@ public class Levels132To142Tests
             AssertTip("137_first_in");
             Play.FindTool("m_zoneFindChameleon");
             Assert.Equal(1, Tools.Get("136_chameleon").piecesFound);
-            Player.Click("portal_back");
-            Play.Until("136_volcanic_island_r");
+            Go("portal_back", "136_volcanic_island_r");
             Assert.Empty(Engine.exceptions);
         });
     }
@@ -567,8 +562,7 @@ public class Levels132To142Tests
             Use("136_drops_key", "m_zoneApplyKey");
             Assert.True(GameState.Has("137_drops_key_applied"));
             Player.Frames(30);
-            Player.Click("m_zoneMgFireSalamanderDrop");
-            Play.Until("137_mg_drops");
+            Go("m_zoneMgFireSalamanderDrop", "137_mg_drops");
             Assert.Empty(Engine.exceptions);
         });
     }
@@ -617,8 +611,7 @@ public class Levels132To142Tests
             Use("138_snowflake_key", "m_zoneApplyKey");
             Assert.True(GameState.Has("137_snowflake_key_applied"));
             Player.Frames(30);
-            Player.Click("m_zoneMgSnowflake");
-            Play.Until("137_mg_snowflakes");
+            Go("m_zoneMgSnowflake", "137_mg_snowflakes");
             Assert.Empty(Engine.exceptions);
         });
     }
@@ -641,10 +634,8 @@ public class Levels132To142Tests
             }
             Assert.True(GameState.Has("137_zoom_witch_ho_complete"));
             Player.Frames(60);
-            Player.Click("m_zoneFindStar");
-            Play.Until("tool_found_screen");
-            Player.Click("m_zoneClose");
-            Play.Until("137_fiery_cave_r");
+            Go("m_zoneFindStar", "tool_found_screen");
+            Go("m_zoneClose", "137_fiery_cave_r");
             Assert.True(Tools.HaveAlive("137_part_of_puzzle"));
             Assert.Empty(Engine.exceptions);
         });
@@ -672,8 +663,7 @@ public class Levels132To142Tests
             LevelAfter("138_island_tower_r", "136_push_basket");
             Player.Click("m_zoneClickFrog");
             AssertTip("138_tip_frog");
-            Player.Click("portal_back");
-            Play.Until("136_volcanic_island_r");
+            Go("portal_back", "136_volcanic_island_r");
             Assert.Empty(Engine.exceptions);
         });
     }
@@ -685,8 +675,7 @@ public class Levels132To142Tests
         {
             LevelAfter("138_island_tower_r", "138_door_lock_open", "138_door_open");
             Assert.True(Visible("m_layerDoorOpen"));
-            Player.Click("m_portalForwardTower");
-            Play.Until("139_tower_r");
+            Go("m_portalForwardTower", "139_tower_r");
             Assert.Empty(Engine.exceptions);
         });
     }
@@ -767,8 +756,7 @@ public class Levels132To142Tests
             Player.Frames(30);
             AssertTip("139_lift_up");
             Assert.True(Visible("m_zoneZoomWindow"));
-            Player.Click("m_portalForwardDomeTower");
-            Play.Until("140_dome_tower_r");
+            Go("m_portalForwardDomeTower", "140_dome_tower_r");
             Assert.Empty(Engine.exceptions);
         });
     }
@@ -785,8 +773,7 @@ public class Levels132To142Tests
             Player.Click(960, 30);
             Play.Until("139_tower_r");
             Player.Frames(20);
-            Player.Click("portal_back");
-            Play.Until("138_island_tower_r");
+            Go("portal_back", "138_island_tower_r");
             Assert.Empty(Engine.exceptions);
         });
     }
@@ -835,8 +822,7 @@ public class Levels132To142Tests
             Play.Until("139_tower_r");
             Assert.True(GameState.Has("139_mg_vegetables_r_complete"));
             Player.Frames(40);
-            Player.Click("m_portalForwardKitchen");
-            Play.Until("142_kitchen_r");
+            Go("m_portalForwardKitchen", "142_kitchen_r");
             Assert.Empty(Engine.exceptions);
         });
     }
@@ -850,8 +836,7 @@ public class Levels132To142Tests
             Play.Level("140_dome_tower_r");
             Player.Click("m_zoneClickFrog");
             AssertTip("140_frog_doll");
-            Player.Click("m_portalBack");
-            Play.Until("139_tower_r");
+            Go("m_portalBack", "139_tower_r");
             Assert.Empty(Engine.exceptions);
         });
     }
@@ -863,8 +848,7 @@ public class Levels132To142Tests
         Isolated.Run(() =>
         {
             LevelAfter("140_dome_tower_r", "140_cake_with_frog_applied");
-            Player.Click("m_zonePushCrankLast");
-            Play.Until("177_outro");
+            Go("m_zonePushCrankLast", "177_outro");
             Assert.True(GameState.Has("COLLECTORS_GAME_HAS_COMPLETE"));
             Play.Until("credits", 1200);
             Assert.Contains("177_outro", SceneBuilder.built);
@@ -921,10 +905,8 @@ public class Levels132To142Tests
             Player.Click("m_zoneZoomBook");
             Play.Until("140_zoom_book");
             Player.Frames(20);
-            Play.FindTool("m_zoneTakeClockworkKey");
-            Assert.True(Tools.HaveAlive("140_clockwork_key"));
-            Player.Click("m_background");
-            Play.Until("140_zoom_charms_trolley");
+            Take("m_zoneTakeClockworkKey", "140_clockwork_key");
+            Go("m_background", "140_zoom_charms_trolley");
             Assert.True(GameState.Has("140_take_book"));
             Player.Frames(60);
             Assert.True(Profiles.current.journal.pages.Contains("page_20"));
@@ -938,10 +920,8 @@ public class Levels132To142Tests
         Isolated.Run(() =>
         {
             Play.Level("142_kitchen_r");
-            Play.FindTool("m_zoneTakeMopStick");
-            Assert.True(Tools.HaveAlive("142_mop_stick"));
-            Player.Click("portal_back");
-            Play.Until("139_tower_r");
+            Take("m_zoneTakeMopStick", "142_mop_stick");
+            Go("portal_back", "139_tower_r");
             Assert.Empty(Engine.exceptions);
         });
     }
@@ -955,8 +935,7 @@ public class Levels132To142Tests
             Use("142_tail", "m_zoneApplyTail");
             Assert.True(GameState.Has("142_tail_applied"));
             Player.Frames(30);
-            Play.FindTool("m_zoneTakeButter");
-            Assert.True(Tools.HaveAlive("142_butter"));
+            Take("m_zoneTakeButter", "142_butter");
             Assert.True(GameState.Has("142_take_butter"));
             Assert.Empty(Engine.exceptions);
         });
@@ -971,8 +950,7 @@ public class Levels132To142Tests
             Use("140_clockwork_key", "m_zoneApplyClockworkKey");
             Assert.True(GameState.Has(Applied("142_zoom_cooker", "140_clockwork_key", "m_zoneApplyClockworkKey")));
             Player.Frames(30);
-            Play.FindTool("m_zoneTakeTail");
-            Assert.True(Tools.HaveAlive("142_tail"));
+            Take("m_zoneTakeTail", "142_tail");
             Assert.True(Visible("m_zoneApplyEggs"));
             Assert.Empty(Engine.exceptions);
         });
@@ -987,8 +965,7 @@ public class Levels132To142Tests
             Use("142_toy_kitchen_boy", "m_zoneApplyToyKitchenBoy");
             Assert.True(GameState.Has("142_toy_kitchen_boy_applied"));
             Player.Frames(30);
-            Play.FindTool("m_zoneTakeShortcakes");
-            Assert.True(Tools.HaveAlive("142_shortcakes"));
+            Take("m_zoneTakeShortcakes", "142_shortcakes");
             Play.Until("142_kitchen_r");
             Assert.True(GameState.Has("142_zoom_furnace_disabled"));
             Assert.Empty(Engine.exceptions);
