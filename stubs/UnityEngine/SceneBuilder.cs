@@ -150,22 +150,22 @@ namespace UnityEngine
                 }
                 return;
             }
-            Set(script, assignment, 0);
+            Set(script, script, assignment, 0);
         }
 
         // The path of an assignment from an object (the script, or an element of a list on the way) at a depth.
-        static void Set(object target, string assignment, int depth)
+        static void Set(Component script, object target, string assignment, int depth)
         {
             int eq = assignment.IndexOf('=');
             string[] path = (eq > 0 ? assignment.Substring(0, eq) : assignment).Split('.');
             for (int i = 0; i < path.Length - (eq > 0 ? 1 : 0); i++)
             {
-                if (target is IList items)
+                if (target is IList list)
                 {
                     string rest = string.Join(".", path.Skip(i)) + (eq > 0 ? assignment.Substring(eq) : "");
-                    foreach (var item in items)
-                        if (item != null)
-                            Set(item, rest, depth);
+                    foreach (var element in list)
+                        if (element != null)
+                            Set(script, element, rest, depth);
                     return;
                 }
                 var field = Engine.SerializedFields(target.GetType()).FirstOrDefault(x => x.Name == path[i]);
