@@ -106,6 +106,9 @@ public class Levels132To142Tests
         return ApplyToolTask.GameStateName(scene, tool, zone);
     }
 
+    // The Collector's Edition play (App.StartPlaying("100_intro"), behind its gate) loads the in-game panel and no
+    // intro, which the first commit lacks (its error opens the console); the console's loadlevel goes on to the
+    // chapter's first level.
     [Fact]
     public void TheChapterBeginsWithLoadlevelAtTheLakeIntroWhoseMovieGoesOnToTheLake()
     {
@@ -114,11 +117,21 @@ public class Levels132To142Tests
             Play.EnableConsole();
             Play.StartWithProfile();
             Play.Until("main_menu");
+            App.StartPlaying("100_intro");
+            Player.Frames(20);
+            Assert.NotNull(IngamePanel.instance);
+            Assert.DoesNotContain("100_intro", SceneBuilder.built);
+            Assert.True(Console.visible); // the missing level's error opens the console, which the player shuts
+            Player.Type("`");
             Assert.Contains("loading level 132_lake_intro", Play.Console("loadlevel 132"));
             Play.Until("132_lake_intro");
             Assert.True(GameState.Has("132_lake_intro"));
             Play.Until("132_lake_r");
+            Player.Frames(20);
             Assert.True(GameState.Has("132_first_in"));
+            Go("m_zoneZoomGate", "132_zoom_gate");
+            Player.Frames(20);
+            Go("close_button", "132_lake_r");
             Assert.Empty(Engine.exceptions);
         });
     }
