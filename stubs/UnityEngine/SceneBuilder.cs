@@ -135,9 +135,10 @@ namespace UnityEngine
         // - "name:Type" (at the end of a path or alone) is a child object of that name carrying Type, which a script
         //   finds by its name, or which the field of that name holds (a subclass of its type); "name:Type/a/b" also
         //   holds the objects a and b (the placeholders of the script's fields a and b) as its children.
-        static void Apply(Component script, string assignment) { Apply(script, script, assignment, assignment); }
+        static void Apply(Component script, string assignment) { Apply(script, script, assignment, assignment, 0); }
 
-        static void Apply(Component script, object target, string rest, string assignment)
+        // The rest of a path from an object (the script, or an element of a list on the way) at a depth of fields.
+        static void Apply(Component script, object target, string rest, string assignment, int depth)
         {
             int eq = rest.IndexOf('=');
             string[] path = (eq > 0 ? rest.Substring(0, eq) : rest).Split('.');
@@ -148,7 +149,8 @@ namespace UnityEngine
                 if (target is IList list)
                 {
                     foreach (var element in list)
-                        Apply(script, element, string.Join(".", path.Skip(i)) + (eq > 0 ? rest.Substring(eq) : ""), assignment);
+                        if (element != null)
+                            Apply(script, element, string.Join(".", path.Skip(i)) + (eq > 0 ? rest.Substring(eq) : ""), assignment, depth);
                     return;
                 }
                 if (i == steps)
@@ -156,13 +158,16 @@ namespace UnityEngine
                 var field = Engine.SerializedFields(target.GetType()).FirstOrDefault(x => x.Name == path[i]);
                 var go = target is Component c ? c.gameObject : target as GameObject;
                 if (field != null)
+                {
                     target = field.GetValue(target) ?? (go != null && typeof(Component).IsAssignableFrom(field.FieldType) ? MadeFor(field, target, go) : null);
+                    depth++;
+                }
                 else if (go != null && Types().TryGetValue(path[i], out var type))
                 {
                     target = go.GetComponent(type) ?? go.AddComponent(type);
                     if (IsMouseResponder(type) && go.GetComponent<Collider>() == null)
                         go.AddComponent<BoxCollider>();
-                    Fill(target, go, MaxDepth);
+                    Fill(target, go, depth); // filled as its object's own component was
                 }
                 else
                     target = null;
