@@ -20,12 +20,17 @@ namespace UnityEngine
         public const int ListLength = 16;
         const int MaxDepth = 3;
         const float Cell = 16f;
+        const float Middle = 600f;
 
         static readonly List<KeyValuePair<string, bool>> s_pending = new List<KeyValuePair<string, bool>>();
         static Dictionary<string, Type> s_types;
         static Dictionary<string, string[]> s_values;
         static Camera s_camera; // the main camera while a level is built (looked up once: a lookup walks every object)
-        static int s_cell; // runs on from level to level, so that the placeholders of levels open together do not overlap
+        static readonly List<GameObject> s_cells = new List<GameObject>(); // the placeholder in each cell of the grid:
+        // a cell is free again once its placeholder is gone, so that the placeholders of levels open together do not
+        // overlap and a level built later still finds room in the middle
+        static readonly List<Vector3> s_points = new List<Vector3>();
+        static Vector3 s_view;
 
         /// <summary>The levels built so far, in order (level id); the Player and tests read it.</summary>
         public static readonly List<string> built = new List<string>();
@@ -127,14 +132,15 @@ namespace UnityEngine
         // One value the scene held, a dotted path of fields from the level's script to a value:
         // - "field=value" sets a serialised field; "field[i]=value" the i-th element of a list or array; for a list,
         //   "field=a,b" gives its items (assets or objects named so, or plain values) and "field=N" keeps the first
-        //   N of its objects (as many as the scene gave it); "field=" is a reference the scene left empty;
-        //   "field.localPosition=x,y,z" places the object the field holds;
+        //   N of its objects (as many as the scene gave it, made when more than the builder's); "field=" is a
+        //   reference the scene left empty; "field.localPosition=x,y,z" places the object the field holds; a
+        //   writable property of that name where no field has it ("z=-300"); vectors as "x y";
         // - a path goes through the object a field holds ("m_camera.PanZoomCameraController.m_maxZoom=2"), adding a
-        //   component named on the way as the scene had it ("m_camera.PanZoomCameraController"), and through each
+        //   component named on the way as the scene had it ("m_camera.PanZoomCameraController", "SphereCollider"), and through each
         //   element of a list it meets ("m_circles.Sprite");
         // - "name:Type" (at the end of a path or alone) is a child object of that name carrying Type, which a script
         //   finds by its name, or which the field of that name holds (a subclass of its type); "name:Type/a/b" also
-        //   holds the objects a and b (the placeholders of the script's fields a and b) as its children.
+        //   holds the objects a and b (the placeholders of the script's fields a and b) as its children, on it.
         static void Apply(Component script, string assignment) { Apply(script, script, assignment, assignment, 0); }
 
         // The rest of a path from an object (the script, or an element of a list on the way) at a depth of fields.
@@ -162,7 +168,7 @@ namespace UnityEngine
                     target = field.GetValue(target) ?? (go != null && typeof(Component).IsAssignableFrom(field.FieldType) ? MadeFor(field, target, go) : null);
                     depth++;
                 }
-                else if (go != null && Types().TryGetValue(path[i], out var type))
+                else if (go != null && ComponentType(path[i]) is Type type)
                 {
                     target = go.GetComponent(type) ?? go.AddComponent(type);
                     if (IsMouseResponder(type) && go.GetComponent<Collider>() == null)
@@ -191,6 +197,12 @@ namespace UnityEngine
             {
                 var xyz = value.Split(',').Select(x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
                 placed.transform.localPosition = new Vector3(xyz[0], xyz[1], xyz[2]);
+                return;
+            }
+            var property = f == null ? target.GetType().GetProperty(name) : null;
+            if (property != null && property.CanWrite)
+            {
+                property.SetValue(target, Parse(property.PropertyType, value)); // what the scene's object held ("z=-300")
                 return;
             }
             if (f == null)
@@ -227,6 +239,8 @@ namespace UnityEngine
                         items.Add(old[i]);
                     else
                         Remove(old[i]);
+                while (items.Count < n) // more than the builder made: the rest are made too
+                    items.Add(Placeholder(elem, f.Name + "[" + items.Count + "]", (target as Component ?? script).gameObject, depth));
             }
             else
                 foreach (var item in value.Split(','))
@@ -265,7 +279,10 @@ namespace UnityEngine
                 if (inner == null)
                     Debug.LogError("scene_values: no object " + parts[i] + " in " + assignment);
                 else
-                    inner.SetParent(made.transform, true);
+                {
+                    inner.SetParent(made.transform, false);
+                    inner.localPosition = new Vector3(0f, 0f, -1f); // on its holder, just in front of it
+                }
             }
         }
 
@@ -284,9 +301,25 @@ namespace UnityEngine
                 Object.DestroyImmediate(gone);
         }
 
+        // A value as the scene file writes it: a number, a name of an enum, a vector as "x y" or "x y z".
         static object Parse(Type t, string value)
         {
-            return t.IsEnum ? Enum.Parse(t, value) : Convert.ChangeType(value, t, System.Globalization.CultureInfo.InvariantCulture);
+            var inv = System.Globalization.CultureInfo.InvariantCulture;
+            if (t == typeof(Vector2) || t == typeof(Vector3))
+            {
+                var v = value.Split(' ').Select(x => float.Parse(x, inv)).ToArray();
+                return t == typeof(Vector2) ? (object)new Vector2(v[0], v[1]) : new Vector3(v[0], v[1], v.Length > 2 ? v[2] : 0f);
+            }
+            return t.IsEnum ? Enum.Parse(t, value) : Convert.ChangeType(value, t, inv);
+        }
+
+        // A component a scene object carried: a script of the game's or an engine component (SphereCollider).
+        static Type ComponentType(string name)
+        {
+            if (Types().TryGetValue(name, out var t))
+                return t;
+            t = typeof(Engine).Assembly.GetType("UnityEngine." + name);
+            return t != null && typeof(Component).IsAssignableFrom(t) ? t : null;
         }
 
         // "name[i]": the index (name keeps the field's name), or -1.
@@ -389,7 +422,7 @@ namespace UnityEngine
                 return null;
             var go = new GameObject(name);
             go.transform.SetParent(parent.transform, false);
-            go.transform.position = GridPoint(s_cell++, parent.transform.position.z - 1f);
+            go.transform.position = Place(go, parent.transform.position.z - 1f);
             if (t == typeof(GameObject))
                 return go;
             if (t == typeof(Transform))
@@ -423,15 +456,40 @@ namespace UnityEngine
             };
         }
 
-        // The k-th cell of a grid over what the main camera sees (the 4:3 middle of it when there is no camera),
-        // above the bottom band where the game puts its own return portals (a minigame's covers 150 pixels).
-        static Vector3 GridPoint(int k, float z)
+        // The first free cell of a grid over what the main camera sees (the 4:3 middle of it when there is no camera),
+        // above the bottom band where the game puts its own return portals (a minigame's covers 150 pixels); the cells
+        // of the middle square of Middle pixels come first: inside a zoom's frame (the game's zooms are 600 pixels or
+        // more across, all but one), where a zoom keeps what it drags.
+        static Vector3 Place(GameObject go, float z)
         {
             var cam = s_camera;
-            Vector3 min = (cam != null ? cam.ViewportToWorldPoint(Vector3.zero) : Vector3.zero) + new Vector3(0f, 150f, 0f);
+            Vector3 min = cam != null ? cam.ViewportToWorldPoint(Vector3.zero) : Vector3.zero;
             Vector3 max = cam != null ? cam.ViewportToWorldPoint(Vector3.one) : new Vector3(1024f, 768f, 0f);
-            int cols = Mathf.Max(1, (int)((max.x - min.x) / Cell) - 2), rows = Mathf.Max(1, (int)((max.y - min.y) / Cell) - 2);
-            return new Vector3(min.x + Cell * 1.5f + (k % cols) * Cell, min.y + Cell * 1.5f + (k / cols % rows) * Cell, z);
+            if (s_points.Count == 0 || s_view != max - min)
+            {
+                s_view = max - min;
+                s_points.Clear();
+                Vector3 middle = (min + max) / 2f, half = new Vector3(Mathf.Min(Middle, s_view.x), Mathf.Min(Middle, s_view.y), 0f) / 2f;
+                Grid(middle - half, middle + half, Vector3.zero, Vector3.zero);
+                Grid(min + new Vector3(0f, 150f, 0f), max, middle - half, middle + half);
+            }
+            int k = 0;
+            while (k < s_cells.Count && s_cells[k] && k < s_points.Count - 1)
+                k++;
+            if (k == s_cells.Count)
+                s_cells.Add(go);
+            else
+                s_cells[k] = go;
+            return new Vector3(s_points[k].x, s_points[k].y, z);
+        }
+
+        // The cells of a grid over the rectangle min..max, less those inside skipMin..skipMax.
+        static void Grid(Vector3 min, Vector3 max, Vector3 skipMin, Vector3 skipMax)
+        {
+            for (float y = min.y + Cell * 1.5f; y <= max.y - Cell * 1.5f; y += Cell)
+                for (float x = min.x + Cell * 1.5f; x <= max.x - Cell * 1.5f; x += Cell)
+                    if (!(x > skipMin.x && x < skipMax.x && y > skipMin.y && y < skipMax.y))
+                        s_points.Add(new Vector3(x, y, 0f));
         }
 
         static bool IsMouseResponder(Type t)
