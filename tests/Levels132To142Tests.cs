@@ -865,7 +865,7 @@ public class Levels132To142Tests
             Assert.True(GameState.Has("COLLECTORS_GAME_HAS_COMPLETE"));
             Play.Until("credits", 1200);
             Assert.Contains("177_outro", SceneBuilder.built);
-            Assert.DoesNotContain(Engine.exceptions, e => e.StackTrace.Contains("Scene_177_outro"));
+            Assert.Empty(Engine.exceptions);
         });
     }
 
