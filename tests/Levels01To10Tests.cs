@@ -7,13 +7,6 @@ using Xunit;
 
 public class Levels01To10Tests
 {
-    // An empty tips table beside the data folder, so that a tip shows which one it is.
-    static void Tips()
-    {
-        System.IO.File.WriteAllText(System.IO.Path.Combine(Isolated.Home, "localization.xml"), "<Localization><tips/></Localization>");
-    }
-
-    static string Tip { get { return Player.Find("m_tipText").GetComponent<TextMesh>().text; } }
 
     static string TipKey(string key) { return "$No str " + key + " in #tips."; }
 
@@ -81,14 +74,14 @@ public class Levels01To10Tests
     {
         Isolated.Run(() =>
         {
-            Tips();
+            Play.EmptyTips();
             Prison();
             Assert.False(Shown("m_zonePushCollar"));
             Player.Click("m_zoneApplyCollar");
-            Assert.Equal(TipKey("01_no_collar_1"), Tip);
+            Assert.Equal(TipKey("01_no_collar_1"), Play.Tip());
             Play.GiveTool("01_fork");
             Play.ApplyTool("01_fork", "m_zoneApplyCollar");
-            Assert.Equal(TipKey("01_wrong_fork"), Tip);
+            Assert.Equal(TipKey("01_wrong_fork"), Play.Tip());
             Assert.True(Tools.HaveAlive("01_fork"));
             Assert.False(Shown("m_portalForwardStatue"));
             Assert.Empty(Engine.exceptions);
@@ -122,12 +115,12 @@ public class Levels01To10Tests
     {
         Isolated.Run(() =>
         {
-            Tips();
+            Play.EmptyTips();
             Prison();
             Play.GiveTool("01_spoon");
             Open("m_zoneZoomDog", "01_zoom_dog");
             Play.ApplyTool("01_spoon", "m_zoneApplyFork");
-            Assert.Equal(TipKey("01_wrong_spoon"), Tip);
+            Assert.Equal(TipKey("01_wrong_spoon"), Play.Tip());
             Assert.False(GameState.Has("01_push_dog"));
             Assert.True(Tools.HaveAlive("01_spoon"));
             Player.Click("close_button");
@@ -295,11 +288,11 @@ public class Levels01To10Tests
     {
         Isolated.Run(() =>
         {
-            Tips();
+            Play.EmptyTips();
             Play.Level("03_mg_teeth_statue_wh");
             Player.Click("m_zonePushBell");
             Player.Frames(5);
-            Assert.Equal(TipKey("03_mg_not_resolve"), Tip);
+            Assert.Equal(TipKey("03_mg_not_resolve"), Play.Tip());
             Assert.False(GameState.Has("03_mg_teeth_statue_wh_complete"));
             Assert.Equal("03_mg_teeth_statue_wh", Top);
             Assert.Empty(Engine.exceptions);
@@ -500,11 +493,11 @@ public class Levels01To10Tests
     {
         Isolated.Run(() =>
         {
-            Tips();
+            Play.EmptyTips();
             BookStonesFound();
             Player.Click("m_slots[0]");
             Player.Click(5f, 540f);
-            Assert.Equal(TipKey("06_stone_not_done"), Tip);
+            Assert.Equal(TipKey("06_stone_not_done"), Play.Tip());
             Assert.False(GameState.Has("06_book_done_stone_0"));
             Assert.False((bool)GameState.Get("06_book_wh_ho_complete", false));
             Assert.Empty(Engine.exceptions);
@@ -593,11 +586,11 @@ public class Levels01To10Tests
     {
         Isolated.Run(() =>
         {
-            Tips();
+            Play.EmptyTips();
             Play.Level("07_mirror_wh");
             Open("m_zoneZoomMirrorEye", "07_zoom_mirror_eye");
             Player.Click("m_zoneTipEye");
-            Assert.Equal(TipKey("07_tip_eye"), Tip);
+            Assert.Equal(TipKey("07_tip_eye"), Play.Tip());
             Open("portal_back", "07_mirror_wh");
             Assert.Empty(Engine.exceptions);
         });
@@ -1034,10 +1027,10 @@ public class Levels01To10Tests
     {
         Isolated.Run(() =>
         {
-            Tips();
+            Play.EmptyTips();
             CollectorsLevel("loadlevel 106 book", "106_book_wh");
             Player.Click("m_zoneClickFrogFirst");
-            Assert.Equal(TipKey("106_frog_no_golden_sun"), Tip);
+            Assert.Equal(TipKey("106_frog_no_golden_sun"), Play.Tip());
             Play.GiveTool("107_golden_sun");
             Play.ApplyTool("107_golden_sun", "m_zoneApplyGoldenSun");
             Assert.True(GameState.Has("106_golden_sun_applied"));

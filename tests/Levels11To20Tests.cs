@@ -6,19 +6,12 @@ using Xunit;
 
 public class Levels11To20Tests
 {
-    // An empty tips table beside the data folder: a tip shows as the game's own "no string" text, which names its key.
-    static void Tips()
-    {
-        File.WriteAllText(Path.Combine(Isolated.Home, "localization.xml"), "<Localization><tips/></Localization>");
-    }
-
-    static string Tip() { return Player.Find("m_tipText").GetComponent<TextMesh>().text; }
 
     // Into the location (loaded again after the states given, when there are), then a click on its zoom link: the
     // zoom opens over it.
     static void Zoom(string location, string zone, string zoom, params string[] states)
     {
-        Tips();
+        Play.EmptyTips();
         Play.Level(location);
         if (states.Length > 0)
             Again(location, states);
@@ -68,9 +61,9 @@ public class Levels11To20Tests
     {
         Isolated.Run(() =>
         {
-            Tips();
+            Play.EmptyTips();
             Play.Level("11_castle_courtyard_sb");
-            Assert.Contains("11_first_in", Tip());
+            Assert.Contains("11_first_in", Play.Tip());
             Assert.True(Player.Click("m_portalForwardWorkshop"));
             Play.Until("12_workshop_sb");
             Assert.Empty(Engine.exceptions);
@@ -102,7 +95,7 @@ public class Levels11To20Tests
             Zoom("11_castle_courtyard_sb", "m_zoneZoomBarnyard", "11_zoom_barnyard");
             Play.GiveTool("11_bucket");
             Play.ApplyTool("11_bucket", "m_zoneApplyBucketOfWater");
-            Assert.Contains("wrong_tool", Tip());
+            Assert.Contains("wrong_tool", Play.Tip());
             Assert.False(Applied("11_zoom_barnyard", "11_bucket", "m_zoneApplyBucketOfWater"));
             Assert.True(Tools.HaveAlive("11_bucket"));
             Assert.Empty(Engine.exceptions);
@@ -170,11 +163,11 @@ public class Levels11To20Tests
     {
         Isolated.Run(() =>
         {
-            Tips();
+            Play.EmptyTips();
             Play.EnableConsole();
             Play.Level("12_mg_find_pair_sb");
             Player.Click("m_zoneApplyPuzzle");
-            Assert.Contains("12_no_puzzle", Tip());
+            Assert.Contains("12_no_puzzle", Play.Tip());
             Play.GiveTool("09_puzzle");
             Play.ApplyTool("09_puzzle", "m_zoneApplyPuzzle");
             Assert.True(GameState.Has("12_puzzle_applied"));
@@ -194,12 +187,12 @@ public class Levels11To20Tests
     {
         Isolated.Run(() =>
         {
-            Tips();
+            Play.EmptyTips();
             Play.Level("12_workshop_sb");
             Play.GiveTool("11_brush");
             Play.ApplyTool("11_brush", "m_zoneApplyOiler");
             Player.Frames(30);
-            Assert.Contains("12_wrong_apply_brush", Tip());
+            Assert.Contains("12_wrong_apply_brush", Play.Tip());
             Play.GiveTool("11_oiler");
             Play.ApplyTool("11_oiler", "m_zoneApplyOiler");
             Assert.True(Applied("12_workshop_sb", "11_oiler", "m_zoneApplyOiler"));
@@ -239,7 +232,7 @@ public class Levels11To20Tests
             Zoom("12_workshop_sb", "m_zoneZoomLoom", "12_zoom_loom", "12_mg_find_pair_sb_complete", "12_door_open");
             Play.GiveTool("13_shuttle");
             Play.ApplyTool("13_shuttle", "m_zoneApplyShuttle");
-            Assert.Contains("12_after_apply_shuttle", Tip());
+            Assert.Contains("12_after_apply_shuttle", Play.Tip());
             Player.Click("m_zonePushShuttle[0]");
             Player.Frames(30);
             Assert.True(GameState.Has("12_push_shuttle_first"));
@@ -291,13 +284,13 @@ public class Levels11To20Tests
     {
         Isolated.Run(() =>
         {
-            Tips();
+            Play.EmptyTips();
             Play.Level("13_mirrors_hall_sb");
             Play.GiveTool("12_helmet");
             Play.ApplyTool("12_helmet", "m_zoneApplyHelmet");
             Assert.Equal(1f, GameState.Get("13_lock_done_count"));
             Player.Frames(30);
-            Assert.Contains("13_lock_done_first", Tip());
+            Assert.Contains("13_lock_done_first", Play.Tip());
             GameState.Set("13_lock_done_count", 6f);
             Again("13_mirrors_hall_sb", "13_door_open");
             Assert.True(Player.Click("m_portalForwardTower"));
@@ -336,7 +329,7 @@ public class Levels11To20Tests
         {
             Zoom("13_mirrors_hall_sb", "m_zoneZoomHelp", "13_zoom_help");
             Player.Click("m_zoneTipHelp");
-            Assert.Contains("13_tip_help_1", Tip());
+            Assert.Contains("13_tip_help_1", Play.Tip());
             Play.FindTool("m_zoneTakeOstrichFeather");
             Assert.Equal(1, Tools.Get("11_ostrich_feather").piecesFound);
             Assert.True(GameState.Has("13_take_ostrich_feather"));
@@ -353,7 +346,7 @@ public class Levels11To20Tests
             Zoom("13_mirrors_hall_sb", "m_zoneZoomPennant", "13_zoom_pennant");
             Play.GiveTool("12_cloth_pennants");
             Play.ApplyTool("12_cloth_pennants", "m_zoneApplyPennant");
-            Assert.Contains("13_wrong_apply_cloth_pennants", Tip());
+            Assert.Contains("13_wrong_apply_cloth_pennants", Play.Tip());
             Assert.True(Tools.HaveAlive("12_cloth_pennants"));
             Play.GiveTool("12_pennant");
             Play.ApplyTool("12_pennant", "m_zoneApplyPennant");
@@ -361,7 +354,7 @@ public class Levels11To20Tests
             Play.Until("13_mirrors_hall_sb");
             Player.Frames(30);
             Assert.True(GameState.Has("13_lock_open_pennant"));
-            Assert.Contains("13_lock_done_first", Tip());
+            Assert.Contains("13_lock_done_first", Play.Tip());
             Assert.Empty(Engine.exceptions);
         });
     }
@@ -373,7 +366,7 @@ public class Levels11To20Tests
         {
             Zoom("13_mirrors_hall_sb", "m_zoneZoomStuffedGoat", "13_zoom_stuffed_goat");
             Player.Click("m_zonePushCorkscrew");
-            Assert.Contains("13_tip_corkscrew", Tip());
+            Assert.Contains("13_tip_corkscrew", Play.Tip());
             Play.FindTool("m_zoneTakeShuttle");
             Play.GiveTool("12_horn");
             Play.ApplyTool("12_horn", "m_zoneApplyHorn");
@@ -392,13 +385,13 @@ public class Levels11To20Tests
     {
         Isolated.Run(() =>
         {
-            Tips();
+            Play.EmptyTips();
             Play.Level("14_tower_sb");
             Player.Frames(190);
-            Assert.Contains("14_first_in", Tip());
+            Assert.Contains("14_first_in", Play.Tip());
             Assert.True(Player.Click("m_zoneClickFrog"));
             Player.Frames(10);
-            Assert.Contains("14_tip_frog", Tip());
+            Assert.Contains("14_tip_frog", Play.Tip());
             Assert.True(Player.Click("m_portalMgSundial"));
             Play.Until("15_mg_sundial_sb");
             Assert.Empty(Engine.exceptions);
@@ -418,7 +411,7 @@ public class Levels11To20Tests
         {
             Zoom("14_tower_sb", "m_zoneZoomBalcony1", "14_zoom_balcony_1", "14_first_in", "15_mg_sundial_sb_complete", "14_move_floor_1");
             Player.Click("m_zoneClickLever");
-            Assert.Contains("14_lever_bone", Tip());
+            Assert.Contains("14_lever_bone", Play.Tip());
             Play.GiveTool("14_bone");
             Play.ApplyTool("14_bone", "m_zoneApplyBone");
             Assert.True(GameState.Has("14_bone_applied"));
@@ -427,7 +420,7 @@ public class Levels11To20Tests
             Assert.False(GameState.Has("14_bone_done_0"));
             Player.Click("m_layerBone[0]");
             Assert.True(GameState.Has("14_bone_done_0"));
-            Assert.Contains("14_bone_right_1", Tip());
+            Assert.Contains("14_bone_right_1", Play.Tip());
             Close("14_tower_sb");
             Assert.Equal(90, (float)GameState.Get("14_bone_pos_0"), 3);
             Assert.Empty(Engine.exceptions);
@@ -463,7 +456,7 @@ public class Levels11To20Tests
         {
             Zoom("14_tower_sb", "m_zoneZoomPictureDogs", "14_zoom_picture_dogs", "14_first_in");
             Player.Click("m_zoneTakeNote");
-            Assert.Contains("14_note_dog", Tip());
+            Assert.Contains("14_note_dog", Play.Tip());
             Player.Click("m_layerNoteBig");
             Player.Frames(40);
             Assert.Contains("page_8", Profiles.current.journal.pages);
@@ -501,10 +494,10 @@ public class Levels11To20Tests
     {
         Isolated.Run(() =>
         {
-            Tips();
+            Play.EmptyTips();
             Play.EnableConsole();
             Play.Level("15_mg_sundial_sb");
-            Assert.Contains("15_first_in", Tip());
+            Assert.Contains("15_first_in", Play.Tip());
             Assert.False(MinigameScene.GetReadyToPlayState("15_mg_sundial_sb"));
             Again("15_mg_sundial_sb", "15_take_lizard");
             Player.Frames(30);
@@ -531,7 +524,7 @@ public class Levels11To20Tests
                 Play.GiveTool(tool);
             Play.ApplyTool("09_fire_salamander", "m_zoneApplyFireSalamander");
             Player.Click("m_zoneTipFireSalamander");
-            Assert.Contains("15_tip_fire_salamander", Tip());
+            Assert.Contains("15_tip_fire_salamander", Play.Tip());
             Play.ApplyTool("11_oiler", "m_zoneApplyOiler");
             Play.GiveTool("09_chili_pepper");
             Play.ApplyTool("09_chili_pepper", "m_zoneApplyChiliPepper");
@@ -551,13 +544,13 @@ public class Levels11To20Tests
     {
         Isolated.Run(() =>
         {
-            Tips();
+            Play.EmptyTips();
             Play.Level("16_bedroom_sb");
-            Assert.Contains("16_first_in", Tip());
+            Assert.Contains("16_first_in", Play.Tip());
             Assert.False(Shown("m_zoneZoomBedMoon"));
             Play.GiveTool("16_rope");
             Play.ApplyTool("16_rope", "m_zoneApplyRopeWithHook");
-            Assert.Contains("16_wrong_apply_rope", Tip());
+            Assert.Contains("16_wrong_apply_rope", Play.Tip());
             Play.GiveTool("16_rope_with_hook");
             Play.ApplyTool("16_rope_with_hook", "m_zoneApplyRopeWithHook");
             Assert.True(Applied("16_bedroom_sb", "16_rope_with_hook", "m_zoneApplyRopeWithHook"));
@@ -578,10 +571,10 @@ public class Levels11To20Tests
             Player.Frames(10);
             Assert.True(Player.Click("achievement"));
             Player.Frames(40);
-            Assert.Contains("16_bed_first_in", Tip());
+            Assert.Contains("16_bed_first_in", Play.Tip());
             Player.Click("m_zonePushDog");
             Player.Frames(10);
-            Assert.Contains("16_show_dog_medal", Tip());
+            Assert.Contains("16_show_dog_medal", Play.Tip());
             Play.FindTool("m_zoneTakeDogMedal");
             Assert.True(GameState.Has("16_take_dog_medal"));
             Assert.True(Tools.HaveAlive("16_dog_medal"));
@@ -598,12 +591,12 @@ public class Levels11To20Tests
             Player.Click("m_zoneCoverOpen");
             Assert.True(GameState.Has("16_open_clavecin"));
             Player.Click("m_layerKey[0]");
-            Assert.Contains("16_key_no_notes", Tip());
+            Assert.Contains("16_key_no_notes", Play.Tip());
             Play.GiveTool("16_notes");
             Play.ApplyTool("16_notes", "m_zoneApplyNotes");
             Assert.True(GameState.Has("16_notes_applied"));
             Player.Click("m_layerKey[1]");
-            Assert.Contains("16_wrong_key_", Tip());
+            Assert.Contains("16_wrong_key_", Play.Tip());
             Player.Click("m_layerKey[0]");
             Assert.True(Shown("m_layerLight[0]"));
             Assert.Empty(Engine.exceptions);
@@ -667,7 +660,7 @@ public class Levels11To20Tests
             Play.ApplyTool("14_lenses", "m_zoneApplyLenses");
             Assert.True(GameState.Has("16_lenses_applied"));
             Player.Frames(10);
-            Assert.Contains("16_after_apply_lenses", Tip());
+            Assert.Contains("16_after_apply_lenses", Play.Tip());
             Assert.True(Player.Click("m_portalMgTelescope"));
             Play.Until("16_mg_telescope_sb");
             Assert.Empty(Engine.exceptions);
@@ -679,7 +672,7 @@ public class Levels11To20Tests
     {
         Isolated.Run(() =>
         {
-            Tips();
+            Play.EmptyTips();
             Play.EnableConsole();
             Play.Level("16_mg_telescope_sb");
             Drag("m_lensZones[0]", "m_correctZones[0]");
@@ -688,7 +681,7 @@ public class Levels11To20Tests
             Play.Until("16_zoom_telescope");
             Assert.True(GameState.Has("16_mg_telescope_sb_complete"));
             Player.Frames(20);
-            Assert.Contains("16_star_map_done", Tip());
+            Assert.Contains("16_star_map_done", Play.Tip());
             Play.FindTool("m_zoneTakeStarMap");
             Assert.True(Tools.HaveAlive("16_star_map"));
             Assert.Empty(Engine.exceptions);
@@ -700,13 +693,13 @@ public class Levels11To20Tests
     {
         Isolated.Run(() =>
         {
-            Tips();
+            Play.EmptyTips();
             Play.Level("17_upstairs_wh");
-            Assert.Contains("17_first_in", Tip());
+            Assert.Contains("17_first_in", Play.Tip());
             Play.FindTool("m_zoneTakeApple");
             Assert.True(GameState.Has("17_take_apple"));
             Play.ApplyTool("17_apple", "m_zoneApplyResinApple");
-            Assert.Contains("17_wrong_apply_apple", Tip());
+            Assert.Contains("17_wrong_apply_apple", Play.Tip());
             Play.GiveTool("17_resin_apple");
             Play.ApplyTool("17_resin_apple", "m_zoneApplyResinApple");
             Assert.True(GameState.Has("17_resin_apple_applied"));
@@ -724,7 +717,7 @@ public class Levels11To20Tests
         {
             Zoom("17_upstairs_wh", "m_zoneZoomAspenTrees", "17_zoom_aspen_trees");
             Player.Click("m_zoneApplySack");
-            Assert.Contains("17_no_sack", Tip());
+            Assert.Contains("17_no_sack", Play.Tip());
             Play.GiveTool("17_sack");
             Play.ApplyTool("17_sack", "m_zoneApplySack");
             Assert.True(GameState.Has("17_sack_applied"));
@@ -766,7 +759,7 @@ public class Levels11To20Tests
             Player.Click("m_zoneLampOn");
             Assert.True(GameState.Has("17_grate_light_on"));
             Player.Frames(10);
-            Assert.Contains("17_after_lamp_on", Tip());
+            Assert.Contains("17_after_lamp_on", Play.Tip());
             Play.FindTool("m_zoneTakeTrebleClef");
             Assert.True(Tools.HaveAlive("17_treble_clef"));
             Assert.Empty(Engine.exceptions);
@@ -780,7 +773,7 @@ public class Levels11To20Tests
         {
             Zoom("17_upstairs_wh", "m_zoneZoomSack", "17_zoom_sack", "17_key_from_broom_applied", "17_broom_getout");
             Player.Click("m_zoneApplyViolin");
-            Assert.Contains("17_no_violin_", Tip());
+            Assert.Contains("17_no_violin_", Play.Tip());
             Player.Click("m_zoneSackMove");
             Assert.True(GameState.Has("17_move_sack"));
             Player.Frames(10);
@@ -800,11 +793,11 @@ public class Levels11To20Tests
     {
         Isolated.Run(() =>
         {
-            Tips();
+            Play.EmptyTips();
             Play.Level("17_zoom_picture");
-            Assert.Contains("17_picture_first_in", Tip());
+            Assert.Contains("17_picture_first_in", Play.Tip());
             Player.Click("m_zonePart[0]");
-            Assert.Contains("17_tip_no_picture_part", Tip());
+            Assert.Contains("17_tip_no_picture_part", Play.Tip());
             for (int i = 0; i < 16; i++)
                 Player.Click("m_layerPart[" + i + "]");
             Player.Frames(20);
@@ -829,14 +822,14 @@ public class Levels11To20Tests
     {
         Isolated.Run(() =>
         {
-            Tips();
+            Play.EmptyTips();
             Play.EnableConsole();
             Play.Level("17_upstairs_wh");
             Again("17_upstairs_wh", "31_finished", "17_broom_picture");
             Assert.True(Player.Click("m_portalMgFireball"));
             Play.Until("17_mg_fireball_wh");
             Player.Frames(20);
-            Assert.Contains("17_fireball_first", Tip());
+            Assert.Contains("17_fireball_first", Play.Tip());
             Player.Click("m_btnLeft[0]");
             Assert.Equal(3f, GameState.Get("17_mg_current_dir"));
             Player.Frames(20);
@@ -869,10 +862,10 @@ public class Levels11To20Tests
     {
         Isolated.Run(() =>
         {
-            Tips();
+            Play.EmptyTips();
             Play.Level("18_swamp_sw");
             Player.Frames(20);
-            Assert.Contains("18_first_in", Tip());
+            Assert.Contains("18_first_in", Play.Tip());
             Play.GiveTool("20_slingshot");
             Play.ApplyTool("20_slingshot", "m_zoneApplySlingshot");
             Assert.True(GameState.Has("18_slingshot_applied"));
@@ -893,7 +886,7 @@ public class Levels11To20Tests
     {
         Isolated.Run(() =>
         {
-            Tips();
+            Play.EmptyTips();
             Play.Level("18_swamp_sw");
             Assert.True(Player.Click("m_zoneZoomGrille"));
             Play.Until("18_zoom_grille");
@@ -937,14 +930,14 @@ public class Levels11To20Tests
         {
             Zoom("18_swamp_sw", "m_zoneZoomWaterside", "18_zoom_waterside");
             Player.Click("m_zoneClickWater");
-            Assert.Contains("18_tip_water", Tip());
+            Assert.Contains("18_tip_water", Play.Tip());
             Player.Click("m_zonePushBottle");
             Player.Frames(10);
             Play.FindTool("m_zoneTakeGlassShard");
             Assert.True(Tools.HaveAlive("18_glass_shard"));
             Play.GiveTool("19_grapling_hook");
             Play.ApplyTool("19_grapling_hook", "m_zoneApplyGraplingHook");
-            Assert.Contains("18_after_apply_grapling_hook", Tip());
+            Assert.Contains("18_after_apply_grapling_hook", Play.Tip());
             Player.Click("m_zoneGetChest");
             Player.Frames(10);
             Assert.True(Player.Click("m_portalMgLabyrinth"));
@@ -962,7 +955,7 @@ public class Levels11To20Tests
             Assert.True(Player.Click("m_zoneZoomChest"));
             Play.Until("18_zoom_chest");
             Player.Frames(10);
-            Assert.Contains("18_tip_chest", Tip());
+            Assert.Contains("18_tip_chest", Play.Tip());
             Player.Click("m_zoneMoveGloves");
             Player.Frames(10);
             Player.Click("m_zoneOpenBook");
@@ -979,11 +972,11 @@ public class Levels11To20Tests
     {
         Isolated.Run(() =>
         {
-            Tips();
+            Play.EmptyTips();
             Play.EnableConsole();
             Play.Level("18_mg_labyrinth_sw");
             Player.Click("m_zoneApplyChip");
-            Assert.Contains("18_no_part_of_labyrinth", Tip());
+            Assert.Contains("18_no_part_of_labyrinth", Play.Tip());
             Play.GiveTool("19_part_of_labyrinth");
             Play.ApplyTool("19_part_of_labyrinth", "m_zoneApplyChip");
             Assert.True(GameState.Has("18_mg_chip_applied"));
@@ -1004,16 +997,16 @@ public class Levels11To20Tests
     {
         Isolated.Run(() =>
         {
-            Tips();
+            Play.EmptyTips();
             Play.Level("19_entrance_cave_sw");
             Player.Click("m_zonePushFishingRod");
             Player.Frames(10);
-            Assert.Contains("19_tip_fishing_rod", Tip());
+            Assert.Contains("19_tip_fishing_rod", Play.Tip());
             Again("19_entrance_cave_sw", "19_move_boat");
             Player.Click("m_zonePushFrog");
             Assert.True(GameState.Has("19_push_frog"));
             Player.Frames(240);
-            Assert.Contains("19_after_frog_swim", Tip());
+            Assert.Contains("19_after_frog_swim", Play.Tip());
             Play.FindTool("m_zoneTakeFishingRod");
             Assert.True(Tools.HaveAlive("19_fishing_rod"));
             Assert.True(Player.Click("m_portalForwardJewerlyTable"));
@@ -1029,12 +1022,12 @@ public class Levels11To20Tests
         {
             Zoom("19_entrance_cave_sw", "m_zoneZoomBoat", "19_zoom_boat");
             Player.Click("m_zoneClickFrog");
-            Assert.Contains("19_boat_tip_frog_", Tip());
+            Assert.Contains("19_boat_tip_frog_", Play.Tip());
             Play.GiveTool("18_plank");
             Play.ApplyTool("18_plank", "m_zoneApplyPlank");
             Assert.True(GameState.Has("19_plank_applied"));
             Player.Frames(20);
-            Assert.Contains("19_after_apply_plank", Tip());
+            Assert.Contains("19_after_apply_plank", Play.Tip());
             Player.Click("m_zonePushFrog");
             Assert.True(GameState.Has("19_move_boat"));
             Player.Frames(40);
@@ -1056,7 +1049,7 @@ public class Levels11To20Tests
             Play.ApplyTool("20_clock_hands", "m_zoneApplyClockHands");
             Assert.True(GameState.Has("19_clock_hands_applied"));
             Player.Frames(20);
-            Assert.Contains("19_after_apply_clock_hands", Tip());
+            Assert.Contains("19_after_apply_clock_hands", Play.Tip());
             Press("m_layerArrow[0]");
             Assert.True(GameState.Has("19_door_clock_done"));
             Play.Until("19_entrance_cave_sw");
@@ -1076,13 +1069,13 @@ public class Levels11To20Tests
             Zoom("19_entrance_cave_sw", "m_zoneZoomGem1", "19_zoom_gem_1");
             Player.Click("m_zoneClickLever");
             Player.Frames(10);
-            Assert.Contains("19_tip_lever_", Tip());
+            Assert.Contains("19_tip_lever_", Play.Tip());
             Play.GiveTool("18_reflector_1");
             Play.ApplyTool("18_reflector_1", "m_zoneApplyReflector");
             Assert.True(GameState.Has("19_apply_reflector_1"));
             Assert.False(Tools.HaveAlive("18_reflector_1"));
             Player.Frames(10);
-            Assert.Contains("19_tip_reflector", Tip());
+            Assert.Contains("19_tip_reflector", Play.Tip());
             Close("19_entrance_cave_sw");
             Assert.True(Shown("m_layerMirror1"));
             Assert.Empty(Engine.exceptions);
@@ -1133,7 +1126,7 @@ public class Levels11To20Tests
             Assert.Equal(1, Tools.Get("19_part_of_labyrinth").piecesFound);
             Play.Until("19_entrance_cave_sw");
             Player.Frames(10);
-            Assert.Contains("19_after_show_beam_first", Tip());
+            Assert.Contains("19_after_show_beam_first", Play.Tip());
             Assert.Empty(Engine.exceptions);
         });
     }
@@ -1157,11 +1150,11 @@ public class Levels11To20Tests
     {
         Isolated.Run(() =>
         {
-            Tips();
+            Play.EmptyTips();
             Play.Level("20_jewelry_table_sw");
-            Assert.Contains("20_first_in", Tip());
+            Assert.Contains("20_first_in", Play.Tip());
             Player.Click("m_zoneApplySealedBottle");
-            Assert.Contains("20_no_sealed_bottle", Tip());
+            Assert.Contains("20_no_sealed_bottle", Play.Tip());
             Play.GiveTool("19_sealed_bottle");
             Play.ApplyTool("19_sealed_bottle", "m_zoneApplySealedBottle");
             Assert.True(Applied("20_jewelry_table_sw", "19_sealed_bottle", "m_zoneApplySealedBottle"));
@@ -1180,7 +1173,7 @@ public class Levels11To20Tests
         {
             Zoom("20_jewelry_table_sw", "m_zoneZoomBag", "20_zoom_bag");
             Player.Click("m_zoneMoveBagWrong");
-            Assert.Contains("20_bag_move_wrong", Tip());
+            Assert.Contains("20_bag_move_wrong", Play.Tip());
             Assert.False(GameState.Has("20_open_bag"));
             Close("20_jewelry_table_sw");
             GameState.Set("19_show_beam_4");
@@ -1207,7 +1200,7 @@ public class Levels11To20Tests
             Zoom("20_jewelry_table_sw", "m_zoneZoomBottle", "20_zoom_bottle",
                 ApplyToolTask.GameStateName("20_jewelry_table_sw", "19_sealed_bottle", "m_zoneApplySealedBottle"));
             Player.Click("m_zoneTakePaper");
-            Assert.Contains("20_tip_paper", Tip());
+            Assert.Contains("20_tip_paper", Play.Tip());
             Player.Click("m_layerPaperBig");
             Player.Frames(40);
             Assert.Contains("page_12", Profiles.current.journal.pages);
@@ -1230,7 +1223,7 @@ public class Levels11To20Tests
         Isolated.Run(() =>
         {
             Zoom("20_jewelry_table_sw", "m_zoneZoomCalendar", "20_zoom_calendar");
-            Assert.Contains("20_calendar_first_in", Tip());
+            Assert.Contains("20_calendar_first_in", Play.Tip());
             Player.Click("m_zoneSheet1Up");
             Player.Frames(10);
             Player.Click("m_zoneSheet2Up");

@@ -6,20 +6,10 @@ using Xunit;
 
 public class Levels132To142Tests
 {
-    // An empty tips table beside the data folder: a tip shows as "$No str <tip> in #tips.".
-    static void Texts()
-    {
-        System.IO.File.WriteAllText(System.IO.Path.Combine(Isolated.Home, "localization.xml"), "<Localization><tips/></Localization>");
-    }
-
-    static string Tip()
-    {
-        return Player.Find("m_tipText").GetComponent<TextMesh>().text;
-    }
 
     static void AssertTip(string tip)
     {
-        Assert.Equal("$No str " + tip + " in #tips.", Tip());
+        Assert.Equal("$No str " + tip + " in #tips.", Play.Tip());
     }
 
     static bool Visible(string name)
@@ -48,7 +38,7 @@ public class Levels132To142Tests
     // the zoom is on top.
     static void Zoom(string location, string zone, string zoom, params string[] states)
     {
-        Texts();
+        Play.EmptyTips();
         if (states.Length > 0)
             LevelAfter(location, states);
         else
@@ -84,13 +74,6 @@ public class Levels132To142Tests
     {
         Play.FindTool(zone);
         Assert.True(Tools.HaveAlive(tool));
-    }
-
-    // The tool given and applied on the zone.
-    static void Use(string tool, string zone)
-    {
-        Play.GiveTool(tool);
-        Play.ApplyTool(tool, zone);
     }
 
     // Closes the tool-found screen and lets the tool fly into the inventory.
@@ -156,7 +139,7 @@ public class Levels132To142Tests
     {
         Isolated.Run(() =>
         {
-            Texts();
+            Play.EmptyTips();
             Play.Level("132_lake_r");
             Player.Click("m_zoneClickFrog");
             AssertTip("132_tip_frog");
@@ -203,7 +186,7 @@ public class Levels132To142Tests
         Isolated.Run(() =>
         {
             Zoom("132_lake_r", "m_zoneZoomGate", "132_zoom_gate");
-            Use("132_part_of_lock", "m_zoneApplyPartOfLock");
+            Play.UseTool("132_part_of_lock", "m_zoneApplyPartOfLock");
             Assert.True(GameState.Has(Applied("132_zoom_gate", "132_part_of_lock", "m_zoneApplyPartOfLock")));
             Assert.False(Tools.HaveAlive("132_part_of_lock"));
             Player.Frames(30);
@@ -218,7 +201,7 @@ public class Levels132To142Tests
         Isolated.Run(() =>
         {
             Zoom("132_lake_r", "m_zoneZoomGate", "132_zoom_gate");
-            Use("134_ladle", "m_zoneApplyPartOfLock");
+            Play.UseTool("134_ladle", "m_zoneApplyPartOfLock");
             AssertTip("wrong_tool_1");
             Assert.False(GameState.Has(Applied("132_zoom_gate", "132_part_of_lock", "m_zoneApplyPartOfLock")));
             Assert.True(Tools.HaveAlive("134_ladle"));
@@ -232,7 +215,7 @@ public class Levels132To142Tests
         Isolated.Run(() =>
         {
             Zoom("132_lake_r", "m_zoneZoomTrolley", "132_zoom_trolley");
-            Use("134_wooden_wheel", "m_zoneApplyWoodenWheel");
+            Play.UseTool("134_wooden_wheel", "m_zoneApplyWoodenWheel");
             Assert.True(GameState.Has("132_wooden_wheel_applied"));
             Player.Frames(30);
             Player.Click("m_zonePushTrolley");
@@ -280,7 +263,7 @@ public class Levels132To142Tests
             Zoom("133_ranger_house_r", "m_zoneZoomHearth", "133_zoom_hearth");
             Player.Click("m_zonePrepareCauldron");
             AssertTip("133_no_flammable_fruit");
-            Use("134_flammable_fruit", "m_zonePrepareCauldron");
+            Play.UseTool("134_flammable_fruit", "m_zonePrepareCauldron");
             Assert.True(GameState.Has("133_flammable_fruit_applied"));
             Assert.False(Tools.HaveAlive("134_flammable_fruit"));
             Player.Frames(40);
@@ -313,7 +296,7 @@ public class Levels132To142Tests
         Isolated.Run(() =>
         {
             Zoom("133_ranger_house_r", "m_zoneZoomPortraitRanger", "133_zoom_portrait_ranger");
-            Use("134_secateurs", "m_zoneApplySecateurs");
+            Play.UseTool("134_secateurs", "m_zoneApplySecateurs");
             Assert.True(GameState.Has("133_secateurs_applied"));
             Player.Frames(30);
             Take("m_zoneTakeCircle", "133_circle");
@@ -328,7 +311,7 @@ public class Levels132To142Tests
         Isolated.Run(() =>
         {
             Zoom("133_ranger_house_r", "m_zoneZoomTable", "133_zoom_table");
-            Use("135_wood_disk", "m_zoneApplyWoodDisk");
+            Play.UseTool("135_wood_disk", "m_zoneApplyWoodDisk");
             Assert.True(GameState.Has("133_wood_disk_applied"));
             Player.Frames(30);
             Assert.True(GameState.Has("133_disk_done"));
@@ -343,7 +326,7 @@ public class Levels132To142Tests
     {
         Isolated.Run(() =>
         {
-            Texts();
+            Play.EmptyTips();
             Play.Level("134_garden_r");
             AssertTip("134_first_in");
             Take("m_zoneTakeGrapes", "134_grapes");
@@ -358,7 +341,7 @@ public class Levels132To142Tests
         Isolated.Run(() =>
         {
             Zoom("134_garden_r", "m_zoneZoomCatFlower", "134_zoom_cat_flower");
-            Use("132_fish", "m_zoneApplyFish");
+            Play.UseTool("132_fish", "m_zoneApplyFish");
             Assert.True(GameState.Has("134_fish_applied"));
             Player.Frames(30);
             AssertTip("134_after_apply_fish");
@@ -373,7 +356,7 @@ public class Levels132To142Tests
         Isolated.Run(() =>
         {
             Zoom("134_garden_r", "m_zoneZoomPalm", "134_zoom_palm");
-            Use("133_fruit_picker", "m_zoneApplyFruitPicker");
+            Play.UseTool("133_fruit_picker", "m_zoneApplyFruitPicker");
             Assert.True(GameState.Has("134_fruit_picker_applied"));
             CloseToolFound();
             Assert.True(Tools.HaveAlive("134_flammable_fruit"));
@@ -427,7 +410,7 @@ public class Levels132To142Tests
     {
         Isolated.Run(() =>
         {
-            Texts();
+            Play.EmptyTips();
             Play.Level("135_boat_r");
             Play.FindTool("m_zoneTakeHandsaw");
             Assert.True(GameState.Has("135_take_handsaw"));
@@ -440,7 +423,7 @@ public class Levels132To142Tests
                     Player.Click("tool_" + step);
                 }
             Assert.True(GameState.Has("135_rope_loop_applied"));
-            Use("133_bottle_compote", "m_zoneApplyBottleCompote");
+            Play.UseTool("133_bottle_compote", "m_zoneApplyBottleCompote");
             Play.Until("136_volcanic_island_intro");
             Assert.True(GameState.Has("136_volcanic_island_intro"));
             Play.Until("136_volcanic_island_r", 600);
@@ -453,9 +436,9 @@ public class Levels132To142Tests
     {
         Isolated.Run(() =>
         {
-            Texts();
+            Play.EmptyTips();
             LevelAfter("135_boat_r", "135_take_handsaw", Applied("135_boat_r", "134_bamboo_stalk", "m_zoneApplyBambooStalk"));
-            Use("133_bottle_compote", "m_zoneApplyRopeLoop");
+            Play.UseTool("133_bottle_compote", "m_zoneApplyRopeLoop");
             AssertTip("135_no_rope_loop");
             Assert.False(GameState.Has(Applied("135_boat_r", "135_rope_loop", "m_zoneApplyRopeLoop")));
             Assert.True(Tools.HaveAlive("133_bottle_compote"));
@@ -470,7 +453,7 @@ public class Levels132To142Tests
         Isolated.Run(() =>
         {
             Zoom("135_boat_r", "m_zoneZoomAnchor", "135_zoom_anchor");
-            Use("133_circle", "m_zoneApplyCircle");
+            Play.UseTool("133_circle", "m_zoneApplyCircle");
             Assert.True(GameState.Has("135_circle_applied"));
             Play.Until("135_boat_r");
             Assert.True(GameState.Has("135_tent_open"));
@@ -496,7 +479,7 @@ public class Levels132To142Tests
     {
         Isolated.Run(() =>
         {
-            Texts();
+            Play.EmptyTips();
             Play.Level("136_volcanic_island_r");
             Player.Click("m_zoneClickFrog");
             AssertTip("136_tip_frog");
@@ -511,7 +494,7 @@ public class Levels132To142Tests
         Isolated.Run(() =>
         {
             Zoom("136_volcanic_island_r", "m_zoneZoomBridge", "136_zoom_bridge", "136_metal_paw_applied", "136_tongue_done");
-            Use("136_basket", "m_zoneApplyBasket");
+            Play.UseTool("136_basket", "m_zoneApplyBasket");
             Assert.True(GameState.Has("136_basket_applied"));
             Assert.False(Tools.HaveAlive("136_basket"));
             Go("m_portalForwardIslandTower", "138_island_tower_r");
@@ -525,7 +508,7 @@ public class Levels132To142Tests
         Isolated.Run(() =>
         {
             Zoom("136_volcanic_island_r", "m_zoneZoomInBoat", "136_zoom_in_boat");
-            Use("138_willow_twigs", "m_zoneApplyWillowTwigs");
+            Play.UseTool("138_willow_twigs", "m_zoneApplyWillowTwigs");
             Assert.True(GameState.Has("136_willow_twigs_applied"));
             AssertTip("136_after_apply_willow_twigs");
             Take("m_zoneTakeBasket", "136_basket");
@@ -541,7 +524,7 @@ public class Levels132To142Tests
         Isolated.Run(() =>
         {
             Zoom("136_volcanic_island_r", "m_zoneZoomMuzzle", "136_zoom_muzzle");
-            Use("137_metal_paw", "m_zoneApplyMetalPaw");
+            Play.UseTool("137_metal_paw", "m_zoneApplyMetalPaw");
             Assert.True(GameState.Has("136_metal_paw_applied"));
             Play.Until("136_volcanic_island_r");
             Assert.True(GameState.Has("136_tongue_done"));
@@ -555,7 +538,7 @@ public class Levels132To142Tests
     {
         Isolated.Run(() =>
         {
-            Texts();
+            Play.EmptyTips();
             Play.Level("137_fiery_cave_r");
             CloseAchievement();
             AssertTip("137_first_in");
@@ -572,7 +555,7 @@ public class Levels132To142Tests
         Isolated.Run(() =>
         {
             Zoom("137_fiery_cave_r", "m_zoneZoomWaterDropKey", "137_zoom_water_drop_key");
-            Use("136_drops_key", "m_zoneApplyKey");
+            Play.UseTool("136_drops_key", "m_zoneApplyKey");
             Assert.True(GameState.Has("137_drops_key_applied"));
             Player.Frames(30);
             Go("m_zoneMgFireSalamanderDrop", "137_mg_drops");
@@ -585,7 +568,7 @@ public class Levels132To142Tests
     {
         Isolated.Run(() =>
         {
-            Texts();
+            Play.EmptyTips();
             Play.EnableConsole();
             Play.Level("137_mg_drops");
             Assert.Contains("trying to win mg 137_mg_drops", Play.Console("win"));
@@ -621,7 +604,7 @@ public class Levels132To142Tests
         Isolated.Run(() =>
         {
             Zoom("137_fiery_cave_r", "m_zoneZoomSnowflakeKey", "137_zoom_snowflake_key", "137_mg_drops_complete", "137_no_fire_right");
-            Use("138_snowflake_key", "m_zoneApplyKey");
+            Play.UseTool("138_snowflake_key", "m_zoneApplyKey");
             Assert.True(GameState.Has("137_snowflake_key_applied"));
             Player.Frames(30);
             Go("m_zoneMgSnowflake", "137_mg_snowflakes");
@@ -672,7 +655,7 @@ public class Levels132To142Tests
     {
         Isolated.Run(() =>
         {
-            Texts();
+            Play.EmptyTips();
             LevelAfter("138_island_tower_r", "136_push_basket");
             Player.Click("m_zoneClickFrog");
             AssertTip("138_tip_frog");
@@ -699,7 +682,7 @@ public class Levels132To142Tests
         Isolated.Run(() =>
         {
             Zoom("138_island_tower_r", "m_zoneZoomAlcove", "138_zoom_alcove");
-            Use("136_chameleon", "m_zoneApplyChameleon");
+            Play.UseTool("136_chameleon", "m_zoneApplyChameleon");
             Assert.True(GameState.Has("138_chameleon_applied"));
             AssertTip("138_after_apply_chameleon");
             Assert.True(Visible("m_containerChameleon"));
@@ -715,7 +698,7 @@ public class Levels132To142Tests
             Zoom("138_island_tower_r", "m_zoneZoomDoor", "138_zoom_door");
             Play.FindTool("m_zoneTakeWoodenHandle");
             Assert.Equal(1, Tools.Get("138_wooden_handle").piecesFound);
-            Use("137_part_of_puzzle", "m_zoneApplyPartOfPuzzle");
+            Play.UseTool("137_part_of_puzzle", "m_zoneApplyPartOfPuzzle");
             Assert.True(GameState.Has(Applied("138_zoom_door", "137_part_of_puzzle", "m_zoneApplyPartOfPuzzle")));
             AssertTip("138_after_apply_part_of_puzzle");
             Assert.Empty(Engine.exceptions);
@@ -728,7 +711,7 @@ public class Levels132To142Tests
         Isolated.Run(() =>
         {
             Zoom("138_island_tower_r", "m_zoneZoomFountain", "138_zoom_fountain");
-            Use("139_dolphin_statue", "m_zoneApplyDolphinStatue");
+            Play.UseTool("139_dolphin_statue", "m_zoneApplyDolphinStatue");
             Assert.True(GameState.Has("138_dolphin_statue_applied"));
             Player.Frames(30);
             Player.Click("m_zonePushWheel");
@@ -746,7 +729,7 @@ public class Levels132To142Tests
         Isolated.Run(() =>
         {
             Zoom("138_island_tower_r", "m_zoneZoomOsierTree", "138_zoom_osier_tree");
-            Use("134_secateurs", "m_zoneApplySecateurs");
+            Play.UseTool("134_secateurs", "m_zoneApplySecateurs");
             Assert.True(GameState.Has(Applied("138_zoom_osier_tree", "134_secateurs", "m_zoneApplySecateurs")));
             CloseToolFound();
             Assert.True(Tools.HaveAlive("138_willow_twigs"));
@@ -759,9 +742,9 @@ public class Levels132To142Tests
     {
         Isolated.Run(() =>
         {
-            Texts();
+            Play.EmptyTips();
             Play.Level("139_tower_r");
-            Use("138_wooden_handle", "m_zoneApplyWoodenHandle");
+            Play.UseTool("138_wooden_handle", "m_zoneApplyWoodenHandle");
             Assert.True(GameState.Has("139_wooden_handle_applied"));
             Assert.False(Tools.HaveAlive("138_wooden_handle"));
             Player.Frames(30);
@@ -797,7 +780,7 @@ public class Levels132To142Tests
         Isolated.Run(() =>
         {
             Zoom("139_tower_r", "m_zoneZoomWindow", "139_zoom_window", Applied("139_tower_r", "138_wooden_handle", "m_zoneApplyWoodenHandle"));
-            Use("142_mop_stick", "m_zoneApplyMopStick");
+            Play.UseTool("142_mop_stick", "m_zoneApplyMopStick");
             Assert.True(GameState.Has(Applied("139_zoom_window", "142_mop_stick", "m_zoneApplyMopStick")));
             CloseToolFound();
             Assert.True(Tools.HaveAlive("139_eggs"));
@@ -811,7 +794,7 @@ public class Levels132To142Tests
     {
         Isolated.Run(() =>
         {
-            Texts();
+            Play.EmptyTips();
             Play.Level("139_mg_vegetables_r");
             Player.Click("m_zoneApplyItems");
             AssertTip("139_no_vegetable_chip");
@@ -826,7 +809,7 @@ public class Levels132To142Tests
         Isolated.Run(() =>
         {
             Play.Level("139_mg_vegetables_r");
-            Use("138_vegetable_chip", "m_zoneApplyItems");
+            Play.UseTool("138_vegetable_chip", "m_zoneApplyItems");
             Assert.True(MinigameScene.GetReadyToPlayState("139_mg_vegetables_r"));
             ClickIn("m_fieldVisualPart1[0]", "m_disableElement");
             var neighbour = Player.Find("m_fieldVisualPart1[0]").GetComponent<Item>().Cell.Bisades[0].Item; // its arrow shows it
@@ -845,7 +828,7 @@ public class Levels132To142Tests
     {
         Isolated.Run(() =>
         {
-            Texts();
+            Play.EmptyTips();
             Play.Level("140_dome_tower_r");
             Player.Click("m_zoneClickFrog");
             AssertTip("140_frog_doll");
@@ -945,7 +928,7 @@ public class Levels132To142Tests
         Isolated.Run(() =>
         {
             Zoom("142_kitchen_r", "m_zoneZoomBox", "142_zoom_box");
-            Use("142_tail", "m_zoneApplyTail");
+            Play.UseTool("142_tail", "m_zoneApplyTail");
             Assert.True(GameState.Has("142_tail_applied"));
             Player.Frames(30);
             Take("m_zoneTakeButter", "142_butter");
@@ -960,7 +943,7 @@ public class Levels132To142Tests
         Isolated.Run(() =>
         {
             Zoom("142_kitchen_r", "m_zoneZoomCooker", "142_zoom_cooker");
-            Use("140_clockwork_key", "m_zoneApplyClockworkKey");
+            Play.UseTool("140_clockwork_key", "m_zoneApplyClockworkKey");
             Assert.True(GameState.Has(Applied("142_zoom_cooker", "140_clockwork_key", "m_zoneApplyClockworkKey")));
             Player.Frames(30);
             Take("m_zoneTakeTail", "142_tail");
@@ -975,7 +958,7 @@ public class Levels132To142Tests
         Isolated.Run(() =>
         {
             Zoom("142_kitchen_r", "m_zoneZoomFurnace", "142_zoom_furnace");
-            Use("142_toy_kitchen_boy", "m_zoneApplyToyKitchenBoy");
+            Play.UseTool("142_toy_kitchen_boy", "m_zoneApplyToyKitchenBoy");
             Assert.True(GameState.Has("142_toy_kitchen_boy_applied"));
             Player.Frames(30);
             Take("m_zoneTakeShortcakes", "142_shortcakes");

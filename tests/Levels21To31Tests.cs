@@ -6,13 +6,6 @@ using Xunit;
 
 public class Levels21To31Tests
 {
-    // A tips table with no texts: a tip shows the game's own "$No str <key> in #tips." for its key.
-    static void Tips()
-    {
-        File.WriteAllText(Path.Combine(Isolated.Home, "localization.xml"), "<Localization><tips/></Localization>");
-    }
-
-    static string Tip { get { return Player.Find("m_tipText").GetComponent<TextMesh>().text; } }
 
     // Loads the level again, as its portal would, with the states that other levels' tasks leave behind.
     static void Again(string id, params string[] states)
@@ -40,13 +33,6 @@ public class Levels21To31Tests
         Player.Frames(10);
     }
 
-    // Gives the tool, whole, and applies it on the zone.
-    static void Use(string tool, string zone)
-    {
-        Play.GiveTool(tool);
-        Play.ApplyTool(tool, zone);
-    }
-
     static int Pieces(string tool) { return Tools.Have(tool) ? Tools.Get(tool).piecesFound : 0; }
 
     [Fact]
@@ -54,10 +40,10 @@ public class Levels21To31Tests
     {
         Isolated.Run(() =>
         {
-            Tips();
+            Play.EmptyTips();
             Play.Level("21_cave_trolly_sw");
             Player.Click("m_zoneTipCaveIce");
-            Assert.Contains("21_tip_cave_ice", Tip);
+            Assert.Contains("21_tip_cave_ice", Play.Tip());
             Assert.Empty(Engine.exceptions);
         });
     }
@@ -68,10 +54,10 @@ public class Levels21To31Tests
     {
         Isolated.Run(() =>
         {
-            Tips();
+            Play.EmptyTips();
             Play.Level("21_cave_trolly_sw");
             Player.Click("m_zoneTipCaveIce");
-            Assert.Contains("21_tip_cave_ice", Tip);
+            Assert.Contains("21_tip_cave_ice", Play.Tip());
             Go("m_portalForwardCaveLava", "22_cave_lava_sw");
             Assert.Empty(Engine.exceptions);
         });
@@ -84,7 +70,7 @@ public class Levels21To31Tests
         {
             Play.Level("21_cave_trolly_sw");
             Zoom("m_zoneZoomDwarfShunter", "21_zoom_dwarf_shunter");
-            Use("21_candle", "m_zoneApplyCandle");
+            Play.UseTool("21_candle", "m_zoneApplyCandle");
             Assert.True(GameState.Has(ApplyToolTask.GameStateName("21_zoom_dwarf_shunter", "21_candle", "m_zoneApplyCandle")));
             Assert.True(GameState.Has("21_candle_applied"));
             Assert.False(Tools.HaveAlive("21_candle"));
@@ -101,15 +87,15 @@ public class Levels21To31Tests
     {
         Isolated.Run(() =>
         {
-            Tips();
+            Play.EmptyTips();
             Play.Level("21_cave_trolly_sw");
             Zoom("m_zoneZoomDwarfShunter", "21_zoom_dwarf_shunter");
-            Use("21_candle", "m_zoneApplyCandle");
+            Play.UseTool("21_candle", "m_zoneApplyCandle");
             Player.Frames(10);
             Zoom("m_zoneZoomInDwarf", "21_zoom_in_dwarf");
             Player.Click("m_zoneClickLever");
             Player.Frames(5);
-            Assert.Contains("21_lever_wrong", Tip);
+            Assert.Contains("21_lever_wrong", Play.Tip());
             Assert.False(GameState.Has("21_dwarf_push_lever"));
             Play.FindTool("m_zoneTakeGemstoneApple");
             Assert.Equal(1, Pieces("20_gemstone_apple"));
@@ -127,7 +113,7 @@ public class Levels21To31Tests
             Zoom("m_zoneZoomFurnaceTrolley", "21_zoom_furnace_trolley");
             Play.FindTool("m_zoneTakeForgedStar");
             Assert.Equal(1, Pieces("20_forged_stars"));
-            Use("18_lid_with_a_mole", "m_zoneApplyLidWithAMole");
+            Play.UseTool("18_lid_with_a_mole", "m_zoneApplyLidWithAMole");
             Assert.True(GameState.Has("21_lid_with_a_mole_applied"));
             Player.Frames(5);
             Player.Click("m_zoneDoorOpen");
@@ -143,12 +129,12 @@ public class Levels21To31Tests
     {
         Isolated.Run(() =>
         {
-            Tips();
+            Play.EmptyTips();
             Play.EnableConsole();
             Play.Level("21_mg_mole_sw");
             Player.Click("m_applyCrystalsZone");
-            Assert.Contains("21_no_energy_crystal", Tip);
-            Use("21_energy_crystal", "m_applyCrystalsZone");
+            Assert.Contains("21_no_energy_crystal", Play.Tip());
+            Play.UseTool("21_energy_crystal", "m_applyCrystalsZone");
             Player.Frames(5);
             Assert.True(GameState.Has("21_mg_crystal_applied"));
             Assert.Contains("trying to win mg 21_mg_mole_sw", Play.Console("win"));
@@ -167,7 +153,7 @@ public class Levels21To31Tests
             Play.Level("21_cave_trolly_sw");
             Again("21_cave_trolly_sw", "23_trolley_move_back", "21_ice_lava");
             Zoom("m_zoneZoomMechanism", "21_zoom_mechanism");
-            Use("26_hoop", "m_zoneApplyHoop");
+            Play.UseTool("26_hoop", "m_zoneApplyHoop");
             Assert.True(GameState.Has("21_hoop_applied"));
             Play.Until("21_cave_trolly_sw");
             Player.Frames(5);
@@ -198,7 +184,7 @@ public class Levels21To31Tests
         {
             Play.Level("21_cave_trolly_sw");
             Zoom("m_zoneZoomWaterWheel", "21_zoom_water_wheel");
-            Use("22_pick", "m_zoneApplyPick");
+            Play.UseTool("22_pick", "m_zoneApplyPick");
             Assert.True(GameState.Has("21_pick_applied"));
             Player.Click("close_button");
             Play.Until("21_cave_trolly_sw");
@@ -216,10 +202,10 @@ public class Levels21To31Tests
     {
         Isolated.Run(() =>
         {
-            Tips();
+            Play.EmptyTips();
             Play.Level("22_cave_lava_sw");
             Player.Click("m_zoneTipCanal");
-            Assert.Contains("22_tip_canal", Tip);
+            Assert.Contains("22_tip_canal", Play.Tip());
             Go("m_portalForwardFurnaceLava", "23_furnace_lava_sw");
             Go("portal_back", "22_cave_lava_sw");
             Go("m_portalForwardTableLavaCave", "24_table_lava_cave_sw");
@@ -255,7 +241,7 @@ public class Levels21To31Tests
             Player.Click("m_zoneTrolleyMove");
             Assert.True(GameState.Has("23_trolley_move"));
             Player.Frames(5);
-            Use("21_icicles", "m_zoneApplyIcicles");
+            Play.UseTool("21_icicles", "m_zoneApplyIcicles");
             Assert.True(GameState.Has("23_icicles_applied"));
             Player.Click("m_zoneTrolleyMoveBack");
             Assert.True(GameState.Has("23_trolley_move_back"));
@@ -274,7 +260,7 @@ public class Levels21To31Tests
             Play.FindTool("m_zoneTakeMoldForChess");
             Assert.Equal(1, Pieces("21_mold_for_chess"));
             Assert.False(GameState.Has("23_cannot_move_star_0"));
-            Use("20_forged_stars", "m_zoneApplyForgedStars");
+            Play.UseTool("20_forged_stars", "m_zoneApplyForgedStars");
             Assert.True(GameState.Has("23_forged_stars_applied"));
             Assert.Empty(Engine.exceptions);
         });
@@ -286,7 +272,7 @@ public class Levels21To31Tests
         Isolated.Run(() =>
         {
             Play.Level("24_table_lava_cave_sw");
-            Use("21_mold_for_chess", "m_zoneApplyMoldForChess");
+            Play.UseTool("21_mold_for_chess", "m_zoneApplyMoldForChess");
             Assert.True(GameState.Has(ApplyToolTask.GameStateName("24_table_lava_cave_sw", "21_mold_for_chess", "m_zoneApplyMoldForChess")));
             Player.Click("m_zoneFormClose");
             Player.Frames(5);
@@ -305,7 +291,7 @@ public class Levels21To31Tests
         {
             Play.Level("24_table_lava_cave_sw");
             Zoom("m_zoneZoomBird", "24_zoom_bird");
-            Use("21_screwdriver", "m_zoneApplyScrewdriver");
+            Play.UseTool("21_screwdriver", "m_zoneApplyScrewdriver");
             Player.Frames(5);
             Play.FindTool("m_zoneTakeMegaphone");
             Assert.True(Tools.HaveAlive("24_megaphone"));
@@ -338,14 +324,14 @@ public class Levels21To31Tests
     {
         Isolated.Run(() =>
         {
-            Tips();
+            Play.EmptyTips();
             Play.Level("25_cave_ice_sw");
-            Use("22_pick", "m_zoneApplyBucketOfWater");
-            Assert.Contains("wrong_tool_", Tip);
+            Play.UseTool("22_pick", "m_zoneApplyBucketOfWater");
+            Assert.Contains("wrong_tool_", Play.Tip());
             Assert.True(Tools.HaveAlive("22_pick"));
             Assert.False(GameState.Has("25_bucket_of_water_applied"));
             Player.Click("tool_22_pick");
-            Use("23_bucket_of_water", "m_zoneApplyBucketOfWater");
+            Play.UseTool("23_bucket_of_water", "m_zoneApplyBucketOfWater");
             Assert.True(GameState.Has("25_bucket_of_water_applied"));
             Assert.False(Tools.HaveAlive("23_bucket_of_water"));
             Player.Frames(220); // the bridge's movie, 6.93 s
@@ -366,7 +352,7 @@ public class Levels21To31Tests
             Zoom("m_zoneZoomChessTable", "25_zoom_chess_table");
             Play.FindTool("m_zoneTakeEnergyCrystal");
             Assert.Equal(1, Pieces("21_energy_crystal"));
-            Use("26_ice_chess", "m_zoneApplyIceChess");
+            Play.UseTool("26_ice_chess", "m_zoneApplyIceChess");
             Player.Frames(5);
             Play.FindTool("m_zoneTakeIceSquirrel");
             Assert.True(Tools.HaveAlive("25_ice_squirrel"));
@@ -387,7 +373,7 @@ public class Levels21To31Tests
             Play.Level("21_cave_trolly_sw");
             Again("21_cave_trolly_sw", "21_hoop_applied", "21_open_gate", "21_trolley_ready", "21_trolley_tunnel");
             Zoom("m_zoneZoomTunnel", "21_zoom_tunnel");
-            Use("24_megaphone", "m_zoneApplyMegaphone");
+            Play.UseTool("24_megaphone", "m_zoneApplyMegaphone");
             Assert.True(GameState.Has("21_megaphone_applied"));
             Player.Frames(5);
             Player.Click("m_zonePushKlaxonFirst");
@@ -404,10 +390,10 @@ public class Levels21To31Tests
     {
         Isolated.Run(() =>
         {
-            Tips();
+            Play.EmptyTips();
             Play.Level("27_cave_toxic_sw");
             Player.Click("m_zoneTipGate");
-            Assert.Contains("27_gate_close", Tip);
+            Assert.Contains("27_gate_close", Play.Tip());
             Player.Click("m_portalBack");
             Play.Until("21_zoom_tunnel");
             Assert.True(GameState.Has("21_tunnel_first_after_cave_toxic"));
@@ -422,7 +408,7 @@ public class Levels21To31Tests
         {
             Play.Level("27_cave_toxic_sw");
             Zoom("m_zoneZoomPier", "27_zoom_pier");
-            Use("27_rope", "m_zoneApplyRope");
+            Play.UseTool("27_rope", "m_zoneApplyRope");
             Assert.True(GameState.Has("27_rope_applied"));
             Player.Frames(20);
             Player.Click("m_zoneChestOpen");
@@ -439,19 +425,19 @@ public class Levels21To31Tests
     {
         Isolated.Run(() =>
         {
-            Tips();
+            Play.EmptyTips();
             Play.Level("27_cave_toxic_sw");
             Zoom("m_zoneZoomPier", "27_zoom_pier");
             foreach (var part in new[] { "27_slitting_saws", "25_spyglass", "28_string_cello" })
             {
-                Use(part, "m_zoneApplyArbalestPart");
+                Play.UseTool(part, "m_zoneApplyArbalestPart");
             }
             Player.Frames(5);
             Assert.True(GameState.Has("27_arbalest_ready"));
             Zoom("m_zoneZoomArbalest", "27_zoom_arbalest");
             Player.Click("m_zoneShotDefault");
             Player.Frames(15);
-            Assert.Contains("27_wrong_shot", Tip);
+            Assert.Contains("27_wrong_shot", Play.Tip());
             Player.Click("m_zoneShot[0]");
             Player.Frames(15);
             Assert.Equal(1f, GameState.Get("27_arbalest_current_weight_down"));
@@ -464,14 +450,14 @@ public class Levels21To31Tests
     {
         Isolated.Run(() =>
         {
-            Tips();
+            Play.EmptyTips();
             Play.Level("27_cave_toxic_sw");
             Zoom("m_zoneZoomPipeline", "27_zoom_pipeline");
             Play.FindTool("m_zoneTakeDentedHandwheel");
             Play.ApplyTool("27_dented_handwheel", "m_zoneApplyHandwheel");
-            Assert.Contains("27_wrong_apply_dented_handwheel", Tip);
+            Assert.Contains("27_wrong_apply_dented_handwheel", Play.Tip());
             Assert.False(GameState.Has("27_handwheel_applied"));
-            Use("22_handwheel", "m_zoneApplyHandwheel");
+            Play.UseTool("22_handwheel", "m_zoneApplyHandwheel");
             Assert.True(GameState.Has("27_handwheel_applied"));
             Player.Frames(5);
             Player.Click("m_zonePushHandwheel");
@@ -489,7 +475,7 @@ public class Levels21To31Tests
         {
             Play.Level("27_cave_toxic_sw");
             Go("m_portalForwardBoat", "28_boat_sw");
-            Use("25_steering_wheel", "m_zoneApplySteeringWheel");
+            Play.UseTool("25_steering_wheel", "m_zoneApplySteeringWheel");
             Assert.True(GameState.Has("28_steering_wheel_applied"));
             Assert.False(Tools.HaveAlive("25_steering_wheel"));
             Assert.Empty(Engine.exceptions);
@@ -519,15 +505,15 @@ public class Levels21To31Tests
     {
         Isolated.Run(() =>
         {
-            Tips();
+            Play.EmptyTips();
             Play.Level("28_boat_sw");
             Zoom("m_zoneZoomBagDwarf", "28_zoom_bag_dwarf");
-            Use("27_part_of_iron_fish", "m_zoneApplyPartOfIronFish");
+            Play.UseTool("27_part_of_iron_fish", "m_zoneApplyPartOfIronFish");
             Assert.True(GameState.Has("28_part_of_iron_fish_applied"));
             Player.Frames(5);
             Player.Click("m_layerFishPart[0]");
             Assert.True(GameState.Has("28_fish_first_click"));
-            Assert.Contains("28_fish_first_click", Tip);
+            Assert.Contains("28_fish_first_click", Play.Tip());
             Assert.Empty(Engine.exceptions);
         });
     }
@@ -537,16 +523,16 @@ public class Levels21To31Tests
     {
         Isolated.Run(() =>
         {
-            Tips();
+            Play.EmptyTips();
             Play.Level("28_boat_sw");
             Again("28_boat_sw", "27_arbalest_shot_done");
             Zoom("m_zoneZoomCode", "28_zoom_code");
-            Use("28_metal_stingray", "m_zoneApplyMetalStingray");
+            Play.UseTool("28_metal_stingray", "m_zoneApplyMetalStingray");
             Assert.True(GameState.Has("28_metal_stingray_applied"));
             Player.Frames(40);
             for (int i = 0; i < 4; i++)
                 Player.Click("m_btnFigure[" + i + "]");
-            Assert.Contains("28_wrong_code", Tip);
+            Assert.Contains("28_wrong_code", Play.Tip());
             Player.Frames(20);
             Assert.False(GameState.Has("28_push_figure_0"));
             Assert.False(GameState.Has("28_code_open_door"));
@@ -561,7 +547,7 @@ public class Levels21To31Tests
         {
             Play.Level("28_boat_sw");
             Zoom("m_zoneZoomInBoat", "28_zoom_in_boat");
-            Use("28_clockwork_key", "m_zoneApplyClockworkKey");
+            Play.UseTool("28_clockwork_key", "m_zoneApplyClockworkKey");
             Assert.True(GameState.Has("28_clockwork_key_applied"));
             Play.FindTool("m_zoneTakeBamboo");
             Assert.Equal(1, Pieces("28_bamboo"));
@@ -580,7 +566,7 @@ public class Levels21To31Tests
             Player.Click("m_zoneStringDestroy");
             Assert.True(GameState.Has("28_string_destroy"));
             Player.Frames(5);
-            Use("25_pliers", "m_zoneApplyPliers");
+            Play.UseTool("25_pliers", "m_zoneApplyPliers");
             Assert.True(GameState.Has("28_pliers_applied"));
             Play.Until("tool_found_screen");
             Player.Click("m_zoneClose");
@@ -619,10 +605,10 @@ public class Levels21To31Tests
     {
         Isolated.Run(() =>
         {
-            Tips();
+            Play.EmptyTips();
             Trap();
             Player.Click("m_zoneTipPass");
-            Assert.Contains("29_tip_pass", Tip);
+            Assert.Contains("29_tip_pass", Play.Tip());
             Again("29_trap_hammers_sw", "29_bamboo_applied", "29_after_hammers");
             Go("m_portalForwardCableway", "30_cableway_sw");
             Assert.Empty(Engine.exceptions);
@@ -634,12 +620,12 @@ public class Levels21To31Tests
     {
         Isolated.Run(() =>
         {
-            Tips();
+            Play.EmptyTips();
             Trap();
             Zoom("m_zoneZoomBambooSink", "29_zoom_bamboo_sink");
-            Use("29_bamboo_stalk", "m_zoneApplyBamboo");
-            Assert.Contains("29_wrong_apply_bamboo_stalk", Tip);
-            Use("28_bamboo", "m_zoneApplyBamboo");
+            Play.UseTool("29_bamboo_stalk", "m_zoneApplyBamboo");
+            Assert.Contains("29_wrong_apply_bamboo_stalk", Play.Tip());
+            Play.UseTool("28_bamboo", "m_zoneApplyBamboo");
             Assert.True(GameState.Has("29_bamboo_applied"));
             Play.Until("29_trap_hammers_sw");
             Player.Frames(5);
@@ -655,7 +641,7 @@ public class Levels21To31Tests
         {
             Trap();
             Zoom("m_zoneZoomCircularSaw", "29_zoom_circular_saw");
-            Use("29_belt_transmission", "m_zoneApplyBelt");
+            Play.UseTool("29_belt_transmission", "m_zoneApplyBelt");
             Assert.True(GameState.Has("29_belt_transmission_applied"));
             Play.FindTool("m_zoneTakePuzzle");
             Assert.Equal(1, Pieces("29_puzzle"));
@@ -672,7 +658,7 @@ public class Levels21To31Tests
             Trap();
             Again("29_trap_hammers_sw", "29_bamboo_applied", "29_after_hammers");
             Zoom("m_zoneZoomDwarf", "29_zoom_dwarf");
-            Use("30_wrench", "m_zoneApplyWrench");
+            Play.UseTool("30_wrench", "m_zoneApplyWrench");
             Assert.True(GameState.Has(ApplyToolTask.GameStateName("29_zoom_dwarf", "30_wrench", "m_zoneApplyWrench")));
             Player.Frames(5);
             Play.FindTool("m_zoneTakeFlatSpring");
@@ -686,13 +672,13 @@ public class Levels21To31Tests
     {
         Isolated.Run(() =>
         {
-            Tips();
+            Play.EmptyTips();
             Trap();
             Zoom("m_zoneZoomWoodBlock", "29_zoom_wood_block");
             Play.FindTool("m_zoneTakePuzzle");
             Assert.Equal(1, Pieces("29_puzzle"));
             Player.Click("m_layerCover");
-            Assert.Contains("29_tip_cover", Tip);
+            Assert.Contains("29_tip_cover", Play.Tip());
             Assert.Equal(150f, GameState.Get("29_cover_rotation"));
             Assert.False(GameState.Has("29_cover_open"));
             Assert.Empty(Engine.exceptions);
@@ -706,11 +692,11 @@ public class Levels21To31Tests
     {
         Isolated.Run(() =>
         {
-            Tips();
+            Play.EmptyTips();
             Play.Level("30_cableway_sw");
             Player.Click("m_zonePushLever");
             Player.Frames(5);
-            Assert.Contains("30_tip_lever", Tip);
+            Assert.Contains("30_tip_lever", Play.Tip());
             Again("30_cableway_sw", "30_energy_crystal_work", "30_load_crystal_coffin");
             Player.Click("m_portalForwardCrystalCoffin");
             Play.Until("31_crystal_coffin_sw", 700); // the cabin, then the coffin's intro movie, 11.96 s
@@ -724,13 +710,13 @@ public class Levels21To31Tests
     {
         Isolated.Run(() =>
         {
-            Tips();
+            Play.EmptyTips();
             Play.EnableConsole();
             Play.Level("30_cableway_sw");
             Go("m_zoneZoomChest", "30_zoom_chest");
             Player.Click("m_zoneBat[0]");
-            Assert.Contains("30_tip_empty_bat", Tip);
-            Use("30_shovel", "m_zoneApplyShovel");
+            Assert.Contains("30_tip_empty_bat", Play.Tip());
+            Play.UseTool("30_shovel", "m_zoneApplyShovel");
             Assert.True(GameState.Has("30_shovel_applied"));
             Player.Frames(5);
             Assert.True(GameState.Has("30_zoom_chest_ho_ready_to_play"));
@@ -756,7 +742,7 @@ public class Levels21To31Tests
         {
             Play.Level("30_cableway_sw");
             Zoom("m_zoneZoomDoorLock", "30_zoom_door_lock");
-            Use("30_disk_with_picks", "m_zoneApplyDiskWithPicks");
+            Play.UseTool("30_disk_with_picks", "m_zoneApplyDiskWithPicks");
             Assert.True(GameState.Has("30_disk_with_picks_applied"));
             Player.Frames(5);
             Player.Click("m_buttonDown");
@@ -772,7 +758,7 @@ public class Levels21To31Tests
         {
             Play.Level("30_cableway_sw");
             Zoom("m_zoneZoomRiverside", "30_zoom_riverside");
-            Use("31_aquarium", "m_zoneApplyAquarium");
+            Play.UseTool("31_aquarium", "m_zoneApplyAquarium");
             Play.Until("tool_found_screen");
             Player.Click("m_zoneClose");
             Player.Frames(40);
@@ -791,7 +777,7 @@ public class Levels21To31Tests
             Play.Level("30_cableway_sw");
             Again("30_cableway_sw", "30_door_lock_open", "30_door_open");
             Zoom("m_zoneZoomTechnicalRoom", "30_zoom_technical_room");
-            Use("28_energy_crystal", "m_zoneApplyEnergyCrystal");
+            Play.UseTool("28_energy_crystal", "m_zoneApplyEnergyCrystal");
             Player.Frames(5);
             Player.Click("m_zonePushLever");
             Assert.True(GameState.Has("30_energy_crystal_work"));
@@ -808,11 +794,11 @@ public class Levels21To31Tests
     {
         Isolated.Run(() =>
         {
-            Tips();
+            Play.EmptyTips();
             Play.Level("31_crystal_coffin_sw");
-            Use("30_log", "m_zoneApplyBoard");
-            Assert.Contains("31_wrong_apply_log", Tip);
-            Use("29_board", "m_zoneApplyBoard");
+            Play.UseTool("30_log", "m_zoneApplyBoard");
+            Assert.Contains("31_wrong_apply_log", Play.Tip());
+            Play.UseTool("29_board", "m_zoneApplyBoard");
             Assert.True(GameState.Has(ApplyToolTask.GameStateName("31_crystal_coffin_sw", "29_board", "m_zoneApplyBoard")));
             Player.Frames(5);
             Zoom("m_zoneZoomDwarfCave", "31_zoom_dwarf_cave");
@@ -846,7 +832,7 @@ public class Levels21To31Tests
             Zoom("m_zoneZoomDwarfCave", "31_zoom_dwarf_cave");
             Play.FindTool("m_zoneTakeAquarium");
             Assert.True(GameState.Has("31_take_aquarium"));
-            Use("30_glowing_fish", "m_zoneApplyGlowingFish");
+            Play.UseTool("30_glowing_fish", "m_zoneApplyGlowingFish");
             Assert.True(GameState.Has("31_glowing_fish_applied"));
             Player.Frames(5);
             Player.Click("m_portalMgDwarfPuzzle");
@@ -868,7 +854,7 @@ public class Levels21To31Tests
             Player.Click("achievement");
             Player.Frames(60);
             Zoom("m_zoneZoomLockCoffin", "31_zoom_lock_coffin");
-            Use("20_gemstone_apple", "m_zoneApplyGemstoneApple");
+            Play.UseTool("20_gemstone_apple", "m_zoneApplyGemstoneApple");
             Player.Frames(5);
             Player.Click("m_layerApple[0]");
             Player.Click("m_layerApple[1]");

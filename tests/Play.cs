@@ -49,6 +49,19 @@ public static class Play
         Player.Frames(20);
     }
 
+    /// <summary>An empty tips table beside the data folder (the localization.xml the game reads), so that a tip
+    /// shows as the game's own "$No str KEY in #tips.", which names it.</summary>
+    public static void EmptyTips()
+    {
+        File.WriteAllText(Path.Combine(Isolated.Home, "localization.xml"), "<Localization><tips/></Localization>");
+    }
+
+    /// <summary>The text the in-game panel's tip bar shows.</summary>
+    public static string Tip()
+    {
+        return Player.Find("m_tipText").GetComponent<TextMesh>().text;
+    }
+
     /// <summary>Gives the player the tool, whole, as the console's addtool does.</summary>
     public static void GiveTool(string tool)
     {
@@ -71,6 +84,13 @@ public static class Play
     {
         Player.Click("tool_" + tool);
         Player.Click(zone);
+    }
+
+    /// <summary>Gives the tool, whole, and applies it on the zone.</summary>
+    public static void UseTool(string tool, string zone)
+    {
+        GiveTool(tool);
+        ApplyTool(tool, zone);
     }
 
     /// <summary>Opens the console with the backquote key, types the command, runs it with Enter, closes the console
