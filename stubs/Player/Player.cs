@@ -55,6 +55,43 @@ public static class Player
         Frames(1);
     }
 
+    /// <summary>Presses the left button at one screen point, moves the mouse with it held over several frames to
+    /// another, and releases it there.</summary>
+    public static void Drag(float x1, float y1, float x2, float y2)
+    {
+        const int steps = 10;
+        UnityEngine.Input.QueueMouseMove(x1, y1);
+        Frames(1);
+        UnityEngine.Input.QueueMouseButton(0, true);
+        Frames(1);
+        for (int i = 1; i <= steps; i++)
+        {
+            UnityEngine.Input.QueueMouseMove(x1 + (x2 - x1) * i / steps, y1 + (y2 - y1) * i / steps);
+            Frames(1);
+        }
+        UnityEngine.Input.QueueMouseButton(0, false);
+        Frames(1);
+    }
+
+    /// <summary>Drags from the active object of that name to a screen point, or to the active object named to.</summary>
+    public static bool Drag(string name, string to)
+    {
+        var go = Find(name);
+        var xy = to.Split(' ');
+        var target = xy.Length == 2 ? null : Find(to);
+        if (go == null || (xy.Length != 2 && target == null))
+        {
+            System.Console.WriteLine("no active object named " + (go == null ? name : to));
+            return false;
+        }
+        var p = ScreenPoint(go);
+        var q = target != null ? ScreenPoint(target) : new Vector3(Number(xy[0]), Number(xy[1]), 0f);
+        Drag(p.x, p.y, q.x, q.y);
+        return true;
+    }
+
+    static float Number(string s) { return float.Parse(s, NumberStyles.Float, CultureInfo.InvariantCulture); }
+
     /// <summary>The active object of that name (the first one, looking at the nearest first), or null.</summary>
     public static GameObject Find(string name)
     {
@@ -133,7 +170,7 @@ public static class Player
             PrintTree(w, t.GetChild(i), indent + 1);
     }
 
-    /// <summary>Runs one input-script line: frames N, click X Y, click NAME, key KEYCODE, type TEXT, focus off|on, screen.</summary>
+    /// <summary>Runs one input-script line: frames N, click X Y, click NAME, drag X1 Y1 X2 Y2, drag NAME X Y, drag NAME NAME2, key KEYCODE, type TEXT, focus off|on, screen.</summary>
     public static void Run(string line)
     {
         int hash = line.IndexOf('#');
@@ -154,6 +191,13 @@ public static class Player
                     Click(x, y);
                 else
                     Click(rest);
+                break;
+            case "drag":
+                var p = rest.Split(' ');
+                if (p.Length == 4 && float.TryParse(p[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float x1))
+                    Drag(x1, Number(p[1]), Number(p[2]), Number(p[3]));
+                else
+                    Drag(p[0], rest.Substring(p[0].Length).Trim());
                 break;
             case "key":
                 Key((KeyCode)Enum.Parse(typeof(KeyCode), rest, true));
