@@ -97,6 +97,7 @@ public class ExtrasTests
         {
             StartAt("music_screen");
             Assert.Equal("hero", AudioSystem.Instance.currentMusic.name); // the first track plays at the start
+            Assert.Null(Player.Find("m_layerTrack[2]")); // two tracks, two lines
             Player.Click("m_layerTrack[1]");
             Assert.Equal("vedma_tango", AudioSystem.Instance.currentMusic.name);
             Assert.True(AudioSystem.Instance.currentMusic.GetComponent<AudioSource>().isPlaying);

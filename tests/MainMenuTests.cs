@@ -244,19 +244,32 @@ public class MainMenuTests
     }
 
     [Fact]
-    public void AchievementsShowTheFrogsTheStatesHoldTheirPagesAndGoBack()
+    public void AchievementsFirstHintLeadsToAFrogAndItsAvatarThenTheFrogsStatesHoldTheirPagesAndGoBack()
     {
         Isolated.Run(() =>
         {
             Play.StartWithProfile("Anna");
+            GameState.Set("achievement_frog_0", "1");
             GameState.Set("achievement_frog_1", "0_2");
             GameState.Set("achievement_frog_3", "4");
-            GameState.Set("achievement_hint_done", true);
             ToMenu();
             Player.Click("m_achievementButton");
             Play.Until("achievement_screen");
             Player.Frames(20); // the last screen's picture fades away
-            Assert.Equal(new[] { false, true, false, true }, new[] { Shown("m_zoneFrog[0]"), Shown("m_zoneFrog[1]"), Shown("m_zoneFrog[2]"), Shown("m_zoneFrog[3]") });
+            Assert.Equal(new[] { true, true, false, true }, new[] { Shown("m_zoneFrog[0]"), Shown("m_zoneFrog[1]"), Shown("m_zoneFrog[2]"), Shown("m_zoneFrog[3]") });
+
+            // the first visit's hint: only frog 0 answers, then (3.5 s on) the second hint, until the avatar is clicked
+            Assert.NotNull(Player.Find("hint_1(Clone)"));
+            Player.Click("m_zoneFrog[1]");
+            Assert.True(Shown("m_zoneFrog[1]"));
+            Player.Click("m_zoneFrog[0]");
+            Player.Frames(120);
+            Assert.NotNull(Player.Find("hint_2(Clone)"));
+            Assert.False(GameState.Has("achievement_hint_done"));
+            Player.Click("m_zoneFrogAvatar");
+            Player.Frames(10);
+            Assert.True(GameState.Has("achievement_hint_done"));
+            Assert.Null(Player.Find("hint_2(Clone)"));
 
             Player.Click("m_zoneFrog[1]");
             Player.Frames(210); // the frog changes places with its paper

@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: Resources. A file of that path under the game's Resources folder (copied beside
-// the build as Resources/) is loaded; missing art, sounds and movies are blank placeholders named after the path.
+// the build as Resources/) is loaded; missing art, sounds and movies are blank placeholders named after the path,
+// and a missing prefab that the scene values name by its path is a blank object carrying the script they give.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -34,7 +35,9 @@ namespace UnityEngine
             if (s_loaded.TryGetValue(key, out var cached) && cached)
                 return cached;
             string file = FindFile(path);
-            Object result = file != null ? FromFile(file, type) : Placeholder(path, type ?? GuessType(path));
+            Object result = file != null ? FromFile(file, type)
+                : (type == null || type.IsAssignableFrom(typeof(GameObject))) && SceneBuilder.Prefab(path) is GameObject prefab ? prefab
+                : Placeholder(path, type ?? GuessType(path));
             if (result != null)
             {
                 result.name = Path.GetFileName(path);
@@ -95,7 +98,7 @@ namespace UnityEngine
                 return typeof(Font);
             if (p.Contains("sound") || p.Contains("music") || p.Contains("voice") || p.Contains("audio") || p.Contains("sfx") || p.Contains("internoise"))
                 return typeof(AudioClip);
-            if (p.Contains("particle") || p.Contains("prefab") || p.Contains("achievement/") || p.Contains("diary/"))
+            if (p.Contains("particle") || p.Contains("prefab") || p.Contains("diary/"))
                 return typeof(GameObject);
             if (p.Contains("movie") || p.Contains("video"))
                 return typeof(MovieTexture);

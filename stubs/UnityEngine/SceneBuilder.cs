@@ -129,6 +129,40 @@ namespace UnityEngine
             Engine.Awaken(root);
         }
 
+        // A prefab that the art left out and the scene values name by its resource path (then the script at its
+        // root, none for a bare object, then values, as for a level): a blank object outside the scene, its script
+        // filled as a level's is; null when no line names the path.
+        internal static GameObject Prefab(string path)
+        {
+            if (!Values().TryGetValue(path, out var cols))
+                return null;
+            bool was = Engine.building;
+            Engine.building = true;
+            s_camera = Camera.main;
+            try
+            {
+                var root = new GameObject(Path.GetFileName(path));
+                Engine.RemoveRoot(root.transform);
+                if (cols.Length < 2 || cols[1].Length == 0)
+                    return root;
+                var type = ScriptFor(path);
+                if (type == null)
+                {
+                    Debug.LogError("scene_values: no script " + cols[1] + " for " + path);
+                    return root;
+                }
+                var script = root.AddComponent(type);
+                Fill(script, root, 0);
+                for (int i = 2; i < cols.Length; i++)
+                    Apply(script, cols[i]);
+                return root;
+            }
+            finally
+            {
+                Engine.building = was;
+            }
+        }
+
         // One value the scene held, a dotted path of fields from the level's script to a value:
         // - "field=value" sets a serialised field; "field[i]=value" the i-th element of a list or array; for a list,
         //   "field=a,b" gives its items (assets or objects named so, or plain values) and "field=N" keeps the first
