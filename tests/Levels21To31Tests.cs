@@ -483,17 +483,21 @@ public class Levels21To31Tests
     }
 
     [Fact]
-    public void DrivesMinigame_ADriveTurns_AndTheWinGoesOnToTheHammersTrap()
+    public void DrivesMinigame_EachDriveTurnedOnceOpensItsLock_AndTheWinGoesOnToTheHammersTrap()
     {
         Isolated.Run(() =>
         {
-            Play.EnableConsole();
             Play.Level("28_boat_sw");
             Again("28_boat_sw", "28_code_open_door");
             Go("m_portalMgDrives", "28_mg_drives_sw");
-            Player.Click("m_circles[0]");
-            Assert.Equal(1f, GameState.Get("28_pos_m_circles[0]"));
-            Assert.Contains("trying to win mg 28_mg_drives_sw", Play.Console("win"));
+            for (int i = 15; i >= 0; i--) // the last drive first: it holds no lock, and opens none
+            {
+                Player.Click("m_circles[" + i + "]");
+                Player.Frames(30);
+                Assert.Equal(1f, GameState.Get("28_pos_m_circles[" + i + "]"));
+                Assert.Equal(i < 15, GameState.Has("28_lock_open_" + i));
+                Assert.Equal(i == 0, GameState.Has("28_mg_drives_sw_complete"));
+            }
             Play.Until("29_trap_hammers_intro");
             Assert.True(GameState.Has("28_mg_drives_sw_complete"));
             Assert.Empty(Engine.exceptions);

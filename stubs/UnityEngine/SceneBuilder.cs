@@ -131,13 +131,14 @@ namespace UnityEngine
 
         // One value the scene held, a dotted path of fields from the level's script to a value:
         // - "field=value" sets a serialised field; "field[i]=value" the i-th element of a list or array; for a list,
-        //   "field=a,b" gives its items (assets or objects named so, or plain values) and "field=N" keeps the first
+        //   "field=a,b" gives its items (assets or objects named so, the scene's own where it holds one of that name
+        //   such as "m_btnFigure[4]", or plain values) and "field=N" keeps the first
         //   N of its objects (as many as the scene gave it, made when more than the builder's); "field=" is a
         //   reference the scene left empty; "field.localPosition=x,y,z" places the object the field holds; a
         //   writable property of that name where no field has it ("z=-300"); vectors as "x y";
         // - a path goes through the object a field holds ("m_camera.PanZoomCameraController.m_maxZoom=2"), adding a
         //   component named on the way as the scene had it ("m_camera.PanZoomCameraController", "SphereCollider"), and through each
-        //   element of a list it meets ("m_circles.Sprite");
+        //   element of a list it meets ("m_circles.Sprite") or only through its i-th ("m_zones[3].localPosition=...");
         // - "name:Type" (at the end of a path or alone) is a child object of that name carrying Type, which a script
         //   finds by its name, or which the field of that name holds (a subclass of its type); "name:Type/a/b" also
         //   holds the objects a and b (the placeholders of the script's fields a and b) as its children, on it.
@@ -161,11 +162,15 @@ namespace UnityEngine
                 }
                 if (i == steps)
                     break;
-                var field = Engine.SerializedFields(target.GetType()).FirstOrDefault(x => x.Name == path[i]);
+                string step = path[i];
+                int item = Index(ref step);
+                var field = Engine.SerializedFields(target.GetType()).FirstOrDefault(x => x.Name == step);
                 var go = target is Component c ? c.gameObject : target as GameObject;
                 if (field != null)
                 {
                     target = field.GetValue(target) ?? (go != null && typeof(Component).IsAssignableFrom(field.FieldType) ? MadeFor(field, target, go) : null);
+                    if (item >= 0 && target is IList one)
+                        target = one[item]; // "field[i].rest": on that element only
                     depth++;
                 }
                 else if (go != null && ComponentType(path[i]) is Type type)
@@ -243,8 +248,13 @@ namespace UnityEngine
                     items.Add(Placeholder(elem, f.Name + "[" + items.Count + "]", (target as Component ?? script).gameObject, depth));
             }
             else
-                foreach (var item in value.Split(','))
-                    items.Add(typeof(Object).IsAssignableFrom(elem) ? Placeholder(elem, item, (target as Component ?? script).gameObject, 1) : Parse(elem, item));
+            {
+                // an object of the scene's own that has the name (another field's placeholder) is that one
+                var names = value.Split(',');
+                var held = names.Select(x => typeof(Component).IsAssignableFrom(elem) ? script.transform.Find(x)?.GetComponent(elem) : null).ToArray();
+                for (int i = 0; i < names.Length; i++)
+                    items.Add(held[i] ?? (typeof(Object).IsAssignableFrom(elem) ? Placeholder(elem, names[i], (target as Component ?? script).gameObject, 1) : Parse(elem, names[i])));
+            }
             if (ft.IsArray)
             {
                 var arr = Array.CreateInstance(elem, items.Count);
