@@ -35,6 +35,30 @@ public class Levels21To31Tests
 
     static int Pieces(string tool) { return Tools.Have(tool) ? Tools.Get(tool).piecesFound : 0; }
 
+    // Clicks two pieces of a list one after the other, which swaps them, and waits until they are back.
+    static void Swap(string list, int a, int b)
+    {
+        Player.Click(list + "[" + a + "]");
+        Player.Click(list + "[" + b + "]");
+        Player.Frames(20);
+    }
+
+    // Swaps a wrong pair of pieces: neither place is right, so none is done.
+    static void SwapWrong(string list, string done)
+    {
+        Swap(list, 0, 2);
+        Assert.False(GameState.Has(done + "0"));
+        Assert.False(GameState.Has(done + "2"));
+    }
+
+    // Swaps the wrong pair back, then each piece with its neighbour: the win of the bag's fish and the coffin's apples.
+    static void SwapToWin(string list)
+    {
+        Swap(list, 2, 0);
+        for (int i = 0; i < 16; i += 2)
+            Swap(list, i, i + 1);
+    }
+
     [Fact]
     public void TrollyCave_ATipZoneAnswersWithItsTip()
     {
@@ -505,7 +529,7 @@ public class Levels21To31Tests
     }
 
     [Fact]
-    public void BagDwarfZoom_ThePartOfTheIronFishStartsItsPuzzle()
+    public void BagDwarfZoom_ThePartOfTheIronFishStartsItsPuzzle_WhoseFishPartsSwappedOpenTheBag()
     {
         Isolated.Run(() =>
         {
@@ -518,12 +542,19 @@ public class Levels21To31Tests
             Player.Click("m_layerFishPart[0]");
             Assert.True(GameState.Has("28_fish_first_click"));
             Assert.Contains("28_fish_first_click", Play.Tip());
+            Player.Click("m_layerFishPart[0]");
+            SwapWrong("m_layerFishPart", "28_bag_fish_done_");
+            SwapToWin("m_layerFishPart");
+            Assert.True(GameState.Has("28_bag_open"));
+            Player.Frames(60);
+            Play.FindTool("m_zoneTakeGemstoneApple");
+            Assert.Equal(1, Pieces("20_gemstone_apple"));
             Assert.Empty(Engine.exceptions);
         });
     }
 
     [Fact]
-    public void CodeZoom_FourFiguresNotOfTheCodeAreAWrongCode()
+    public void CodeZoom_FourFiguresNotOfTheCodeAreAWrongCode_AndTheCodesFourOpenTheDoorToTheDrives()
     {
         Isolated.Run(() =>
         {
@@ -540,6 +571,11 @@ public class Levels21To31Tests
             Player.Frames(20);
             Assert.False(GameState.Has("28_push_figure_0"));
             Assert.False(GameState.Has("28_code_open_door"));
+            for (int i = 4; i < 8; i++)
+                Player.Click("m_btnFigure[" + i + "]");
+            Assert.True(GameState.Has("28_code_open_door"));
+            Player.Frames(60);
+            Go("m_portalMgDrives", "28_mg_drives_sw");
             Assert.Empty(Engine.exceptions);
         });
     }
@@ -848,7 +884,7 @@ public class Levels21To31Tests
     }
 
     [Fact]
-    public void LockCoffinZoom_TheGemstoneAppleStartsTheApples_WhoseSwapIsKeptWhenItCloses()
+    public void LockCoffinZoom_TheGemstoneAppleStartsTheApples_WhoseSwapIsKeptWhenItCloses_AndWhoseWinOpensTheLock()
     {
         Isolated.Run(() =>
         {
@@ -860,13 +896,15 @@ public class Levels21To31Tests
             Zoom("m_zoneZoomLockCoffin", "31_zoom_lock_coffin");
             Play.UseTool("20_gemstone_apple", "m_zoneApplyGemstoneApple");
             Player.Frames(5);
-            Player.Click("m_layerApple[0]");
-            Player.Click("m_layerApple[1]");
-            Player.Frames(20);
+            SwapWrong("m_layerApple", "31_apple_done_");
             Player.Click("close_button");
             Play.Until("31_zoom_coffin");
-            Assert.Equal(1f, GameState.Get("31_apple_pos_0"));
+            Assert.Equal(2f, GameState.Get("31_apple_pos_0"));
             Assert.False(GameState.Has("31_lock_open"));
+            Zoom("m_zoneZoomLockCoffin", "31_zoom_lock_coffin");
+            SwapToWin("m_layerApple");
+            Assert.True(GameState.Has("31_lock_open"));
+            Play.Until("31_zoom_coffin");
             Assert.Empty(Engine.exceptions);
         });
     }
