@@ -380,15 +380,26 @@ public class Levels132To142Tests
     }
 
     [Fact]
-    public void TheTimbersFirstSawIsPushedAndTheNextComes()
+    public void TheTimbersThreeSawsBringDownTheWoodenWheel_WhichTakenWithThePricklyFruitClosesTheZoom()
     {
         Isolated.Run(() =>
         {
             Zoom("134_garden_r", "m_zoneZoomTimber", "134_zoom_timber");
-            Player.Click("m_zonePushSaw[0]");
-            Assert.True(GameState.Has("134_zoom_timberm_zonePushSaw[0]_trg"));
-            Player.Frames(90);
-            Assert.True(Visible("m_zonePushSaw[1]"));
+            Player.Click("m_zonePushSaw[1]"); // before its turn: hidden, it takes no click
+            Assert.False(GameState.Has("134_zoom_timberm_zonePushSaw[1]_trg"));
+            for (int i = 0; i < 3; i++)
+            {
+                Player.Click("m_zonePushSaw[" + i + "]");
+                Assert.True(GameState.Has("134_zoom_timberm_zonePushSaw[" + i + "]_trg"));
+                Player.Frames(90);
+            }
+            Assert.True(GameState.Has("134_wooden_wheel_down"));
+            Take("m_zoneTakeWoodenWheel", "134_wooden_wheel");
+            Play.UseTool("134_secateurs", "m_zoneApplySecateurs");
+            CloseToolFound();
+            Assert.True(Tools.HaveAlive("134_prickly_fruit"));
+            Play.Until("134_garden_r");
+            Assert.True(GameState.Has("134_zoom_timber_disabled"));
             Assert.Empty(Engine.exceptions);
         });
     }
