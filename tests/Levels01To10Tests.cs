@@ -704,17 +704,28 @@ public class Levels01To10Tests
     {
         Isolated.Run(() =>
         {
-            Play.EnableConsole();
             Play.Level("08_mg_medicine_door_sb");
             Play.GiveTool("08_winged_heart");
             Play.ApplyTool("08_winged_heart", "m_zoneApplyWingedHeart");
             Player.Frames(5);
             Assert.True(GameState.Has("08_winged_heart_applied"));
+            Player.Click("m_buttonDown[0]"); // a step the wrong way
+            Assert.False(GameState.Has("08_mg_medicine_door_sb_complete"));
             Player.Click("m_buttonUp[0]");
-            Play.Console("win");
+            for (int i = 0; i < 16; i += 2) // each slot holds its neighbour's part, one step low
+            {
+                Player.Click("m_layerPart[" + i + "]");
+                Player.Click("m_layerPart[" + (i + 1) + "]");
+                Player.Frames(20);
+            }
+            for (int i = 0; i < 16; i++)
+            {
+                Player.Click("m_buttonUp[" + i + "]");
+                Player.Frames(5);
+            }
             Play.Until("08_castle_sb");
             Assert.True(GameState.Has("08_mg_medicine_door_sb_complete"));
-            Assert.Equal("0_37", GameState.Get("08_mg_medicine_door_part_pos_0"));
+            Assert.Equal("0_521", GameState.Get("08_mg_medicine_door_part_pos_0"));
             Player.Frames(40);
             Player.Click("achievement"); // the castle's first visit
             Assert.False(Shown("m_portalMgMedicineDoor"));
