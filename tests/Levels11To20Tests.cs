@@ -159,12 +159,11 @@ public class Levels11To20Tests
     }
 
     [Fact]
-    public void FindPairTakesThePuzzleAndIsWonBackToTheWorkshop()
+    public void FindPairTakesThePuzzleAndIsWonPairByPairBackToTheWorkshop()
     {
         Isolated.Run(() =>
         {
             Play.EmptyTips();
-            Play.EnableConsole();
             Play.Level("12_mg_find_pair_sb");
             Player.Click("m_zoneApplyPuzzle");
             Assert.Contains("12_no_puzzle", Play.Tip());
@@ -173,7 +172,17 @@ public class Levels11To20Tests
             Assert.True(GameState.Has("12_puzzle_applied"));
             Assert.False(Tools.HaveAlive("09_puzzle"));
             Player.Frames(30);
-            Play.Console("win");
+            Player.Click("m_zones[0]"); // the chips of zones 0 and 2 are no pair: they turn back
+            Player.Click("m_zones[2]");
+            Player.Frames(60);
+            Assert.False(Player.Find("pair_0").GetComponent<ChipState>().State);
+            for (int i = 0; i < 14; i += 2) // those of zones 2k and 2k + 1 are
+            {
+                Player.Click("m_zones[" + i + "]");
+                Player.Click("m_zones[" + (i + 1) + "]");
+                Assert.True(Player.Find("pair_" + i / 2).GetComponent<ChipState>().State);
+                Player.Frames(60);
+            }
             Play.Until("12_workshop_sb");
             Assert.True(GameState.Has("12_mg_find_pair_sb_complete"));
             Player.Frames(60);
