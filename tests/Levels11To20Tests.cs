@@ -398,11 +398,14 @@ public class Levels11To20Tests
         });
     }
 
-    // Presses the mouse on an object and lets go there.
-    static void Press(string name)
+    // Drags an object by so many pixels across and up.
+    static void DragBy(string name, float dx, float dy)
     {
-        Drag(name, name);
+        var p = Player.ScreenPoint(Player.Find(name));
+        Player.Drag(p.x, p.y, p.x + dx, p.y + dy);
     }
+
+    static float Y(string name) { return Player.ScreenPoint(Player.Find(name)).y; }
 
     [Fact]
     public void BalconyOneTakesTheBoneWhoseBonesTurnIntoPlace()
@@ -427,6 +430,41 @@ public class Levels11To20Tests
         });
     }
 
+    // Turns an object round its middle as the mouse turns it: pressed just above its middle, dragged round it by the
+    // angle (degrees, counterclockwise as the game's angles go; less than a half turn) and let go there.
+    static void Turn(string name, float degrees)
+    {
+        var p = Player.ScreenPoint(Player.Find(name));
+        float a = degrees * Mathf.Deg2Rad;
+        Player.Drag(p.x, p.y + 5f, p.x - 40f * Mathf.Sin(a), p.y + 40f * Mathf.Cos(a));
+    }
+
+    [Fact]
+    public void BalconyOneDisksTurnedUprightBringTheBasketForTheFrog()
+    {
+        Isolated.Run(() =>
+        {
+            Zoom("14_tower_sb", "m_zoneZoomBalcony1", "14_zoom_balcony_1", "14_first_in", "15_mg_sundial_sb_complete", "14_move_floor_1");
+            Play.UseTool("14_bone", "m_zoneApplyBone");
+            Player.Frames(10);
+            for (int i = 0; i < 16; i++)
+            {
+                Player.Click("m_layerBone[" + i + "]");
+                Player.Click("m_layerBone[" + i + "]");
+            }
+            Assert.True(GameState.Has("14_balcony_1_cover_open"));
+            Player.Frames(60);
+            Turn("m_layerDisk[0]", 90f); // the wrong way: half a turn off
+            Assert.Equal(180f, Player.Find("m_layerDisk[0]").transform.eulerAngles.z, 1);
+            Assert.False(GameState.Has("14_balcony_1_disk_done"));
+            Turn("m_layerDisk[0]", -90f);
+            for (int i = 0; i < 16; i++)
+                Turn("m_layerDisk[" + i + "]", -90f);
+            Assert.True(GameState.Has("14_balcony_1_disk_done"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
     [Fact]
     public void BalconyTwoTakesTheFrameThenItsTilesAndIsLeftWithThemSaved()
     {
@@ -438,13 +476,21 @@ public class Levels11To20Tests
             Play.ApplyTool("14_frame", "m_zoneApplyFrame");
             Assert.True(GameState.Has("14_frame_applied"));
             Player.Frames(10);
-            Press("m_layerFrame[0]");
+            // the frames, each slid up or down to its height: the first down, the second up, the third wrongly down
+            Player.Drag("m_layerFrame[0]", "m_layerFrame[1]");
+            Player.Drag("m_layerFrame[1]", "m_layerFrame[2]");
+            Player.Drag("m_layerFrame[2]", "m_layerFrame[0]");
+            Assert.False(GameState.Has("14_balcony_2_cover_open"));
+            DragBy("m_layerFrame[2]", 0f, (Y("m_layerFrame[0]") + Y("m_layerFrame[1]")) / 2f - Y("m_layerFrame[2]"));
             Assert.True(GameState.Has("14_balcony_2_cover_open"));
             Player.Frames(10);
-            Press("m_tiles[0]");
+            // the tile, a cell up still on the path, then a cell right off it
+            DragBy("m_tiles[0]", 0f, 72.5f);
+            Assert.False(GameState.Has("14_balcony_2_tile_done"));
+            DragBy("m_tiles[0]", 72.5f, 0f);
             Assert.True(GameState.Has("14_balcony_2_tile_done"));
             Close("14_tower_sb");
-            Assert.Equal("0_0", GameState.Get("14_balcony_2_tile_pos_0"));
+            Assert.Equal("1_3", GameState.Get("14_balcony_2_tile_pos_0"));
             Assert.Empty(Engine.exceptions);
         });
     }
@@ -1050,7 +1096,11 @@ public class Levels11To20Tests
             Assert.True(GameState.Has("19_clock_hands_applied"));
             Player.Frames(20);
             Assert.Contains("19_after_apply_clock_hands", Play.Tip());
-            Press("m_layerArrow[0]");
+            Turn("m_layerArrow[0]", 60f);
+            Assert.Equal(1f, Player.Find("m_layerLight[2]").GetComponent<Sprite>().opacity);
+            Assert.False(GameState.Has("19_door_clock_done"));
+            Turn("m_layerArrow[0]", 30f);
+            Turn("m_layerArrow[1]", -90f);
             Assert.True(GameState.Has("19_door_clock_done"));
             Play.Until("19_entrance_cave_sw");
             Player.Frames(10);

@@ -131,13 +131,14 @@ namespace UnityEngine
 
         // One value the scene held, a dotted path of fields from the level's script to a value:
         // - "field=value" sets a serialised field; "field[i]=value" the i-th element of a list or array; for a list,
-        //   "field=a,b" gives its items (assets or objects named so, or plain values) and "field=N" keeps the first
+        //   "field=a,b" gives its items (the level's own object of that name where it has one, else assets or
+        //   objects named so, or plain values) and "field=N" keeps the first
         //   N of its objects (as many as the scene gave it, made when more than the builder's); "field=" is a
         //   reference the scene left empty; "field.localPosition=x,y,z" places the object the field holds; a
         //   writable property of that name where no field has it ("z=-300"); vectors as "x y";
         // - a path goes through the object a field holds ("m_camera.PanZoomCameraController.m_maxZoom=2"), adding a
         //   component named on the way as the scene had it ("m_camera.PanZoomCameraController", "SphereCollider"), and through each
-        //   element of a list it meets ("m_circles.Sprite");
+        //   element of a list it meets ("m_circles.Sprite"), or through one ("m_tiles[0].Tile.m_index=2 2");
         // - "name:Type" (at the end of a path or alone) is a child object of that name carrying Type, which a script
         //   finds by its name, or which the field of that name holds (a subclass of its type); "name:Type/a/b" also
         //   holds the objects a and b (the placeholders of the script's fields a and b) as its children, on it.
@@ -161,11 +162,14 @@ namespace UnityEngine
                 }
                 if (i == steps)
                     break;
+                int one = Index(ref path[i]);
                 var field = Engine.SerializedFields(target.GetType()).FirstOrDefault(x => x.Name == path[i]);
                 var go = target is Component c ? c.gameObject : target as GameObject;
                 if (field != null)
                 {
                     target = field.GetValue(target) ?? (go != null && typeof(Component).IsAssignableFrom(field.FieldType) ? MadeFor(field, target, go) : null);
+                    if (one >= 0)
+                        target = ((IList)target)[one];
                     depth++;
                 }
                 else if (go != null && ComponentType(path[i]) is Type type)
@@ -244,7 +248,7 @@ namespace UnityEngine
             }
             else
                 foreach (var item in value.Split(','))
-                    items.Add(typeof(Object).IsAssignableFrom(elem) ? Placeholder(elem, item, (target as Component ?? script).gameObject, 1) : Parse(elem, item));
+                    items.Add(typeof(Object).IsAssignableFrom(elem) ? Named(script, elem, item) ?? Placeholder(elem, item, (target as Component ?? script).gameObject, 1) : Parse(elem, item));
             if (ft.IsArray)
             {
                 var arr = Array.CreateInstance(elem, items.Count);
@@ -284,6 +288,13 @@ namespace UnityEngine
                     inner.localPosition = new Vector3(0f, 0f, -1f); // on its holder, just in front of it
                 }
             }
+        }
+
+        // The object of the level of that name (a scene's reference to one of its own objects), or null.
+        static object Named(Component script, Type t, string name)
+        {
+            var found = script.GetComponentsInChildren<Transform>(true).FirstOrDefault(x => x.name == name);
+            return found == null ? null : t == typeof(GameObject) ? found.gameObject : (object)found.GetComponent(t);
         }
 
         // The object a field left empty by the builder (a scene's camera) holds when the scene values name it.
