@@ -671,8 +671,13 @@ public class Levels11To20Tests
             Assert.True(GameState.Has("16_precious_figures_applied"));
             Assert.True(GameState.Has("16_star_map_applied"));
             Player.Frames(10);
-            Drag("m_layerFigure[0]", "m_zoneFigure[0]");
+            Player.Drag("m_layerFigure[0]", "m_zoneFigure[1]");
+            Assert.False(GameState.Has("16_figure_done_0"));
+            for (int i = 0; i < 3; i++)
+                Player.Drag("m_layerFigure[" + i + "]", "m_zoneFigure[" + i + "]");
             Assert.True(GameState.Has("16_figure_done_0"));
+            Assert.True(GameState.Has("16_door_open"));
+            Play.Until("16_bedroom_sb");
             Assert.Empty(Engine.exceptions);
         });
     }

@@ -677,7 +677,7 @@ public class Levels132To142Tests
     }
 
     [Fact]
-    public void TheAlcoveTakesTheChameleonAndStartsItsPuzzle()
+    public void TheAlcoveTakesTheChameleonWhoseChameleonsDraggedEachToItsPlaceSolveIt()
     {
         Isolated.Run(() =>
         {
@@ -686,6 +686,12 @@ public class Levels132To142Tests
             Assert.True(GameState.Has("138_chameleon_applied"));
             AssertTip("138_after_apply_chameleon");
             Assert.True(Visible("m_containerChameleon"));
+            Player.Drag("m_layerChameleon[0]", "m_zoneChameleon[1]");
+            AssertTip("138_wrong_use");
+            for (int i = 0; i < 16; i++)
+                Player.Drag("m_layerChameleon[" + i + "]", "m_zoneChameleon[" + i + "]");
+            Assert.Equal(16f, GameState.Get("138_right_count"));
+            Assert.True(GameState.Has("138_chameleon_resolve"));
             Assert.Empty(Engine.exceptions);
         });
     }
