@@ -440,7 +440,7 @@ public class Levels11To20Tests
     }
 
     [Fact]
-    public void BalconyOneDisksTurnedUprightBringTheBasketForTheFrog()
+    public void BalconyOneDisksTurnedUprightFreeTheLever()
     {
         Isolated.Run(() =>
         {
@@ -454,13 +454,15 @@ public class Levels11To20Tests
             }
             Assert.True(GameState.Has("14_balcony_1_cover_open"));
             Player.Frames(60);
-            Turn("m_layerDisk[0]", 90f); // the wrong way: half a turn off
+            Turn("m_layerDisk[0]", 90f); // the wrong way: from a quarter off to half a turn off
             Assert.Equal(180f, Player.Find("m_layerDisk[0]").transform.eulerAngles.z, 1);
             Assert.False(GameState.Has("14_balcony_1_disk_done"));
             Turn("m_layerDisk[0]", -90f);
             for (int i = 0; i < 16; i++)
                 Turn("m_layerDisk[" + i + "]", -90f);
             Assert.True(GameState.Has("14_balcony_1_disk_done"));
+            Player.Frames(30);
+            Assert.True(Shown("m_zonePushLeverFirst"));
             Assert.Empty(Engine.exceptions);
         });
     }
