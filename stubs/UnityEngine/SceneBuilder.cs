@@ -165,8 +165,8 @@ namespace UnityEngine
 
         // One value the scene held, a dotted path of fields from the level's script to a value:
         // - "field=value" sets a serialised field; "field[i]=value" the i-th element of a list or array; for a list,
-        //   "field=a,b" gives its items (assets or objects named so, the scene's own where it holds one of that name
-        //   such as "m_btnFigure[4]", or plain values) and "field=N" keeps the first
+        //   "field=a,b" gives its items (the level's own object of that name where it has one, else assets or
+        //   objects named so, or plain values) and "field=N" keeps the first
         //   N of its objects (as many as the scene gave it, made when more than the builder's); "field=" is a
         //   reference the scene left empty; "field.localPosition=x,y,z" places the object the field holds; a
         //   writable property of that name where no field has it ("z=-300"); vectors as "x y";
@@ -282,13 +282,8 @@ namespace UnityEngine
                     items.Add(Placeholder(elem, f.Name + "[" + items.Count + "]", (target as Component ?? script).gameObject, depth));
             }
             else
-            {
-                // an object of the scene's own that has the name (another field's placeholder) is that one
-                var names = value.Split(',');
-                var held = names.Select(x => typeof(Component).IsAssignableFrom(elem) ? script.transform.Find(x)?.GetComponent(elem) : null).ToArray();
-                for (int i = 0; i < names.Length; i++)
-                    items.Add(held[i] ?? (typeof(Object).IsAssignableFrom(elem) ? Placeholder(elem, names[i], (target as Component ?? script).gameObject, 1) : Parse(elem, names[i])));
-            }
+                foreach (var item in value.Split(','))
+                    items.Add(typeof(Object).IsAssignableFrom(elem) ? Named(script, elem, item) ?? Placeholder(elem, item, (target as Component ?? script).gameObject, 1) : Parse(elem, item));
             if (ft.IsArray)
             {
                 var arr = Array.CreateInstance(elem, items.Count);
@@ -328,6 +323,13 @@ namespace UnityEngine
                     inner.localPosition = new Vector3(0f, 0f, -1f); // on its holder, just in front of it
                 }
             }
+        }
+
+        // The object of the level of that name (a scene's reference to one of its own objects), or null.
+        static object Named(Component script, Type t, string name)
+        {
+            var found = script.GetComponentsInChildren<Transform>(true).FirstOrDefault(x => x.name == name);
+            return found == null ? null : t == typeof(GameObject) ? found.gameObject : (object)found.GetComponent(t);
         }
 
         // The object a field left empty by the builder (a scene's camera) holds when the scene values name it.
