@@ -89,6 +89,48 @@ public class Levels132To142Tests
         return ApplyToolTask.GameStateName(scene, tool, zone);
     }
 
+    static void ClickAll(params string[] names)
+    {
+        foreach (var name in names)
+            Player.Click(name);
+    }
+
+    // Turns each piece of the list (a disk, a circle) that starts half a turn round back to its place by a drag from
+    // just above its centre to just below it; the first goes a quarter turn first, which does not set it (done says
+    // whether the puzzle is won), and a second quarter sets it.
+    static void TurnBack(string list, System.Func<bool> done)
+    {
+        for (int i = 0; i < SceneBuilder.ListLength; i++)
+        {
+            var p = Player.ScreenPoint(Player.Find(list + "[" + i + "]"));
+            if (i == 0)
+            {
+                Player.Drag(p.x, p.y + 4, p.x + 4, p.y);
+                Assert.False(done());
+                Player.Drag(p.x, p.y + 4, p.x + 4, p.y);
+            }
+            else
+                Player.Drag(p.x, p.y + 4, p.x, p.y - 4);
+        }
+    }
+
+    // A salamander minigame played: a piece clicked with the centre not turned to it goes back; the centre turned
+    // once (a sixth of a turn) takes each of the six pieces in.
+    static void Salamander()
+    {
+        Player.Click("m_elements[0]");
+        Player.Frames(30);
+        Assert.False(GameState.Has("m_elements[0]_is_win_pos"));
+        Player.Click("m_gameElements");
+        Player.Frames(15);
+        for (int i = 0; i < 6; i++)
+        {
+            Player.Click("m_elements[" + i + "]");
+            Player.Frames(15);
+            Assert.True(GameState.Has("m_elements[" + i + "]_is_win_pos"));
+        }
+    }
+
     // The Collector's Edition play (App.StartPlaying("100_intro"), behind its gate) loads the in-game panel and no
     // intro, which the first commit lacks (its error opens the console); the console's loadlevel goes on to the
     // chapter's first level.
@@ -306,7 +348,7 @@ public class Levels132To142Tests
     }
 
     [Fact]
-    public void TheTablesWoodDiskStartsItsDisksWhichStandRightAndOpenTheFigurinesPlace()
+    public void TheTablesWoodDiskStartsItsDisksWhichTurnedRightOpenTheFigurinesPlace()
     {
         Isolated.Run(() =>
         {
@@ -314,8 +356,11 @@ public class Levels132To142Tests
             Play.UseTool("135_wood_disk", "m_zoneApplyWoodDisk");
             Assert.True(GameState.Has("133_wood_disk_applied"));
             Player.Frames(30);
-            Assert.True(GameState.Has("133_disk_done"));
             AssertTip("133_after_apply_wood_disk");
+            TurnBack("m_layerDisk", () => GameState.Has("133_disk_done"));
+            Assert.True(GameState.Has("133_disk_done"));
+            AssertTip("133_disk_done");
+            Player.Frames(30);
             Assert.True(Visible("m_zoneApplyPreciousFigurine"));
             Assert.Empty(Engine.exceptions);
         });
@@ -455,6 +500,8 @@ public class Levels132To142Tests
             Zoom("135_boat_r", "m_zoneZoomAnchor", "135_zoom_anchor");
             Play.UseTool("133_circle", "m_zoneApplyCircle");
             Assert.True(GameState.Has("135_circle_applied"));
+            Player.Frames(30);
+            TurnBack("m_layerCircle", () => GameState.Has("135_tent_open"));
             Play.Until("135_boat_r");
             Assert.True(GameState.Has("135_tent_open"));
             Assert.True(Visible("m_layerTentOpen"));
@@ -569,9 +616,8 @@ public class Levels132To142Tests
         Isolated.Run(() =>
         {
             Play.EmptyTips();
-            Play.EnableConsole();
             Play.Level("137_mg_drops");
-            Assert.Contains("trying to win mg 137_mg_drops", Play.Console("win"));
+            Salamander();
             Assert.True(GameState.Has("137_mg_drops_complete"));
             Play.Until("137_fiery_cave_r");
             Player.Frames(20);
@@ -587,11 +633,7 @@ public class Levels132To142Tests
         Isolated.Run(() =>
         {
             Play.Level("137_mg_snowflakes");
-            Player.Click("m_elements[0]");
-            Player.Frames(15);
-            Assert.True(GameState.Has("m_elements[0]_is_win_pos"));
-            for (int i = 1; i < SceneBuilder.ListLength; i++)
-                Player.Click("m_elements[" + i + "]");
+            Salamander();
             Play.Until("137_fiery_cave_r");
             Assert.True(GameState.Has("137_mg_snowflakes_complete"));
             Assert.Empty(Engine.exceptions);
@@ -691,7 +733,7 @@ public class Levels132To142Tests
     }
 
     [Fact]
-    public void TheDoorsWoodenHandleGoesIntoTheInventoryAndItTakesThePartOfPuzzle()
+    public void TheDoorsWoodenHandleGoesIntoTheInventoryAndThePartOfPuzzleStartsItsRingsWhichSetRightOpenTheLock()
     {
         Isolated.Run(() =>
         {
@@ -701,6 +743,14 @@ public class Levels132To142Tests
             Play.UseTool("137_part_of_puzzle", "m_zoneApplyPartOfPuzzle");
             Assert.True(GameState.Has(Applied("138_zoom_door", "137_part_of_puzzle", "m_zoneApplyPartOfPuzzle")));
             AssertTip("138_after_apply_part_of_puzzle");
+            // the first two parts of each ring start swapped; a part of the other ring clicked is chosen in its place,
+            // not swapped with it: the outer ring stands right, the inner not yet
+            ClickAll("m_layerPartIn[0]", "m_layerPartOut[0]", "m_layerPartOut[1]");
+            Assert.False(GameState.Has("138_part_done_0"));
+            Assert.False(GameState.Has("138_door_lock_open"));
+            ClickAll("m_layerPartIn[0]", "m_layerPartIn[1]");
+            Assert.True(GameState.Has("138_part_done_0"));
+            Assert.True(GameState.Has("138_door_lock_open"));
             Assert.Empty(Engine.exceptions);
         });
     }
@@ -804,20 +854,40 @@ public class Levels132To142Tests
     }
 
     [Fact]
-    public void TheVegetablesMinigameTakesTheChipsIsWonByAnExchangeAndOpensTheKitchenDoor()
+    public void TheVegetablesMinigameTakesTheChipsIsWonByItsRowsColoursAndOpensTheKitchenDoor()
     {
         Isolated.Run(() =>
         {
-            Play.Level("139_mg_vegetables_r");
+            // the field as the game saved it on leaving (a row and column a chip): the first chips of the first two
+            // rows (a colour a row) stand in each other's places
+            Play.StartWithProfile();
+            Play.Until("main_menu");
+            GameState.Set("139_mg_vegetables_r_first_visit", true);
+            for (int i = 0; i < 12; i++)
+            {
+                int row = i / 4, col = i % 4;
+                string chip = "m_fieldVisualPart" + (row + 1) + "[" + col + "]";
+                GameState.Set(chip + "_rov", (float)(col == 0 && row < 2 ? 1 - row : row));
+                GameState.Set(chip + "_colum", (float)col);
+            }
+            App.StartPlaying("139_mg_vegetables_r");
+            Play.Until("139_mg_vegetables_r");
+            Player.Frames(20);
             Play.UseTool("138_vegetable_chip", "m_zoneApplyItems");
             Assert.True(MinigameScene.GetReadyToPlayState("139_mg_vegetables_r"));
-            ClickIn("m_fieldVisualPart1[0]", "m_disableElement");
-            var neighbour = Player.Find("m_fieldVisualPart1[0]").GetComponent<Item>().Cell.Bisades[0].Item; // its arrow shows it
-            ClickIn(neighbour.name, "m_disableElement");
+            // exchanged with a neighbour in the wrong row, and back; then with the one of its row's colour
+            foreach (var other in new[] { "m_fieldVisualPart2[1]", "m_fieldVisualPart2[1]", "m_fieldVisualPart2[0]" })
+            {
+                Assert.False(GameState.Has("139_mg_vegetables_r_complite"));
+                ClickIn("m_fieldVisualPart1[0]", "m_disableElement");
+                ClickIn(other, "m_disableElement");
+                Player.Frames(10);
+            }
             Assert.True(GameState.Has("139_mg_vegetables_r_complite"));
             Play.Until("139_tower_r");
             Assert.True(GameState.Has("139_mg_vegetables_r_complete"));
             Player.Frames(40);
+            CloseAchievement(); // the minigame won without a skip
             Go("m_portalForwardKitchen", "142_kitchen_r");
             Assert.Empty(Engine.exceptions);
         });
@@ -872,7 +942,7 @@ public class Levels132To142Tests
     }
 
     [Fact]
-    public void TheSpyglassCodeFromThePaperStandsRightAndGivesTheVegetableChip()
+    public void TheSpyglassCodeFromThePaperSetByClicksGivesTheVegetableChip()
     {
         Isolated.Run(() =>
         {
@@ -880,7 +950,13 @@ public class Levels132To142Tests
             Player.Click("m_zoneZoomSpyglass");
             Play.Until("140_zoom_spyglass");
             Player.Frames(40);
+            for (int i = 0; i < 4; i++) // each digit from 0 to the paper's code, 1 2 3 4, the last one short first
+                for (int n = 0; n < Mathf.Min(i + 1, 3); n++)
+                    Player.Click("m_layerNumber[" + i + "]");
+            Assert.False(GameState.Has("140_code_done"));
+            Player.Click("m_layerNumber[3]");
             Assert.True(GameState.Has("140_code_done"));
+            Player.Frames(60);
             Play.FindTool("m_zoneTakeVegetableChip");
             Assert.True(GameState.Has("140_take_vegetable_chip"));
             Play.Until("140_dome_tower_r");
