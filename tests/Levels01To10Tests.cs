@@ -520,8 +520,15 @@ public class Levels01To10Tests
             Play.ApplyTool("07_crystal_blue", "m_zoneApplyCrystal");
             Player.Frames(5);
             Assert.True(GameState.Has("07_crystal_blue_applied"));
-            for (int i = 0; i < 3; i++)
-                Player.Click("m_layerCrystal[0]"); // turned round to where it was
+            // a crystal turns up, right, back left, up again at each click: each stands right turned up; the
+            // first, turned on past up, stands wrong until two more clicks
+            for (int i = 0; i < 4; i++)
+            {
+                Player.Click("m_layerCrystal[0]");
+                Assert.False(GameState.Has("06_mg_magic_print_blue_wh_complete"));
+            }
+            for (int i = 1; i < SceneBuilder.ListLength; i++)
+                Player.Click("m_layerCrystal[" + i + "]");
             Assert.True(GameState.Has("06_mg_magic_print_blue_wh_complete"));
             Play.Until("06_book_wh");
             Assert.True(GameState.Has("06_blue_seal_destruction"));

@@ -736,7 +736,7 @@ public class Levels21To31Tests
     }
 
     [Fact]
-    public void DoorLockZoom_TheDiskWithPicksStartsTheLock_WhoseButtonsMoveTheLine()
+    public void DoorLockZoom_TheDiskWithPicksStartsTheLock_WhoseButtonsSetTheLineOnItsCodeAndOpenIt()
     {
         Isolated.Run(() =>
         {
@@ -747,6 +747,18 @@ public class Levels21To31Tests
             Player.Frames(5);
             Player.Click("m_buttonDown");
             Assert.Equal(2f, GameState.Get("30_door_lock_current_pos"));
+            // the code is 5 1 4 on the line's seven positions: a play at 2 is wrong and the lock stays at its first step
+            foreach (var step in new[] { "Play", "Up Up Up Play", "Down Down Down Down Play", "Up Up Up Play" })
+            {
+                Assert.False(GameState.Has("30_door_lock_open"));
+                foreach (var button in step.Split(' '))
+                    Player.Click("m_button" + button);
+                Player.Frames(60);
+                if (step == "Play")
+                    Assert.Equal(0f, GameState.Get("30_door_lock_current_step", 0f));
+            }
+            Assert.True(GameState.Has("30_door_lock_open"));
+            Play.Until("30_cableway_sw");
             Assert.Empty(Engine.exceptions);
         });
     }
