@@ -298,7 +298,7 @@ public class Levels132To142Tests
     }
 
     [Fact]
-    public void TheHearthTakesTheFlammableFruit()
+    public void TheHearthTakesTheFlammableFruitTheWaterAndTheFourFruitsOfItsCompote()
     {
         Isolated.Run(() =>
         {
@@ -310,6 +310,18 @@ public class Levels132To142Tests
             Assert.False(Tools.HaveAlive("134_flammable_fruit"));
             Player.Frames(40);
             Assert.True(Visible("m_animationFire"));
+            Play.UseTool("132_cauldron_water", "m_zonePrepareCauldron");
+            Player.Frames(60);
+            Play.UseTool("134_ladle", "m_zoneApplyFruit"); // the ladle before the fruits goes back
+            AssertTip("133_no_fruit");
+            foreach (var fruit in new[] { "134_grapes", "132_orange_fruit", "134_prickly_fruit", "134_scarlet_fruit" })
+            {
+                Assert.False(GameState.Has("133_after_fruit_done"));
+                Play.UseTool(fruit, "m_zoneApplyFruit");
+                Player.Frames(30);
+            }
+            Assert.True(GameState.Has("133_after_fruit_done"));
+            AssertTip("133_after_apply_fruit");
             Assert.Empty(Engine.exceptions);
         });
     }
