@@ -299,22 +299,29 @@ public class Levels01To10Tests
         });
     }
 
+    // 03_zoom_frog, opened once the teeth statue is won: the diamond in the frog's hands frees the pink frog, and
+    // the zoom closes back to the statue.
+    static void PinkFrogFreed()
+    {
+        Play.EnableConsole();
+        Play.Level("03_mg_teeth_statue_wh");
+        Play.Console("setstate 01_push_right_handle true");
+        Play.Console("win");
+        Play.Until("03_statue_wh");
+        Player.Frames(30);
+        Open("m_zoneZoomFrog", "03_zoom_frog");
+        Play.GiveTool("02_diamond");
+        Play.ApplyTool("02_diamond", "m_zoneApplyDiamond");
+        Assert.True(GameState.Has("03_diamond_applied"));
+        Play.Until("03_statue_wh");
+    }
+
     [Fact]
     public void ZoomFrog_TheDiamondInTheFrogsHandsFreesThePinkFrogWhoseAchievementThePrisonGives()
     {
         Isolated.Run(() =>
         {
-            Play.EnableConsole();
-            Play.Level("03_mg_teeth_statue_wh");
-            Play.Console("setstate 01_push_right_handle true");
-            Play.Console("win");
-            Play.Until("03_statue_wh");
-            Player.Frames(30);
-            Open("m_zoneZoomFrog", "03_zoom_frog");
-            Play.GiveTool("02_diamond");
-            Play.ApplyTool("02_diamond", "m_zoneApplyDiamond");
-            Assert.True(GameState.Has("03_diamond_applied"));
-            Play.Until("03_statue_wh");
+            PinkFrogFreed();
             Assert.True(GameState.Has("03_zoom_frog_disabled"));
             Assert.True(GameState.Has("03_frog_pink_getout"));
             Play.Until("01_prison_wh", 300);
@@ -439,11 +446,15 @@ public class Levels01To10Tests
     {
         Isolated.Run(() =>
         {
-            Play.Level("05_aquarium_wh");
+            PinkFrogFreed();
+            Player.Frames(60);
+            Assert.True(Tools.HaveAlive("02_diamond")); // the frog gave it back
+            App.LoadLevel("05_aquarium_wh");
+            Play.Until("05_aquarium_wh");
+            Player.Frames(20);
             Play.GiveTool("17_meat");
             Play.ApplyTool("17_meat", "m_zoneApplyMeat");
             Player.Frames(5);
-            Play.GiveTool("02_diamond");
             Open("m_zoneZoomFrog", "05_zoom_frog");
             Play.ApplyTool("02_diamond", "m_zoneApplyDiamond");
             Assert.True(GameState.Has("05_diamond_applied"));

@@ -124,20 +124,39 @@ public class Levels21To31Tests
         });
     }
 
+    // Walks the mole (from where it stands) to each slot pair given and clicks its middle button there: a take
+    // where it holds no crystals, a put where it holds a pair; gives back where it stands.
+    static int Mole(int at, params int[] pairs)
+    {
+        foreach (int pair in pairs)
+        {
+            for (; at != pair; at += pair > at ? 1 : -1)
+            {
+                Player.Click(pair > at ? "m_rightZone" : "m_leftZone");
+                Player.Frames(8);
+            }
+            Player.Click("m_centralZone");
+            Player.Frames(40);
+        }
+        return at;
+    }
+
     [Fact]
     public void MoleMinigame_WantsTheCrystalsFirst_AndItsWinReturnsToTheCaveWithTheTrolleyReady()
     {
         Isolated.Run(() =>
         {
             Play.EmptyTips();
-            Play.EnableConsole();
             Play.Level("21_mg_mole_sw");
             Player.Click("m_applyCrystalsZone");
             Assert.Contains("21_no_energy_crystal", Play.Tip());
             Play.UseTool("21_energy_crystal", "m_applyCrystalsZone");
             Player.Frames(5);
             Assert.True(GameState.Has("21_mg_crystal_applied"));
-            Assert.Contains("trying to win mg 21_mg_mole_sw", Play.Console("win"));
+            // the red crystals to the left four slots, the blue to the right four, a pair at a time
+            int at = Mole(4, 7, 0, 4, 7);
+            Assert.False(GameState.Has("21_mg_mole_sw_complete"));
+            Mole(at, 8, 4, 1, 8, 4, 1);
             Play.Until("21_zoom_furnace_trolley");
             Assert.True(GameState.Has("21_mg_mole_sw_complete"));
             Assert.True(GameState.Has("21_trolley_ready"));
