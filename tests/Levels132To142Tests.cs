@@ -181,7 +181,7 @@ public class Levels132To142Tests
     }
 
     [Fact]
-    public void TheGatesLockTakesThePartOfLockAndOpensItsButtons()
+    public void TheGatesLockTakesThePartOfLock_AndItsButtonsPressedInTurnOpenIt()
     {
         Isolated.Run(() =>
         {
@@ -191,6 +191,16 @@ public class Levels132To142Tests
             Assert.False(Tools.HaveAlive("132_part_of_lock"));
             Player.Frames(30);
             Assert.True(Visible("m_layerPartLight[0]"));
+            // a button out of turn puts them all back; then each in turn opens the lock
+            Player.Click("m_layerPartLight[1]");
+            Player.Frames(10);
+            Assert.True(Visible("m_layerPartLight[1]"));
+            for (int i = 0; i < 16; i++)
+            {
+                Player.Click("m_layerPartLight[" + i + "]");
+                Player.Frames(5);
+            }
+            Assert.True(GameState.Has("132_lock_open"));
             Assert.Empty(Engine.exceptions);
         });
     }

@@ -31,6 +31,8 @@ namespace UnityEngine
         // overlap and a level built later still finds room in the middle
         static readonly List<Vector3> s_points = new List<Vector3>();
         static Vector3 s_view;
+        static int s_band; // the first cell of the top band, the panels' (see Place)
+        static bool s_panel; // the level being built is a panel
 
         /// <summary>The levels built so far, in order (level id); the Player and tests read it.</summary>
         public static readonly List<string> built = new List<string>();
@@ -110,6 +112,7 @@ namespace UnityEngine
             GameObject root;
             Engine.building = true;
             s_camera = Camera.main;
+            s_panel = type.Name.EndsWith("Panel");
             try
             {
                 root = new GameObject(id);
@@ -457,9 +460,11 @@ namespace UnityEngine
         }
 
         // The first free cell of a grid over what the main camera sees (the 4:3 middle of it when there is no camera),
-        // above the bottom band where the game puts its own return portals (a minigame's covers 150 pixels); the cells
-        // of the middle square of Middle pixels come first: inside a zoom's frame (the game's zooms are 600 pixels or
-        // more across, all but one), where a zoom keeps what it drags.
+        // between the bottom band where the game puts its own return portals (a minigame's covers 150 pixels) and a
+        // top band as high, the panels' (the in-game panel, the inventory: what the game keeps over its levels and
+        // moves on its own, the in-game panel's buttons rising 100 pixels over its tip bar), so that no level's
+        // placeholder comes under one of theirs; the cells of the middle square of Middle pixels come first: inside a
+        // zoom's frame (the game's zooms are 600 pixels or more across, all but one), where a zoom keeps what it drags.
         static Vector3 Place(GameObject go, float z)
         {
             var cam = s_camera;
@@ -471,15 +476,16 @@ namespace UnityEngine
                 s_points.Clear();
                 Vector3 middle = (min + max) / 2f, half = new Vector3(Mathf.Min(Middle, s_view.x), Mathf.Min(Middle, s_view.y), 0f) / 2f;
                 Grid(middle - half, middle + half, Vector3.zero, Vector3.zero);
-                Grid(min + new Vector3(0f, 150f, 0f), max, middle - half, middle + half);
+                Grid(min + new Vector3(0f, 150f, 0f), max - new Vector3(0f, 150f, 0f), middle - half, middle + half);
+                s_band = s_points.Count;
+                Grid(new Vector3(min.x, max.y - 150f, 0f), max, Vector3.zero, Vector3.zero);
             }
-            int k = 0;
+            int k = s_panel ? s_band : 0;
             while (k < s_cells.Count && s_cells[k] && k < s_points.Count - 1)
                 k++;
-            if (k == s_cells.Count)
-                s_cells.Add(go);
-            else
-                s_cells[k] = go;
+            while (k >= s_cells.Count)
+                s_cells.Add(null);
+            s_cells[k] = go;
             return new Vector3(s_points[k].x, s_points[k].y, z);
         }
 
