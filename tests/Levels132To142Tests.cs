@@ -339,6 +339,7 @@ public class Levels132To142Tests
             Play.EmptyTips();
             Play.Level("134_garden_r");
             AssertTip("134_first_in");
+            Player.Frames(900); // its frog and random animations play (every 5 to 20 s)
             Take("m_zoneTakeGrapes", "134_grapes");
             Go("portal_back", "132_lake_r");
             Assert.Empty(Engine.exceptions);
