@@ -428,6 +428,22 @@ public class Levels11To20Tests
     }
 
     [Fact]
+    public void BalconyOnesSecondLeverSendsTheBasketBackBeforeTheZoomCloses()
+    {
+        Isolated.Run(() =>
+        {
+            Zoom("14_tower_sb", "m_zoneZoomBalcony1", "14_zoom_balcony_1", "14_first_in", "15_mg_sundial_sb_complete", "14_move_floor_1",
+                "14_zoom_balcony_1m_zonePushLeverFirst_trg");
+            Player.Click("m_zonePushLeverSecond");
+            Assert.True(GameState.Has("14_balcony_1_basket_done"));
+            Player.Frames(20);
+            Assert.NotNull(Player.Find("sounds/14/14_basket_back")); // the lever back, half a second on
+            Play.Until("14_tower_sb");
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
     public void BalconyTwoTakesTheFrameThenItsTilesAndIsLeftWithThemSaved()
     {
         Isolated.Run(() =>
@@ -645,6 +661,8 @@ public class Levels11To20Tests
             Play.ApplyTool("09_chili_pepper", "m_zoneApplyChiliPepper");
             Assert.True(GameState.Has("16_show_fire"));
             Assert.True(GameState.Has("16_finished"));
+            Player.Frames(130);
+            Assert.True(Shown("m_animationLightIdle")); // the crystal's light, 4 s on, before the zoom closes
             Play.Until("04_first_floor_wh");
             Assert.Empty(Engine.exceptions);
         });
@@ -739,6 +757,9 @@ public class Levels11To20Tests
             Play.GiveTool("04_key_from_broom");
             Play.ApplyTool("04_key_from_broom", "m_zoneApplyKeyFromBroom");
             Assert.True(GameState.Has("17_key_from_broom_applied"));
+            for (int i = 0; i < 150 && !Shown("m_animationChainDown"); i++)
+                Player.Frames(1);
+            Assert.True(Shown("m_animationChainDown")); // the key turned: the chain goes down before the zoom closes
             Play.Until("17_upstairs_wh");
             Assert.True(GameState.Has("17_broom_getout"));
             Assert.True(Shown("m_zoneZoomSack"));

@@ -168,6 +168,21 @@ public class Levels132To142Tests
     }
 
     [Fact]
+    public void TheFishingTacklesSeineCatchesTheFish()
+    {
+        Isolated.Run(() =>
+        {
+            Zoom("132_lake_r", "m_zoneZoomFishingTackle", "132_zoom_fishing_tackle");
+            Play.UseTool("135_seine", "m_zoneApplySeine");
+            Assert.True(GameState.Has("132_seine_applied"));
+            CloseToolFound();
+            Assert.True(Tools.HaveAlive("132_fish"));
+            Play.Until("132_lake_r");
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
     public void TheFishingTacklesPartOfLockGoesIntoTheInventory()
     {
         Isolated.Run(() =>
