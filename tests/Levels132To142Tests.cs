@@ -523,6 +523,8 @@ public class Levels132To142Tests
             Play.UseTool("136_basket", "m_zoneApplyBasket");
             Assert.True(GameState.Has("136_basket_applied"));
             Assert.False(Tools.HaveAlive("136_basket"));
+            Player.Frames(130);
+            Assert.True(Visible("m_layerFrogIdle")); // the frog jumped up onto the bridge
             Go("m_portalForwardIslandTower", "138_island_tower_r");
             Assert.Empty(Engine.exceptions);
         });
@@ -717,6 +719,18 @@ public class Levels132To142Tests
     }
 
     [Fact]
+    public void TheFrogSentToTheAlcoveBringsTheSnowflakeKey()
+    {
+        Isolated.Run(() =>
+        {
+            Zoom("138_island_tower_r", "m_zoneZoomAlcove", "138_zoom_alcove", "138_frog_help_alcove");
+            Take("m_zoneTakeSnowflakeKey", "138_snowflake_key");
+            Play.Until("138_island_tower_r");
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
     public void TheDoorsWoodenHandleGoesIntoTheInventoryAndItTakesThePartOfPuzzle()
     {
         Isolated.Run(() =>
@@ -779,6 +793,19 @@ public class Levels132To142Tests
             AssertTip("139_lift_up");
             Assert.True(Visible("m_zoneZoomWindow"));
             Go("m_portalForwardDomeTower", "140_dome_tower_r");
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TheTowersFrogGetsOutOnceTheDomeTowersFrogLeft()
+    {
+        Isolated.Run(() =>
+        {
+            LevelAfter("139_tower_r", "140_frog_getout");
+            Player.Frames(60);
+            Assert.True(GameState.Has("139_frog_getout"));
+            Assert.False(Visible("m_layerFrogExit")); // its way out played
             Assert.Empty(Engine.exceptions);
         });
     }
