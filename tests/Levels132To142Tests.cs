@@ -210,6 +210,21 @@ public class Levels132To142Tests
     }
 
     [Fact]
+    public void TheFishingTacklesSeineCatchesTheFish()
+    {
+        Isolated.Run(() =>
+        {
+            Zoom("132_lake_r", "m_zoneZoomFishingTackle", "132_zoom_fishing_tackle");
+            Play.UseTool("135_seine", "m_zoneApplySeine");
+            Assert.True(GameState.Has("132_seine_applied"));
+            CloseToolFound();
+            Assert.True(Tools.HaveAlive("132_fish"));
+            Play.Until("132_lake_r");
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
     public void TheFishingTacklesPartOfLockGoesIntoTheInventory()
     {
         Isolated.Run(() =>
@@ -223,7 +238,7 @@ public class Levels132To142Tests
     }
 
     [Fact]
-    public void TheGatesLockTakesThePartOfLockAndOpensItsButtons()
+    public void TheGatesLockTakesThePartOfLock_AndItsButtonsPressedInTurnOpenIt()
     {
         Isolated.Run(() =>
         {
@@ -233,6 +248,16 @@ public class Levels132To142Tests
             Assert.False(Tools.HaveAlive("132_part_of_lock"));
             Player.Frames(30);
             Assert.True(Visible("m_layerPartLight[0]"));
+            // a button out of turn puts them all back; then each in turn opens the lock
+            Player.Click("m_layerPartLight[1]");
+            Player.Frames(10);
+            Assert.True(Visible("m_layerPartLight[1]"));
+            for (int i = 0; i < 16; i++)
+            {
+                Player.Click("m_layerPartLight[" + i + "]");
+                Player.Frames(5);
+            }
+            Assert.True(GameState.Has("132_lock_open"));
             Assert.Empty(Engine.exceptions);
         });
     }
@@ -386,6 +411,7 @@ public class Levels132To142Tests
             Play.EmptyTips();
             Play.Level("134_garden_r");
             AssertTip("134_first_in");
+            Player.Frames(900); // its frog and random animations play (every 5 to 20 s)
             Take("m_zoneTakeGrapes", "134_grapes");
             Go("portal_back", "132_lake_r");
             Assert.Empty(Engine.exceptions);
@@ -567,6 +593,8 @@ public class Levels132To142Tests
             Play.UseTool("136_basket", "m_zoneApplyBasket");
             Assert.True(GameState.Has("136_basket_applied"));
             Assert.False(Tools.HaveAlive("136_basket"));
+            Player.Frames(130);
+            Assert.True(Visible("m_layerFrogIdle")); // the frog jumped up onto the bridge
             Go("m_portalForwardIslandTower", "138_island_tower_r");
             Assert.Empty(Engine.exceptions);
         });
@@ -762,6 +790,18 @@ public class Levels132To142Tests
     }
 
     [Fact]
+    public void TheFrogSentToTheAlcoveBringsTheSnowflakeKey()
+    {
+        Isolated.Run(() =>
+        {
+            Zoom("138_island_tower_r", "m_zoneZoomAlcove", "138_zoom_alcove", "138_frog_help_alcove");
+            Take("m_zoneTakeSnowflakeKey", "138_snowflake_key");
+            Play.Until("138_island_tower_r");
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
     public void TheDoorsWoodenHandleGoesIntoTheInventoryAndThePartOfPuzzleStartsItsRingsWhichSetRightOpenTheLock()
     {
         Isolated.Run(() =>
@@ -832,6 +872,19 @@ public class Levels132To142Tests
             AssertTip("139_lift_up");
             Assert.True(Visible("m_zoneZoomWindow"));
             Go("m_portalForwardDomeTower", "140_dome_tower_r");
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TheTowersFrogGetsOutOnceTheDomeTowersFrogLeft()
+    {
+        Isolated.Run(() =>
+        {
+            LevelAfter("139_tower_r", "140_frog_getout");
+            Player.Frames(60);
+            Assert.True(GameState.Has("139_frog_getout"));
+            Assert.False(Visible("m_layerFrogExit")); // its way out played
             Assert.Empty(Engine.exceptions);
         });
     }
