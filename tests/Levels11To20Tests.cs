@@ -242,7 +242,7 @@ public class Levels11To20Tests
     }
 
     [Fact]
-    public void NeedleworkTakesTheFleeceAndWoolDraggedOntoASheep()
+    public void NeedleworkTakesTheFleeceAndWoolDraggedOntoEachSheepGivesTheToySheep()
     {
         Isolated.Run(() =>
         {
@@ -251,14 +251,20 @@ public class Levels11To20Tests
             Play.ApplyTool("11_fleece", "m_zoneApplyFleece");
             Assert.True(GameState.Has("12_fleece_applied"));
             Player.Frames(30);
-            Drag("m_zoneTakeWool", "m_zoneDragWool");
-            Assert.Equal(1f, GameState.Get("12_needlework_sheep_done_count"));
+            Player.Drag("m_zoneTakeWool", "m_zoneTakeToySheep");
+            Player.Frames(10);
+            Assert.Equal(0f, GameState.Get("12_needlework_sheep_done_count", 0f));
+            for (int i = 0; i < 16; i++)
+                Player.Drag("m_zoneTakeWool", "m_zoneDragWool");
+            Assert.True(GameState.Has("12_needlework_sheep_done"));
+            Play.FindTool("m_zoneTakeToySheep");
+            Assert.True(Tools.HaveAlive("12_toy_sheep"));
             Assert.Empty(Engine.exceptions);
         });
     }
 
     [Fact]
-    public void FancyworkOpensFromTheNeedleworkAndTakesANeedleOfColour()
+    public void FancyworkOpensFromTheNeedleworkAndItsNeedlesDraggedOnTheEmbroideryGiveThePennant()
     {
         Isolated.Run(() =>
         {
@@ -271,10 +277,16 @@ public class Levels11To20Tests
             Assert.True(Player.Click("m_zoneZoomFancywork"));
             Play.Until("12_zoom_fancywork");
             Player.Frames(10);
-            Drag("m_zoneTakeNeedle[0]", "m_zoneEmbroidery[0]");
+            Player.Drag("m_zoneTakeNeedle[0]", "m_zoneTakeNeedle[2]");
+            Assert.False(GameState.Has("12_embroidery_count_0"));
+            for (int colour = 0; colour < 3; colour++)
+                for (int zone = 0; zone < new[] { 1, 3, 4 }[colour]; zone++)
+                    Player.Drag("m_zoneTakeNeedle[" + colour + "]", "m_zoneEmbroidery[" + zone + "]");
             Assert.True(GameState.Has("12_embroidery_show_0_0"));
-            Assert.Equal(1f, GameState.Get("12_embroidery_count_0"));
-            Close("12_zoom_needlework");
+            Assert.True(GameState.Has("12_pennant_done"));
+            Play.FindTool("m_zoneTakePennant");
+            Assert.True(Tools.HaveAlive("12_pennant"));
+            Play.Until("12_workshop_sb");
             Assert.Empty(Engine.exceptions);
         });
     }
@@ -668,16 +680,19 @@ public class Levels11To20Tests
     }
 
     [Fact]
-    public void TelescopeMinigameTakesALensOnItsConstellationAndIsWonBackToTheTelescope()
+    public void TelescopeMinigameIsWonByEachLensDraggedOnItsConstellationBackToTheTelescope()
     {
         Isolated.Run(() =>
         {
             Play.EmptyTips();
             Play.EnableConsole();
             Play.Level("16_mg_telescope_sb");
-            Drag("m_lensZones[0]", "m_correctZones[0]");
+            Player.Drag("m_lensZones[0]", "m_correctZones[1]");
+            Player.Frames(10);
+            Assert.False((bool)GameState.Get("16_mg_lens_0"));
+            for (int i = 0; i < 6; i++)
+                Player.Drag("m_lensZones[" + i + "]", "m_correctZones[" + i + "]");
             Assert.True((bool)GameState.Get("16_mg_lens_0"));
-            Play.Console("win");
             Play.Until("16_zoom_telescope");
             Assert.True(GameState.Has("16_mg_telescope_sb_complete"));
             Player.Frames(20);
