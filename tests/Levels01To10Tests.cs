@@ -922,17 +922,23 @@ public class Levels01To10Tests
     }
 
     [Fact]
-    public void ChipsInCircle_TheDiskStartsTheGameWhoseWinOpensTheDoorToTheBottles()
+    public void ChipsInCircle_TheDiskStartsTheGameWonByAChipCarriedOnWhichOpensTheDoorToTheBottles()
     {
         Isolated.Run(() =>
         {
-            Play.EnableConsole();
             Play.Level("09_tent_healer_sb");
             Open("m_portalMgChipsInCircle", "09_mg_chips_in_circle_sb");
             Play.GiveTool("10_disk");
             Play.ApplyTool("10_disk", "m_zoneApplyDisk");
             Assert.True(GameState.Has("09_disk_applied"));
-            Play.Console("win");
+            Player.Frames(30);
+            var from = Player.ScreenPoint(Player.Find("m_layerChip[2]")); // at the first place
+            var back = Player.ScreenPoint(Player.Find("m_layerChip[14]")); // two places back from it
+            Player.Drag(from.x, from.y, from.x + (back.x - from.x) * 0.6f, from.y + (back.y - from.y) * 0.6f); // let go half-way
+            Player.Frames(30);
+            Assert.Equal(2f, GameState.Get("09_mg_chip_index_0"));
+            Player.Drag("m_layerChip[2]", "m_layerChip[1]"); // the chip at the first place, onto the third
+            Assert.Equal(0f, GameState.Get("09_mg_chip_index_0"));
             Play.Until("09_tent_healer_sb");
             Assert.True(GameState.Has("09_mg_chips_in_circle_sb_complete"));
             Player.Frames(40);
