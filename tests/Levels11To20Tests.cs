@@ -501,13 +501,26 @@ public class Levels11To20Tests
         });
     }
 
+    // Turns the sundial's sphere by a drag from its centre, as far as its figure lies from upright (less the angle
+    // given), lets it settle, then grabs it again off its centre: upright, it locks.
+    static void TurnSphere(float off)
+    {
+        var sphere = Player.Find("m_astroSphere").transform;
+        var angles = sphere.eulerAngles; // a turn about x then y, read back as one about z too when past a right angle
+        bool over = Mathf.Abs(angles.z - 180f) < 1f;
+        float x = over ? 180f - angles.x : angles.x, y = over ? angles.y + 180f : angles.y;
+        var at = Player.ScreenPoint(sphere.gameObject);
+        Player.Drag(at.x, at.y, at.x + Mathf.Repeat(y - 5f - off, 360f), at.y + Mathf.Repeat(x - 5f - off, 360f));
+        Player.Frames(60);
+        Player.Drag(at.x + 3f, at.y + 3f, at.x + 3f, at.y + 3f);
+    }
+
     [Fact]
-    public void SundialWaitsForItsLampThenIsWonBackToTheTower()
+    public void SundialWaitsForItsLampThenIsWonByTurningItsSphereUprightBackToTheTower()
     {
         Isolated.Run(() =>
         {
             Play.EmptyTips();
-            Play.EnableConsole();
             Play.Level("15_mg_sundial_sb");
             Assert.Contains("15_first_in", Play.Tip());
             Assert.False(MinigameScene.GetReadyToPlayState("15_mg_sundial_sb"));
@@ -515,7 +528,14 @@ public class Levels11To20Tests
             Player.Frames(30);
             Assert.True(GameState.Has("15_lamp_done"));
             Assert.True(MinigameScene.GetReadyToPlayState("15_mg_sundial_sb"));
-            Play.Console("win");
+            TurnSphere(40f);
+            Assert.False(Shown("m_areaGlow[0]"));
+            for (int figure = 0; figure < 3; figure++)
+            {
+                TurnSphere(0f);
+                Assert.True(Shown("m_areaGlow[" + figure + "]"));
+                Player.Frames(90);
+            }
             Play.Until("14_tower_sb");
             Assert.True(GameState.Has("15_mg_sundial_sb_complete"));
             Assert.Empty(Engine.exceptions);

@@ -238,7 +238,8 @@ public class mg_15_sphere : GameElement
 
                         actionManager.RemoveAllActionByType<Actions.LocalRotateTo>();
                         AddTimer(1.5f, timer => {
-                            ReadyToRotate = false;
+                            if (m_win) // not a new figure, made in the same frame
+                                ReadyToRotate = false;
                         });
                         OnFigureDone();
                     }
