@@ -1002,13 +1002,26 @@ public class Levels11To20Tests
         });
     }
 
+    // Plays the labyrinth, a stone's way at a time: "7" turns m_layerChip[7] a quarter, "1>7" slides m_layerStone[1]
+    // onto the cell of m_layerChip[7], "1>^1" onto the top cell m_objForStaticCellPos[1].
+    static void Labyrinth(params string[] ways)
+    {
+        foreach (var step in string.Join(" ", ways).Split(' '))
+        {
+            var move = step.Split('>');
+            if (move.Length == 1)
+                Player.Click("m_layerChip[" + step + "]");
+            else
+                Player.Drag("m_layerStone[" + move[0] + "]", move[1][0] == '^' ? "m_objForStaticCellPos[" + move[1].Substring(1) + "]" : "m_layerChip[" + move[1] + "]");
+        }
+    }
+
     [Fact]
-    public void LabyrinthTakesItsPartTurnsAChipAndIsWonBackToTheWaterside()
+    public void LabyrinthTakesItsPartAndIsWonByTurningChipsAndSlidingItsStonesBackToTheWaterside()
     {
         Isolated.Run(() =>
         {
             Play.EmptyTips();
-            Play.EnableConsole();
             Play.Level("18_mg_labyrinth_sw");
             Player.Click("m_zoneApplyChip");
             Assert.Contains("18_no_part_of_labyrinth", Play.Tip());
@@ -1019,10 +1032,14 @@ public class Levels11To20Tests
             var chip = Player.Find("m_layerChip[0]").transform;
             Player.Click("m_layerChip[0]");
             Assert.Equal(270, chip.eulerAngles.z, 3);
-            Play.Console("win");
+            var stone = Player.Find("m_layerStone[0]").GetComponent<ChipItem>();
+            Labyrinth("0>6"); // onto the cell above, whose chip does not join its own yet
+            Assert.Equal(new Vector2(3, 0), stone.cellIndex);
+            Labyrinth("6 7 7 7 0>6 0>7 0>1 0>^0", "0 1 2 2 2 1>13 1>6 1>7 6 6 6 1>6 1>0 1>1 1>2 1>^1",
+                "12 5 5 3>12 3>5 3>4 3>^3", "18 18 18 2>18 2>12 2>5 4 2>4 2>11 4 2>4 2>3 2>^2");
             Play.Until("18_zoom_waterside");
             Assert.True(GameState.Has("18_mg_labyrinth_sw_complete"));
-            Assert.Equal("270_0_1_1_0", GameState.Get("18_mg_labyrinth_chip_pos_0"));
+            Assert.Equal("180_0_0_1_1", GameState.Get("18_mg_labyrinth_chip_pos_0"));
             Assert.Empty(Engine.exceptions);
         });
     }

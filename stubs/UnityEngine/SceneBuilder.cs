@@ -136,8 +136,8 @@ namespace UnityEngine
         //   reference the scene left empty; "field.localPosition=x,y,z" places the object the field holds; a
         //   writable property of that name where no field has it ("z=-300"); vectors as "x y";
         // - a path goes through the object a field holds ("m_camera.PanZoomCameraController.m_maxZoom=2"), adding a
-        //   component named on the way as the scene had it ("m_camera.PanZoomCameraController", "SphereCollider"), and through each
-        //   element of a list it meets ("m_circles.Sprite");
+        //   component named on the way as the scene had it ("m_camera.PanZoomCameraController", "SphereCollider"), through each
+        //   element of a list it meets ("m_circles.Sprite") or through the one it names ("m_chips[2].localPosition=0,0,-1");
         // - "name:Type" (at the end of a path or alone) is a child object of that name carrying Type, which a script
         //   finds by its name, or which the field of that name holds (a subclass of its type); "name:Type/a/b" also
         //   holds the objects a and b (the placeholders of the script's fields a and b) as its children, on it.
@@ -161,11 +161,15 @@ namespace UnityEngine
                 }
                 if (i == steps)
                     break;
-                var field = Engine.SerializedFields(target.GetType()).FirstOrDefault(x => x.Name == path[i]);
+                string step = path[i];
+                int nth = Index(ref step);
+                var field = Engine.SerializedFields(target.GetType()).FirstOrDefault(x => x.Name == step);
                 var go = target is Component c ? c.gameObject : target as GameObject;
                 if (field != null)
                 {
                     target = field.GetValue(target) ?? (go != null && typeof(Component).IsAssignableFrom(field.FieldType) ? MadeFor(field, target, go) : null);
+                    if (nth >= 0 && target is IList elements)
+                        target = nth < elements.Count ? elements[nth] : null;
                     depth++;
                 }
                 else if (go != null && ComponentType(path[i]) is Type type)
