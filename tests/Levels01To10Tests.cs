@@ -365,18 +365,26 @@ public class Levels01To10Tests
     }
 
     [Fact]
-    public void Spiderweb_TheWebAppliedStartsTheGameWhoseWinOpensTheDoorUpstairs()
+    public void Spiderweb_TheWebAppliedStartsTheGameWonBySpidersCarriedToTheirPlacesWhichOpensTheDoorUpstairs()
     {
         Isolated.Run(() =>
         {
-            Play.EnableConsole();
             Play.Level("04_first_floor_wh");
             Open("m_portalMgSpiderweb", "04_mg_spiderweb_wh");
             Play.GiveTool("06_spiderweb");
             Play.ApplyTool("06_spiderweb", "m_zoneApplySpiderweb");
             Player.Frames(5);
             Assert.True(GameState.Has("04_spiderweb_applied"));
-            Play.Console("win");
+            Player.Frames(60);
+            foreach (var figure in new[] { "crown", "star", "butterfly" })
+            {
+                for (int i = 1; Player.Find(figure + "_" + i) != null; i++)
+                    Player.Drag("item_" + i, figure + "_" + i);
+                Player.Drag("item_0", figure + "_1"); // onto a place taken: it is not put there
+                Assert.Null(Player.Find("item_0").GetComponent<SItem>().occupiedCell);
+                Player.Drag("item_0", figure + "_0");
+                Player.Frames(150);
+            }
             Play.Until("04_first_floor_wh");
             Assert.True(GameState.Has("04_mg_spiderweb_wh_complete"));
             Player.Frames(40);

@@ -197,10 +197,11 @@ namespace UnityEngine
             string name = path[path.Length - 1], value = rest.Substring(eq + 1);
             int at = Index(ref name);
             var f = Engine.SerializedFields(target.GetType()).FirstOrDefault(x => x.Name == name);
-            if (f == null && name == "localPosition" && target is Component placed)
+            var placed = (target as Component)?.transform ?? (target as GameObject)?.transform;
+            if (f == null && name == "localPosition" && placed != null)
             {
                 var xyz = value.Split(',').Select(x => float.Parse(x, System.Globalization.CultureInfo.InvariantCulture)).ToArray();
-                placed.transform.localPosition = new Vector3(xyz[0], xyz[1], xyz[2]);
+                placed.localPosition = new Vector3(xyz[0], xyz[1], xyz[2]);
                 return;
             }
             var property = f == null ? target.GetType().GetProperty(name) : null;
@@ -433,9 +434,9 @@ namespace UnityEngine
                 return go.transform;
             if (!typeof(Renderer).IsAssignableFrom(concrete) && !typeof(MeshFilter).IsAssignableFrom(concrete))
             {
-                // a blank quad, as the editor leaves on a scene object that shows something
+                // a blank quad with blank art of its size, as the editor leaves on a scene object that shows something
                 go.AddComponent<MeshFilter>().sharedMesh = Quad(Cell - 2f);
-                go.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse"));
+                go.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse")) { mainTexture = new Texture2D((int)Cell - 2, (int)Cell - 2) };
             }
             var comp = go.GetComponent(concrete) ?? go.AddComponent(concrete);
             if (comp is Camera sceneCamera && Camera.main != null)
