@@ -164,7 +164,9 @@ public static class Player
         var text = t.GetComponent<TextMesh>();
         if (text != null && t.GetComponent<Renderer>() != null && !t.GetComponent<Renderer>().enabled)
             text = null; // a text whose renderer is off is not seen
+        var r = t.localEulerAngles; // a turned object shows its turn
         w.WriteLine(new string(' ', indent * 2) + t.name + string.Format(CultureInfo.InvariantCulture, " ({0:0.#}, {1:0.#}, {2:0.#})", p.x, p.y, p.z)
+            + (t.localRotation != Quaternion.identity ? string.Format(CultureInfo.InvariantCulture, " turned ({0:0.#}, {1:0.#}, {2:0.#})", r.x, r.y, r.z) : "")
             + (text != null && text.text.Length > 0 ? " \"" + text.text.Replace("\n", "\\n") + "\"" : ""));
         for (int i = 0; i < t.childCount; i++)
             PrintTree(w, t.GetChild(i), indent + 1);
@@ -226,7 +228,7 @@ public static class Player
                 data = args[++i];
             else
                 script = args[i];
-        var lines = script != null ? File.ReadAllLines(script) : ReadAll(System.Console.In);
+        var lines = script != null ? File.ReadAllLines(script) : Lines(System.Console.In);
         Start(data);
         foreach (var line in lines)
         {
@@ -239,11 +241,10 @@ public static class Player
         return 0;
     }
 
-    static string[] ReadAll(TextReader r)
+    // The lines of standard input as they come, so that a person can look at the screen before typing the next.
+    static IEnumerable<string> Lines(TextReader r)
     {
-        var lines = new List<string>();
         for (string l; (l = r.ReadLine()) != null;)
-            lines.Add(l);
-        return lines.ToArray();
+            yield return l;
     }
 }
