@@ -705,7 +705,6 @@ public class Levels11To20Tests
         Isolated.Run(() =>
         {
             Play.EmptyTips();
-            Play.EnableConsole();
             Play.Level("16_mg_telescope_sb");
             Player.Drag("m_lensZones[0]", "m_correctZones[1]");
             Player.Frames(10);
