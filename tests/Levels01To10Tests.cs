@@ -372,18 +372,26 @@ public class Levels01To10Tests
     }
 
     [Fact]
-    public void Spiderweb_TheWebAppliedStartsTheGameWhoseWinOpensTheDoorUpstairs()
+    public void Spiderweb_TheWebAppliedStartsTheGameWonBySpidersCarriedToTheirPlacesWhichOpensTheDoorUpstairs()
     {
         Isolated.Run(() =>
         {
-            Play.EnableConsole();
             Play.Level("04_first_floor_wh");
             Open("m_portalMgSpiderweb", "04_mg_spiderweb_wh");
             Play.GiveTool("06_spiderweb");
             Play.ApplyTool("06_spiderweb", "m_zoneApplySpiderweb");
             Player.Frames(5);
             Assert.True(GameState.Has("04_spiderweb_applied"));
-            Play.Console("win");
+            Player.Frames(60);
+            foreach (var figure in new[] { "crown", "star", "butterfly" })
+            {
+                for (int i = 1; Player.Find(figure + "_" + i) != null; i++)
+                    Player.Drag("item_" + i, figure + "_" + i);
+                Player.Drag("item_0", figure + "_1"); // onto a place taken: it is not put there
+                Assert.Null(Player.Find("item_0").GetComponent<SItem>().occupiedCell);
+                Player.Drag("item_0", figure + "_0");
+                Player.Frames(150);
+            }
             Play.Until("04_first_floor_wh");
             Assert.True(GameState.Has("04_mg_spiderweb_wh_complete"));
             Player.Frames(40);
@@ -951,17 +959,23 @@ public class Levels01To10Tests
     }
 
     [Fact]
-    public void ChipsInCircle_TheDiskStartsTheGameWhoseWinOpensTheDoorToTheBottles()
+    public void ChipsInCircle_TheDiskStartsTheGameWonByAChipCarriedOnWhichOpensTheDoorToTheBottles()
     {
         Isolated.Run(() =>
         {
-            Play.EnableConsole();
             Play.Level("09_tent_healer_sb");
             Open("m_portalMgChipsInCircle", "09_mg_chips_in_circle_sb");
             Play.GiveTool("10_disk");
             Play.ApplyTool("10_disk", "m_zoneApplyDisk");
             Assert.True(GameState.Has("09_disk_applied"));
-            Play.Console("win");
+            Player.Frames(30);
+            var from = Player.ScreenPoint(Player.Find("m_layerChip[2]")); // at the first place
+            var back = Player.ScreenPoint(Player.Find("m_layerChip[14]")); // two places back from it
+            Player.Drag(from.x, from.y, from.x + (back.x - from.x) * 0.6f, from.y + (back.y - from.y) * 0.6f); // let go half-way
+            Player.Frames(30);
+            Assert.Equal(2f, GameState.Get("09_mg_chip_index_0"));
+            Player.Drag("m_layerChip[2]", "m_layerChip[1]"); // the chip at the first place, onto the third
+            Assert.Equal(0f, GameState.Get("09_mg_chip_index_0"));
             Play.Until("09_tent_healer_sb");
             Assert.True(GameState.Has("09_mg_chips_in_circle_sb_complete"));
             Player.Frames(40);

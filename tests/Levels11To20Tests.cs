@@ -251,7 +251,7 @@ public class Levels11To20Tests
     }
 
     [Fact]
-    public void NeedleworkTakesTheFleeceAndWoolDraggedOntoASheep()
+    public void NeedleworkTakesTheFleeceAndWoolDraggedOntoEachSheepGivesTheToySheep()
     {
         Isolated.Run(() =>
         {
@@ -260,14 +260,20 @@ public class Levels11To20Tests
             Play.ApplyTool("11_fleece", "m_zoneApplyFleece");
             Assert.True(GameState.Has("12_fleece_applied"));
             Player.Frames(30);
-            Drag("m_zoneTakeWool", "m_zoneDragWool");
-            Assert.Equal(1f, GameState.Get("12_needlework_sheep_done_count"));
+            Player.Drag("m_zoneTakeWool", "m_zoneTakeToySheep");
+            Player.Frames(10);
+            Assert.Equal(0f, GameState.Get("12_needlework_sheep_done_count", 0f));
+            for (int i = 0; i < 16; i++)
+                Player.Drag("m_zoneTakeWool", "m_zoneDragWool");
+            Assert.True(GameState.Has("12_needlework_sheep_done"));
+            Play.FindTool("m_zoneTakeToySheep");
+            Assert.True(Tools.HaveAlive("12_toy_sheep"));
             Assert.Empty(Engine.exceptions);
         });
     }
 
     [Fact]
-    public void FancyworkOpensFromTheNeedleworkAndTakesANeedleOfColour()
+    public void FancyworkOpensFromTheNeedleworkAndItsNeedlesDraggedOnTheEmbroideryGiveThePennant()
     {
         Isolated.Run(() =>
         {
@@ -280,10 +286,16 @@ public class Levels11To20Tests
             Assert.True(Player.Click("m_zoneZoomFancywork"));
             Play.Until("12_zoom_fancywork");
             Player.Frames(10);
-            Drag("m_zoneTakeNeedle[0]", "m_zoneEmbroidery[0]");
+            Player.Drag("m_zoneTakeNeedle[0]", "m_zoneTakeNeedle[2]");
+            Assert.False(GameState.Has("12_embroidery_count_0"));
+            for (int colour = 0; colour < 3; colour++)
+                for (int zone = 0; zone < new[] { 1, 3, 4 }[colour]; zone++)
+                    Player.Drag("m_zoneTakeNeedle[" + colour + "]", "m_zoneEmbroidery[" + zone + "]");
             Assert.True(GameState.Has("12_embroidery_show_0_0"));
-            Assert.Equal(1f, GameState.Get("12_embroidery_count_0"));
-            Close("12_zoom_needlework");
+            Assert.True(GameState.Has("12_pennant_done"));
+            Play.FindTool("m_zoneTakePennant");
+            Assert.True(Tools.HaveAlive("12_pennant"));
+            Play.Until("12_workshop_sb");
             Assert.Empty(Engine.exceptions);
         });
     }
@@ -562,13 +574,26 @@ public class Levels11To20Tests
         });
     }
 
+    // Turns the sundial's sphere by a drag from its centre, as far as its figure lies from upright (less the angle
+    // given), lets it settle, then grabs it again off its centre: upright, it locks.
+    static void TurnSphere(float off)
+    {
+        var sphere = Player.Find("m_astroSphere").transform;
+        var angles = sphere.eulerAngles; // a turn about x then y, read back as one about z too when past a right angle
+        bool over = Mathf.Abs(angles.z - 180f) < 1f;
+        float x = over ? 180f - angles.x : angles.x, y = over ? angles.y + 180f : angles.y;
+        var at = Player.ScreenPoint(sphere.gameObject);
+        Player.Drag(at.x, at.y, at.x + Mathf.Repeat(y - 5f - off, 360f), at.y + Mathf.Repeat(x - 5f - off, 360f));
+        Player.Frames(60);
+        Player.Drag(at.x + 3f, at.y + 3f, at.x + 3f, at.y + 3f);
+    }
+
     [Fact]
-    public void SundialWaitsForItsLampThenIsWonBackToTheTower()
+    public void SundialWaitsForItsLampThenIsWonByTurningItsSphereUprightBackToTheTower()
     {
         Isolated.Run(() =>
         {
             Play.EmptyTips();
-            Play.EnableConsole();
             Play.Level("15_mg_sundial_sb");
             Assert.Contains("15_first_in", Play.Tip());
             Assert.False(MinigameScene.GetReadyToPlayState("15_mg_sundial_sb"));
@@ -576,7 +601,14 @@ public class Levels11To20Tests
             Player.Frames(30);
             Assert.True(GameState.Has("15_lamp_done"));
             Assert.True(MinigameScene.GetReadyToPlayState("15_mg_sundial_sb"));
-            Play.Console("win");
+            TurnSphere(40f);
+            Assert.False(Shown("m_areaGlow[0]"));
+            for (int figure = 0; figure < 3; figure++)
+            {
+                TurnSphere(0f);
+                Assert.True(Shown("m_areaGlow[" + figure + "]"));
+                Player.Frames(90);
+            }
             Play.Until("14_tower_sb");
             Assert.True(GameState.Has("15_mg_sundial_sb_complete"));
             Assert.Empty(Engine.exceptions);
@@ -748,16 +780,18 @@ public class Levels11To20Tests
     }
 
     [Fact]
-    public void TelescopeMinigameTakesALensOnItsConstellationAndIsWonBackToTheTelescope()
+    public void TelescopeMinigameIsWonByEachLensDraggedOnItsConstellationBackToTheTelescope()
     {
         Isolated.Run(() =>
         {
             Play.EmptyTips();
-            Play.EnableConsole();
             Play.Level("16_mg_telescope_sb");
-            Drag("m_lensZones[0]", "m_correctZones[0]");
+            Player.Drag("m_lensZones[0]", "m_correctZones[1]");
+            Player.Frames(10);
+            Assert.False((bool)GameState.Get("16_mg_lens_0"));
+            for (int i = 0; i < 6; i++)
+                Player.Drag("m_lensZones[" + i + "]", "m_correctZones[" + i + "]");
             Assert.True((bool)GameState.Get("16_mg_lens_0"));
-            Play.Console("win");
             Play.Until("16_zoom_telescope");
             Assert.True(GameState.Has("16_mg_telescope_sb_complete"));
             Player.Frames(20);
@@ -1050,13 +1084,26 @@ public class Levels11To20Tests
         });
     }
 
+    // Plays the labyrinth, a stone's way at a time: "7" turns m_layerChip[7] a quarter, "1>7" slides m_layerStone[1]
+    // onto the cell of m_layerChip[7], "1>^1" onto the top cell m_objForStaticCellPos[1].
+    static void Labyrinth(params string[] ways)
+    {
+        foreach (var step in string.Join(" ", ways).Split(' '))
+        {
+            var move = step.Split('>');
+            if (move.Length == 1)
+                Player.Click("m_layerChip[" + step + "]");
+            else
+                Player.Drag("m_layerStone[" + move[0] + "]", move[1][0] == '^' ? "m_objForStaticCellPos[" + move[1].Substring(1) + "]" : "m_layerChip[" + move[1] + "]");
+        }
+    }
+
     [Fact]
-    public void LabyrinthTakesItsPartTurnsAChipAndIsWonBackToTheWaterside()
+    public void LabyrinthTakesItsPartAndIsWonByTurningChipsAndSlidingItsStonesBackToTheWaterside()
     {
         Isolated.Run(() =>
         {
             Play.EmptyTips();
-            Play.EnableConsole();
             Play.Level("18_mg_labyrinth_sw");
             Player.Click("m_zoneApplyChip");
             Assert.Contains("18_no_part_of_labyrinth", Play.Tip());
@@ -1067,10 +1114,14 @@ public class Levels11To20Tests
             var chip = Player.Find("m_layerChip[0]").transform;
             Player.Click("m_layerChip[0]");
             Assert.Equal(270, chip.eulerAngles.z, 3);
-            Play.Console("win");
+            var stone = Player.Find("m_layerStone[0]").GetComponent<ChipItem>();
+            Labyrinth("0>6"); // onto the cell above, whose chip does not join its own yet
+            Assert.Equal(new Vector2(3, 0), stone.cellIndex);
+            Labyrinth("6 7 7 7 0>6 0>7 0>1 0>^0", "0 1 2 2 2 1>13 1>6 1>7 6 6 6 1>6 1>0 1>1 1>2 1>^1",
+                "12 5 5 3>12 3>5 3>4 3>^3", "18 18 18 2>18 2>12 2>5 4 2>4 2>11 4 2>4 2>3 2>^2");
             Play.Until("18_zoom_waterside");
             Assert.True(GameState.Has("18_mg_labyrinth_sw_complete"));
-            Assert.Equal("270_0_1_1_0", GameState.Get("18_mg_labyrinth_chip_pos_0"));
+            Assert.Equal("180_0_0_1_1", GameState.Get("18_mg_labyrinth_chip_pos_0"));
             Assert.Empty(Engine.exceptions);
         });
     }
