@@ -451,15 +451,6 @@ public class Levels11To20Tests
         });
     }
 
-    // Turns an object round its middle as the mouse turns it: pressed just above its middle, dragged round it by the
-    // angle (degrees, counterclockwise as the game's angles go; less than a half turn) and let go there.
-    static void Turn(string name, float degrees)
-    {
-        var p = Player.ScreenPoint(Player.Find(name));
-        float a = degrees * Mathf.Deg2Rad;
-        Player.Drag(p.x, p.y + 5f, p.x - 40f * Mathf.Sin(a), p.y + 40f * Mathf.Cos(a));
-    }
-
     [Fact]
     public void BalconyOneDisksTurnedUprightFreeTheLever()
     {
@@ -475,12 +466,12 @@ public class Levels11To20Tests
             }
             Assert.True(GameState.Has("14_balcony_1_cover_open"));
             Player.Frames(60);
-            Turn("m_layerDisk[0]", 90f); // the wrong way: from a quarter off to half a turn off
+            Play.Turn("m_layerDisk[0]", 90f); // the wrong way: from a quarter off to half a turn off
             Assert.Equal(180f, Player.Find("m_layerDisk[0]").transform.eulerAngles.z, 1);
             Assert.False(GameState.Has("14_balcony_1_disk_done"));
-            Turn("m_layerDisk[0]", -90f);
+            Play.Turn("m_layerDisk[0]", -90f);
             for (int i = 0; i < 16; i++)
-                Turn("m_layerDisk[" + i + "]", -90f);
+                Play.Turn("m_layerDisk[" + i + "]", -90f);
             Assert.True(GameState.Has("14_balcony_1_disk_done"));
             Player.Frames(30);
             Assert.True(Shown("m_zonePushLeverFirst"));
@@ -1184,11 +1175,11 @@ public class Levels11To20Tests
             Assert.True(GameState.Has("19_clock_hands_applied"));
             Player.Frames(20);
             Assert.Contains("19_after_apply_clock_hands", Play.Tip());
-            Turn("m_layerArrow[0]", 60f);
+            Play.Turn("m_layerArrow[0]", 60f);
             Assert.Equal(1f, Player.Find("m_layerLight[2]").GetComponent<Sprite>().opacity);
             Assert.False(GameState.Has("19_door_clock_done"));
-            Turn("m_layerArrow[0]", 30f);
-            Turn("m_layerArrow[1]", -90f);
+            Play.Turn("m_layerArrow[0]", 30f);
+            Play.Turn("m_layerArrow[1]", -90f);
             Assert.True(GameState.Has("19_door_clock_done"));
             Play.Until("19_entrance_cave_sw");
             Player.Frames(10);

@@ -726,15 +726,6 @@ public class Levels21To31Tests
         });
     }
 
-    // Turns the object as the mouse turns it round its middle: pressed just above it, dragged round by the angle
-    // (degrees counterclockwise, under a half turn) and let go.
-    static void TurnBy(string name, float degrees)
-    {
-        var p = Player.ScreenPoint(Player.Find(name));
-        float a = degrees * Mathf.Deg2Rad;
-        Player.Drag(p.x, p.y + 5f, p.x - 40f * Mathf.Sin(a), p.y + 40f * Mathf.Cos(a));
-    }
-
     [Fact]
     public void WoodBlockZoom_ThePuzzlePieceTakenLetsTheCoverTurn_UprightItOpens()
     {
@@ -745,12 +736,12 @@ public class Levels21To31Tests
             Zoom("m_zoneZoomWoodBlock", "29_zoom_wood_block");
             Play.FindTool("m_zoneTakePuzzle");
             Assert.Equal(1, Pieces("29_puzzle"));
-            TurnBy("m_layerCover", 90f); // from 150, the wrong way
+            Play.Turn("m_layerCover", 90f); // from 150, the wrong way
             Assert.Contains("29_tip_cover", Play.Tip());
             Assert.Equal(240f, (float)GameState.Get("29_cover_rotation"), 1);
             Assert.False(GameState.Has("29_cover_open"));
-            TurnBy("m_layerCover", -120f);
-            TurnBy("m_layerCover", -120f);
+            Play.Turn("m_layerCover", -120f);
+            Play.Turn("m_layerCover", -120f);
             Assert.True(GameState.Has("29_cover_open"));
             Assert.Equal(0f, GameState.Get("29_cover_rotation"));
             Assert.Empty(Engine.exceptions);

@@ -93,6 +93,15 @@ public static class Play
         ApplyTool(tool, zone);
     }
 
+    /// <summary>Turns an object round its middle as the mouse turns it: pressed just above its middle, dragged round
+    /// it by the angle (degrees, counterclockwise as the game's angles go; less than a half turn) and let go there.</summary>
+    public static void Turn(string name, float degrees)
+    {
+        var p = Player.ScreenPoint(Player.Find(name));
+        float a = degrees * Mathf.Deg2Rad;
+        Player.Drag(p.x, p.y + 5f, p.x - 40f * Mathf.Sin(a), p.y + 40f * Mathf.Cos(a));
+    }
+
     /// <summary>Opens the console with the backquote key, types the command, runs it with Enter, closes the console
     /// and gives back what the console printed for it.</summary>
     public static string Console(string command)
