@@ -926,7 +926,7 @@ public class Levels11To20Tests
     }
 
     [Fact]
-    public void FireballTurnsItsPlatformAndIsWonForTheFireball()
+    public void FireballTurnsItsPlatformAndIsWonByItsTurnsForTheFireball()
     {
         Isolated.Run(() =>
         {
@@ -941,7 +941,12 @@ public class Levels11To20Tests
             Player.Click("m_btnLeft[0]");
             Assert.Equal(3f, GameState.Get("17_mg_current_dir"));
             Player.Frames(20);
-            Play.Console("win");
+            foreach (char turn in "RRRRLLLLRRRRRL") // the ball rolled through the grid to the exit, facing it
+            {
+                Assert.False(GameState.Has("17_mg_fireball_wh_complete"));
+                Player.Click(turn == 'L' ? "m_btnLeft[0]" : "m_btnRight[0]");
+                Player.Frames(20);
+            }
             Play.Until("tool_found_screen");
             Assert.True(GameState.Has("17_mg_fireball_wh_complete"));
             Assert.True(Tools.HaveAlive("17_fireball"));
