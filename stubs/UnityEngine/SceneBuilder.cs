@@ -169,7 +169,7 @@ namespace UnityEngine
         // One value the scene held, a dotted path of fields from the level's script to a value:
         // - "field=value" sets a serialised field; "field[i]=value" the i-th element of a list or array; for a list,
         //   "field=a,b" gives its items (the level's own object of that name where it has one, else assets or
-        //   objects named so, or plain values) and "field=N" keeps the first
+        //   objects named so, or plain values; the builder's placeholders it replaces go) and "field=N" keeps the first
         //   N of its objects (as many as the scene gave it, made when more than the builder's); "field=" is a
         //   reference the scene left empty; "field.localPosition=x,y,z" places the object the field holds; a
         //   writable property of that name where no field has it ("z=-300"); vectors as "x y";
@@ -286,8 +286,14 @@ namespace UnityEngine
                     items.Add(Placeholder(elem, f.Name + "[" + items.Count + "]", (target as Component ?? script).gameObject, depth));
             }
             else
+            {
                 foreach (var item in value.Split(','))
                     items.Add(typeof(Object).IsAssignableFrom(elem) ? Named(script, elem, item) ?? Placeholder(elem, item, (target as Component ?? script).gameObject, 1) : Parse(elem, item));
+                if (f.GetValue(target) is IList old) // the builder's placeholders that the scene's list does not hold go
+                    foreach (var o in old)
+                        if (o is Object made && !items.Contains(o) && made.name.StartsWith(f.Name + "["))
+                            Remove(o);
+            }
             if (ft.IsArray)
             {
                 var arr = Array.CreateInstance(elem, items.Count);
