@@ -111,16 +111,10 @@ namespace UnityEngine
             }
             GameObject root;
             Engine.building = true;
-            s_camera = Camera.main;
-            s_panel = type.Name.EndsWith("Panel");
             try
             {
                 root = new GameObject(id);
-                var script = root.AddComponent(type);
-                Fill(script, root, 0);
-                if (Values().TryGetValue(id, out var cols))
-                    for (int i = 2; i < cols.Length; i++)
-                        Apply(script, cols[i]);
+                Script(root, type, id);
             }
             finally
             {
@@ -141,7 +135,6 @@ namespace UnityEngine
                 return null;
             bool was = Engine.building;
             Engine.building = true;
-            s_camera = Camera.main;
             try
             {
                 var root = new GameObject(Path.GetFileName(path));
@@ -154,16 +147,26 @@ namespace UnityEngine
                     Debug.LogError("scene_values: no script " + cols[1] + " for " + path);
                     return root;
                 }
-                var script = root.AddComponent(type);
-                Fill(script, root, 0);
-                for (int i = 2; i < cols.Length; i++)
-                    Apply(script, cols[i]);
+                Script(root, type, path);
                 return root;
             }
             finally
             {
                 Engine.building = was;
             }
+        }
+
+        // The script at the root of a level or a prefab, filled as Unity's deserialisation fills it, then given the
+        // values of its scene values' line (key: the level id or the prefab's path).
+        static void Script(GameObject root, Type type, string key)
+        {
+            s_camera = Camera.main;
+            s_panel = type.Name.EndsWith("Panel");
+            var script = root.AddComponent(type);
+            Fill(script, root, 0);
+            if (Values().TryGetValue(key, out var cols))
+                for (int i = 2; i < cols.Length; i++)
+                    Apply(script, cols[i]);
         }
 
         // One value the scene held, a dotted path of fields from the level's script to a value:
