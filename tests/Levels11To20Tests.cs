@@ -842,6 +842,7 @@ public class Levels11To20Tests
         {
             Zoom("17_upstairs_wh", "m_zoneZoomBroom", "17_zoom_broom");
             Play.GiveTool("04_key_from_broom");
+            Player.Frames(90); // the broom's idle (2 s) has looped: its next loop lets the key turn
             Play.ApplyTool("04_key_from_broom", "m_zoneApplyKeyFromBroom");
             Assert.True(GameState.Has("17_key_from_broom_applied"));
             for (int i = 0; i < 150 && !Shown("m_animationChainDown"); i++)

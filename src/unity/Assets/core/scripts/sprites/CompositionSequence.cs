@@ -12,6 +12,7 @@ public class CompositionSequence : CompositionElement {
     private float m_delay;
     private bool m_backwards;
     private bool m_visible = true;
+    private bool m_played; // a play started before this Awake (from a level's Awake) goes on
 
     // called when a play reaches its end (or its start, when playing backwards); a cyclic play never ends
     public System.Action<CompositionSequence> onFinish;
@@ -30,7 +31,7 @@ public class CompositionSequence : CompositionElement {
 
     public override void Awake() {
         base.Awake();
-        m_paused = true; // still until played
+        m_paused |= !m_played; // still until played
     }
 
     public float duration {
@@ -81,6 +82,7 @@ public class CompositionSequence : CompositionElement {
         m_backwards = false;
         SetTime(ClampTime(time));
         m_paused = false;
+        m_played = true;
         return this;
     }
 
@@ -88,6 +90,7 @@ public class CompositionSequence : CompositionElement {
         m_delay = 0;
         m_backwards = true;
         m_paused = false;
+        m_played = true;
         return this;
     }
 
