@@ -1047,12 +1047,27 @@ public class Levels132To142Tests
         });
     }
 
+    // The frog jumps to the telescope over the input blocker, and the spyglass's zone, in front of it, is watched;
+    // the crank applied and pushed throws the book onto the charms trolley, whose clockwork key taken lets the frog out.
     [Fact]
-    public void TheCharmsTrolleysBookOpensToTheBookWhoseClockworkKeyIsTakenAndTheBookGoesToTheDiary()
+    public void TheSpyglassWatchedOverTheBlockerAndTheCrankPushedBringTheCharmsTrolleysBook_WhoseKeyTakenLetsTheFrogOut()
     {
         Isolated.Run(() =>
         {
-            Zoom("140_dome_tower_r", "m_zoneZoomCharmsTrolley", "140_zoom_charms_trolley", "140_dome_tower_rm_zonePushCrank_trg");
+            LevelAfter("140_dome_tower_r", "140_take_paper", "140_take_vegetable_chip");
+            Player.Frames(160); // the frog's jump
+            Player.Click("m_zoneWatchSpyglass");
+            Assert.True(GameState.Has("140_watch_spyglass"));
+            Player.Frames(400); // its movie
+            Play.UseTool("142_crank", "m_zoneApplyCrank");
+            Assert.True(GameState.Has("140_crank_applied"));
+            Player.Frames(100); // the frog's jump into the basket
+            Player.Click("m_zonePushCrank");
+            Assert.True(GameState.Has("140_push_crank"));
+            Player.Frames(700); // the book thrown
+            CloseAchievement();
+            Go("m_zoneZoomCharmsTrolley", "140_zoom_charms_trolley");
+            Player.Frames(20);
             Player.Click("m_zoneBookOpen");
             Assert.True(GameState.Has("140_book_open"));
             Player.Frames(30);
@@ -1064,6 +1079,8 @@ public class Levels132To142Tests
             Assert.True(GameState.Has("140_take_book"));
             Player.Frames(60);
             Assert.True(Profiles.current.journal.pages.Contains("page_20"));
+            Go("close_button", "140_dome_tower_r");
+            Assert.True(GameState.Has("140_frog_getout"));
             Assert.Empty(Engine.exceptions);
         });
     }
