@@ -114,20 +114,20 @@ public class Levels132To142Tests
         }
     }
 
-    // A salamander minigame played: a piece clicked with the centre not turned to it goes back; the centre turned
-    // once (a sixth of a turn) takes each of the six pieces in.
-    static void Salamander()
+    // A salamander minigame played (its pieces named piece + 0 to 5): a piece clicked with the centre not turned to
+    // it goes back; the centre turned once (a sixth of a turn) takes each of the six pieces in.
+    static void Salamander(string piece)
     {
-        Player.Click("m_elements[0]");
+        Player.Click(piece + 0);
         Player.Frames(30);
-        Assert.False(GameState.Has("m_elements[0]_is_win_pos"));
+        Assert.False(GameState.Has(piece + "0_is_win_pos"));
         Player.Click("m_gameElements");
         Player.Frames(15);
         for (int i = 0; i < 6; i++)
         {
-            Player.Click("m_elements[" + i + "]");
+            Player.Click(piece + i);
             Player.Frames(15);
-            Assert.True(GameState.Has("m_elements[" + i + "]_is_win_pos"));
+            Assert.True(GameState.Has(piece + i + "_is_win_pos"));
         }
     }
 
@@ -668,7 +668,7 @@ public class Levels132To142Tests
         {
             Play.EmptyTips();
             Play.Level("137_mg_drops");
-            Salamander();
+            Salamander("drop_");
             Assert.True(GameState.Has("137_mg_drops_complete"));
             Play.Until("137_fiery_cave_r");
             Player.Frames(20);
@@ -678,13 +678,23 @@ public class Levels132To142Tests
         });
     }
 
+    // The snowflakes played after the drops in the same game: their pieces keep their places under names of their own.
     [Fact]
-    public void TheSnowflakesMinigameWonByItsPiecesReturnsToTheCave()
+    public void TheSnowflakesMinigameWonByItsPiecesAfterTheDropsReturnsToTheCave()
     {
         Isolated.Run(() =>
         {
-            Play.Level("137_mg_snowflakes");
-            Salamander();
+            Play.Level("137_mg_drops");
+            Salamander("drop_");
+            Play.Until("137_fiery_cave_r");
+            Player.Frames(20);
+            CloseAchievement();
+            Go("m_zoneZoomSnowflakeKey", "137_zoom_snowflake_key");
+            Play.UseTool("138_snowflake_key", "m_zoneApplyKey");
+            Player.Frames(30);
+            Go("m_zoneMgSnowflake", "137_mg_snowflakes");
+            Player.Frames(20);
+            Salamander("snowflake_");
             Play.Until("137_fiery_cave_r");
             Assert.True(GameState.Has("137_mg_snowflakes_complete"));
             Assert.Empty(Engine.exceptions);
