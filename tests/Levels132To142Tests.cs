@@ -661,8 +661,10 @@ public class Levels132To142Tests
         });
     }
 
+    // The drops won put out the right fire; the snowflake key opens the left vent, whose snowflakes, played after the
+    // drops in the same game, keep their pieces' places under names of their own.
     [Fact]
-    public void TheDropsMinigameWonReturnsToTheCaveWhoseRightFireIsOut()
+    public void TheDropsWonPutOutTheRightFireAndTheSnowflakeKeyLinksTheSnowflakesWonAfterThem()
     {
         Isolated.Run(() =>
         {
@@ -673,44 +675,16 @@ public class Levels132To142Tests
             Play.Until("137_fiery_cave_r");
             Player.Frames(20);
             Assert.True(GameState.Has("137_no_fire_right"));
-            Assert.True(Visible("m_zoneZoomSnowflakeKey"));
-            Assert.Empty(Engine.exceptions);
-        });
-    }
-
-    // The snowflakes played after the drops in the same game: their pieces keep their places under names of their own.
-    [Fact]
-    public void TheSnowflakesMinigameWonByItsPiecesAfterTheDropsReturnsToTheCave()
-    {
-        Isolated.Run(() =>
-        {
-            Play.Level("137_mg_drops");
-            Salamander("drop_");
-            Play.Until("137_fiery_cave_r");
-            Player.Frames(20);
             CloseAchievement();
             Go("m_zoneZoomSnowflakeKey", "137_zoom_snowflake_key");
             Play.UseTool("138_snowflake_key", "m_zoneApplyKey");
+            Assert.True(GameState.Has("137_snowflake_key_applied"));
             Player.Frames(30);
             Go("m_zoneMgSnowflake", "137_mg_snowflakes");
             Player.Frames(20);
             Salamander("snowflake_");
             Play.Until("137_fiery_cave_r");
             Assert.True(GameState.Has("137_mg_snowflakes_complete"));
-            Assert.Empty(Engine.exceptions);
-        });
-    }
-
-    [Fact]
-    public void TheSnowflakeKeyOpensTheLeftVentWhoseMinigameItLinks()
-    {
-        Isolated.Run(() =>
-        {
-            Zoom("137_fiery_cave_r", "m_zoneZoomSnowflakeKey", "137_zoom_snowflake_key", "137_mg_drops_complete", "137_no_fire_right");
-            Play.UseTool("138_snowflake_key", "m_zoneApplyKey");
-            Assert.True(GameState.Has("137_snowflake_key_applied"));
-            Player.Frames(30);
-            Go("m_zoneMgSnowflake", "137_mg_snowflakes");
             Assert.Empty(Engine.exceptions);
         });
     }
