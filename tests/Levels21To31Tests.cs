@@ -189,6 +189,32 @@ public class Levels21To31Tests
     }
 
     [Fact]
+    public void MoleMinigame_LeftWithAPairHeld_KeepsAllEightCrystalsInItsSlots()
+    {
+        Isolated.Run(() =>
+        {
+            Play.Level("21_mg_mole_sw");
+            Play.UseTool("21_energy_crystal", "m_applyCrystalsZone");
+            Player.Frames(5);
+            Mole(4, 4); // takes the pair at 4 and 5
+            Player.Click("m_rightZone"); // and holds it over 5 and 6, where 6 is full
+            Player.Frames(8);
+            Player.Click("m_returnButton");
+            Play.Until("21_cave_trolly_sw");
+            var crystals = new System.Collections.Generic.List<int>();
+            for (int i = 0; i < 10; i++)
+            {
+                int crystal = (int)(float)GameState.Get("21_mg_crystal_pos_" + i);
+                if (crystal >= 0)
+                    crystals.Add(crystal);
+            }
+            crystals.Sort();
+            Assert.Equal(new[] { 0, 1, 2, 3, 4, 5, 6, 7 }, crystals);
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
     public void MechanismZoom_TheHoopAppliedOpensTheGateToTheTunnel()
     {
         Isolated.Run(() =>

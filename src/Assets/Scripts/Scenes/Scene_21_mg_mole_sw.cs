@@ -503,14 +503,13 @@ public class Scene_21_mg_mole_sw : MinigameScene {
 	void SaveCrystalsPos() {
 		if (GameState.Has("21_mg_crystal_applied")) {
 			if (m_hasCrystals) {
-				for (int i = 0; i < 8; i++) {
-					if (CanInsert()) {
-						m_crystals[m_index1].transform.parent =
-							m_slots[m_molePostion].transform;
-						m_crystals[m_index2].transform.parent =
-							m_slots[m_molePostion + 1].transform;
-					}
+				for (int i = 0; !CanInsert() && i <= MAX_MOLE_POS; i++) {
+					m_molePostion = i;
 				}
+				m_crystals[m_index1].transform.parent =
+					m_slots[m_molePostion].transform;
+				m_crystals[m_index2].transform.parent =
+					m_slots[m_molePostion + 1].transform;
 			}
 			for (int i = 0; i < m_slots.Count; i++) {
 				if (m_slots[i].GetComponentInChildren<Sprite>() != null) {
