@@ -413,6 +413,24 @@ public class Levels21To31Tests
     }
 
     [Fact]
+    public void IceCave_TheSlittingSawsAppliedFirstStayForTheArbalest_WhichTakesThemForGood()
+    {
+        Isolated.Run(() =>
+        {
+            Play.Level("25_cave_ice_sw");
+            Play.UseTool("27_slitting_saws", "m_zoneApplySlittingSaws");
+            Assert.True(GameState.Has("25_slitting_saws_applied"));
+            Assert.True(Tools.HaveAlive("27_slitting_saws"));
+            Again("27_cave_toxic_sw");
+            Zoom("m_zoneZoomPier", "27_zoom_pier");
+            Play.ApplyTool("27_slitting_saws", "m_zoneApplyArbalestPart");
+            Assert.True(GameState.Has("27_slitting_saws_applied"));
+            Assert.False(Tools.HaveAlive("27_slitting_saws"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
     public void ChessTableZoom_TheIceChessGivesTheSquirrel_AndTheTubeSoundsInTheCave()
     {
         Isolated.Run(() =>

@@ -177,7 +177,7 @@ public class Scene_25_cave_ice_sw : QuestScene
 					m_zoneZoomPictureCave.Show();
 				}
 			}
-		}, Cursor.Type.Apply, multiuse: false);
+		}, Cursor.Type.Apply, multiuse: true);
 		ValidateLayers();
 	}
 
