@@ -148,7 +148,7 @@ public class Scene_27_zoom_pier : ZoomSceneBig {
 					GameState.Set("27_string_cello_applied", true);
 					PlaySound("27/27_apply_string_cello", false);
 					m_animationApplyStringCello.Play();
-					m_timeToReady = (float)m_animationApplyStringCello.duration;
+					m_timeToReady = m_animationApplyStringCello.duration;
 				}
 				else {
 					m_animationApplyStringCello.Rewind(false);
