@@ -433,7 +433,7 @@ public class Console: MonoBehaviourEx
 	private static string CommandSetTargetFPS(string[] commandInput)
 	{
 		int targetFPS = -1;
-		if(int.TryParse(commandInput[1], out targetFPS))
+		if(commandInput.Length > 1 && int.TryParse(commandInput[1], out targetFPS))
 		{
 			QualitySettings.vSyncCount = (targetFPS == -1) ? 1 : 0;
 			UnityEngine.Application.targetFrameRate = targetFPS;
@@ -453,7 +453,7 @@ public class Console: MonoBehaviourEx
 		string output = string.Empty;
 		int level = -1;
 
-		if(int.TryParse(commandInput[1], out level))
+		if(commandInput.Length > 1 && int.TryParse(commandInput[1], out level))
 		{
 			Object[] objs = FindObjectsOfType(typeof(Transform));
 			SortedList<string, string> objectDict = new SortedList<string, string>();

@@ -277,4 +277,16 @@ public class ConsoleTests
             Assert.True(IngamePanel.visible);
         });
     }
+
+    [Fact]
+    public void SetfpsAndHierarchyTypedWithoutAnArgumentAnswerTheirArgumentErrors()
+    {
+        Isolated.Run(() =>
+        {
+            StartAtMainMenu();
+            Answers("setfps", "Argument error",
+                "hierarchy", "Incorrect parameter, it must be positive integer");
+            Assert.Empty(Engine.exceptions);
+        });
+    }
 }
