@@ -471,7 +471,7 @@ public class Console: MonoBehaviourEx
 					do
 					{
 						++localLevel;
-						fullName += ">" + parent.name;
+						fullName = ">" + parent.name + fullName;
 						localName  = "\t" + localName;
 						parent = parent.parent;
 					}
@@ -483,7 +483,8 @@ public class Console: MonoBehaviourEx
 					fullName = fullName.Remove(0,1);
 					localName = localName.Remove(0,1);
 					
-					objectDict.Add(fullName, localName);
+					string twin;
+					objectDict[fullName] = objectDict.TryGetValue(fullName, out twin) ? twin + "\n" + localName : localName;
 				}
 			}
 

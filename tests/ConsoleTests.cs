@@ -289,4 +289,25 @@ public class ConsoleTests
             Assert.Empty(Engine.exceptions);
         });
     }
+
+    [Fact]
+    public void HierarchyListsEachObjectUnderItsParentAndBothOfTwoNamedAlike()
+    {
+        Isolated.Run(() =>
+        {
+            StartAtMainMenu();
+            StrategyGuideScreen.Load(); // as the in-game panel's guide button does
+            Play.Until("strategy_guide");
+            Player.Frames(20);
+            Player.Click("text_prison"); // the chapter's first pages, each an object named page
+            string printed = Play.Console("hierarchy 3");
+            var lines = printed.Substring(printed.IndexOf("hierarchy 3\n") + 12).TrimEnd('\n').Split('\n');
+            Func<string, int> depth = line => line.Length - line.TrimStart('\t').Length;
+            Assert.Equal(2, lines.Count(line => line == "\tpage"));
+            Assert.Equal(0, depth(lines[0]));
+            for (int i = 1; i < lines.Length; i++)
+                Assert.True(depth(lines[i]) <= depth(lines[i - 1]) + 1, lines[i - 1] + " / " + lines[i]);
+            Assert.Empty(Engine.exceptions);
+        });
+    }
 }
