@@ -340,4 +340,29 @@ public class MainMenuTests
             Assert.Empty(Engine.exceptions);
         });
     }
+
+    [Fact]
+    public void AchievementsAvatarButtonSavesTheFrogsAvatarToThePicturesFolder()
+    {
+        Isolated.Run(() =>
+        {
+            string avatars = Path.Combine(Isolated.DataPath, "extra_data/achievement");
+            Directory.CreateDirectory(avatars);
+            File.WriteAllText(Path.Combine(avatars, "pink_frog_poklon.gif"), "GIF89a");
+            Play.StartWithProfile("Anna");
+            GameState.Set("achievement_frog_0", "1");
+            GameState.Set("achievement_hint_done", true);
+            ToMenu();
+            Player.Click("m_achievementButton");
+            Play.Until("achievement_screen");
+            Player.Frames(20);
+            Player.Click("m_zoneFrog[0]");
+            Player.Frames(210);
+            Player.Click("m_buttonAvatar");
+            Play.Until("message_dialog");
+            string pictures = System.Environment.GetFolderPath(System.Environment.SpecialFolder.MyPictures);
+            Assert.Equal("GIF89a", File.ReadAllText(Path.Combine(pictures, "pink_frog_poklon.gif")));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
 }

@@ -379,13 +379,13 @@ public class AchievementScreen : Screen
 	}
 	string GetSavePath ()
 	{
-		string folderSeparator = @"\";
+		string folderSeparator = Path.DirectorySeparatorChar.ToString();
 
 		return Environment.GetFolderPath(Environment.SpecialFolder.MyPictures) + folderSeparator;
 	}
 	string CropPath (string path, int cropStep)
 	{
-		string folderSeparator = @"\";
+		string folderSeparator = Path.DirectorySeparatorChar.ToString();
 
 		if (path.Length > cropStep) {
 			int folderIndex = path.IndexOf(folderSeparator);
