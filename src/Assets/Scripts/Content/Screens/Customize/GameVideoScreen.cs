@@ -2,8 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.IO;
-using DateTime = System.DateTime;
-using DiscreteFloat = System.UInt32;
 using Object = UnityEngine.Object;
 
 public class GameVideoScreen : Screen {

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DateTime = System.DateTime;
-using DiscreteFloat = System.UInt32;
 using Object = UnityEngine.Object;
 using System.IO;
 using UnityEngine;

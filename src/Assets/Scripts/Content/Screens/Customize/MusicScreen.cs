@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using DateTime = System.DateTime;
-using DiscreteFloat = System.UInt32;
 using Object = UnityEngine.Object;
 using UnityEngine;
 

@@ -2,8 +2,6 @@ using UnityEngine;
 using System;
 using System.IO;
 using System.Text;
-using DateTime = System.DateTime;
-using DiscreteFloat = System.UInt32;
 using Object = UnityEngine.Object;
 
 public class ScreensaverScreen : Screen {

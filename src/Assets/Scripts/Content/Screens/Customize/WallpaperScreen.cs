@@ -3,8 +3,6 @@ using System;
 using System.IO;
 using System.Text;
 using System.Runtime.InteropServices;
-using DateTime = System.DateTime;
-using DiscreteFloat = System.UInt32;
 using Object = UnityEngine.Object;
 using Microsoft.Win32;
 
