@@ -359,11 +359,11 @@ public class Console: MonoBehaviourEx
 	string ExecuteCommand(string commandString)
 	{
 		string[] parts = commandString.Split(' ');
-		string commandName = parts[0].ToLower().ToString();
+		string commandName = parts[0].ToLower();
 
 		foreach(var key in m_registeredCommands.Keys)
 		{
-			if(commandName == key.ToLower().ToString())
+			if(commandName == key.ToLower())
 				return m_registeredCommands[key].handler(parts);
 		}
 

@@ -52,7 +52,7 @@ public class HiddenObjectPanel : GenericPanel< HiddenObjectPanel > {
 
 			var temp = s_instance.m_taskDescriptions;
 			foreach(KeyValuePair< string, TextMesh > item in temp) {
-				TextMesh mhObject = item.Value as TextMesh;
+				TextMesh mhObject = item.Value;
 				Destroy(mhObject.gameObject);
 			}
 

@@ -55,12 +55,12 @@ public class PromoScreen : Screen
 
 	void OnPictureEnter(MouseResponder m)
 	{
-		((m as Sprite).renderer.material as Material).SetFloat("_Shininess", 0.8f);
+		(m as Sprite).renderer.material.SetFloat("_Shininess", 0.8f);
 	}
 	
 	void OnPictureLeave(MouseResponder m)
 	{
-		((m as Sprite).renderer.material as Material).SetFloat("_Shininess", 0.0f);
+		(m as Sprite).renderer.material.SetFloat("_Shininess", 0.0f);
 	}
 	
 	void OnPictureClick(MouseResponder m)
