@@ -359,11 +359,11 @@ public class Console: MonoBehaviourEx
 	string ExecuteCommand(string commandString)
 	{
 		string[] parts = commandString.Split(' ');
-		string commandName = parts[0].ToLower().ToString();
+		string commandName = parts[0].ToLower();
 
 		foreach(var key in m_registeredCommands.Keys)
 		{
-			if(commandName == key.ToLower().ToString())
+			if(commandName == key.ToLower())
 				return m_registeredCommands[key].handler(parts);
 		}
 
@@ -433,7 +433,7 @@ public class Console: MonoBehaviourEx
 	private static string CommandSetTargetFPS(string[] commandInput)
 	{
 		int targetFPS = -1;
-		if(int.TryParse(commandInput[1], out targetFPS))
+		if(commandInput.Length > 1 && int.TryParse(commandInput[1], out targetFPS))
 		{
 			QualitySettings.vSyncCount = (targetFPS == -1) ? 1 : 0;
 			UnityEngine.Application.targetFrameRate = targetFPS;
@@ -453,7 +453,7 @@ public class Console: MonoBehaviourEx
 		string output = string.Empty;
 		int level = -1;
 
-		if(int.TryParse(commandInput[1], out level))
+		if(commandInput.Length > 1 && int.TryParse(commandInput[1], out level))
 		{
 			Object[] objs = FindObjectsOfType(typeof(Transform));
 			SortedList<string, string> objectDict = new SortedList<string, string>();
@@ -471,7 +471,7 @@ public class Console: MonoBehaviourEx
 					do
 					{
 						++localLevel;
-						fullName += ">" + parent.name;
+						fullName = ">" + parent.name + fullName;
 						localName  = "\t" + localName;
 						parent = parent.parent;
 					}
@@ -483,7 +483,8 @@ public class Console: MonoBehaviourEx
 					fullName = fullName.Remove(0,1);
 					localName = localName.Remove(0,1);
 					
-					objectDict.Add(fullName, localName);
+					string twin;
+					objectDict[fullName] = objectDict.TryGetValue(fullName, out twin) ? twin + "\n" + localName : localName;
 				}
 			}
 
