@@ -523,6 +523,49 @@ public class Levels01To10Tests
         });
     }
 
+    // The tutorial's arrows shown over the level (the arrows' sprites of its display).
+    static int ArrowsShown()
+    {
+        int n = 0;
+        foreach (var root in Engine.Roots())
+            foreach (var e in root.GetComponentsInChildren<GameElement>())
+                if (e.name == "tutorial_arrow" && e.visible)
+                    n++;
+        return n;
+    }
+
+    [Fact]
+    public void Book_TheTutorialsArrowToAStoneTakenBeforeARestartStaysHidden()
+    {
+        string home = Isolated.NewHome();
+        Isolated.Run(() =>
+        {
+            Play.StartWithProfile();
+            Play.Until("main_menu");
+            Tutorial.choiseWindowShowed = true;
+            Tutorial.currentStep = 17; // the tutorial goes on in the book: take the stones
+            App.StartPlaying("06_book_wh");
+            Play.Until("06_book_wh");
+            Player.Frames(20);
+            Assert.Equal(2, ArrowsShown());
+            Player.Click("m_layerStone[0]");
+            Player.Frames(40);
+            Assert.Equal(1, ArrowsShown());
+            Engine.SendToAll("OnApplicationQuit", null); // the player closes the game
+        }, home);
+        Isolated.Run(() =>
+        {
+            Player.Start(Isolated.DataPath);
+            Play.Until("main_menu");
+            App.StartPlaying();
+            Play.Until("06_book_wh");
+            Player.Frames(20);
+            Assert.Equal(17, Tutorial.currentStep);
+            Assert.Equal(1, ArrowsShown());
+            Assert.Empty(Engine.exceptions);
+        }, home);
+    }
+
     [Fact]
     public void MagicPrint_TheBlueCrystalTurnedToItsPlaceWinsAndBreaksTheBooksBlueSeal()
     {

@@ -1027,10 +1027,10 @@ public class Scene_06_book_wh : SymbolHOScene
     tut.RegisterTutorialStep(step18);
     tut.Start(this, false);
 
-    if (Tutorial.currentStep == 16 && GameState.Has("tutorial_take_stone_0"))
+    if (Tutorial.currentStep == 17 && GameState.Has("tutorial_take_stone_0"))
       Tutorial.HideArrow(0);
 
-    if (Tutorial.currentStep == 16 && GameState.Has("tutorial_take_stone_1"))
+    if (Tutorial.currentStep == 17 && GameState.Has("tutorial_take_stone_1"))
       Tutorial.HideArrow(1);
   }
 
