@@ -94,7 +94,7 @@ public class Scene_05_aquarium_wh : QuestScene
 
 		PlayRandomAnimations(m_animRandom);
 		PlaySound("05/05_frog_idle", true);
-		PlayRandomAnimFrogPink();
+		PlayRandomAnimFrogBlue();
 	}
 
 	public override void Start()
@@ -228,7 +228,7 @@ public class Scene_05_aquarium_wh : QuestScene
 		}
 	}
 
-	void PlayRandomAnimFrogPink()
+	void PlayRandomAnimFrogBlue()
 	{
 		m_frogTimer = AddTimer((float)Randomizer.Int(10, 15), delegate (Timer t)
 		{
@@ -240,7 +240,7 @@ public class Scene_05_aquarium_wh : QuestScene
 				PlayFrogAnimation(m_animatorFrog, "intr", 5.6f * 1.2f, delegate ()
 				{
 					PlaySound("05/05_frog_idle", true);
-					PlayRandomAnimFrogPink();
+					PlayRandomAnimFrogBlue();
 				});
 			}
 		});
