@@ -300,7 +300,7 @@ public class Scene_09_mg_chips_in_circle_sb : MinigameScene
 	private int GetMiddleIndex (int targetIndex, int newIndex)
 	{
 		int middleIndex;
-		if (Mathf.Abs (newIndex - targetIndex) == (int)STEP) {
+		if (Mathf.Abs (newIndex - targetIndex) == STEP) {
 			middleIndex = (newIndex > targetIndex) ? targetIndex + 1 : targetIndex - 1;
 		} else {
 			middleIndex = (targetIndex > newIndex) ? CheckIndexRight (targetIndex + 1) : CheckIndexLeft (targetIndex - 1);
@@ -311,7 +311,7 @@ public class Scene_09_mg_chips_in_circle_sb : MinigameScene
 	
 	private bool IsRightDirection (int newIndex)
 	{
-		if (Mathf.Abs (newIndex - m_targetIndex) == (int)STEP) 
+		if (Mathf.Abs (newIndex - m_targetIndex) == STEP) 
 			return newIndex > m_targetIndex;
 		else
 			return m_targetIndex > newIndex;

@@ -208,8 +208,7 @@ public class Scene_04_first_floor_wh : QuestScene
 				{
 					PlaySound("04/04_after_sb_finish", false);
 				});
-				Movie movie2 = movie;
-				movie2.onFinish = (Action)Delegate.Combine(movie2.onFinish, (Action)delegate
+				movie.onFinish += delegate
 				{
 					m_movieFade.FadeOutAndHide();
 					StopSound("04/04_after_sb_finish");
@@ -222,7 +221,7 @@ public class Scene_04_first_floor_wh : QuestScene
 					{
 						ShowTip("04_after_sb_finish");
 					});
-				});
+				};
 			}
 			else
 			{

@@ -230,7 +230,7 @@ public class Scene_05_aquarium_wh : QuestScene
 
 	void PlayRandomAnimFrogBlue()
 	{
-		m_frogTimer = AddTimer((float)Randomizer.Int(10, 15), delegate (Timer t)
+		m_frogTimer = AddTimer(Randomizer.Int(10, 15), delegate (Timer t)
 		{
 			m_frogTimer = null;
 			if (!GameState.Has("05_meat_applied"))
