@@ -277,4 +277,17 @@ public class ConsoleTests
             Assert.True(IngamePanel.visible);
         });
     }
+
+    [Fact]
+    public void AnErrorTheGameLogsShowsInTheConsoleWithItsMessageOnce()
+    {
+        Isolated.Run(() =>
+        {
+            StartAtMainMenu();
+            // a level missing from the build: the error printed by the log, then as the console shows it
+            string printed = Play.Console("loadlevel 26");
+            Assert.Equal(2, printed.Split('\n').Count(line => line.StartsWith("Error: Level '26_ice_head_intro")));
+            Assert.DoesNotContain("Error: Error:", printed);
+        });
+    }
 }

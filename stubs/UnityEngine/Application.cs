@@ -50,9 +50,11 @@ namespace UnityEngine
         }
         public static void RegisterLogCallback(LogCallback handler) { s_logCallback = handler; }
 
-        internal static void Log(string condition, string stackTrace, LogType type)
+        // shown: the line printed on standard output; condition and stackTrace: what Unity hands the log callback
+        // (the message alone, or an exception's type and message, and its stack trace)
+        internal static void Log(string shown, string condition, string stackTrace, LogType type)
         {
-            Console.WriteLine(condition);
+            Console.WriteLine(shown);
             var cb = s_logCallback;
             if (cb != null)
             {
@@ -74,13 +76,13 @@ namespace UnityEngine
     public static class Debug
     {
         public static bool isDebugBuild { get { return false; } }
-        public static void Log(object message) { Application.Log(Str(message), "", LogType.Log); }
+        public static void Log(object message) { Application.Log(Str(message), Str(message), "", LogType.Log); }
         public static void Log(object message, Object context) { Log(message); }
-        public static void LogWarning(object message) { Application.Log("Warning: " + Str(message), "", LogType.Warning); }
+        public static void LogWarning(object message) { Application.Log("Warning: " + Str(message), Str(message), "", LogType.Warning); }
         public static void LogWarning(object message, Object context) { LogWarning(message); }
-        public static void LogError(object message) { Application.Log("Error: " + Str(message), "", LogType.Error); }
+        public static void LogError(object message) { Application.Log("Error: " + Str(message), Str(message), "", LogType.Error); }
         public static void LogError(object message, Object context) { LogError(message); }
-        public static void LogException(Exception ex) { Application.Log("Exception: " + ex, ex.StackTrace ?? "", LogType.Exception); }
+        public static void LogException(Exception ex) { Application.Log("Exception: " + ex, ex.GetType().Name + ": " + ex.Message, ex.StackTrace ?? "", LogType.Exception); }
         public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f) { }
         public static void Break() { }
         static string Str(object o) { return o == null ? "Null" : o.ToString(); }
