@@ -409,8 +409,6 @@ namespace UnityEngine
         public void Play(string stateName, int layer, float normalizedTime) { Play(stateName); }
     }
 
-    public enum GLMode { }
-
     public static class GL
     {
         public const int LINES = 1;
