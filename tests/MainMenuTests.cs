@@ -340,4 +340,24 @@ public class MainMenuTests
             Assert.Empty(Engine.exceptions);
         });
     }
+
+    [Fact]
+    public void AnimatedLogosSpiderKeepsItsHeadAndLegsOnItsBody()
+    {
+        Isolated.Run(() =>
+        {
+            Play.StartWithProfile();
+            ToMenu();
+            // each part hangs on its parent within a part's size (the blank art is 64 pixels square)
+            foreach (var pair in new[] { "spid_head_4 spid_body_5", "leg_1_layer_1_9 spid_body_5", "leg_4_layer_1_37 spid_body_5",
+                "leg_1_layer_2_8 leg_1_layer_1_9", "leg_1_layer_4_6 leg_1_layer_3_7" })
+            {
+                var names = pair.Split(' ');
+                Vector2 part = Player.Find(names[0]).transform.position;
+                Vector2 parent = Player.Find(names[1]).transform.position;
+                Assert.True(Vector2.Distance(part, parent) < 64f, pair + ": " + part + " " + parent);
+            }
+            Assert.Empty(Engine.exceptions);
+        });
+    }
 }

@@ -168,16 +168,25 @@ public class CompositionSequence : CompositionElement {
                 Debug.LogWarning("composition " + name + ": no element " + (child == null ? info.Key : info.Value));
                 continue;
             }
-            // positions, angles, scales and keys are the parent's local ones; the depth keeps the drawing order
+            // angles and scales are the parent's local ones; a position (and its keys) counts from the parent's top
+            // edge as a top element's from the composition's, so it moves by their heights' difference; the depth
+            // keeps the drawing order
             Transform t = child.transform;
             Vector3 localPos = t.localPosition;
             Quaternion localRot = t.localRotation;
             Vector3 localScale = t.localScale;
             float depth = t.position.z;
+            float shift = parent.height - m_height;
             child.AttachTo(parent);
             t.localRotation = localRot;
             t.localScale = localScale;
-            t.localPosition = new Vector3(localPos.x, localPos.y, depth - parent.transform.position.z);
+            t.localPosition = new Vector3(localPos.x, localPos.y + shift, depth - parent.transform.position.z);
+            Animator anim = child.animator;
+            if (anim != null) {
+                for (int i = 0; i < anim.m_positionTrace.keysCount; i++) {
+                    anim.m_positionTrace.GetKey(i).value.y += shift;
+                }
+            }
         }
     }
 
