@@ -32,8 +32,8 @@ namespace Actions
 		{
 			if (m_target)
 			{
-				Vector3? angles = m_target.transform.eulerAngles;
-				m_target.transform.eulerAngles = new Vector3(angles.Value.x, angles.Value.y, m_startAngle + m_angle * time);
+				Vector3 angles = m_target.transform.eulerAngles;
+				m_target.transform.eulerAngles = new Vector3(angles.x, angles.y, m_startAngle + m_angle * time);
 			}
 		}
 

@@ -18,8 +18,8 @@ namespace Actions
 		{
 			if (m_target)
 			{
-				Vector3? angles = m_target.transform.eulerAngles;
-				m_target.transform.eulerAngles = new Vector3(m_startAngle + m_angle * time, angles.Value.y, angles.Value.z);
+				Vector3 angles = m_target.transform.eulerAngles;
+				m_target.transform.eulerAngles = new Vector3(m_startAngle + m_angle * time, angles.y, angles.z);
 			}
 		}
 	}
