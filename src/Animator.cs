@@ -120,7 +120,7 @@ public class Animator : MonoBehaviourEx
 		{
 			this.m_scaleTrace.SortIfNeeded();
 		}
-		if ((this.m_animMode & 1) > 0)
+		if ((this.m_animMode & ANIM_REV) > 0)
 		{
 			this.SetToFinish();
 		}
@@ -290,25 +290,25 @@ public class Animator : MonoBehaviourEx
 		{
 			time = 0f;
 		}
-		if ((this.m_animMode & 4) > 0 && this.m_animationTime > 0f)
+		if ((this.m_animMode & ANIM_LOOP) > 0 && this.m_animationTime > 0f)
 		{
 			while (time > this.m_animationTime)
 			{
 				time -= this.m_animationTime;
 			}
 		}
-		else if ((this.m_animMode & 8) > 0 && this.m_animationTime > 0f)
+		else if ((this.m_animMode & ANIM_PINGPONG) > 0 && this.m_animationTime > 0f)
 		{
 			while (time > this.m_animationTime)
 			{
 				time -= this.m_animationTime;
-				if ((this.m_animMode & 1) > 0)
+				if ((this.m_animMode & ANIM_REV) > 0)
 				{
-					this.m_animMode = 8;
+					this.m_animMode = ANIM_PINGPONG;
 				}
 				else
 				{
-					this.m_animMode = 9;
+					this.m_animMode = ANIM_PINGPONG | ANIM_REV;
 				}
 			}
 		}
@@ -439,19 +439,19 @@ public class Animator : MonoBehaviourEx
 		{
 			return true;
 		}
-		if ((this.m_animMode & 1) > 0 || reverse)
+		if ((this.m_animMode & ANIM_REV) > 0 || reverse)
 		{
 			this.m_currentTime -= timeDelta;
 			if (this.m_currentTime < 0f)
 			{
-				if ((this.m_animMode & 8) > 0)
+				if ((this.m_animMode & ANIM_PINGPONG) > 0)
 				{
-					this.m_animMode = 8;
+					this.m_animMode = ANIM_PINGPONG;
 					this.SetToStart();
 					this.Go();
 					return true;
 				}
-				if ((this.m_animMode & 4) > 0)
+				if ((this.m_animMode & ANIM_LOOP) > 0)
 				{
 					this.SetToFinish();
 					this.Go();
@@ -475,14 +475,14 @@ public class Animator : MonoBehaviourEx
 			this.m_currentTime += timeDelta;
 			if (this.m_currentTime > this.m_animationTime)
 			{
-				if ((this.m_animMode & 8) > 0)
+				if ((this.m_animMode & ANIM_PINGPONG) > 0)
 				{
-					this.m_animMode = 9;
+					this.m_animMode = ANIM_PINGPONG | ANIM_REV;
 					this.SetToFinish();
 					this.Go();
 					return true;
 				}
-				if ((this.m_animMode & 4) > 0)
+				if ((this.m_animMode & ANIM_LOOP) > 0)
 				{
 					this.SetToStart();
 					this.Go();

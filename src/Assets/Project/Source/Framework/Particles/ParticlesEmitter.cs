@@ -144,9 +144,9 @@ public class ParticlesEmitter : MonoBehaviourEx {
 				}
 		        p.AgeInc = 1.0f / uLifetime;
 		        //Вычисляем скорость по направлению
-				float uDirection = Direction -1.5707964f + Randomizer.Float(0, Spread) - Spread /2 ;
+				float uDirection = Direction - Mathf.PI / 2 + Randomizer.Float(0, Spread) - Spread /2 ;
 				if(Relative) {
-					uDirection += 0.017453292f * Vector3.Angle(PrevPosition, transform.position ) + 1.5707964f;
+					uDirection += Mathf.Deg2Rad * Vector3.Angle(PrevPosition, transform.position ) + Mathf.PI / 2;
 					p.Velocity.x = Mathf.Cos(uDirection);
 				    p.Velocity.y = Mathf.Sin(uDirection);
 				}
