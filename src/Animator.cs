@@ -548,16 +548,16 @@ public class Animator : MonoBehaviourEx
 
 	private void SetOpacity(float opacity)
 	{
-		if ((bool)this.m_target)
+		if (this.m_target)
 		{
 			this.m_target.opacity = opacity;
 			return;
 		}
 		Renderer component = base.renderer;
-		if ((bool)component)
+		if (component)
 		{
 			Material material = component.material;
-			if ((bool)material)
+			if (material)
 			{
 				Color color = material.color;
 				color.a = opacity;
