@@ -449,6 +449,21 @@ public class Levels132To142Tests
         });
     }
 
+    // The fruit picker serves the boat and the palm: used at the boat before, it is spent at the palm.
+    [Fact]
+    public void ThePalmTakesTheFruitPickerTheBoatHadBeforeAndSpendsIt()
+    {
+        Isolated.Run(() =>
+        {
+            Zoom("134_garden_r", "m_zoneZoomPalm", "134_zoom_palm", "135_fruit_picker_applied");
+            Play.UseTool("133_fruit_picker", "m_zoneApplyFruitPicker");
+            CloseToolFound();
+            Assert.True(Tools.HaveAlive("134_flammable_fruit"));
+            Assert.False(Tools.HaveAlive("133_fruit_picker"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
     [Fact]
     public void TheStoreroomsBambooStalkGoesIntoTheInventoryAndShowsTheLock()
     {

@@ -83,8 +83,8 @@ public class Scene_134_zoom_palm : ZoomSceneTall
 
         if(GameState.Has("135_fruit_picker_applied"))
         {
-            // rewind FruitPicker
-            Tools.Get("133_fruit_picker").state = 1;
+            // the boat has had the fruit picker too: it is spent
+            Tools.Get("133_fruit_picker").state = 0;
 
             InventoryPanel.Reload(true);
         }
