@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 public class Scene_136_volcanic_island_intro : QuestScene {
@@ -20,11 +19,11 @@ public class Scene_136_volcanic_island_intro : QuestScene {
 			Movie movie = PlayMovie("136_intro", 14.33f, delegate {
 				PlaySound("136/136_intro");
 			});
-			movie.onFinish = (Action)Delegate.Combine(movie.onFinish, (Action)delegate {
+			movie.onFinish += delegate {
 				StopSound("136/136_intro");
 				IngamePanel.Hide();
 				App.LoadLevel("136_volcanic_island_r");
-			});
+			};
 		} else {
 			App.LoadLevel("136_volcanic_island_r");
 		}

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -107,11 +106,11 @@ public class Scene_136_volcanic_island_r : QuestScene {
 				Movie movie = PlayMovie("136_tongue_done", 10f, delegate {
 					PlaySound("136/136_tongue_done");
 				});
-				movie.onFinish = (Action)Delegate.Combine(movie.onFinish, (Action)delegate {
+				movie.onFinish += delegate {
 					m_movieFade.FadeOutAndHide();
 					StopSound("136/136_tongue_done");
 					ShowTip("136_tongue_done");
-				});
+				};
 			}
 		}
 		if (GameState.Has("136_basket_applied")) {
