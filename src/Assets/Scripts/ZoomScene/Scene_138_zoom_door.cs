@@ -106,7 +106,7 @@ public class Scene_138_zoom_door : ZoomSceneBig
                 m_animationRight[i].ShowAndPlay();
                 m_animationRight[i].onFinish = delegate(CompositionSequence a)
                     {
-                        ((CompositionSequence)m_animationRight[i]).Hide();
+                        m_animationRight[i].Hide();
                     };
             }
         }
@@ -228,7 +228,7 @@ public class Scene_138_zoom_door : ZoomSceneBig
                     m_animationRight[i].ShowAndPlay();
                     m_animationRight[i].onFinish = delegate(CompositionSequence a)
                         {
-                            ((CompositionSequence)m_animationRight[i]).Hide();
+                            m_animationRight[i].Hide();
                         };
                 }
                 count++;

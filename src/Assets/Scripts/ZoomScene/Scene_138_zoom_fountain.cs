@@ -60,7 +60,7 @@ public class Scene_138_zoom_fountain : ZoomSceneBig
                 m_animationWheel.Play();
                 m_animationWheel.onFinish = delegate(CompositionSequence a)
                     {
-                        ((CompositionSequence)m_animationWheel).Hide();
+                        m_animationWheel.Hide();
                         m_layerWheel.Show();
                         m_zonePushWheel.Show();
                         ShowTip("138_after_apply_dolphin_statue");
@@ -90,7 +90,7 @@ public class Scene_138_zoom_fountain : ZoomSceneBig
                     m_animationFountainOn.Play();
                     m_animationFountainOn.onFinish = delegate(CompositionSequence a)
                         {
-                            ((CompositionSequence)m_animationFountainOn).Hide();
+                            m_animationFountainOn.Hide();
                             m_animationFountain.ShowAndPlay();
 
                             m_zoneTakeVegetableChip.Show();
