@@ -1,5 +1,4 @@
 using UnityEngine;
-using System;
 using Actions;
 using System.Collections.Generic;
 
@@ -102,7 +101,7 @@ public class Scene_140_dome_tower_r : QuestScene
         base.Awake();
         AudioSystem.PlayInternoise("140/140_idle");
         m_returnLocationID = "139_tower_r";
-        CreateLevelLink(m_portalBack, "139_tower_r", new Cursor.Type?(Cursor.Type.MoveDown));
+        CreateLevelLink(m_portalBack, "139_tower_r", Cursor.Type.MoveDown);
         CreateZoomLink(m_zoneZoomCharmsTrolley, "140_zoom_charms_trolley");
         CreateZoomLink(m_zoneZoomPuppet, "140_zoom_puppet");
         CreateZoomLink(m_zoneZoomSpyglass, "140_zoom_spyglass");
@@ -110,9 +109,9 @@ public class Scene_140_dome_tower_r : QuestScene
         ShowTipOnClick(m_zoneTipCake, "140_tip_cake");
         ShowTipOnClick(m_zoneTipFrog, "140_after_apply_crank");
         m_zoneClickFrog.cursor = Cursor.Type.HandAnimated;
-        m_zoneClickFrog.onMouseClick = new Action<MouseResponder>(OnFrogClick);
+        m_zoneClickFrog.onMouseClick = OnFrogClick;
         m_zoneClickSpyglass.cursor = Cursor.Type.Zoom;
-        m_zoneClickSpyglass.onMouseClick = new Action<MouseResponder>(OnSpyglassClick);
+        m_zoneClickSpyglass.onMouseClick = OnSpyglassClick;
         m_zoneClickSpyglass.Hide();
         m_zonePushCrank.Hide();
         m_zonePushCrankLast.Hide();

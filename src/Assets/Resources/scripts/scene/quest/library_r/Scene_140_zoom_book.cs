@@ -1,5 +1,4 @@
 using UnityEngine;
-using System;
 
 public class Scene_140_zoom_book : Scene
 {
@@ -17,7 +16,7 @@ public class Scene_140_zoom_book : Scene
         base.Awake();
         m_fade.z = 0f;
         m_fade.Show();
-        m_fade.onMouseClick = new Action<MouseResponder>(OnBookClose);
+        m_fade.onMouseClick = OnBookClose;
         m_background.ignoreMouse = true;
     }
 

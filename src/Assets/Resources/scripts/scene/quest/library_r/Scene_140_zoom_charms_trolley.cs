@@ -1,5 +1,4 @@
 using UnityEngine;
-using System;
 
 public class Scene_140_zoom_charms_trolley : ZoomSceneTall
 {
@@ -24,11 +23,11 @@ public class Scene_140_zoom_charms_trolley : ZoomSceneTall
     {
         base.Awake();
         ShowTipOnClick(m_zoneApplyCakeWithFrog, "140_no_cake_with_frog");
-        CreateLevelLink(m_zoneZoomBook, "140_zoom_book", new Cursor.Type?(Cursor.Type.Zoom));
-        m_zoneZoomBook.onMouseClick = new Action<MouseResponder>(delegate (MouseResponder click)
+        CreateLevelLink(m_zoneZoomBook, "140_zoom_book", Cursor.Type.Zoom);
+        m_zoneZoomBook.onMouseClick = delegate (MouseResponder click)
         {
             App.LoadScreen("140_zoom_book");
-        });
+        };
         m_zoneApplyCakeWithFrog.Hide();
         m_zoneZoomBook.Hide();
         m_animationApplyCakeWithFrog.StopAndHide();
