@@ -146,7 +146,7 @@ public class Scene_138_island_tower_r : QuestScene
 			}
 		}
 		
-		if (GameState.Has("137_take_part_of_puzzle") && m_animatorFrog != null && m_animatorFrog != null)
+		if (GameState.Has("137_take_part_of_puzzle") && m_animatorFrog != null)
 		{
 			m_animatorFrog.gameObject.SetActive(true);
 			m_animatorFrog.transform.position = new Vector3(943, 780, -170);
