@@ -115,19 +115,23 @@ public class Levels132To142Tests
     }
 
     // A salamander minigame played (its pieces named piece + 0 to 5): a piece clicked with the centre not turned to
-    // it goes back; the centre turned once (a sixth of a turn) takes each of the six pieces in.
+    // it goes back; the centre turned once (a sixth of a turn) takes each of the six pieces in, the first only once a
+    // neighbour of it (1 or 5) is in.
     static void Salamander(string piece)
     {
+        Player.Click(piece + 1);
+        Player.Frames(30);
+        Assert.False(GameState.Has(piece + "1_is_win_pos"));
+        Player.Click("m_gameElements");
+        Player.Frames(15);
         Player.Click(piece + 0);
         Player.Frames(30);
         Assert.False(GameState.Has(piece + "0_is_win_pos"));
-        Player.Click("m_gameElements");
-        Player.Frames(15);
-        for (int i = 0; i < 6; i++)
+        for (int i = 1; i <= 6; i++)
         {
-            Player.Click(piece + i);
+            Player.Click(piece + i % 6);
             Player.Frames(15);
-            Assert.True(GameState.Has(piece + i + "_is_win_pos"));
+            Assert.True(GameState.Has(piece + i % 6 + "_is_win_pos"));
         }
     }
 
@@ -700,6 +704,36 @@ public class Levels132To142Tests
             Salamander("snowflake_");
             Play.Until("137_fiery_cave_r");
             Assert.True(GameState.Has("137_mg_snowflakes_complete"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    // The drops left from the menu with both neighbours of the first piece in, then played again from the main menu:
+    // the first piece, which they freed, goes in.
+    [Fact]
+    public void TheDropsPlayedAgainWithBothNeighboursOfTheFirstPieceInTakeTheFirstPiece()
+    {
+        Isolated.Run(() =>
+        {
+            Play.Level("137_mg_drops");
+            Player.Click("m_gameElements");
+            Player.Frames(15);
+            ClickAll("drop_1", "drop_5");
+            Player.Frames(15);
+            Assert.True(GameState.Has("drop_5_is_win_pos"));
+            Player.Key(KeyCode.Escape);
+            Play.Until("ingame_menu");
+            Player.Click("m_btnMainMenu");
+            Play.Until("yesno_dialog");
+            Player.Click("m_btnOk");
+            Play.Until("main_menu");
+            Player.Frames(120);
+            Player.Click("m_playButton");
+            Play.Until("137_mg_drops");
+            Player.Frames(20);
+            Player.Click("drop_0");
+            Player.Frames(15);
+            Assert.True(GameState.Has("drop_0_is_win_pos"));
             Assert.Empty(Engine.exceptions);
         });
     }

@@ -103,6 +103,7 @@ public class Scene_137_mg_fire_salamander_r : MinigameScene
 			{
 				m_mainElement.AddChildren(p);
 				m_elements[i].ignoreMouse = true;
+				if(i == 1 || i == 5)m_elements [0].GetComponent <Element>().IsMove = true;
 			}
 
 		}
