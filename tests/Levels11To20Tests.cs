@@ -794,6 +794,27 @@ public class Levels11To20Tests
     }
 
     [Fact]
+    public void TelescopeMinigameSkippedWithOneLensOnPlacesTheOthersBackToTheTelescope()
+    {
+        Isolated.Run(() =>
+        {
+            Play.EnableConsole(); // R, the testers' key, ends the skip's cooldown at once
+            Play.EmptyTips();
+            Play.Level("16_mg_telescope_sb");
+            Player.Drag("m_lensZones[0]", "m_correctZones[0]");
+            Player.Frames(30);
+            Player.Key(KeyCode.R);
+            Player.Click("m_skipButton");
+            Play.Until("yesno_dialog");
+            Player.Click("m_btnOk");
+            Play.Until("16_zoom_telescope");
+            Assert.True(GameState.Has("16_mg_telescope_sb_complete"));
+            Assert.True(GameState.Has("16_mg_telescope_sb_skipped"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
     public void UpstairsGivesTheAppleTakesItResinedAndLinksToThePicture()
     {
         Isolated.Run(() =>

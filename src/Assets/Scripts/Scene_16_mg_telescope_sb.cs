@@ -108,7 +108,7 @@ public class Scene_16_mg_telescope_sb : MinigameScene {
 
         AddTimer(0.5f, timer => {
             for (int i = 0; i < m_bigLenses.Length; i++) {
-                if (GameState.Has("16_mg_lens_" + i) && !(bool)GameState.Get("16_mg_lens_" + i))
+                if (!(bool)GameState.Get("16_mg_lens_" + i, false))
                     m_bigLenses[i].Play();
                 m_bigLenses[i].onFinish = a => IsWin();
             }
