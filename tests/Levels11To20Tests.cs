@@ -210,6 +210,7 @@ public class Levels11To20Tests
             Play.ApplyTool("11_brush", "m_zoneApplyBrush");
             Assert.True(Applied("12_workshop_sb", "11_brush", "m_zoneApplyBrush"));
             Player.Frames(30);
+            Assert.False(Shown("m_layerRust")); // brushed off, as a return to the workshop shows it
             Assert.True(Player.Click("m_portalMgFindPair"));
             Play.Until("12_mg_find_pair_sb");
             Assert.Empty(Engine.exceptions);

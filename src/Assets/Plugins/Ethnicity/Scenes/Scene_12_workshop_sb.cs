@@ -97,6 +97,7 @@ public class Scene_12_workshop_sb : QuestScene
                 m_animationApplyBrush.onFinish = (a) =>
                 {
                     m_animationApplyBrush.Hide();
+                    m_layerRust.Hide();
                     m_portalMgFindPair.Show();
                 };
             }
