@@ -59,8 +59,6 @@ public class Scene_14_zoom_balcony_2 : ZoomSceneTall
     const int CELL_OFFSET = 70;
     const int WIN_CELLS = 7;
 
-    public Scene_14_zoom_balcony_2() { }
-
     public override void Awake()
     {
         base.Awake();

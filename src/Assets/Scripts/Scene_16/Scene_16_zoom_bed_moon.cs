@@ -29,10 +29,6 @@ public class Scene_16_zoom_bed_moon : ZoomSceneBig
 	[SerializeField]
 	private List<CompositionSequence> m_animRandom;
 
-	public Scene_16_zoom_bed_moon()
-	{
-	}
-
 	public override void Awake()
 	{
 		base.Awake();

@@ -44,10 +44,6 @@ public class Scene_16_zoom_clavecin : ZoomSceneBig
 	private List<int> m_rightKeyOrder;
 	private int m_currentKey;
 
-	public Scene_16_zoom_clavecin()
-	{
-	}
-
 	public override void Awake()
 	{
 		base.Awake();

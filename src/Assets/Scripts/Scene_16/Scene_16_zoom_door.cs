@@ -52,10 +52,6 @@ public class Scene_16_zoom_door : ZoomSceneBig
 	private int m_layerFishIndex = 1;
 	private int m_targetIndex;
 
-	public Scene_16_zoom_door()
-	{
-	}
-
 	public override void Awake()
 	{
 		base.Awake();
