@@ -224,7 +224,7 @@ public class Scene_16_zoom_clavecin : ZoomSceneBig
 				for (int c = 0; c < m_rightKeyOrder.Count; c++)
 				{
 					int i = c;
-					AddTimer((float)i * 0.5f, delegate
+					AddTimer(i * 0.5f, delegate
 					{
 						PlaySound("16/16_key_" + m_rightKeyOrder[i]);
 						m_layerLight[i].Show();
