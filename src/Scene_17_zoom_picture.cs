@@ -123,11 +123,7 @@ public class Scene_17_zoom_picture : SymbolHOScene
         int num = 0;
         for (int i = 0; i < m_layerPart.Count; i += 2)
         {
-            List<Sprite> list = new List<Sprite>();
-            list.Add(m_layerPart[i]);
-            list.Add(m_layerPart[i + 1]);
-            List<Sprite> sprite = list;
-            RegisterItem("17_picture_part_" + num, sprite, m_zonePart[num], OnUseFinish);
+            RegisterItem("17_picture_part_" + num, new List<Sprite> { m_layerPart[i], m_layerPart[i + 1] }, m_zonePart[num], OnUseFinish);
             num++;
         }
         readyToPlay = true;
