@@ -834,7 +834,7 @@ public class Scene_14_zoom_balcony_2 : ZoomSceneTall
             }
         }
 
-        if (counter == 7)
+        if (counter == WIN_CELLS)
             return true;
         else
             return false;
