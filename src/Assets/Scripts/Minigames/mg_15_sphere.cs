@@ -296,7 +296,7 @@ public class mg_15_sphere : GameElement
         }
     }
 
-    private void GenerateStras(MelsaZa.PathVector3 t_poses)
+    private void GenerateStars(MelsaZa.PathVector3 t_poses)
     {
         // Перемещаем главную звезду
         m_starMain.transform.localPosition = Vector3.zero;
@@ -397,7 +397,7 @@ public class mg_15_sphere : GameElement
         ReadyToRotate = false;
         m_prevAngl = Vector3.zero;
         transform.eulerAngles = Vector3.zero;
-        GenerateStras(t_Dots);
+        GenerateStars(t_Dots);
         foreach(var str in m_stars){
             str.transform.localPosition = new Vector3(str.transform.localPosition.x, str.transform.localPosition.y, str.transform.localPosition.z + Randomizer.Float(-(m_radius / 2), m_radius / 2));
         }
