@@ -210,6 +210,7 @@ public class Levels11To20Tests
             Play.ApplyTool("11_brush", "m_zoneApplyBrush");
             Assert.True(Applied("12_workshop_sb", "11_brush", "m_zoneApplyBrush"));
             Player.Frames(30);
+            Assert.False(Shown("m_layerRust")); // brushed off, as a return to the workshop shows it
             Assert.True(Player.Click("m_portalMgFindPair"));
             Play.Until("12_mg_find_pair_sb");
             Assert.Empty(Engine.exceptions);
@@ -789,6 +790,27 @@ public class Levels11To20Tests
             Assert.Contains("16_star_map_done", Play.Tip());
             Play.FindTool("m_zoneTakeStarMap");
             Assert.True(Tools.HaveAlive("16_star_map"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void TelescopeMinigameSkippedWithOneLensOnPlacesTheOthersBackToTheTelescope()
+    {
+        Isolated.Run(() =>
+        {
+            Play.EnableConsole(); // R, the testers' key, ends the skip's cooldown at once
+            Play.EmptyTips();
+            Play.Level("16_mg_telescope_sb");
+            Player.Drag("m_lensZones[0]", "m_correctZones[0]");
+            Player.Frames(30);
+            Player.Key(KeyCode.R);
+            Player.Click("m_skipButton");
+            Play.Until("yesno_dialog");
+            Player.Click("m_btnOk");
+            Play.Until("16_zoom_telescope");
+            Assert.True(GameState.Has("16_mg_telescope_sb_complete"));
+            Assert.True(GameState.Has("16_mg_telescope_sb_skipped"));
             Assert.Empty(Engine.exceptions);
         });
     }
