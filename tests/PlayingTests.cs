@@ -328,4 +328,24 @@ public class PlayingTests
             Assert.Empty(Engine.exceptions);
         });
     }
+
+    [Fact]
+    public void HintInAZoomLeavesOutTheZoneOfAToolWhosePiecesAreNotAllFound()
+    {
+        Isolated.Run(() =>
+        {
+            Localize("<table_tips key_global_hint_empty='Nothing to hint'/>");
+            StartAt("09_tent_healer_sb");
+            Player.Click("m_zoneZoomUmbrella");
+            Play.Until("09_zoom_umbrella");
+            Player.Frames(30);
+            Tools.Add("08_arrow").piecesFound = 1;
+            InventoryPanel.Reload(true);
+            Player.Frames(5);
+            Player.Click("m_hintButton");
+            Assert.False(IngamePanel.instance.hintCircle.visible);
+            Assert.Equal("Nothing to hint", Text("m_tipText"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
 }

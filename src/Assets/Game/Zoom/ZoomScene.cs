@@ -294,7 +294,7 @@ public class ZoomScene : Scene
         {
             foreach (Task task in keyValTask.Value)
             {
-                if (!m_hintIgnoredTasks.Contains(task.name) && task is ApplyToolTask && !task.complete && !(task as ApplyToolTask).trigger.ignoreMouse && Tools.GetAllAliveNames().Contains((task as ApplyToolTask).toolName))
+                if (!m_hintIgnoredTasks.Contains(task.name) && task is ApplyToolTask && !task.complete && !(task as ApplyToolTask).trigger.ignoreMouse && Tools.ReadyToUse((task as ApplyToolTask).toolName))
                 {
                     toolTasks.Add(GetResponderByName(keyValTask.Key));
                     break;
