@@ -277,4 +277,21 @@ public class ConsoleTests
             Assert.True(IngamePanel.visible);
         });
     }
+
+    [Fact]
+    public void F11NumbersTheScreenshotPastACopyOfAnEarlierOneInThePicturesFolder()
+    {
+        Isolated.Run(() =>
+        {
+            Play.StartWithProfile();
+            Play.Until("main_menu");
+            string pictures = Environment.GetFolderPath(Environment.SpecialFolder.MyPictures);
+            Directory.CreateDirectory(pictures);
+            File.WriteAllText(Path.Combine(pictures, "frogo_screenshot1.png"), "");
+            File.WriteAllText(Path.Combine(pictures, "frogo_screenshot1 - Copy.png"), "");
+            Player.Key(KeyCode.F11);
+            Assert.True(File.Exists(Path.Combine(pictures, "frogo_screenshot2.png")));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
 }

@@ -1491,8 +1491,7 @@ public class App : MonoBehaviourEx
             foreach (var file in files)
             {
                 int indexPos = file.Name.IndexOf("_screenshot") + "_screenshot".Length;
-                curIndex = int.Parse(file.Name.Substring(indexPos, file.Name.IndexOf(".png") - indexPos));
-                if (curIndex > maxIndex)
+                if (int.TryParse(file.Name.Substring(indexPos, file.Name.IndexOf(".png") - indexPos), out curIndex) && curIndex > maxIndex)
                     maxIndex = curIndex;
             }
             Application.CaptureScreenshot(dir + "/" + PRODUCT_CODENAME + "_screenshot" + (maxIndex + 1) + ".png");
