@@ -19,8 +19,6 @@ public class ZoomedEventArgs : System.EventArgs
 
 public class MouseResponder : MonoBehaviourEx
 {
-    public delegate void MouseEventHandler<TEventArgs>(MouseResponder sender, TEventArgs e) where TEventArgs : System.EventArgs;
-
     public event MouseEventHandler<ZoomedEventArgs> zoomed;
     public event MouseEventHandler<System.EventArgs> beganZoomed;
 
