@@ -70,7 +70,7 @@ public class HiddenObjectScene : Scene
 			
 			flyingTrailPrefab.AddComponent<Timer>().Init(flyTimeNonRef, (Timer t) => 	
 	        {
-	            Destroy(((Timer)t).gameObject);
+	            Destroy(t.gameObject);
 	        }, false);
 		});
 

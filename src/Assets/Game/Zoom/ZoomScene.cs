@@ -221,7 +221,7 @@ public class ZoomScene : Scene
 
     public void Close(GameEvent gameEvent)
     {
-        Close((MouseResponder)gameEvent.author);
+        Close(gameEvent.author);
         gameEvent.processed = m_closing;
     }
 

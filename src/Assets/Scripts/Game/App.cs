@@ -191,8 +191,6 @@ public class App : MonoBehaviourEx
     {
         get
         {
-            if (s_bundleIdentifier != string.Empty)
-                return s_bundleIdentifier;
             return s_bundleIdentifier;
         }
     }
@@ -1895,8 +1893,7 @@ public class App : MonoBehaviourEx
 
     static void RegisterLogCallback()
     {
-        bool CHEATS_ENABLED_PROPERTY = CHEATS_ENABLED;
-        if (CHEATS_ENABLED_PROPERTY)
+        if (CHEATS_ENABLED)
             Application.RegisterLogCallback(new Application.LogCallback(DoLogError));
     }
 

@@ -156,9 +156,9 @@ public class DebugInformer : MonoBehaviourEx
         if (Profiles.current != null)
         {
             if (s_globalTimerEnabled)
-                m_currentPlayingTime += (float)timeDelta;
+                m_currentPlayingTime += timeDelta;
 
-            m_timeToUpdateTimerResult += (float)timeDelta;
+            m_timeToUpdateTimerResult += timeDelta;
             if (m_timeToUpdateTimerResult > 1.0f)
             {
                 int hours = Mathf.FloorToInt(m_currentPlayingTime / 3600);

@@ -1038,7 +1038,7 @@ public class Scene : Screen
 		e.pos = new Vector2(827f, 386f);
 		e.scale = new Vector2(2.12f, 1.94f);
 		e.opacity = 0.46f;
-		anim = ((Component)e).gameObject.GetComponent<Animator>();
+		anim = e.gameObject.GetComponent<Animator>();
 		anim.SetLifeTime(0f, v3seqDuration);
 		anim.Play();
 
@@ -1057,7 +1057,7 @@ public class Scene : Screen
 		e.pos = new Vector2(143f, 398f);
 		e.scale = new Vector2(-1.07f, 2.02f);
 		e.opacity = 0.46f;
-		anim = ((Component)e).gameObject.GetComponent<Animator>();
+		anim = e.gameObject.GetComponent<Animator>();
 		anim.SetLifeTime(0f, v3seqDuration);
 		anim.Play();
 
@@ -1076,7 +1076,7 @@ public class Scene : Screen
 		e.pos = new Vector2(985f, 367f);
 		e.scale = new Vector2(0.94f, 2.02f);
 		e.opacity = 0.46f;
-		anim = ((Component)e).gameObject.GetComponent<Animator>();
+		anim = e.gameObject.GetComponent<Animator>();
 		anim.SetLifeTime(0f, v3seqDuration);
 		anim.Play();
 		// -- derbisAnim elements end
