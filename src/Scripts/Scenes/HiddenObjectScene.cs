@@ -473,11 +473,11 @@ public class HiddenObjectScene : Scene
 	
 	private List<HOItem> GetBannedItemsForCurrentState()
 	{
-		if (HOState.GetState(name) == 1) // first pass
+		if (HOState.GetState(name) == HOState.State1Enabled) // first pass
 		{
 			return bannedItemsForFirstPass;
 		}
-		else if (HOState.GetState(name) == 4) // second pass
+		else if (HOState.GetState(name) == HOState.State2Enabled) // second pass
 		{
 			return bannedItemsForSecondPass;
 		}
