@@ -82,9 +82,9 @@ public class App : MonoBehaviourEx
 
         SkipLevelLoading = false;
 
-        m_toolsHelp = new Dictionary<string, KeyValuePair<string, string>[]>();
+        s_toolsHelp = new Dictionary<string, KeyValuePair<string, string>[]>();
 
-        m_screenOffset = null;
+        s_screenOffset = null;
         SYS_TEX_SIZE = new Vector2(32f, 32f);
 
         s_fullscreenForbiddenShown = false;
@@ -130,7 +130,7 @@ public class App : MonoBehaviourEx
         corrected = true;
     }
 
-    private static Dictionary<string, KeyValuePair<string, string>[]> m_toolsHelp = new Dictionary<string, KeyValuePair<string, string>[]>();
+    private static Dictionary<string, KeyValuePair<string, string>[]> s_toolsHelp = new Dictionary<string, KeyValuePair<string, string>[]>();
 
     #region Media
 
@@ -197,7 +197,7 @@ public class App : MonoBehaviourEx
 
     #endregion
 
-    private static System.Nullable<Vector2> m_screenOffset;
+    private static System.Nullable<Vector2> s_screenOffset;
     private static Vector2 SYS_TEX_SIZE = new Vector2(32f, 32f);
 
     private static bool s_fullscreenForbiddenShown = false;
@@ -643,12 +643,12 @@ public class App : MonoBehaviourEx
 
     static void _RegisterToolHelp(string toolName, KeyValuePair<string, string> textureCondition)
     {
-        m_toolsHelp.Add(toolName, new KeyValuePair<string, string>[] { textureCondition });
+        s_toolsHelp.Add(toolName, new KeyValuePair<string, string>[] { textureCondition });
     }
 
     static void _RegisterToolHelp(string toolName, params KeyValuePair<string, string>[] textureConditions)
     {
-        m_toolsHelp.Add(toolName, textureConditions);
+        s_toolsHelp.Add(toolName, textureConditions);
     }
 
     static void _RegisterToolHelp(string toolName, string textureName)
@@ -2097,9 +2097,9 @@ public class App : MonoBehaviourEx
     {
         get
         {
-            if (!m_screenOffset.HasValue)
-                m_screenOffset = new Vector2((ScreenWidth - UI.viewSize.x) / 2, (ScreenHeight - UI.viewSize.y) / 2);
-            return m_screenOffset.Value;
+            if (!s_screenOffset.HasValue)
+                s_screenOffset = new Vector2((ScreenWidth - UI.viewSize.x) / 2, (ScreenHeight - UI.viewSize.y) / 2);
+            return s_screenOffset.Value;
         }
     }
 
