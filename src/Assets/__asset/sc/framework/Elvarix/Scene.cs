@@ -18,7 +18,7 @@ public class Scene : Screen
 
 	private Vector2 m_hintPos;
 	private float m_sceneSeek;
-	private static ShowTipInfo m_wrongTipInfo = new ShowTipInfo("wrong_tool_1","wrong_tool_2","wrong_tool_3");
+	private static ShowTipInfo s_wrongTipInfo = new ShowTipInfo("wrong_tool_1","wrong_tool_2","wrong_tool_3");
 
 	// arrow scrolle 
 	private Sprite m_arrowScrollLeft;
@@ -586,7 +586,7 @@ public class Scene : Screen
 
 	private void OnWrongToolEx(ApplyToolTask task)
 	{
-		ShowTip(m_wrongTipInfo.GetNext());
+		ShowTip(s_wrongTipInfo.GetNext());
         AudioSystem.PlaySound("common/wrong_tool_apply",false);
 	}
 
