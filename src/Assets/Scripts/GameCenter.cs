@@ -9,16 +9,16 @@ public class GameCenter
 	private const string TODO_REPORT_ACHIEVEMENT = "todo_report_achievement_";
 	private Queue<string> m_achievementsBeingReported = new Queue<string>();
 
-	private static GameCenter m_instance = null;
+	private static GameCenter s_instance = null;
 	public static GameCenter instance
 	{
 		get
 		{
-			if (m_instance == null)
+			if (s_instance == null)
 			{
-				m_instance = new GameCenter();
+				s_instance = new GameCenter();
 			}
-			return m_instance;
+			return s_instance;
 		}
 	}
 
@@ -51,12 +51,12 @@ public class GameCenter
 	
 	//Authentacation.
 	private bool m_authenticated;
-	int s_authenticateTries = 3;
+	int m_authenticateTries = 3;
 	public int authenticateTires
 	{
 		get
 		{
-			return s_authenticateTries;
+			return m_authenticateTries;
 		}
 	}
 	
@@ -67,9 +67,9 @@ public class GameCenter
 			return;
 		}
 		
-		if(s_authenticateTries > 0)
+		if(m_authenticateTries > 0)
 		{
-			s_authenticateTries--;
+			m_authenticateTries--;
 			Authenticate();
 		}
 	}
