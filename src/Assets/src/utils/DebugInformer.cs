@@ -4,17 +4,17 @@ public class DebugInformer : MonoBehaviourEx
 {
     public static bool s_globalTimerEnabled = true;
 
-    private bool s_debugDraw = false;
-    private bool s_logHitTest = false;
-    private bool s_playingTimeTest = false;
+    private bool m_debugDraw = false;
+    private bool m_logHitTest = false;
+    private bool m_playingTimeTest = false;
 
     private float m_currentPlayingTime = 0.0f;
 	private float m_timeToUpdateTimerResult = 0.0f;
-	private TextMesh s_mouseCoordsOutput = null;
-    private TextMesh s_hitTestList = null;
-    private TextMesh s_PlayingTime = null;
+	private TextMesh m_mouseCoordsOutput = null;
+    private TextMesh m_hitTestList = null;
+    private TextMesh m_playingTime = null;
 
-    private ColorPlane s_planeTimerBg = null;
+    private ColorPlane m_planeTimerBg = null;
 
     RaycastHit[] m_rayHits = null;
     public RaycastHit[] rayHits
@@ -23,68 +23,68 @@ public class DebugInformer : MonoBehaviourEx
         set
         {
             m_rayHits = value;
-            s_hitTestList.text = string.Empty;
+            m_hitTestList.text = string.Empty;
             foreach (var hit in m_rayHits)
-                s_hitTestList.text += hit.collider.name + "(" + hit.collider.transform.position.z + ")" + "\n";
+                m_hitTestList.text += hit.collider.name + "(" + hit.collider.transform.position.z + ")" + "\n";
         }
     }
     private void Awake()
     {
         UnityEngine.GameObject mouseCoordsOutput = new UnityEngine.GameObject("dbg_mouse_coords");
-        s_mouseCoordsOutput = mouseCoordsOutput.AddComponent<TextMesh>();
-        s_mouseCoordsOutput.text = "0, 0";
-        s_mouseCoordsOutput.transform.parent = transform;
-        s_mouseCoordsOutput.transform.localPosition = new UnityEngine.Vector3(0.0f, 0.0f, 1.0f);
-        s_mouseCoordsOutput.anchor = UnityEngine.TextAnchor.LowerLeft;
-        s_mouseCoordsOutput.characterSize = 12;
+        m_mouseCoordsOutput = mouseCoordsOutput.AddComponent<TextMesh>();
+        m_mouseCoordsOutput.text = "0, 0";
+        m_mouseCoordsOutput.transform.parent = transform;
+        m_mouseCoordsOutput.transform.localPosition = new UnityEngine.Vector3(0.0f, 0.0f, 1.0f);
+        m_mouseCoordsOutput.anchor = UnityEngine.TextAnchor.LowerLeft;
+        m_mouseCoordsOutput.characterSize = 12;
 
         MeshRenderer mesh = mouseCoordsOutput.AddComponent<MeshRenderer>();
         mesh.castShadows = false;
         mesh.receiveShadows = false;
-        mesh.material = new Material(s_mouseCoordsOutput.font.material);
+        mesh.material = new Material(m_mouseCoordsOutput.font.material);
         mesh.material.color = Color.green;
         mesh.enabled = false;
 
 
         UnityEngine.GameObject hitTestList = new UnityEngine.GameObject("dbg_hit_test_list");
-        s_hitTestList = hitTestList.AddComponent<TextMesh>();
-        s_hitTestList.text = "0, 0";
-        s_hitTestList.transform.parent = transform;
-        s_hitTestList.transform.localPosition = new UnityEngine.Vector3(0.0f, 0.0f, 1.0f);
-        s_hitTestList.anchor = UnityEngine.TextAnchor.UpperLeft;
-        s_hitTestList.fontStyle = UnityEngine.FontStyle.Normal;
-        s_hitTestList.characterSize = 12;
+        m_hitTestList = hitTestList.AddComponent<TextMesh>();
+        m_hitTestList.text = "0, 0";
+        m_hitTestList.transform.parent = transform;
+        m_hitTestList.transform.localPosition = new UnityEngine.Vector3(0.0f, 0.0f, 1.0f);
+        m_hitTestList.anchor = UnityEngine.TextAnchor.UpperLeft;
+        m_hitTestList.fontStyle = UnityEngine.FontStyle.Normal;
+        m_hitTestList.characterSize = 12;
 
         MeshRenderer meshHit = hitTestList.AddComponent<MeshRenderer>();
         meshHit.castShadows = false;
         meshHit.receiveShadows = false;
-        meshHit.material = new Material(s_hitTestList.font.material);
+        meshHit.material = new Material(m_hitTestList.font.material);
         meshHit.material.color = Color.white;
         meshHit.enabled = false;
 
 
         UnityEngine.GameObject playingTime = new UnityEngine.GameObject("dbg_playing_time");
-        s_PlayingTime = playingTime.AddComponent<TextMesh>();
-        s_PlayingTime.text = "0:0:0";
-        s_PlayingTime.transform.parent = transform;
-        s_PlayingTime.transform.localPosition = new UnityEngine.Vector3(App.ScreenWidth / 2f - 100, App.ScreenHeight / 2f - 50, 1.0f);
-        s_PlayingTime.anchor = UnityEngine.TextAnchor.UpperRight;
-        s_PlayingTime.fontStyle = UnityEngine.FontStyle.Normal;
-        s_PlayingTime.characterSize = 12;
+        m_playingTime = playingTime.AddComponent<TextMesh>();
+        m_playingTime.text = "0:0:0";
+        m_playingTime.transform.parent = transform;
+        m_playingTime.transform.localPosition = new UnityEngine.Vector3(App.ScreenWidth / 2f - 100, App.ScreenHeight / 2f - 50, 1.0f);
+        m_playingTime.anchor = UnityEngine.TextAnchor.UpperRight;
+        m_playingTime.fontStyle = UnityEngine.FontStyle.Normal;
+        m_playingTime.characterSize = 12;
 
         MeshRenderer meshPlayingTime = playingTime.AddComponent<MeshRenderer>();
         meshPlayingTime.castShadows = false;
         meshPlayingTime.receiveShadows = false;
-        meshPlayingTime.material = new Material(s_PlayingTime.font.material);
+        meshPlayingTime.material = new Material(m_playingTime.font.material);
         meshPlayingTime.material.color = Color.green;
         meshPlayingTime.enabled = false;
 
-        s_planeTimerBg = ColorPlane.Create("timer_bg", new Vector2(70, 20));
-        s_planeTimerBg.transform.parent = s_PlayingTime.transform;
-        s_planeTimerBg.transform.localPosition = new Vector3(-30, -10, 1.0f);
-        s_planeTimerBg.color = Color.black;
-        s_planeTimerBg.opacity = 0.8f;
-        s_planeTimerBg.Hide();
+        m_planeTimerBg = ColorPlane.Create("timer_bg", new Vector2(70, 20));
+        m_planeTimerBg.transform.parent = m_playingTime.transform;
+        m_planeTimerBg.transform.localPosition = new Vector3(-30, -10, 1.0f);
+        m_planeTimerBg.color = Color.black;
+        m_planeTimerBg.opacity = 0.8f;
+        m_planeTimerBg.Hide();
     }
 
     private void Start()
@@ -111,37 +111,37 @@ public class DebugInformer : MonoBehaviourEx
 
         if (Input.GetKeyDown(KeyCode.F10))
         {
-            s_debugDraw = !s_debugDraw;
-            s_mouseCoordsOutput.renderer.enabled = s_debugDraw;
-            s_hitTestList.renderer.enabled = s_debugDraw && s_logHitTest;
+            m_debugDraw = !m_debugDraw;
+            m_mouseCoordsOutput.renderer.enabled = m_debugDraw;
+            m_hitTestList.renderer.enabled = m_debugDraw && m_logHitTest;
         }
 
         if (Input.GetKeyDown(KeyCode.F9))
         {
-            s_logHitTest = !s_logHitTest;
-            s_hitTestList.renderer.enabled = s_debugDraw && s_logHitTest;
+            m_logHitTest = !m_logHitTest;
+            m_hitTestList.renderer.enabled = m_debugDraw && m_logHitTest;
         }
 
         if (Input.GetKeyDown(KeyCode.F7))
         {
-            s_playingTimeTest = !s_playingTimeTest;
-            s_PlayingTime.renderer.enabled = s_playingTimeTest;
-            s_planeTimerBg.visible = s_playingTimeTest;
+            m_playingTimeTest = !m_playingTimeTest;
+            m_playingTime.renderer.enabled = m_playingTimeTest;
+            m_planeTimerBg.visible = m_playingTimeTest;
         }
 
-        if (s_debugDraw && s_mouseCoordsOutput != null)
+        if (m_debugDraw && m_mouseCoordsOutput != null)
         {
             UnityEngine.Vector3 mp = App.mousePosition;
-            s_mouseCoordsOutput.text = mp.x + ", " + mp.y;
+            m_mouseCoordsOutput.text = mp.x + ", " + mp.y;
 
-            UnityEngine.Vector3 pos = s_mouseCoordsOutput.transform.position;
+            UnityEngine.Vector3 pos = m_mouseCoordsOutput.transform.position;
             pos.x = mp.x;
             pos.y = mp.y;
-            s_mouseCoordsOutput.transform.position = pos;
-            s_hitTestList.transform.position = pos;
+            m_mouseCoordsOutput.transform.position = pos;
+            m_hitTestList.transform.position = pos;
 
-            s_mouseCoordsOutput.anchor = (mp.x + s_mouseCoordsOutput.renderer.bounds.size.x > App.ScreenWidth) ? TextAnchor.LowerRight : TextAnchor.LowerLeft;
-            s_hitTestList.anchor = (mp.x + s_hitTestList.renderer.bounds.size.x > App.ScreenWidth) ? TextAnchor.UpperRight : TextAnchor.UpperLeft;
+            m_mouseCoordsOutput.anchor = (mp.x + m_mouseCoordsOutput.renderer.bounds.size.x > App.ScreenWidth) ? TextAnchor.LowerRight : TextAnchor.LowerLeft;
+            m_hitTestList.anchor = (mp.x + m_hitTestList.renderer.bounds.size.x > App.ScreenWidth) ? TextAnchor.UpperRight : TextAnchor.UpperLeft;
         }
 
         ++m_frames;
@@ -168,7 +168,7 @@ public class DebugInformer : MonoBehaviourEx
                 string hourText = hours.ToString(); 
                 string minuteText =(minutes < 10 ? "0" : string.Empty) + minutes.ToString();
                 string secondText = (seconds < 10 ? "0" : string.Empty) + seconds.ToString();
-                s_PlayingTime.text = hourText + ":" + minuteText + ":" + secondText;
+                m_playingTime.text = hourText + ":" + minuteText + ":" + secondText;
 
                 if(seconds % 10 == 0)
                 {
@@ -189,7 +189,7 @@ public class DebugInformer : MonoBehaviourEx
 
     private void OnRenderObject()
     {
-        if (s_debugDraw && Camera.current.name == "app_root")
+        if (m_debugDraw && Camera.current.name == "app_root")
         {
             UnityEngine.Vector3 mp = App.mousePosition;
             DrawingUtilities.DrawLine(new Vector2(mp.x, 0), new Vector2(mp.x, App.ScreenHeight), UnityEngine.Color.green);
@@ -199,7 +199,7 @@ public class DebugInformer : MonoBehaviourEx
 
     private void OnGUI()
     {
-        if (s_debugDraw)      
+        if (m_debugDraw)      
             GUILayout.Label("" + m_fps.ToString("f2"));
     }
 }
