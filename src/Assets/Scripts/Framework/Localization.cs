@@ -21,9 +21,9 @@ public static class Localization
         CZ = 130
     }
 
-    private static Dictionary<string, StringTable> m_tables = new Dictionary<string, StringTable>();
+    private static Dictionary<string, StringTable> s_tables = new Dictionary<string, StringTable>();
     private static string s_localizationRootDir = string.Empty;
-    private static XmlDocument m_extLocKit = null;
+    private static XmlDocument s_extLocKit = null;
     #region Public Funcitons
 
     public static void Init(string localizationDirectory)
@@ -45,7 +45,7 @@ public static class Localization
                 {
                     StringTable st = new StringTable();
                     st.Load(asset);
-                    m_tables.Add(asset.name, st);
+                    s_tables.Add(asset.name, st);
                 }
                 catch (System.Exception e)
                 {
@@ -62,14 +62,14 @@ public static class Localization
 
     public static void Clear()
     {
-        m_tables.Clear();
+        s_tables.Clear();
     }
 
     // inseadt of columns and rows table we using ext resource file
     public static void Init(XmlDocument doc)
     {
-        m_extLocKit = doc;
-        XmlNode localizationNode = m_extLocKit.SelectSingleNode("Localization");
+        s_extLocKit = doc;
+        XmlNode localizationNode = s_extLocKit.SelectSingleNode("Localization");
         XmlNodeList languageColumns = localizationNode.ChildNodes;
         foreach (XmlNode col in languageColumns)
         {
@@ -80,10 +80,10 @@ public static class Localization
                 key = key.Substring(6);
             StringTable st = new StringTable();
             st.Load(col);
-            m_tables.Add(key, st);
+            s_tables.Add(key, st);
         }
     }
-    public static XmlDocument extLocKit { get { return m_extLocKit; } }
+    public static XmlDocument extLocKit { get { return s_extLocKit; } }
 
     public static string GetString(string key)
     {
@@ -92,7 +92,7 @@ public static class Localization
 
     public static string GetString(string key, string table)
     {
-        if (!m_tables.ContainsKey(table))
+        if (!s_tables.ContainsKey(table))
         {
             string no_table = "Localization do not containt " + table + " table.";
             DebugUtils.Log(no_table);
@@ -103,7 +103,7 @@ public static class Localization
         try
         {
             if (instr == string.Empty)
-                instr = m_tables[table].GetString(key);
+                instr = s_tables[table].GetString(key);
 
             if (instr == string.Empty)
                 throw new System.Exception("Key not found.");
@@ -119,12 +119,12 @@ public static class Localization
 
     public static Dictionary<string, string>.KeyCollection TableKeys(string table)
     {
-        if (!m_tables.ContainsKey(table))
+        if (!s_tables.ContainsKey(table))
         {
             DebugUtils.Log("Localization do not containt " + table + " table.");
             return null;
         }
-        return m_tables[table].keys;
+        return s_tables[table].keys;
     }
 
     #endregion
