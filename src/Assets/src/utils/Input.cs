@@ -110,15 +110,15 @@ public static class Input
 		return false;
 	}
 
-	private static readonly float m_distanceFactor = 1.0f;
+	private static readonly float s_distanceFactor = 1.0f;
 	private static readonly float DISTANCE_BETWEEN_MULTY_TAPS = 150.0f;
 
 	private static TouchInfo[] s_touchesInfo = new TouchInfo[MAX_FINGER_COUNT];
 
 	static Input()
 	{
-		m_distanceFactor = UnityEngine.Screen.width / App.ScreenWidth;
-		DISTANCE_BETWEEN_MULTY_TAPS *= m_distanceFactor;
+		s_distanceFactor = UnityEngine.Screen.width / App.ScreenWidth;
+		DISTANCE_BETWEEN_MULTY_TAPS *= s_distanceFactor;
 	}
 
 	public static bool RepeatedTap(int fingerIndex, int tapIterationCount, bool checkDeltaPosition)
