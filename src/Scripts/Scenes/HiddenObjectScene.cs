@@ -6,7 +6,7 @@ using UnityEngine;
 
 public class HiddenObjectScene : Scene
 {	
-	private const float m_punishTime = 2.5f;
+	private const float c_punishTime = 2.5f;
 
 	protected ActiveZone m_punishZone;
 	protected int m_wrongClicksCount;
@@ -831,7 +831,7 @@ public class HiddenObjectScene : Scene
     private void	PunishClicking()
     {
 		m_punishZone.ignoreMouse = false;
-        Invoke("StopPunishing", m_punishTime);
+        Invoke("StopPunishing", c_punishTime);
 
 		App.OverrideCursor(Cursor.Type.PunishIn);
 		App.CurrentCursor.PlayAnimation(ChangeType.StartToEnd);
@@ -841,7 +841,7 @@ public class HiddenObjectScene : Scene
 			App.CurrentCursor.frame = 0;
 			App.OverrideCursor(Cursor.Type.None);
 			
-			AddTimer(m_punishTime, (Timer c) =>
+			AddTimer(c_punishTime, (Timer c) =>
 			{
 				App.OverrideCursor(Cursor.Type.PunishOut);
 				App.CurrentCursor.PlayAnimation(ChangeType.StartToEnd);
