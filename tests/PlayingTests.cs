@@ -348,4 +348,22 @@ public class PlayingTests
             Assert.Empty(Engine.exceptions);
         });
     }
+
+    [Fact]
+    public void AMinigamesReturnPortalTakesItsBottomBandBackWhenTheInventoryClosesAgain()
+    {
+        Isolated.Run(() =>
+        {
+            StartAt("08_mg_medicine_door_sb");
+            Assert.True(GenericPanel<InventoryPanel>.visible);
+            UnityEngine.Input.QueueMouseMove(960f, App.ScreenHeight - 20f);
+            Player.Frames(2);
+            UnityEngine.Input.QueueMouseMove(960f, 540f);
+            Player.Frames(2);
+            Assert.False(GenericPanel<InventoryPanel>.instance.open);
+            Player.Click(960f, 140f);
+            Play.Until("08_castle_sb");
+            Assert.Empty(Engine.exceptions);
+        });
+    }
 }

@@ -98,7 +98,7 @@ public class MinigameScene : Scene
 			{
 				if(m_returnPortalEnlarged)
 				{
-					m_returnPortal.transform.position = new Vector3(App.ScreenWidth/2, 50f, -990f);
+					m_returnPortal.transform.position = new Vector3(App.ScreenWidth/2, 75f, -990f);
 					m_returnPortal.GetComponent<BoxCollider>().size = new Vector3(725f, 150f, 0f);
 				
 					m_returnPortalEnlarged = false;
