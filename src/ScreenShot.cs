@@ -56,7 +56,7 @@ public static class ScreenShot
 
     public static RenderTexture Make( RenderTextureFormat textureFormat, string layerNameForShot="ScreenShot" )
     {
-        return Make( App.instance.camera, (int)App.ScreenWidth, (int)App.ScreenHeight,
+        return Make( App.instance.camera, App.ScreenWidth, App.ScreenHeight,
                     textureFormat, layerNameForShot );
     }
 
