@@ -294,4 +294,17 @@ public class ConsoleTests
             Assert.Empty(Engine.exceptions);
         });
     }
+
+    [Fact]
+    public void GetalltoolsCompletesAToolWhosePiecesAreFoundInPart()
+    {
+        Isolated.Run(() =>
+        {
+            StartAtMainMenu();
+            Tools.Add("08_arrow").piecesFound = 1;
+            Assert.Contains("all tools added", Play.Console("getalltools"));
+            Assert.Equal(4, Tools.Get("08_arrow").piecesFound);
+            Assert.Empty(Engine.exceptions);
+        });
+    }
 }

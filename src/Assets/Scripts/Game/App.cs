@@ -741,7 +741,7 @@ public class App : MonoBehaviourEx
     {
         foreach (KeyValuePair<string, Tool> registered in Tools.Registered())
         {
-            Tool tool = Tools.Add(registered.Key);
+            Tool tool = Tools.Have(registered.Key) ? Tools.Get(registered.Key) : Tools.Add(registered.Key);
             if (tool != null)
                 tool.piecesFound = tool.pieces;
         }
