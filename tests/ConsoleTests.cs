@@ -323,4 +323,34 @@ public class ConsoleTests
             Assert.DoesNotContain("Error: Error:", printed);
         });
     }
+
+    [Fact]
+    public void F11NumbersTheScreenshotPastACopyOfAnEarlierOneInThePicturesFolder()
+    {
+        Isolated.Run(() =>
+        {
+            Play.StartWithProfile();
+            Play.Until("main_menu");
+            string pictures = Environment.GetFolderPath(Environment.SpecialFolder.MyPictures);
+            Directory.CreateDirectory(pictures);
+            File.WriteAllText(Path.Combine(pictures, "frogo_screenshot1.png"), "");
+            File.WriteAllText(Path.Combine(pictures, "frogo_screenshot1 - Copy.png"), "");
+            Player.Key(KeyCode.F11);
+            Assert.True(File.Exists(Path.Combine(pictures, "frogo_screenshot2.png")));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void GetalltoolsCompletesAToolWhosePiecesAreFoundInPart()
+    {
+        Isolated.Run(() =>
+        {
+            StartAtMainMenu();
+            Tools.Add("08_arrow").piecesFound = 1;
+            Assert.Contains("all tools added", Play.Console("getalltools"));
+            Assert.Equal(4, Tools.Get("08_arrow").piecesFound);
+            Assert.Empty(Engine.exceptions);
+        });
+    }
 }

@@ -221,7 +221,7 @@ public class ZoomScene : Scene
 
     public void Close(GameEvent gameEvent)
     {
-        Close((MouseResponder)gameEvent.author);
+        Close(gameEvent.author);
         gameEvent.processed = m_closing;
     }
 
@@ -294,7 +294,7 @@ public class ZoomScene : Scene
         {
             foreach (Task task in keyValTask.Value)
             {
-                if (!m_hintIgnoredTasks.Contains(task.name) && task is ApplyToolTask && !task.complete && !(task as ApplyToolTask).trigger.ignoreMouse && Tools.GetAllAliveNames().Contains((task as ApplyToolTask).toolName))
+                if (!m_hintIgnoredTasks.Contains(task.name) && task is ApplyToolTask && !task.complete && !(task as ApplyToolTask).trigger.ignoreMouse && Tools.ReadyToUse((task as ApplyToolTask).toolName))
                 {
                     toolTasks.Add(GetResponderByName(keyValTask.Key));
                     break;

@@ -82,9 +82,9 @@ public class App : MonoBehaviourEx
 
         SkipLevelLoading = false;
 
-        m_toolsHelp = new Dictionary<string, KeyValuePair<string, string>[]>();
+        s_toolsHelp = new Dictionary<string, KeyValuePair<string, string>[]>();
 
-        m_screenOffset = null;
+        s_screenOffset = null;
         SYS_TEX_SIZE = new Vector2(32f, 32f);
 
         s_fullscreenForbiddenShown = false;
@@ -130,7 +130,7 @@ public class App : MonoBehaviourEx
         corrected = true;
     }
 
-    private static Dictionary<string, KeyValuePair<string, string>[]> m_toolsHelp = new Dictionary<string, KeyValuePair<string, string>[]>();
+    private static Dictionary<string, KeyValuePair<string, string>[]> s_toolsHelp = new Dictionary<string, KeyValuePair<string, string>[]>();
 
     #region Media
 
@@ -191,15 +191,13 @@ public class App : MonoBehaviourEx
     {
         get
         {
-            if (s_bundleIdentifier != string.Empty)
-                return s_bundleIdentifier;
             return s_bundleIdentifier;
         }
     }
 
     #endregion
 
-    private static System.Nullable<Vector2> m_screenOffset;
+    private static System.Nullable<Vector2> s_screenOffset;
     private static Vector2 SYS_TEX_SIZE = new Vector2(32f, 32f);
 
     private static bool s_fullscreenForbiddenShown = false;
@@ -645,12 +643,12 @@ public class App : MonoBehaviourEx
 
     static void _RegisterToolHelp(string toolName, KeyValuePair<string, string> textureCondition)
     {
-        m_toolsHelp.Add(toolName, new KeyValuePair<string, string>[] { textureCondition });
+        s_toolsHelp.Add(toolName, new KeyValuePair<string, string>[] { textureCondition });
     }
 
     static void _RegisterToolHelp(string toolName, params KeyValuePair<string, string>[] textureConditions)
     {
-        m_toolsHelp.Add(toolName, textureConditions);
+        s_toolsHelp.Add(toolName, textureConditions);
     }
 
     static void _RegisterToolHelp(string toolName, string textureName)
@@ -743,7 +741,7 @@ public class App : MonoBehaviourEx
     {
         foreach (KeyValuePair<string, Tool> registered in Tools.Registered())
         {
-            Tool tool = Tools.Add(registered.Key);
+            Tool tool = Tools.Have(registered.Key) ? Tools.Get(registered.Key) : Tools.Add(registered.Key);
             if (tool != null)
                 tool.piecesFound = tool.pieces;
         }
@@ -1491,8 +1489,7 @@ public class App : MonoBehaviourEx
             foreach (var file in files)
             {
                 int indexPos = file.Name.IndexOf("_screenshot") + "_screenshot".Length;
-                curIndex = int.Parse(file.Name.Substring(indexPos, file.Name.IndexOf(".png") - indexPos));
-                if (curIndex > maxIndex)
+                if (int.TryParse(file.Name.Substring(indexPos, file.Name.IndexOf(".png") - indexPos), out curIndex) && curIndex > maxIndex)
                     maxIndex = curIndex;
             }
             Application.CaptureScreenshot(dir + "/" + PRODUCT_CODENAME + "_screenshot" + (maxIndex + 1) + ".png");
@@ -1896,8 +1893,7 @@ public class App : MonoBehaviourEx
 
     static void RegisterLogCallback()
     {
-        bool CHEATS_ENABLED_PROPERTY = CHEATS_ENABLED;
-        if (CHEATS_ENABLED_PROPERTY)
+        if (CHEATS_ENABLED)
             Application.RegisterLogCallback(new Application.LogCallback(DoLogError));
     }
 
@@ -2101,9 +2097,9 @@ public class App : MonoBehaviourEx
     {
         get
         {
-            if (!m_screenOffset.HasValue)
-                m_screenOffset = new Vector2((ScreenWidth - UI.viewSize.x) / 2, (ScreenHeight - UI.viewSize.y) / 2);
-            return m_screenOffset.Value;
+            if (!s_screenOffset.HasValue)
+                s_screenOffset = new Vector2((ScreenWidth - UI.viewSize.x) / 2, (ScreenHeight - UI.viewSize.y) / 2);
+            return s_screenOffset.Value;
         }
     }
 
