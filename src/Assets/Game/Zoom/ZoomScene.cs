@@ -216,7 +216,7 @@ public class ZoomScene : Scene
         }
 
         DoClose();
-        Scene.m_dontDropTool = true;
+        Scene.s_dontDropTool = true;
     }
 
     public void Close(GameEvent gameEvent)

@@ -1217,10 +1217,10 @@ public class App : MonoBehaviourEx
 
                     if (Input.GetMouseButtonUp(0))
                     {
-                        Scene.m_dontDropTool = false;
+                        Scene.s_dontDropTool = false;
                         s_objUnderMouse.LeftMouseUp(s_mousePosition);
 
-                        if (InventoryPanel.instance != null && !Scene.m_dontDropTool)
+                        if (InventoryPanel.instance != null && !Scene.s_dontDropTool)
                         {
                             bool drop = true;
 

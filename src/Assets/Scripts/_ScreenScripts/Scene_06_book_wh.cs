@@ -401,7 +401,7 @@ public class Scene_06_book_wh : SymbolHOScene
   private void OnMgMagicPrintClick(MouseResponder m)
   {
     if (InventoryPanel.instance.activeTool != null)
-      Scene.m_dontDropTool = true;
+      Scene.s_dontDropTool = true;
   }
 
   private void BlueFrogLogic()

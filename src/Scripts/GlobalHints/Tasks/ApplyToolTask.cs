@@ -57,7 +57,7 @@ public class ApplyToolTask : Task
                 if (activeTool.name == m_toolName)
                 {
                     // Чтобы инструмент применился (не нужно передвигать его восвояси)
-                    Scene.m_dontDropTool = true;
+                    Scene.s_dontDropTool = true;
 
                     GameState.Set(name, 1.0f);
                     complete = true;
@@ -90,7 +90,7 @@ public class ApplyToolTask : Task
             gameEvent.processed = true;
 
             // Чтобы инструмент применился (не нужно передвигать его восвояси)
-            Scene.m_dontDropTool = true;
+            Scene.s_dontDropTool = true;
         
             GameState.Set(name, 1.0f);
             complete = true;

@@ -10,7 +10,7 @@ using UnityEngine;
 
 public class Scene : Screen
 {
-	public static bool m_dontDropTool;
+	public static bool s_dontDropTool;
 	protected ColorPlane m_movieFade;
 
 	private const float c_zoneScrolledWidth = 150f;
@@ -2111,7 +2111,7 @@ public class Scene : Screen
 	
 	protected void GoToLevel(MouseResponder portal)
 	{
-		if (InventoryPanel.instance != null && !m_dontDropTool && !InventoryPanel.instance.toolTakedByClick && InventoryPanel.instance.DropActiveTool(true, true))
+		if (InventoryPanel.instance != null && !s_dontDropTool && !InventoryPanel.instance.toolTakedByClick && InventoryPanel.instance.DropActiveTool(true, true))
 		{
 			return;
 		}
@@ -2291,7 +2291,7 @@ public class Scene : Screen
 	{
 		App.LoadScreen(zoomLevelID);
 		m_requestedZooms.Add(zoomLevelID);
-		m_dontDropTool = true;
+		s_dontDropTool = true;
 		OnZoomOpenEx(zoomLevelID);
 	}
 
@@ -2316,7 +2316,7 @@ public class Scene : Screen
 		string zoomLevelID = gameEvent.author.userInfo["levelID"] as string;
 		App.LoadScreen(zoomLevelID);
 		m_requestedZooms.Add(zoomLevelID);
-		m_dontDropTool = true;
+		s_dontDropTool = true;
 		OnZoomOpenEx(zoomLevelID);
 	}
 
@@ -2580,7 +2580,7 @@ public class Scene : Screen
 	
 	public virtual void OnWrongTool(ApplyToolTask task)
 	{
-        m_dontDropTool = false;
+        s_dontDropTool = false;
 		OnWrongToolEx(task);
 	}
 	

@@ -656,7 +656,7 @@ public partial class InventoryPanel : GenericPanel<InventoryPanel>
                     m_toolTakedByClick          = true;
                     m_activeToolSlot = auraSlot;
                     m_activeToolIcon = auraSlot.toolIcon;
-                    Scene.m_dontDropTool = true;
+                    Scene.s_dontDropTool = true;
 
                     CreateToolTitle(auraSlot, auraSlot.transform.parent, titleSeek);
                 }
@@ -714,7 +714,7 @@ public partial class InventoryPanel : GenericPanel<InventoryPanel>
                 m_activeToolIcon.transform.localPosition = Vector3.zero;
 
                 App.OverrideCursor(Cursor.Type.Hand);
-                Scene.m_dontDropTool = true;
+                Scene.s_dontDropTool = true;
             }
         }
     }
