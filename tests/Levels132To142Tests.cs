@@ -114,6 +114,26 @@ public class Levels132To142Tests
         }
     }
 
+    // The vegetables minigame on the field as the game saved it on leaving (a row and column a chip), where the first
+    // chips of the first two rows (a colour a row) stand in each other's places; the chips applied.
+    static void VegetablesWithTheChips()
+    {
+        Play.StartWithProfile();
+        Play.Until("main_menu");
+        GameState.Set("139_mg_vegetables_r_first_visit", true);
+        for (int i = 0; i < 12; i++)
+        {
+            int row = i / 4, col = i % 4;
+            string chip = "m_fieldVisualPart" + (row + 1) + "[" + col + "]";
+            GameState.Set(chip + "_rov", (float)(col == 0 && row < 2 ? 1 - row : row));
+            GameState.Set(chip + "_colum", (float)col);
+        }
+        App.StartPlaying("139_mg_vegetables_r");
+        Play.Until("139_mg_vegetables_r");
+        Player.Frames(20);
+        Play.UseTool("138_vegetable_chip", "m_zoneApplyItems");
+    }
+
     // A salamander minigame played (its pieces named piece + 0 to 5): a piece clicked with the centre not turned to
     // it goes back; the centre turned once (a sixth of a turn) takes each of the six pieces in, the first only once a
     // neighbour of it (1 or 5) is in.
@@ -973,22 +993,7 @@ public class Levels132To142Tests
     {
         Isolated.Run(() =>
         {
-            // the field as the game saved it on leaving (a row and column a chip): the first chips of the first two
-            // rows (a colour a row) stand in each other's places
-            Play.StartWithProfile();
-            Play.Until("main_menu");
-            GameState.Set("139_mg_vegetables_r_first_visit", true);
-            for (int i = 0; i < 12; i++)
-            {
-                int row = i / 4, col = i % 4;
-                string chip = "m_fieldVisualPart" + (row + 1) + "[" + col + "]";
-                GameState.Set(chip + "_rov", (float)(col == 0 && row < 2 ? 1 - row : row));
-                GameState.Set(chip + "_colum", (float)col);
-            }
-            App.StartPlaying("139_mg_vegetables_r");
-            Play.Until("139_mg_vegetables_r");
-            Player.Frames(20);
-            Play.UseTool("138_vegetable_chip", "m_zoneApplyItems");
+            VegetablesWithTheChips();
             Assert.True(MinigameScene.GetReadyToPlayState("139_mg_vegetables_r"));
             // exchanged with a neighbour in the wrong row, and back; then with the one of its row's colour
             foreach (var other in new[] { "m_fieldVisualPart2[1]", "m_fieldVisualPart2[1]", "m_fieldVisualPart2[0]" })
@@ -1004,6 +1009,27 @@ public class Levels132To142Tests
             Player.Frames(40);
             CloseAchievement(); // the minigame won without a skip
             Go("m_portalForwardKitchen", "142_kitchen_r");
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    // A chip clicked while two exchanged chips still move (a fast click after the exchange) does nothing; the game
+    // goes on, and the next exchange wins it.
+    [Fact]
+    public void TheVegetablesMinigameTakesNoClickWhileTwoChipsMoveAndPlaysOn()
+    {
+        Isolated.Run(() =>
+        {
+            VegetablesWithTheChips();
+            ClickIn("m_fieldVisualPart1[0]", "m_disableElement");
+            ClickIn("m_fieldVisualPart2[1]", "m_disableElement");
+            ClickIn("m_fieldVisualPart3[0]", "m_disableElement");
+            Player.Frames(10);
+            Assert.False(GameState.Has("139_mg_vegetables_r_complite"));
+            ClickIn("m_fieldVisualPart1[0]", "m_disableElement");
+            ClickIn("m_fieldVisualPart2[0]", "m_disableElement");
+            Player.Frames(10);
+            Assert.True(GameState.Has("139_mg_vegetables_r_complite"));
             Assert.Empty(Engine.exceptions);
         });
     }

@@ -303,7 +303,7 @@ public class Scene_139_mg_vegetables_r : MinigameScene
             if(play)
                 PlaySound("139_mg/139_mg_arrow_move");
         }
-        else
+        else if (m_tempItem != null)
         {
             if (i.IsClick)
             {
