@@ -858,6 +858,30 @@ public class Levels11To20Tests
     }
 
     [Fact]
+    public void AspenTreesLeftDuringTheApplesTurnGiveTheResinedAppleOnTheReturnAndCloseForGoodWithTheCrystal()
+    {
+        Isolated.Run(() =>
+        {
+            Zoom("17_upstairs_wh", "m_zoneZoomAspenTrees", "17_zoom_aspen_trees");
+            Play.UseTool("17_sack", "m_zoneApplySack");
+            Player.Frames(10);
+            Play.UseTool("17_apple", "m_zoneApplyApple");
+            Close("17_upstairs_wh"); // before the apple is resined
+            Assert.False(Tools.Have("17_resin_apple"));
+            Assert.True(Player.Click("m_zoneZoomAspenTrees"));
+            Play.Until("tool_found_screen");
+            Player.Click("m_zoneClose");
+            Player.Frames(40);
+            Assert.True(Tools.HaveAlive("17_resin_apple"));
+            Play.FindTool("m_zoneTakeCrystalGreen");
+            Play.Until("17_upstairs_wh");
+            Assert.True(GameState.Has("17_zoom_aspen_trees_disabled"));
+            Assert.False(Shown("m_zoneZoomAspenTrees"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
     public void BroomTakesItsKeyAndLetsTheSackDown()
     {
         Isolated.Run(() =>

@@ -103,7 +103,7 @@ public class Scene_17_zoom_aspen_trees : ZoomSceneBig
                 };
 				DisableIfNeeded(m_animationApplyApple.duration, "17_aspen_trees_take_crystal_green");
 			}
-            else if (!Tools.Have("17_resin_apple")) { ToolFoundScreen.Show(Tools.Add("17_resin_apple"), (tfs) => { InventoryPanel.Reload(true); }); }
+            else if (!Tools.Have("17_resin_apple")) { GameState.Set("17_apple_applied", true); ToolFoundScreen.Show(Tools.Add("17_resin_apple"), (tfs) => { InventoryPanel.Reload(true); }); }
         }, Cursor.Type.Apply, false);
 
 		// En este caso, se comprueba la deshabilitación de la zoom por si ya se han cumplido las condiciones anteriormente:
