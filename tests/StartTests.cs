@@ -31,4 +31,32 @@ public class StartTests
             Assert.True(Time.time < 1.5f);
         });
     }
+
+    [Fact]
+    public void AMistypedScriptLineIsAnsweredAndTheScriptGoesOn()
+    {
+        Isolated.Run(() =>
+        {
+            Player.Start(Isolated.DataPath);
+            var output = new System.IO.StringWriter();
+            var old = System.Console.Out;
+            System.Console.SetOut(output);
+            try
+            {
+                Player.Run("frames thirty");
+                Player.Run("key Enter");
+                Player.Run("frames 30");
+                Player.Run("drag m_logo 100 y");
+                Player.Run("frames 300");
+            }
+            finally
+            {
+                System.Console.SetOut(old);
+            }
+            Assert.Contains("not a number of frames: thirty", output.ToString());
+            Assert.Contains("no key named Enter", output.ToString());
+            Assert.Contains("no active object named 100 y", output.ToString());
+            Assert.Equal("newProfile", App.screenStack.Top().name);
+        });
+    }
 }

@@ -78,19 +78,28 @@ public static class Player
     {
         var go = Find(name);
         var xy = to.Split(' ');
-        var target = xy.Length == 2 ? null : Find(to);
-        if (go == null || (xy.Length != 2 && target == null))
+        var point = xy.Length == 2 ? Numbers(xy) : null;
+        var target = point != null ? null : Find(to);
+        if (go == null || (point == null && target == null))
         {
             System.Console.WriteLine("no active object named " + (go == null ? name : to));
             return false;
         }
         var p = ScreenPoint(go);
-        var q = target != null ? ScreenPoint(target) : new Vector3(Number(xy[0]), Number(xy[1]), 0f);
+        var q = target != null ? ScreenPoint(target) : new Vector3(point[0], point[1], 0f);
         Drag(p.x, p.y, q.x, q.y);
         return true;
     }
 
-    static float Number(string s) { return float.Parse(s, NumberStyles.Float, CultureInfo.InvariantCulture); }
+    // The numbers of a line's words, or null when a word is not one.
+    static float[] Numbers(string[] words)
+    {
+        var numbers = new float[words.Length];
+        for (int i = 0; i < words.Length; i++)
+            if (!float.TryParse(words[i], NumberStyles.Float, CultureInfo.InvariantCulture, out numbers[i]))
+                return null;
+        return numbers;
+    }
 
     /// <summary>The active object of that name (the first one, looking at the nearest first), or null.</summary>
     public static GameObject Find(string name)
@@ -184,7 +193,10 @@ public static class Player
         switch (word)
         {
             case "frames":
-                Frames(int.Parse(rest));
+                if (int.TryParse(rest, out int n))
+                    Frames(n);
+                else
+                    System.Console.WriteLine("not a number of frames: " + rest);
                 break;
             case "click":
                 var xy = rest.Split(' ');
@@ -196,13 +208,16 @@ public static class Player
                 break;
             case "drag":
                 var p = rest.Split(' ');
-                if (p.Length == 4 && float.TryParse(p[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float x1))
-                    Drag(x1, Number(p[1]), Number(p[2]), Number(p[3]));
+                if (p.Length == 4 && Numbers(p) is float[] points)
+                    Drag(points[0], points[1], points[2], points[3]);
                 else
                     Drag(p[0], rest.Substring(p[0].Length).Trim());
                 break;
             case "key":
-                Key((KeyCode)Enum.Parse(typeof(KeyCode), rest, true));
+                if (Enum.TryParse(rest, true, out KeyCode key))
+                    Key(key);
+                else
+                    System.Console.WriteLine("no key named " + rest);
                 break;
             case "type":
                 Type(rest);
