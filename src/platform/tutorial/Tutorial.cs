@@ -51,7 +51,7 @@ public class Tutorial
 
     public void Start(Screen screen, bool showDialog = true)
     {
-        if (Profiles.current.options.gameType != 0 && Profiles.current.options.gameType != 1)
+        if (Profiles.current.options.gameType != (int)ProfileOptions.GameType.Regular && Profiles.current.options.gameType != (int)ProfileOptions.GameType.Expert)
         {
             choiseWindowShowed = true;
             isComplete = true;

@@ -418,9 +418,9 @@ public class IngamePanel : MouseResponder
 	    bool startCooldown = false;
 		if (m_hintCooldown > 0)
 		{
-			if (Profiles.current.options.gameType == 0)
+			if (Profiles.current.options.gameType == (int)ProfileOptions.GameType.Regular)
 				m_hintCooldown -= timeDelta;
-			else if (Profiles.current.options.gameType == 1)
+			else if (Profiles.current.options.gameType == (int)ProfileOptions.GameType.Expert)
 				m_hintCooldown -= timeDelta * 0.5f;
 			else
 				m_hintCooldown -= timeDelta * 0.33f;
@@ -922,7 +922,7 @@ public class IngamePanel : MouseResponder
 
 	public void ValidateTransitionZone()
 	{
-		if (Profiles.current.options.gameType == 2)
+		if (Profiles.current.options.gameType == (int)ProfileOptions.GameType.Hardcore)
 		{
 			if(m_zoneTransition.visible)
 			{
@@ -979,7 +979,7 @@ public class IngamePanel : MouseResponder
 		
 		foreach (var portal in currentScene.portals)
 		{
-			if (!portal.Value.ignoreMouse && (Profiles.current.options.gameType == 0 || portal.Value.cursor != Cursor.Type.Zoom))
+			if (!portal.Value.ignoreMouse && (Profiles.current.options.gameType == (int)ProfileOptions.GameType.Regular || portal.Value.cursor != Cursor.Type.Zoom))
 			{
 				TouchScreenHint.ShowNavigationCursor(portal.Value);
 				zoomPortals.Add(portal.Value);

@@ -88,9 +88,9 @@ public class MinigamePanel : GenericPanel<MinigamePanel>{
         bool skipChanged = m_skipCooldown > 0;
 
         if(m_skipCooldown > 0) {
-            if (Profiles.current.options.gameType == 0) {
+            if (Profiles.current.options.gameType == (int)ProfileOptions.GameType.Regular) {
                 m_skipCooldown -= timeDelta;
-            } else if (Profiles.current.options.gameType == 1) {
+            } else if (Profiles.current.options.gameType == (int)ProfileOptions.GameType.Expert) {
                 m_skipCooldown -= timeDelta * 0.5f;
             } else {
                 m_skipCooldown -= timeDelta * 0.33f;

@@ -149,7 +149,7 @@ public class MainMenuScreen : Screen
     {
         PlayButtonAnimation(button, delegate()
         {
-            if (Profiles.current.options.gameType == -1)
+            if (Profiles.current.options.gameType == (int)ProfileOptions.GameType.Undefined)
             {
                 RequestDialog<int>.DoShow("mode_select", delegate(RequestDialog<int> d)
                 {
@@ -185,7 +185,7 @@ public class MainMenuScreen : Screen
                     if (dialog.result)
                     {
                         GameState.Reset();
-                        Profiles.current.options.gameType = -1;
+                        Profiles.current.options.gameType = (int)ProfileOptions.GameType.Undefined;
                         Profiles.current.lastLevel = string.Empty;
 
                         Profiles.current.Save();
