@@ -3,9 +3,9 @@ using System.Collections.Generic;
 
 public class IngamePanel : MouseResponder
 {
-	const float s_hintVisibilityTime = 2.2f;
-	const float s_HintCooldownTime = 30f;
-	public const string s_hintCooldownState = "hint_cooldown";
+	const float c_hintVisibilityTime = 2.2f;
+	const float c_hintCooldownTime = 30f;
+	public const string c_hintCooldownState = "hint_cooldown";
 
 	[SerializeField]
 	private CompositionSequence m_diaryRecord;
@@ -66,9 +66,9 @@ public class IngamePanel : MouseResponder
 	private Sprite m_tipBg;
 	private const float c_tipShownTime = 6f;
 	private static Vector3 TIP_OFFSET = new Vector3(0, 100, 0);
-	private static Vector3 m_tipBgStartPos = Vector3.zero;
-	private static Vector3 m_btnReturnStartPos = Vector3.zero;
-	private static Vector3 m_btnSGStartPos = Vector3.zero;
+	private static Vector3 s_tipBgStartPos = Vector3.zero;
+	private static Vector3 s_btnReturnStartPos = Vector3.zero;
+	private static Vector3 s_btnSGStartPos = Vector3.zero;
 	
 	[SerializeField]
 	private TextMesh m_tipText;
@@ -77,10 +77,10 @@ public class IngamePanel : MouseResponder
 	
 	public static IngamePanel instance { get {return s_instance;}}
 	
-	public static bool m_inventoryWasVisible = false;
-	public static bool m_hoPanelWasVisible = false;
-    public static bool m_symbolHOPanelWasVisible = false;
-	public static bool m_mgPanelWasVisible = false;
+	public static bool s_inventoryWasVisible = false;
+	public static bool s_hoPanelWasVisible = false;
+    public static bool s_symbolHOPanelWasVisible = false;
+	public static bool s_mgPanelWasVisible = false;
 
 	public Button btnMenu { get { return m_menuButton; } }
 	public Button btnHint { get { return m_hintButton; } }
@@ -138,8 +138,8 @@ public class IngamePanel : MouseResponder
 		// Hint
 		m_hintCircle.FixedRenderQueue = 25000;
 		m_hintCircle.Hide();
-		GameState.SetIfNot(s_hintCooldownState, 0f);
-		m_hintCooldown = (float)GameState.Get(s_hintCooldownState);
+		GameState.SetIfNot(c_hintCooldownState, 0f);
+		m_hintCooldown = (float)GameState.Get(c_hintCooldownState);
 		m_hintFill.Hide();
 		UpdateHintFill(0f);
 		m_hintReady.StopAndHide();
@@ -153,9 +153,9 @@ public class IngamePanel : MouseResponder
 		m_diaryRecord.StopAndHide();
 		ValidateStartState();
 
-		m_tipBgStartPos = m_tipBg.transform.localPosition;
-		m_btnReturnStartPos = m_returnButton.transform.localPosition;
-		m_btnSGStartPos = m_buttonStrategyGuide.transform.localPosition;
+		s_tipBgStartPos = m_tipBg.transform.localPosition;
+		s_btnReturnStartPos = m_returnButton.transform.localPosition;
+		s_btnSGStartPos = m_buttonStrategyGuide.transform.localPosition;
 	}
 
 	private void ScreenStarted(Notification notify)
@@ -273,9 +273,9 @@ public class IngamePanel : MouseResponder
 
 			    m_hintCircle.opacity = 1.0f;
 			    m_hintButton.Disable();
-			    Invoke("HideHintDynamically", s_hintVisibilityTime);
+			    Invoke("HideHintDynamically", c_hintVisibilityTime);
 
-				m_hintCooldown = s_HintCooldownTime;
+				m_hintCooldown = c_hintCooldownTime;
 
 				ValidateHintIfNeeded(hint);
 				ShowHintedToolIfNeeded();
@@ -439,10 +439,10 @@ public class IngamePanel : MouseResponder
 		{
 			m_hintButton.Disable();
 			m_hintFill.Show();
-			m_hintFill.frame = Mathf.FloorToInt((m_hintFill.framesCount - 1) * (s_HintCooldownTime - m_hintCooldown) / s_HintCooldownTime);
+			m_hintFill.frame = Mathf.FloorToInt((m_hintFill.framesCount - 1) * (c_hintCooldownTime - m_hintCooldown) / c_hintCooldownTime);
 		}
 		
-		GameState.Set(s_hintCooldownState, m_hintCooldown);
+		GameState.Set(c_hintCooldownState, m_hintCooldown);
 	}
 	
 	public static void UpdateHintFillProgress(float progress)
@@ -512,8 +512,8 @@ public class IngamePanel : MouseResponder
 
 	private void MoveButtons(float time, Vector3 offset)
 	{
-		MoveObject(m_buttonStrategyGuide, time, m_btnSGStartPos + offset);
-		MoveObject(m_returnButton, time, m_btnReturnStartPos + offset);
+		MoveObject(m_buttonStrategyGuide, time, s_btnSGStartPos + offset);
+		MoveObject(m_returnButton, time, s_btnReturnStartPos + offset);
 		Scene.MoveArrowScroll(Scene.ZoneScrollType.Bottom, time, offset);
 	}
 
@@ -533,7 +533,7 @@ public class IngamePanel : MouseResponder
 			if (s_instance.m_hideTipTimer == null)
 			{
 				s_instance.MoveButtons(0.25f, TIP_OFFSET);
-				s_instance.m_tipBg.RunAction(Actions.LocalMoveTo.Create(0.25f, m_tipBgStartPos + TIP_OFFSET));
+				s_instance.m_tipBg.RunAction(Actions.LocalMoveTo.Create(0.25f, s_tipBgStartPos + TIP_OFFSET));
 				
 				s_instance.m_hideTipTimer = s_instance.gameObject.AddComponent<Timer>();
 				s_instance.m_hideTipTimer.Init(c_tipShownTime, HideTip, false);
@@ -565,7 +565,7 @@ public class IngamePanel : MouseResponder
 
 		if (time > 0)
 		{
-			s_instance.m_tipBg.RunAction(Actions.LocalMoveTo.Create(time, m_tipBgStartPos));
+			s_instance.m_tipBg.RunAction(Actions.LocalMoveTo.Create(time, s_tipBgStartPos));
 		}
 		else
 		{
@@ -602,14 +602,14 @@ public class IngamePanel : MouseResponder
 			s_instance.m_panelLeft.transform.localPosition = new Vector3(UI.leftSide - 450f, 0f, 0f);
 			s_instance.m_panelRight.transform.localPosition = new Vector3(UI.rightSide + 450f, 0f, 0f);
 
-			m_inventoryWasVisible = GenericPanel<InventoryPanel>.visible;
-			if (m_inventoryWasVisible) { GenericPanel<InventoryPanel>.Hide(); }
-            m_hoPanelWasVisible = GenericPanel<HiddenObjectPanel>.visible;
-            if (m_hoPanelWasVisible) { GenericPanel<HiddenObjectPanel>.Hide(); }
-            m_symbolHOPanelWasVisible = GenericPanel<SymbolHOPanel>.visible;
-			if (m_symbolHOPanelWasVisible) { GenericPanel<SymbolHOPanel>.Hide(); }
-			m_mgPanelWasVisible = GenericPanel<MinigamePanel>.visible;
-			if (m_mgPanelWasVisible) { GenericPanel<MinigamePanel>.Hide(); }
+			s_inventoryWasVisible = GenericPanel<InventoryPanel>.visible;
+			if (s_inventoryWasVisible) { GenericPanel<InventoryPanel>.Hide(); }
+            s_hoPanelWasVisible = GenericPanel<HiddenObjectPanel>.visible;
+            if (s_hoPanelWasVisible) { GenericPanel<HiddenObjectPanel>.Hide(); }
+            s_symbolHOPanelWasVisible = GenericPanel<SymbolHOPanel>.visible;
+			if (s_symbolHOPanelWasVisible) { GenericPanel<SymbolHOPanel>.Hide(); }
+			s_mgPanelWasVisible = GenericPanel<MinigamePanel>.visible;
+			if (s_mgPanelWasVisible) { GenericPanel<MinigamePanel>.Hide(); }
 
 			HideTip(true, 0f);
 			s_instance.m_buttonDiary.ignoreMouse = true;
@@ -635,10 +635,10 @@ public class IngamePanel : MouseResponder
 			s_instance.m_panelLeft.transform.localPosition = new Vector3(UI.leftSide, 0f, 0f);
 			s_instance.m_panelRight.transform.localPosition = new Vector3(UI.rightSide, 0f, 0f);
 
-			if (m_inventoryWasVisible) { GenericPanel<InventoryPanel>.Show(); }
-            if (m_hoPanelWasVisible) { GenericPanel<HiddenObjectPanel>.Show(); }
-            if (m_symbolHOPanelWasVisible) { GenericPanel<SymbolHOPanel>.Show(); }
-            if (m_mgPanelWasVisible) { GenericPanel<MinigamePanel>.Show(); }
+			if (s_inventoryWasVisible) { GenericPanel<InventoryPanel>.Show(); }
+            if (s_hoPanelWasVisible) { GenericPanel<HiddenObjectPanel>.Show(); }
+            if (s_symbolHOPanelWasVisible) { GenericPanel<SymbolHOPanel>.Show(); }
+            if (s_mgPanelWasVisible) { GenericPanel<MinigamePanel>.Show(); }
 
 			if (s_instance.m_buttonDiary.visible)
 			{
@@ -668,14 +668,14 @@ public class IngamePanel : MouseResponder
 			s_instance.m_panelRight.transform.GetActionManager().RemoveAllActionByType<Actions.LocalMoveTo>();
 			s_instance.m_panelRight.transform.GetActionManager().RunAction(Actions.LocalMoveTo.Create(0.25f, new Vector3(UI.rightSide + 450f, 0f, 0f)));
 
-			m_inventoryWasVisible = GenericPanel<InventoryPanel>.visible;
-			if (m_inventoryWasVisible) { GenericPanel<InventoryPanel>.Hide(); }
-            m_hoPanelWasVisible = GenericPanel<HiddenObjectPanel>.visible;
-            if (m_hoPanelWasVisible) { GenericPanel<HiddenObjectPanel>.Hide(); }
-            m_symbolHOPanelWasVisible = GenericPanel<SymbolHOPanel>.visible;
-			if (m_symbolHOPanelWasVisible) { GenericPanel<SymbolHOPanel>.Hide(); }
-			m_mgPanelWasVisible = GenericPanel<MinigamePanel>.visible;
-			if (m_mgPanelWasVisible) { GenericPanel<MinigamePanel>.Hide(); }
+			s_inventoryWasVisible = GenericPanel<InventoryPanel>.visible;
+			if (s_inventoryWasVisible) { GenericPanel<InventoryPanel>.Hide(); }
+            s_hoPanelWasVisible = GenericPanel<HiddenObjectPanel>.visible;
+            if (s_hoPanelWasVisible) { GenericPanel<HiddenObjectPanel>.Hide(); }
+            s_symbolHOPanelWasVisible = GenericPanel<SymbolHOPanel>.visible;
+			if (s_symbolHOPanelWasVisible) { GenericPanel<SymbolHOPanel>.Hide(); }
+			s_mgPanelWasVisible = GenericPanel<MinigamePanel>.visible;
+			if (s_mgPanelWasVisible) { GenericPanel<MinigamePanel>.Hide(); }
 
 			s_instance.m_visible = false;
 			MovieFadeOut();
@@ -700,10 +700,10 @@ public class IngamePanel : MouseResponder
 			s_instance.m_panelRight.transform.GetActionManager().RemoveAllActionByType<Actions.LocalMoveTo>();
 			s_instance.m_panelRight.transform.GetActionManager().RunAction(Actions.LocalMoveTo.Create(0.25f, new Vector3(UI.rightSide, 0f, 0f)));
 			
-			if (m_inventoryWasVisible) { GenericPanel<InventoryPanel>.Show(); }
-            if (m_hoPanelWasVisible) { GenericPanel<HiddenObjectPanel>.Show(); }
-            if (m_symbolHOPanelWasVisible) { GenericPanel<SymbolHOPanel>.Show(); }
-            if (m_mgPanelWasVisible) { GenericPanel<MinigamePanel>.Show(); }
+			if (s_inventoryWasVisible) { GenericPanel<InventoryPanel>.Show(); }
+            if (s_hoPanelWasVisible) { GenericPanel<HiddenObjectPanel>.Show(); }
+            if (s_symbolHOPanelWasVisible) { GenericPanel<SymbolHOPanel>.Show(); }
+            if (s_mgPanelWasVisible) { GenericPanel<MinigamePanel>.Show(); }
 
 			s_instance.enabled = true;
 			s_instance.m_visible = true;
