@@ -4,7 +4,7 @@ using Random = UnityEngine.Random;
 
 public class MinigamePanel : GenericPanel<MinigamePanel>{
 
-	public const float s_skipCooldownTime = 60;
+	public const float c_skipCooldownTime = 60;
 
 
 	public Button m_skipButton;
@@ -18,7 +18,7 @@ public class MinigamePanel : GenericPanel<MinigamePanel>{
 			if (s_instance!=null) {
 				return s_instance.m_skipCooldown;
 			} else {
-				return s_skipCooldownTime;
+				return c_skipCooldownTime;
 			}
 		}
 		set {
@@ -28,7 +28,7 @@ public class MinigamePanel : GenericPanel<MinigamePanel>{
 		}
 	}
 
-	float m_skipCooldown = s_skipCooldownTime;
+	float m_skipCooldown = c_skipCooldownTime;
 
     public void Awake() {
         s_instance = this;
@@ -104,7 +104,7 @@ public class MinigamePanel : GenericPanel<MinigamePanel>{
             if(skipChanged) IngamePanel.BlinkHintReady();
         } else {
             m_skipButton.Disable();
-            IngamePanel.UpdateHintFillProgress((s_skipCooldownTime-m_skipCooldown)/s_skipCooldownTime);
+            IngamePanel.UpdateHintFillProgress((c_skipCooldownTime-m_skipCooldown)/c_skipCooldownTime);
         }
     }
 
