@@ -14,15 +14,15 @@ public class InfoWindowScreen : Screen {
 		m_fade.onMouseClick += Close;
 		m_closeButton.onMouseClick += Close;
 
-		if (m_pendingText != null) {
-			m_content.text = m_pendingText;
+		if (s_pendingText != null) {
+			m_content.text = s_pendingText;
             m_content.AlignWords(530);
-			m_pendingText = null;
+			s_pendingText = null;
 		}
 
-		if (m_pendingCallback != null) {
-			onFinish += m_pendingCallback;
-			m_pendingCallback = null;
+		if (s_pendingCallback != null) {
+			onFinish += s_pendingCallback;
+			s_pendingCallback = null;
 		}
 	}
 
@@ -57,11 +57,11 @@ public class InfoWindowScreen : Screen {
 		}
 	}
 
-	private static string m_pendingText = null;
-	private static Action<InfoWindowScreen> m_pendingCallback = null;
+	private static string s_pendingText = null;
+	private static Action<InfoWindowScreen> s_pendingCallback = null;
 	public static void Show(string text, Action<InfoWindowScreen> onFinishCallback = null) {
-		m_pendingText = text;
-		m_pendingCallback = onFinishCallback;
+		s_pendingText = text;
+		s_pendingCallback = onFinishCallback;
 		App.LoadScreen( "info_window" );
 	}
 }
