@@ -14,7 +14,7 @@ public class IngameMenuScreen : Screen {
 	private TextButton m_btnMainMenu;
 	private Cursor.Type? m_prevCursorOverride;
 	
-	private static bool m_showed = false;
+	private static bool s_showed = false;
 
 	public override void Awake() {
 		base.Awake();
@@ -49,7 +49,7 @@ public class IngameMenuScreen : Screen {
 	public override void Destroy()
 	{
 		base.Destroy();
-		m_showed = false;
+		s_showed = false;
 	}
 
 
@@ -116,9 +116,9 @@ public class IngameMenuScreen : Screen {
 	}
 
 	public static void DoShow() {
-		if ( m_showed == false ) {
+		if ( s_showed == false ) {
 			App.LoadScreen( "ingame_menu" );
-			m_showed = true;
+			s_showed = true;
 		}
 	}
 }
