@@ -37,25 +37,25 @@ public class ToolFoundScreen : Screen
 		m_zoneClose.onMouseClick += Close;
 		m_zoneClose.cursor = Cursor.Type.HandAnimated;
 
-		var toolInfo = m_pendingTools.Dequeue();
+		var toolInfo = s_pendingTools.Dequeue();
 		if(toolInfo != null)
         {
 			Init(toolInfo);
 		}
 
-		if(m_pendingCallback != null)
+		if(s_pendingCallback != null)
         {
-			this.onFinish += m_pendingCallback;
-			m_pendingCallback = null;
+			this.onFinish += s_pendingCallback;
+			s_pendingCallback = null;
 		}
 
 		PlaySound("common/tool_found");
 	}
 
-	private static Queue<ToolInfo> m_pendingTools = new Queue<ToolInfo>();
-	private static System.Action<ToolFoundScreen> m_pendingCallback = null;
+	private static Queue<ToolInfo> s_pendingTools = new Queue<ToolInfo>();
+	private static System.Action<ToolFoundScreen> s_pendingCallback = null;
 
-	private static float m_showDelay = -1.0f;
+	private static float s_showDelay = -1.0f;
 
 	private static void DoShow(Tool tool, System.Action<ToolFoundScreen> onFinishCallback)
 	{
@@ -64,13 +64,13 @@ public class ToolFoundScreen : Screen
 
 	private static void DoShow(Tool tool, int pieceID, System.Action<ToolFoundScreen> onFinishCallback)
 	{
-		m_pendingTools.Enqueue(new ToolInfo(tool, pieceID));
-		m_pendingCallback = onFinishCallback;
+		s_pendingTools.Enqueue(new ToolInfo(tool, pieceID));
+		s_pendingCallback = onFinishCallback;
 
-		if (m_showDelay > 0.0f)
+		if (s_showDelay > 0.0f)
         {
-			App.LoadScreen("tool_found_screen", m_showDelay);
-			m_showDelay = -1;
+			App.LoadScreen("tool_found_screen", s_showDelay);
+			s_showDelay = -1;
 		}
 		else
         {
@@ -278,7 +278,7 @@ public class ToolFoundScreen : Screen
 
 	public static void Show(Tool tool, System.Action<ToolFoundScreen> onFinishCallback, float delay)
 	{
-		m_showDelay = delay;
+		s_showDelay = delay;
 		DoShow(tool, onFinishCallback);
 	}
 	public static void Show(FindToolTask task, System.Action<ToolFoundScreen> onFinishCallback)
@@ -287,7 +287,7 @@ public class ToolFoundScreen : Screen
 	}
 	public static void Show(FindToolTask task, System.Action<ToolFoundScreen> onFinishCallback, float delay)
     {
-		m_showDelay = delay;
+		s_showDelay = delay;
 		DoShow(task, onFinishCallback);
 	}
 
