@@ -3,7 +3,7 @@ using UnityEngine;
 public abstract class Dialog : Screen {
 	public ColorPlane m_fade;
 	public TextMesh m_textMesh;
-	protected static string m_message;
+	protected static string s_message;
 	
 	private bool m_closing = false;
 	

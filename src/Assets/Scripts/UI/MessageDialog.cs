@@ -13,7 +13,7 @@ public class MessageDialog : Dialog {
 	{
 		m_fontSize = fontSize;
 		m_useFontSizeForNextScreen = true;
-		m_message = message;
+		s_message = message;
 		m_onFinish = onFinishCallback;
 		App.LoadScreen(screenID);
 	}
@@ -21,7 +21,7 @@ public class MessageDialog : Dialog {
 	public static void DoShow(string screenID, string message, System.Action<MessageDialog> onFinishCallback)
 	{
 		m_useFontSizeForNextScreen = false;
-		m_message = message;
+		s_message = message;
 		m_onFinish = onFinishCallback;
 		App.LoadScreen(screenID);
 	}
@@ -45,7 +45,7 @@ public class MessageDialog : Dialog {
 		
 		if (m_textMesh != null)
 		{
-			m_textMesh.text = m_message;
+			m_textMesh.text = s_message;
 			if (m_useFontSizeForNextScreen)
 			{
 				m_textMesh.characterSize = m_fontSize;

@@ -32,7 +32,7 @@ public class RequestDialog<T> : Dialog {
 	
 	public static void DoShow(string screenID, System.Action<RequestDialog<T>> onFinishCallback, string message)
 	{
-		m_message = message;
+		s_message = message;
 		s_onFinish = onFinishCallback;
 		App.LoadScreen(screenID);
 	}

@@ -30,7 +30,7 @@ public class YesNoDialog : RequestDialog<bool> {
 		
 		if (m_textMesh != null)
 		{
-			m_textMesh.text = m_message;
+			m_textMesh.text = s_message;
 			m_textMesh.AlignWords(m_messageWidth);
 		}
 	}
