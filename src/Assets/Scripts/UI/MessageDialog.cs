@@ -1,28 +1,28 @@
 using UnityEngine;
 
 public class MessageDialog : Dialog {
-	private static System.Action<MessageDialog> m_onFinish = null;
+	private static System.Action<MessageDialog> s_onFinish = null;
 	
 	public Button m_btnOk;
 	public float m_textWidth = 350;
 	
-	static float m_fontSize;
-	static bool m_useFontSizeForNextScreen;
+	static float s_fontSize;
+	static bool s_useFontSizeForNextScreen;
 	
 	public static void DoShow(string screenID, string message, System.Action<MessageDialog> onFinishCallback, float fontSize)
 	{
-		m_fontSize = fontSize;
-		m_useFontSizeForNextScreen = true;
+		s_fontSize = fontSize;
+		s_useFontSizeForNextScreen = true;
 		s_message = message;
-		m_onFinish = onFinishCallback;
+		s_onFinish = onFinishCallback;
 		App.LoadScreen(screenID);
 	}
 	
 	public static void DoShow(string screenID, string message, System.Action<MessageDialog> onFinishCallback)
 	{
-		m_useFontSizeForNextScreen = false;
+		s_useFontSizeForNextScreen = false;
 		s_message = message;
-		m_onFinish = onFinishCallback;
+		s_onFinish = onFinishCallback;
 		App.LoadScreen(screenID);
 	}
 	
@@ -36,9 +36,9 @@ public class MessageDialog : Dialog {
 		base.Start();
 		
 		m_btnOk.onMouseClick += delegate(MouseResponder btnOk) {
-			if (m_onFinish != null)
+			if (s_onFinish != null)
 			{
-				m_onFinish(this);
+				s_onFinish(this);
 			}
 			Close();
 		};
@@ -46,14 +46,14 @@ public class MessageDialog : Dialog {
 		if (m_textMesh != null)
 		{
 			m_textMesh.text = s_message;
-			if (m_useFontSizeForNextScreen)
+			if (s_useFontSizeForNextScreen)
 			{
-				m_textMesh.characterSize = m_fontSize;
+				m_textMesh.characterSize = s_fontSize;
 			}
 			m_textMesh.AlignWords(m_textWidth);
 		}
 		
-		m_useFontSizeForNextScreen = false;
+		s_useFontSizeForNextScreen = false;
 	}
 	
 	protected override void Close()
