@@ -6,7 +6,7 @@ public class RequestDialog<T> : Dialog {
 	
 	public T result = default(T);
 
-	protected static object m_userInfo = null;
+	protected static object s_userInfo = null;
 	
 	public override void Awake()
 	{
@@ -39,7 +39,7 @@ public class RequestDialog<T> : Dialog {
 
 	public static void DoShow(string screenID, System.Action<RequestDialog<T>> onFinishCallback, string message, object userInfo)
 	{
-		m_userInfo = userInfo;
+		s_userInfo = userInfo;
 		DoShow(screenID, onFinishCallback, message);
 	}	
 }

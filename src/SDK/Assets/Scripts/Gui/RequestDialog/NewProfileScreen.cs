@@ -25,7 +25,7 @@ public class NewProfileScreen : RequestDialog<string>
 	{
 		base.Start();
 		
-		if (m_userInfo != null && (bool)m_userInfo)
+		if (s_userInfo != null && (bool)s_userInfo)
 			m_btnCancel.Disable();
 		
 		m_btnCancel.onMouseClick += 
