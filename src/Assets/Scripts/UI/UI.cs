@@ -18,13 +18,13 @@ public static class UI {
 	
 	public static bool needOptimizeGraphics { get; set; }
 		
-	private static bool m_wide;
+	private static bool s_wide;
 	public static bool wide {
 		get {
-			return m_wide;
+			return s_wide;
 		}
 		set {
-			m_wide = value;
+			s_wide = value;
 		}
 	}
 	
