@@ -21,7 +21,7 @@ public class Console: MonoBehaviourEx
 {
 	public static bool visible{ set; get; }
 	static string s_preinitLog = string.Empty;
-	static Dictionary<string,Command> m_registeredCommands = new Dictionary<string, Command>();
+	static Dictionary<string,Command> s_registeredCommands = new Dictionary<string, Command>();
 
 	Queue<string> m_output = new Queue<string>();
 	string m_command = string.Empty;
@@ -285,7 +285,7 @@ public class Console: MonoBehaviourEx
 			// hack
 			if(Input.GetKeyDown(KeyCode.Tab) || IsNeedMobileTextHint())
 			{
-				foreach(string s in m_registeredCommands.Keys)
+				foreach(string s in s_registeredCommands.Keys)
 				{
 					autocomplete = autocomplete.ToLower();
 					
@@ -361,10 +361,10 @@ public class Console: MonoBehaviourEx
 		string[] parts = commandString.Split(' ');
 		string commandName = parts[0].ToLower();
 
-		foreach(var key in m_registeredCommands.Keys)
+		foreach(var key in s_registeredCommands.Keys)
 		{
 			if(commandName == key.ToLower())
-				return m_registeredCommands[key].handler(parts);
+				return s_registeredCommands[key].handler(parts);
 		}
 
 
@@ -382,7 +382,7 @@ public class Console: MonoBehaviourEx
 	{
 		Command _command = new Command();
 		_command.handler = handler;
-		m_registeredCommands.Add(command, _command);
+		s_registeredCommands.Add(command, _command);
 	}
 
 	// Built-in commands handlers
@@ -425,7 +425,7 @@ public class Console: MonoBehaviourEx
 	string CommandHelp(string[] commandParams)
 	{
 		string result = "Registered commands:\n";
-		foreach(var key in m_registeredCommands.Keys)
+		foreach(var key in s_registeredCommands.Keys)
 			result += key + "\n";
 		return result;
 	}
