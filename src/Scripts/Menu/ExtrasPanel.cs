@@ -21,7 +21,7 @@ public class ExtrasPanel : MonoBehaviourEx
     #endregion
     private List<float> m_buttonPosX = new List<float>();
     private static ExtrasPanel s_instance;
-    private static int m_currentScreen = -1;
+    private static int s_currentScreen = -1;
     public static ExtrasPanel instance
     {
         get
@@ -68,16 +68,16 @@ public class ExtrasPanel : MonoBehaviourEx
             _button.transform.localScale = new Vector3(0.75f, 0.75f, 1);
             _button.Enable();
         }
-        m_panelButton[m_currentScreen].Disable();
-        m_panelButton[m_currentScreen].transform.localScale = Vector3.one;
+        m_panelButton[s_currentScreen].Disable();
+        m_panelButton[s_currentScreen].transform.localScale = Vector3.one;
 
-        m_panelButton[m_currentScreen].x = m_buttonPosX[m_currentScreen];
-        for (int i = m_currentScreen - 1; i >= 0; i--)
+        m_panelButton[s_currentScreen].x = m_buttonPosX[s_currentScreen];
+        for (int i = s_currentScreen - 1; i >= 0; i--)
         {
             m_panelButton[i].x = m_buttonPosX[i] - POS_DIF;
         }
 
-        for (int i = m_currentScreen + 1; i < m_panelButton.Count; i++)
+        for (int i = s_currentScreen + 1; i < m_panelButton.Count; i++)
         {
             m_panelButton[i].x = m_buttonPosX[i] + POS_DIF;
         }
@@ -103,7 +103,7 @@ public class ExtrasPanel : MonoBehaviourEx
             m_buttonPosX.Add(m_panelButton[i].transform.localPosition.x);
             var ind = i; 
             m_panelButton[i].onMouseClick = ( a => {
-                m_currentScreen = ind;
+                s_currentScreen = ind;
                 ValidateButtons();
                 App.LoadLevel(m_panelScreen[ind]);
             });
@@ -114,7 +114,7 @@ public class ExtrasPanel : MonoBehaviourEx
     {
         if (instance == null)
         {
-            m_currentScreen = 2;
+            s_currentScreen = 2;
             App.LoadLevel("bonus_gameplay_screen");
             Application.LoadLevelAdditive(App.GetLevelName("extras_panel"));
         }
