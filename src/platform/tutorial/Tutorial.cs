@@ -10,7 +10,7 @@ public class Tutorial
     private const string TUTORIAL_IS_COMPLETE = "tutorial_is_complete";
     private const string TUTORIAL_CHOISE_WINDOW_SHOWED = "tutorial_choise_window_showed";
 
-    private static Tutorial m_instance;
+    private static Tutorial s_instance;
     private TutorialDisplay m_display;
     private Screen m_currentScreen;
     private List<MouseResponder> m_availablesResponders = new List<MouseResponder>();
@@ -23,7 +23,7 @@ public class Tutorial
     private SortedList<int, TutorialStep> m_steps = new SortedList<int, TutorialStep>();
     public static Tutorial instance
     {
-        get { return (m_instance == null) ? m_instance = new Tutorial() : m_instance; }
+        get { return (s_instance == null) ? s_instance = new Tutorial() : s_instance; }
     }
 
     public static bool choiseWindowShowed
@@ -240,9 +240,9 @@ public class Tutorial
 
     public static void HideArrow(int index)
     {
-        if(m_instance != null && m_instance.m_display != null)
+        if(s_instance != null && s_instance.m_display != null)
         {
-            m_instance.m_display.HideArrow(index);
+            s_instance.m_display.HideArrow(index);
         }
     }
 
