@@ -6,10 +6,10 @@ using System.Diagnostics;
 public class LoadingAnimation : MonoBehaviourEx
 {
     private const float ANIM_FADEOUT_TIME = 0.25f;
-    static MonoBehaviourEx m_anim = null;
-    static Sprite m_screenShot = null;        
-    static TextMesh m_title;
-    static TextMesh m_titleShadow;
+    static MonoBehaviourEx s_anim = null;
+    static Sprite s_screenShot = null;        
+    static TextMesh s_title;
+    static TextMesh s_titleShadow;
     static Action cfg;
     static Action<Timer> cfh;
 
@@ -26,21 +26,21 @@ public class LoadingAnimation : MonoBehaviourEx
 
     public static void ShowLoadingAnim(bool withScreenShot, bool showCustomAnimation)
     {
-        if (m_screenShot == null && withScreenShot)
+        if (s_screenShot == null && withScreenShot)
         {     
             RenderTextureFormat screenShotFormat = RenderTextureFormat.RGB565;
             Vector2 screenShotSize = new Vector2(UI.viewSize.x, UI.viewSize.y);
             Vector3 initialScreenShotPos = new Vector3(App.ScreenWidth / 2, screenShotSize.y / 2, -2500f);
 
-            m_screenShot = Sprite.Create("screen_shot", null, null, screenShotSize / 2, screenShotSize);
+            s_screenShot = Sprite.Create("screen_shot", null, null, screenShotSize / 2, screenShotSize);
 
-            m_screenShot.texture = ScreenShot.Make(App.instance.camera, UI.viewSize.x, UI.viewSize.y, screenShotFormat, "Default");
+            s_screenShot.texture = ScreenShot.Make(App.instance.camera, UI.viewSize.x, UI.viewSize.y, screenShotFormat, "Default");
 
-            m_screenShot.transform.position = initialScreenShotPos;
+            s_screenShot.transform.position = initialScreenShotPos;
 
             if(SystemInfo.graphicsDeviceVersion.ToLower().StartsWith("direct"))
             {                
-                m_screenShot.material.SetTextureOffset ("_MainTex", new Vector2(0.5f/UI.viewSize.x, 0.5f/UI.viewSize.y));
+                s_screenShot.material.SetTextureOffset ("_MainTex", new Vector2(0.5f/UI.viewSize.x, 0.5f/UI.viewSize.y));
             }
         }
         
@@ -55,15 +55,15 @@ public class LoadingAnimation : MonoBehaviourEx
 
     public static void HideLoadingAnim()
     {
-        if (m_screenShot != null)
+        if (s_screenShot != null)
         {
             FadeOut();
 
             App.instance.AddTimer(s_fadeOutDuration + 0.1f, delegate(Timer t)
             {
-                if(m_screenShot != null)
+                if(s_screenShot != null)
                 {
-                    DestroyImmediate(m_screenShot.gameObject);
+                    DestroyImmediate(s_screenShot.gameObject);
                 }
             });            
         }        
@@ -73,7 +73,7 @@ public class LoadingAnimation : MonoBehaviourEx
 
     static void FadeOut()
     {
-        m_screenShot.FadeOut();
+        s_screenShot.FadeOut();
     }
     
     #region custom implementation
@@ -84,12 +84,12 @@ public class LoadingAnimation : MonoBehaviourEx
             s_animationPos = UI.middle;
         }
 
-        if (m_anim != null)
-            GameObject.Destroy(m_anim.gameObject);            
+        if (s_anim != null)
+            GameObject.Destroy(s_anim.gameObject);            
 
-        m_anim = CreateLoadingAnimation();
+        s_anim = CreateLoadingAnimation();
 
-        m_anim.transform.position = new Vector3(animationPos.x, animationPos.y, -8000.0f); 
+        s_anim.transform.position = new Vector3(animationPos.x, animationPos.y, -8000.0f); 
                 
     }
 
@@ -173,14 +173,14 @@ public class LoadingAnimation : MonoBehaviourEx
     
     static void HideLoadingAnimImpl()
     {
-        if (m_anim != null)
-            m_anim.RunAction(
+        if (s_anim != null)
+            s_anim.RunAction(
                     Actions.Sequence.Create(
                          Actions.FadeOut.Create(ANIM_FADEOUT_TIME),
                          Actions.CallFunc.Create(
                             delegate ()
                             {
-                                GameObject.Destroy(m_anim.gameObject);                                
+                                GameObject.Destroy(s_anim.gameObject);                                
                             }
                          )
                     )
@@ -293,19 +293,19 @@ public class LoadingAnimation : MonoBehaviourEx
 
         // create title text element
         var titleGO = new GameObject("title");
-        m_title              = titleGO.AddComponent<TextMesh>();
+        s_title              = titleGO.AddComponent<TextMesh>();
         titleGO.transform.parent = psd_element.transform;
         titleGO.transform.localPosition = new Vector3(0f, 0f, -900);
-        m_title.text        = string.Empty;
-        m_title.font        = (Font) Resources.Load("gui/font/mvboli_40");
-        m_title.anchor      = TextAnchor.MiddleCenter;
-        m_title.characterSize = 20;
-        m_title.transform.localScale = new Vector3(0.5f, 0.5f, 1f);
-        m_title.transform.localRotation = Quaternion.identity;
+        s_title.text        = string.Empty;
+        s_title.font        = (Font) Resources.Load("gui/font/mvboli_40");
+        s_title.anchor      = TextAnchor.MiddleCenter;
+        s_title.characterSize = 20;
+        s_title.transform.localScale = new Vector3(0.5f, 0.5f, 1f);
+        s_title.transform.localRotation = Quaternion.identity;
         var titleRenderer   = titleGO.AddComponent<MeshRenderer>();
         titleRenderer.castShadows       = false;
         titleRenderer.receiveShadows    = false;
-        titleRenderer.sharedMaterial    = new Material(m_title.font.material);
+        titleRenderer.sharedMaterial    = new Material(s_title.font.material);
         titleRenderer.sharedMaterial.shader  = Shader.Find("GUI/Text Shader");
         titleRenderer.sharedMaterial.color   = ( new Color(1f, 254f / 255f, 135f/255f, 1.0f));
         titleRenderer.enabled = true;
@@ -313,24 +313,24 @@ public class LoadingAnimation : MonoBehaviourEx
 
         // create title text shadow element
         var titleShadowGO = new GameObject("titleShadow");
-        m_titleShadow           = titleShadowGO.AddComponent<TextMesh>();
+        s_titleShadow           = titleShadowGO.AddComponent<TextMesh>();
         titleShadowGO.transform.parent = psd_element.transform;
         titleShadowGO.transform.localPosition = new Vector3(3f, -3f, -899);
-        m_titleShadow.text      = m_title.text;
-        m_titleShadow.font      = (Font) Resources.Load("gui/font/mvboli_40");
-        m_titleShadow.anchor    = TextAnchor.MiddleCenter;
-        m_titleShadow.characterSize = 20;
-        m_titleShadow.transform.localScale = new Vector3(0.5f, 0.5f, 1f);
-        m_titleShadow.transform.localRotation = Quaternion.identity;
+        s_titleShadow.text      = s_title.text;
+        s_titleShadow.font      = (Font) Resources.Load("gui/font/mvboli_40");
+        s_titleShadow.anchor    = TextAnchor.MiddleCenter;
+        s_titleShadow.characterSize = 20;
+        s_titleShadow.transform.localScale = new Vector3(0.5f, 0.5f, 1f);
+        s_titleShadow.transform.localRotation = Quaternion.identity;
         var titleShadowRenderer = titleShadowGO.AddComponent<MeshRenderer>();
         titleShadowRenderer.castShadows    = false;
         titleShadowRenderer.receiveShadows = false;
-        titleShadowRenderer.sharedMaterial = new Material(m_titleShadow.font.material);
+        titleShadowRenderer.sharedMaterial = new Material(s_titleShadow.font.material);
         titleShadowRenderer.sharedMaterial.shader = Shader.Find("GUI/Text Shader");
         titleShadowRenderer.sharedMaterial.color  = (new Color(0f, 0f, 0f, 1.0f));
         titleShadowRenderer.enabled = true;
-        m_title.text        = Localization.GetString("loading", "common");
-        m_titleShadow.text  = Localization.GetString("loading", "common");
+        s_title.text        = Localization.GetString("loading", "common");
+        s_titleShadow.text  = Localization.GetString("loading", "common");
 
         
         return psd_element;
