@@ -15,7 +15,7 @@ public class SymbolHOPanel : GenericPanel<SymbolHOPanel>
 	[SerializeField] private SymbolHOSlot m_extraSlot;
 
 	private Interval m_visiblePart;
-	private int c_capacity = 8;
+	private int m_capacity = 8;
 
 	private Vector2 SLOT_LEFT_POS = new Vector2(350, 1165);
 	private Vector2 SLOT_RIGHT_POS = new Vector2(1565, 1165);
@@ -59,7 +59,7 @@ public class SymbolHOPanel : GenericPanel<SymbolHOPanel>
 			m_slots.RemoveAt(m_slots.Count - 2);
 			m_slots.RemoveAt(m_slots.Count - 1);
 
-			c_capacity = 5;
+			m_capacity = 5;
 
 			foreach (var slot in m_slots)
 			{
@@ -67,7 +67,7 @@ public class SymbolHOPanel : GenericPanel<SymbolHOPanel>
 			}
 		}
 
-		m_visiblePart = new Interval(0, c_capacity - 1, 1);
+		m_visiblePart = new Interval(0, m_capacity - 1, 1);
 
 		m_buttonScrollLeft.transform.position += new Vector3() { x = (App.ScreenWidth - UI.viewSize.x) / 2 };
 		m_buttonScrollRight.transform.position -= new Vector3() { x = (App.ScreenWidth - UI.viewSize.x) / 2 };
@@ -112,14 +112,14 @@ public class SymbolHOPanel : GenericPanel<SymbolHOPanel>
     private void ReenumerateSlotsLeft()
 	{
 		SymbolHOSlot firstSlot = m_slots[0];
-		m_slots = new List<SymbolHOSlot>(m_slots.GetRange(1, c_capacity - 1));
+		m_slots = new List<SymbolHOSlot>(m_slots.GetRange(1, m_capacity - 1));
 		m_slots.Add(m_extraSlot);
 		m_extraSlot = firstSlot;	
 	}
 	private void ReenumerateSlotsRight()
 	{
-		SymbolHOSlot lastSlot = m_slots[c_capacity - 1];
-		m_slots = new List<SymbolHOSlot>(m_slots.GetRange(0, c_capacity - 1));
+		SymbolHOSlot lastSlot = m_slots[m_capacity - 1];
+		m_slots = new List<SymbolHOSlot>(m_slots.GetRange(0, m_capacity - 1));
 		m_slots.Insert(0, m_extraSlot);
 		m_extraSlot = lastSlot;
 	}
@@ -145,7 +145,7 @@ public class SymbolHOPanel : GenericPanel<SymbolHOPanel>
 		m_buttonScrollRight.Disable();
 
 		List<Vector2> positions = new List<Vector2>();
-		for (int i = 0; i < c_capacity; i++)
+		for (int i = 0; i < m_capacity; i++)
 		{
 			positions.Add(m_slots[i].pos);
 		}
@@ -155,12 +155,12 @@ public class SymbolHOPanel : GenericPanel<SymbolHOPanel>
 
 		MoveSlot(m_extraSlot, positions[0], time);
 
-		for (int i = 0; i < c_capacity - 1; i++)
+		for (int i = 0; i < m_capacity - 1; i++)
         {
 			MoveSlot(m_slots[i], positions[i + 1], time);
 		}
 
-		MoveSlot(m_slots[c_capacity - 1], SLOT_RIGHT_POS, time);
+		MoveSlot(m_slots[m_capacity - 1], SLOT_RIGHT_POS, time);
 
 		m_visiblePart--;
 		ReenumerateSlotsRight();
@@ -180,7 +180,7 @@ public class SymbolHOPanel : GenericPanel<SymbolHOPanel>
 		m_buttonScrollRight.Disable();
 
 		List<Vector2> positions = new List<Vector2>();
-		for (int i = 0; i < c_capacity; i++)
+		for (int i = 0; i < m_capacity; i++)
 		{
 			positions.Add(m_slots[i].pos);
 		}
@@ -188,9 +188,9 @@ public class SymbolHOPanel : GenericPanel<SymbolHOPanel>
 		m_extraSlot.item = m_currentItems[m_visiblePart.Max + 1];
 		m_extraSlot.pos = SLOT_RIGHT_POS;
 
-		MoveSlot(m_extraSlot, positions[c_capacity - 1], time);
+		MoveSlot(m_extraSlot, positions[m_capacity - 1], time);
 
-		for (int i = 1; i < c_capacity; i++)
+		for (int i = 1; i < m_capacity; i++)
 		{
 			MoveSlot(m_slots[i], positions[i - 1], time);
 		}
@@ -252,7 +252,7 @@ public class SymbolHOPanel : GenericPanel<SymbolHOPanel>
 		}
 		else
 		{
-			result = m_slots[c_capacity - 1].transform.position;
+			result = m_slots[m_capacity - 1].transform.position;
 			for (int i = 0; i < index - m_visiblePart.Max; i++)
 			{
 				FastScrollLeft();
@@ -413,7 +413,7 @@ public class SymbolHOPanel : GenericPanel<SymbolHOPanel>
                 }
             }
 
-			if (m_currentItems.Count >= c_capacity)
+			if (m_currentItems.Count >= m_capacity)
             {
 				if (m_visiblePart.Max > m_currentItems.Count - 1)
 				{
@@ -424,7 +424,7 @@ public class SymbolHOPanel : GenericPanel<SymbolHOPanel>
 			int slotIndex = 0;
 			for (int i = 0; i < m_currentItems.Count; i++)
 			{
-				if (slotIndex == c_capacity)
+				if (slotIndex == m_capacity)
 				{
 					break;
 				}

@@ -39,7 +39,7 @@ public partial class InventoryPanel : GenericPanel<InventoryPanel>
     private TextMesh                m_title;
     private bool                    m_toolTakedByClick  = false;
     private static Timer            s_prepareDragTimer  = null;
-    private int                     c_capacity          = 11;
+    private int                     m_capacity          = 11;
     private float                   m_dropToolFlyTime   = 0.4f;
 
     #region Properties
@@ -90,7 +90,7 @@ public partial class InventoryPanel : GenericPanel<InventoryPanel>
             m_slots.Add(this.GetObject<InventorySlot>("item_slot11"));
 
         if (!UI.wide)
-            c_capacity = 7; 
+            m_capacity = 7; 
 
         m_extraSlot                   = this.GetObject<InventorySlot>("item_slot_ex");
         m_extraSlot.onMouseClick     += OnSlotClick;
@@ -287,7 +287,7 @@ public partial class InventoryPanel : GenericPanel<InventoryPanel>
 
     private void ScrollLeft(MouseResponder button = null)
     {
-        if (m_scrollingInProgress || m_toolsCount - m_scrollOffset <= c_capacity)
+        if (m_scrollingInProgress || m_toolsCount - m_scrollOffset <= m_capacity)
             return;
 
         m_buttonScrollLeft.Disable();
@@ -296,10 +296,10 @@ public partial class InventoryPanel : GenericPanel<InventoryPanel>
         m_scrollOffset++;
         List<Vector2> newPositions = new List<Vector2>();
         
-        for (int i = 1; i < c_capacity + 1; i++)
+        for (int i = 1; i < m_capacity + 1; i++)
             newPositions.Add(m_slots[i - 1].pos);
 
-        for (int i = 1; i < c_capacity; i++)
+        for (int i = 1; i < m_capacity; i++)
         {
             var slot = m_slots[i];
             var pos  = newPositions[i - 1];
@@ -310,15 +310,15 @@ public partial class InventoryPanel : GenericPanel<InventoryPanel>
         firstSlot.RunAction(LocalMoveTo.Create(0.5f, new Vector3(294f + App.ScreenOffset.x, 1136f, firstSlot.z)));
 
         m_extraSlot.pos     = new Vector2(1626f - App.ScreenOffset.x, 1136f);
-        m_extraSlot.MoveTo(newPositions[c_capacity - 1], -50f, 0.5f);
-        m_extraSlot.tool    = m_currentTools[c_capacity + m_scrollOffset - 1];
+        m_extraSlot.MoveTo(newPositions[m_capacity - 1], -50f, 0.5f);
+        m_extraSlot.tool    = m_currentTools[m_capacity + m_scrollOffset - 1];
         ReenumerateSlotsLeft();
         Invoke("StopScrolling", 0.5f);
     }
 
     public bool FastScrollLeft()
     {
-        if (m_scrollingInProgress || m_toolsCount - m_scrollOffset <= c_capacity)
+        if (m_scrollingInProgress || m_toolsCount - m_scrollOffset <= m_capacity)
             return false;
 
         m_buttonScrollLeft.Disable();
@@ -326,10 +326,10 @@ public partial class InventoryPanel : GenericPanel<InventoryPanel>
         m_scrollOffset++;
         List<Vector2> newPositions = new List<Vector2>();
 
-        for (int i = 1; i < c_capacity + 1; i++)
+        for (int i = 1; i < m_capacity + 1; i++)
             newPositions.Add(m_slots[i - 1].pos);
 
-        for (int i = 1; i < c_capacity; i++)
+        for (int i = 1; i < m_capacity; i++)
         {
             var slot = m_slots[i];
             var pos  = newPositions[i - 1];
@@ -339,8 +339,8 @@ public partial class InventoryPanel : GenericPanel<InventoryPanel>
         var firstSlot = m_slots[0];
         firstSlot.transform.localPosition = new Vector3(294f + App.ScreenOffset.x, 1136f, firstSlot.z);
         m_extraSlot.pos = new Vector2(1626f - App.ScreenOffset.x, 1136f);
-        m_extraSlot.transform.localPosition = new Vector3(newPositions[c_capacity - 1].x, newPositions[c_capacity - 1].y, -50f);
-        m_extraSlot.tool = m_currentTools[c_capacity + m_scrollOffset - 1];
+        m_extraSlot.transform.localPosition = new Vector3(newPositions[m_capacity - 1].x, newPositions[m_capacity - 1].y, -50f);
+        m_extraSlot.tool = m_currentTools[m_capacity + m_scrollOffset - 1];
         ReenumerateSlotsLeft();
         ValidateScrollButtons();
 
@@ -358,21 +358,21 @@ public partial class InventoryPanel : GenericPanel<InventoryPanel>
         m_scrollOffset--;
         List<Vector2> newPositions = new List<Vector2>();
 
-        for (int i = 0; i < c_capacity; i++)
+        for (int i = 0; i < m_capacity; i++)
             newPositions.Add(m_slots[i].pos);
         
         m_extraSlot.pos    = new Vector2(294f + App.ScreenOffset.x, 1136f);
         m_extraSlot.MoveTo(newPositions[0], -50f, 0.5f);
         m_extraSlot.tool   = m_currentTools[m_scrollOffset];
 
-        for (int i = 0; i < c_capacity - 1; i++)
+        for (int i = 0; i < m_capacity - 1; i++)
         {
             var slot = m_slots[i];
             var pos  = newPositions[i + 1];
             slot.MoveTo(pos, -50f, 0.5f);
         }
 
-        var lastSlot = m_slots[c_capacity - 1];
+        var lastSlot = m_slots[m_capacity - 1];
         lastSlot.RunAction(LocalMoveTo.Create(0.5f, new Vector3(1626f - App.ScreenOffset.x, 1136f, lastSlot.z)));
         ReenumerateSlotsRight();
         Invoke("StopScrolling", 0.5f);
@@ -388,21 +388,21 @@ public partial class InventoryPanel : GenericPanel<InventoryPanel>
         m_scrollOffset--;
         List<Vector2> newPositions = new List<Vector2>();
 
-        for (int i = 0; i < c_capacity; i++)
+        for (int i = 0; i < m_capacity; i++)
             newPositions.Add(m_slots[i].pos);
 
         m_extraSlot.pos    = new Vector2(294f + App.ScreenOffset.x, 1136f);
         m_extraSlot.transform.localPosition = new Vector3(newPositions[0].x, newPositions[0].y, -50f);
         m_extraSlot.tool   = m_currentTools[m_scrollOffset];
 
-        for (int i = 0; i < c_capacity - 1; i++)
+        for (int i = 0; i < m_capacity - 1; i++)
         {
             var slot = m_slots[i];
             var pos  = newPositions[i + 1];
             slot.transform.localPosition = new Vector3(pos.x, pos.y, -50f);
         }
         
-        var lastSlot = m_slots[c_capacity - 1];
+        var lastSlot = m_slots[m_capacity - 1];
         lastSlot.transform.localPosition = new Vector3(1626f - App.ScreenOffset.x, 1136f, lastSlot.z);
         ReenumerateSlotsRight();
         ValidateScrollButtons();
@@ -413,15 +413,15 @@ public partial class InventoryPanel : GenericPanel<InventoryPanel>
     private void ReenumerateSlotsLeft()
     {
         var firstSlot = m_slots[0];
-        m_slots = new List<InventorySlot>(m_slots.GetRange(1, c_capacity - 1));
+        m_slots = new List<InventorySlot>(m_slots.GetRange(1, m_capacity - 1));
         m_slots.Add(m_extraSlot);
         m_extraSlot = firstSlot;
     }
 
     private void ReenumerateSlotsRight()
     {
-        var lastSlot = m_slots[c_capacity - 1];
-        m_slots = new List<InventorySlot>(m_slots.GetRange(0, c_capacity - 1));
+        var lastSlot = m_slots[m_capacity - 1];
+        m_slots = new List<InventorySlot>(m_slots.GetRange(0, m_capacity - 1));
         m_slots.Insert(0, m_extraSlot);
         m_extraSlot = lastSlot;
     }
@@ -431,7 +431,7 @@ public partial class InventoryPanel : GenericPanel<InventoryPanel>
         m_scrollingInProgress  = true;
         List<Vector2> newPositions = new List<Vector2>();
 
-        for (int i = 0; i < c_capacity; i++)
+        for (int i = 0; i < m_capacity; i++)
         {
             var slot = m_slots[i];
             newPositions.Add(slot.destination != null ? slot.destination.Value : slot.pos);
@@ -441,14 +441,14 @@ public partial class InventoryPanel : GenericPanel<InventoryPanel>
         m_extraSlot.MoveTo(newPositions[0], -50f, 0.5f);
         m_extraSlot.tool   = null;
 
-        for (int i = 0; i < c_capacity - 1; i++)
+        for (int i = 0; i < m_capacity - 1; i++)
         {
             var slot = m_slots[i];
             var pos  = newPositions[i + 1];
             slot.MoveTo(pos, -50f, 0.5f);
         }
         
-        var lastSlot = m_slots[c_capacity - 1];
+        var lastSlot = m_slots[m_capacity - 1];
         lastSlot.MoveTo(new Vector2(1676f - App.ScreenOffset.x, 1136f), 0.5f);
         ReenumerateSlotsRight();
         Invoke("StopScrolling", 0.5f);
@@ -457,9 +457,9 @@ public partial class InventoryPanel : GenericPanel<InventoryPanel>
     private void ValidateScrollButtons()
     {
         m_buttonScrollLeft.enabled  = m_scrollOffset > 0;
-        m_buttonScrollRight.enabled = m_toolsCount - m_scrollOffset > c_capacity;
+        m_buttonScrollRight.enabled = m_toolsCount - m_scrollOffset > m_capacity;
         m_buttonScrollLeft.visible  = m_scrollOffset > 0;
-        m_buttonScrollRight.visible = m_toolsCount - m_scrollOffset > c_capacity;
+        m_buttonScrollRight.visible = m_toolsCount - m_scrollOffset > m_capacity;
         m_buttonScrollLeft.parentElement.visible  = m_buttonScrollLeft.visible;
         m_buttonScrollRight.parentElement.visible = m_buttonScrollRight.visible;
     }
