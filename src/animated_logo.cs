@@ -88,7 +88,7 @@ public class AnimatedLogo
 	public static CompositionSequence CreateCompositionLogo()
 	{
 		CompositionSequence cs = CompositionSequence.Create();
-		float duration = (float) 8;
+		float duration = 8f;
 		cs.duration = duration;
 		cs.width = 1722; // max width of all items in composition sequence
 		cs.height = 926; // max height of all items in composition sequence
@@ -120,7 +120,7 @@ public class AnimatedLogo
 		CompositionSequence cs = CompositionSequence.Create();
 Animator animator = null;
 		cs.gameObject.AddComponent<Reactivator>();
-		float duration = (float) 8;
+		float duration = 8f;
 		cs.duration = duration;
 		cs.width = 1722; // max width of all items in composition sequence
 		cs.height = 926; // max height of all items in composition sequence

@@ -121,7 +121,7 @@ public class LoadingAnimation : MonoBehaviourEx
         sprite.name = "fog_3";
         sprite.transform.parent = psd_element.transform;
         sprite.z = depth_delta;
-        depth_delta -= (float)sprite.GetObjects<CompositionElement>(true).Count + 1;
+        depth_delta -= sprite.GetObjects<CompositionElement>(true).Count + 1;
         sprite.hotSpot = new Vector2(158f, 107f);
         sprite.Resize();
         sprite.pos = new Vector2(158f, 107f);
@@ -134,7 +134,7 @@ public class LoadingAnimation : MonoBehaviourEx
         sprite.name = "watch_2_19_37_2";
         sprite.transform.parent = psd_element.transform;
         sprite.z = depth_delta;
-        depth_delta -= (float)sprite.GetObjects<CompositionElement>(true).Count + 1;
+        depth_delta -= sprite.GetObjects<CompositionElement>(true).Count + 1;
         sprite.framesCount = 19;
         sprite.autoPlayType = ChangeType.StartToEndCycled;
         sprite.FPS = 10;
@@ -153,7 +153,7 @@ public class LoadingAnimation : MonoBehaviourEx
         sprite.name = "watch_1_00_18_1";
         sprite.transform.parent = psd_element.transform;
         sprite.z = depth_delta;
-        depth_delta -= (float)sprite.GetObjects<CompositionElement>(true).Count + 1;
+        depth_delta -= sprite.GetObjects<CompositionElement>(true).Count + 1;
         sprite.framesCount = 19;
         sprite.autoPlayType = ChangeType.StartToEndCycled;
         sprite.FPS = 10;
@@ -276,7 +276,7 @@ public class LoadingAnimation : MonoBehaviourEx
         sprite.name = "animation_bg_3";
         sprite.transform.parent = psd_element.transform;
         sprite.z = depth_delta;
-        depth_delta -= (float)sprite.GetObjects<CompositionElement>(true).Count + 1;
+        depth_delta -= sprite.GetObjects<CompositionElement>(true).Count + 1;
         sprite.hotSpot = new Vector2(165.0f, 149.5f);
         sprite.pos = new Vector2(165.0f, 149.5f);
         controller = sprite.gameObject.GetComponent<Animator>();
@@ -355,7 +355,7 @@ public class LoadingAnimation : MonoBehaviourEx
         sprite.name = "bg_4";
         sprite.transform.parent = psd_element.transform;
         sprite.z = depth_delta;
-        depth_delta -= (float)sprite.GetObjects<CompositionElement>(true).Count + 1;
+        depth_delta -= sprite.GetObjects<CompositionElement>(true).Count + 1;
         sprite.hotSpot = new Vector2(165f, 149.5f);
         sprite.Resize();
         sprite.pos = new Vector2(165f, 149.5f);
@@ -372,7 +372,7 @@ public class LoadingAnimation : MonoBehaviourEx
         sprite.name = "bg_3";
         sprite.transform.parent = psd_element.transform;
         sprite.z = depth_delta;
-        depth_delta -= (float)sprite.GetObjects<CompositionElement>(true).Count + 1;
+        depth_delta -= sprite.GetObjects<CompositionElement>(true).Count + 1;
         sprite.hotSpot = new Vector2(165f, 149.5f);
         sprite.Resize();
         sprite.pos = new Vector2(165f, 149.5f);
@@ -391,7 +391,7 @@ public class LoadingAnimation : MonoBehaviourEx
         sprite.name = "abstract_2";
         sprite.transform.parent = psd_element.transform;
         sprite.z = depth_delta;
-        depth_delta -= (float)sprite.GetObjects<CompositionElement>(true).Count + 1;
+        depth_delta -= sprite.GetObjects<CompositionElement>(true).Count + 1;
         sprite.hotSpot = new Vector2(165f, 149.5f);
         sprite.Resize();
         sprite.pos = new Vector2(165f, 149.5f);
@@ -408,7 +408,7 @@ public class LoadingAnimation : MonoBehaviourEx
         sprite.name = "abstract_1";
         sprite.transform.parent = psd_element.transform;
         sprite.z = depth_delta;
-        depth_delta -= (float)sprite.GetObjects<CompositionElement>(true).Count + 1;
+        depth_delta -= sprite.GetObjects<CompositionElement>(true).Count + 1;
         sprite.hotSpot = new Vector2(165f, 149.5f);
         sprite.Resize();
         sprite.pos = new Vector2(165f, 149.5f);
@@ -444,7 +444,7 @@ public class LoadingAnimation : MonoBehaviourEx
         sprite.name = "animation_bg_3";
         sprite.transform.parent = psd_element.transform;
         sprite.z = depth_delta;
-        depth_delta -= (float)sprite.GetObjects<CompositionElement>(true).Count + 1;
+        depth_delta -= sprite.GetObjects<CompositionElement>(true).Count + 1;
         sprite.hotSpot = new Vector2(165.0f, 149.5f);
         sprite.pos = new Vector2(165.0f, 149.5f);
         controller = sprite.gameObject.GetComponent<Animator>();
@@ -455,7 +455,7 @@ public class LoadingAnimation : MonoBehaviourEx
         sprite.name = "4g_2";
         sprite.transform.parent = psd_element.transform;
         sprite.z = depth_delta;
-        depth_delta -= (float)sprite.GetObjects<CompositionElement>(true).Count + 1;
+        depth_delta -= sprite.GetObjects<CompositionElement>(true).Count + 1;
         sprite.hotSpot = new Vector2(101.5f, 70.5f);
         sprite.Resize();
         sprite.pos = new Vector2(101.125f, 228.5f);
@@ -470,7 +470,7 @@ public class LoadingAnimation : MonoBehaviourEx
         sprite.name = "4_1";
         sprite.transform.parent = psd_element.transform;
         sprite.z = depth_delta;
-        depth_delta -= (float)sprite.GetObjects<CompositionElement>(true).Count + 1;
+        depth_delta -= sprite.GetObjects<CompositionElement>(true).Count + 1;
         sprite.hotSpot = new Vector2(101.5f, 70.5f);
         sprite.Resize();
         sprite.pos = new Vector2(167f, 145.5f);
@@ -504,7 +504,7 @@ public class LoadingAnimation : MonoBehaviourEx
         sprite.name = "animation_bg_3";
         sprite.transform.parent = psd_element.transform;
         sprite.z = depth_delta;
-        depth_delta -= (float)sprite.GetObjects<CompositionElement>(true).Count + 1;
+        depth_delta -= sprite.GetObjects<CompositionElement>(true).Count + 1;
         sprite.hotSpot = new Vector2(165f, 149.5f);
         sprite.pos = new Vector2(165f, 149.5f);
         controller = sprite.gameObject.GetComponent<Animator>();
@@ -515,7 +515,7 @@ public class LoadingAnimation : MonoBehaviourEx
         sprite.name = "3g_2";
         sprite.transform.parent = psd_element.transform;
         sprite.z = depth_delta;
-        depth_delta -= (float)sprite.GetObjects<CompositionElement>(true).Count + 1;
+        depth_delta -= sprite.GetObjects<CompositionElement>(true).Count + 1;
         sprite.hotSpot = new Vector2(71.5f, 76.5f);
         sprite.Resize();
         sprite.pos = new Vector2(71.125f, 223f);
@@ -531,7 +531,7 @@ public class LoadingAnimation : MonoBehaviourEx
         sprite.name = "3_1";
         sprite.transform.parent = psd_element.transform;
         sprite.z = depth_delta;
-        depth_delta -= (float)sprite.GetObjects<CompositionElement>(true).Count + 1;
+        depth_delta -= sprite.GetObjects<CompositionElement>(true).Count + 1;
         sprite.hotSpot = new Vector2(71.5f, 76.5f);
         sprite.Resize();
         sprite.pos = new Vector2(160f, 149.5f);
@@ -566,7 +566,7 @@ public class LoadingAnimation : MonoBehaviourEx
         sprite.name = "animation_bg_3";
         sprite.transform.parent = psd_element.transform;
         sprite.z = depth_delta;
-        depth_delta -= (float)sprite.GetObjects<CompositionElement>(true).Count + 1;
+        depth_delta -= sprite.GetObjects<CompositionElement>(true).Count + 1;
         sprite.hotSpot = new Vector2(165f, 149.5f);
         sprite.pos = new Vector2(165f, 149.5f);
 
@@ -578,7 +578,7 @@ public class LoadingAnimation : MonoBehaviourEx
         sprite.name = "2g_2";
         sprite.transform.parent = psd_element.transform;
         sprite.z = depth_delta;
-        depth_delta -= (float)sprite.GetObjects<CompositionElement>(true).Count + 1;
+        depth_delta -= sprite.GetObjects<CompositionElement>(true).Count + 1;
         sprite.hotSpot = new Vector2(67f, 71.5f);
         sprite.Resize();
         sprite.pos = new Vector2(67.125f, 227.5f);
@@ -593,7 +593,7 @@ public class LoadingAnimation : MonoBehaviourEx
         sprite.name = "2_1";
         sprite.transform.parent = psd_element.transform;
         sprite.z = depth_delta;
-        depth_delta -= (float)sprite.GetObjects<CompositionElement>(true).Count + 1;
+        depth_delta -= sprite.GetObjects<CompositionElement>(true).Count + 1;
         sprite.hotSpot = new Vector2(67f, 71.5f);
         sprite.Resize();
         sprite.pos = new Vector2(160f, 149.5f);
