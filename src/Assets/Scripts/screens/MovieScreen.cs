@@ -38,9 +38,9 @@ public class MovieScreen : Screen
 		base.Awake();
 		
 		if (m_duration > 0)
-			AddTimer (m_duration, new System.Action<Timer> ((timer) => {
+			AddTimer (m_duration, (timer) => {
 				FinishMovie ();
-			}));
+			});
 		
 		OnAwake();
 		
