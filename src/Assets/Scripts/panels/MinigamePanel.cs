@@ -4,7 +4,7 @@ using Random = UnityEngine.Random;
 
 public class MinigamePanel : GenericPanel<MinigamePanel>{
 
-	public const float s_skipCooldownTime = 60;
+	public const float c_skipCooldownTime = 60;
 
 
 	public Button m_skipButton;
@@ -18,7 +18,7 @@ public class MinigamePanel : GenericPanel<MinigamePanel>{
 			if (s_instance!=null) {
 				return s_instance.m_skipCooldown;
 			} else {
-				return s_skipCooldownTime;
+				return c_skipCooldownTime;
 			}
 		}
 		set {
@@ -28,7 +28,7 @@ public class MinigamePanel : GenericPanel<MinigamePanel>{
 		}
 	}
 
-	float m_skipCooldown = s_skipCooldownTime;
+	float m_skipCooldown = c_skipCooldownTime;
 
     public void Awake() {
         s_instance = this;
@@ -88,9 +88,9 @@ public class MinigamePanel : GenericPanel<MinigamePanel>{
         bool skipChanged = m_skipCooldown > 0;
 
         if(m_skipCooldown > 0) {
-            if (Profiles.current.options.gameType == 0) {
+            if (Profiles.current.options.gameType == (int)ProfileOptions.GameType.Regular) {
                 m_skipCooldown -= timeDelta;
-            } else if (Profiles.current.options.gameType == 1) {
+            } else if (Profiles.current.options.gameType == (int)ProfileOptions.GameType.Expert) {
                 m_skipCooldown -= timeDelta * 0.5f;
             } else {
                 m_skipCooldown -= timeDelta * 0.33f;
@@ -104,7 +104,7 @@ public class MinigamePanel : GenericPanel<MinigamePanel>{
             if(skipChanged) IngamePanel.BlinkHintReady();
         } else {
             m_skipButton.Disable();
-            IngamePanel.UpdateHintFillProgress((s_skipCooldownTime-m_skipCooldown)/s_skipCooldownTime);
+            IngamePanel.UpdateHintFillProgress((c_skipCooldownTime-m_skipCooldown)/c_skipCooldownTime);
         }
     }
 
