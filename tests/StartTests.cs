@@ -1,4 +1,5 @@
 // The start: from app_root through the logos to the main menu, as the Player runs it.
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -29,6 +30,21 @@ public class StartTests
             Player.Click("m_logo");
             Assert.Contains("loading_screen", SceneBuilder.built);
             Assert.True(Time.time < 1.5f);
+        });
+    }
+
+    [Fact]
+    public void ACommentInTheLocalizationFileBesideTheDataFolderIsNoTableAndTheStartGoesOn()
+    {
+        Isolated.Run(() =>
+        {
+            File.WriteAllText(Path.Combine(Isolated.Home, "localization.xml"),
+                "<Localization>\n  <!-- texts of the menus -->\n  <common key_profile_name=\"Your name\"/>\n</Localization>");
+            Player.Start(Isolated.DataPath);
+            Player.Frames(300);
+            Assert.Equal("newProfile", App.screenStack.Top().name);
+            Assert.Equal("Your name", Player.Find("m_playerName").GetComponent<TextMesh>().text);
+            Assert.Empty(Engine.exceptions);
         });
     }
 }

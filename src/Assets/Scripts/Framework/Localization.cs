@@ -70,7 +70,7 @@ public static class Localization
     {
         s_extLocKit = doc;
         XmlNode localizationNode = s_extLocKit.SelectSingleNode("Localization");
-        XmlNodeList languageColumns = localizationNode.ChildNodes;
+        XmlNodeList languageColumns = localizationNode.SelectNodes("*");
         foreach (XmlNode col in languageColumns)
         {
             string key = col.Name;
