@@ -1100,6 +1100,57 @@ public class Levels01To10Tests
         });
     }
 
+    // Clicks a zone of the healer's table (with the tool picked first, when one is named) and runs frames until the
+    // table's input blocker, which it shows while its flasks, taps and pot play, is hidden again.
+    static void TableUse(string zone, string tool = null)
+    {
+        if (tool != null)
+            Player.Click("tool_" + tool);
+        Player.Click(zone);
+        var blocker = Player.Find("10_healer_table_sb").transform.Find("zone_input_blocker").GetComponent<ActiveZone>();
+        for (int i = 0; i < 600 && blocker.visible; i++)
+            Player.Frames(1);
+        Assert.False(blocker.visible);
+    }
+
+    [Fact]
+    public void HealerTable_TheThreeFlasksFilledTheTapsPourIntoThePotWhoseLastComponentsGiveTheCausticPoison()
+    {
+        Isolated.Run(() =>
+        {
+            TableBookOpen();
+            foreach (var tool in new[] { "09_fire_salamander", "08_egg_shell", "08_berries", "08_pollen", "09_bottles_of_liqueurs", "09_flower" })
+            {
+                Play.GiveTool(tool);
+                Play.ApplyTool(tool, "m_zoneApplyComponents");
+            }
+            for (int i = 0; i < 300 && !Shown("m_zoneUse2Bottle1"); i++) // the recipe's page turns
+                Player.Frames(1);
+            Play.GiveTool("09_chili_pepper");
+            foreach (var zone in new[] { "m_zoneUse2Bottle1", "m_zoneUse2Flower", "m_zoneUse2Bottle4" })
+                TableUse(zone);
+            TableUse("m_zoneUse2ChiliPepper", "09_chili_pepper");
+            foreach (var zone in new[] { "m_zoneUse3Berries", "m_zoneUse3Pollen", "m_zoneUse3Bottle2", "m_zoneUse3Flower" })
+                TableUse(zone);
+            TableUse("m_zoneUse3ChiliPepper", "09_chili_pepper");
+            TableUse("m_zoneUse4EggShell");
+            TableUse("m_zoneUse4Bottle3");
+            TableUse("m_zoneUse4ChiliPepper1", "09_chili_pepper");
+            TableUse("m_zoneUse4Berries");
+            TableUse("m_zoneUse4Bottle0");
+            TableUse("m_zoneUse4ChiliPepper2", "09_chili_pepper");
+            Assert.Equal(4f, GameState.Get("10_healer_table_current_step", 0f));
+            foreach (var zone in new[] { "m_zoneUse5TapPink", "m_zoneUse5TapGreen", "m_zoneUse5TapBlue" })
+                TableUse(zone);
+            Assert.True(Shown("m_zoneUse5Bottle4"));
+            TableUse("m_zoneUse5Bottle4");
+            TableUse("m_zoneUse5Pollen");
+            Play.FindTool("m_zoneTakeCausticPoison");
+            Assert.True(Tools.HaveAlive("10_caustic_poison"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
     // A Collector's Edition level, behind its gate: loaded by the console's loadlevel while playing.
     static void CollectorsLevel(string command, string id)
     {
