@@ -33,6 +33,24 @@ public class Levels21To31Tests
         Player.Frames(10);
     }
 
+    // Loads a level or opens a zoom and, once it is built and before its Start restores what was done there, gives
+    // its animation of that name a length: the placeholders' last no time, where a rewind to the start and one to
+    // the end meet.
+    static CompositionSequence BuiltAnimation(System.Action load, string name, float duration)
+    {
+        var old = Player.Find(name);
+        load();
+        var built = Player.Find(name);
+        for (int i = 0; i < 600 && (built == null || built == old); i++)
+        {
+            Player.Frames(1);
+            built = Player.Find(name);
+        }
+        var animation = built.GetComponent<CompositionSequence>();
+        animation.duration = duration;
+        return animation;
+    }
+
     static int Pieces(string tool) { return Tools.Have(tool) ? Tools.Get(tool).piecesFound : 0; }
 
     // Clicks two pieces of a list one after the other, which swaps them, and waits until they are back.
@@ -315,6 +333,27 @@ public class Levels21To31Tests
             Player.Click("m_zoneTrolleyMoveBack");
             Assert.True(GameState.Has("23_trolley_move_back"));
             Play.Until("21_cave_trolly_sw");
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void FurnaceLava_TheTrolleyMovedIsStillAtTheFurnace_WhenTheFurnaceIsEnteredAgain()
+    {
+        Isolated.Run(() =>
+        {
+            Play.Level("23_furnace_lava_sw");
+            GameState.Set("23_stars_done");
+            GameState.Set("23_gate_open");
+            var trolley = BuiltAnimation(() => App.LoadLevel("23_furnace_lava_sw"), "m_animationTrolleyMove", 1f);
+            Player.Frames(20);
+            Player.Click("m_zoneTrolleyMove");
+            Player.Frames(60);
+            Assert.Equal(1f, trolley.currentTime);
+            trolley = BuiltAnimation(() => App.LoadLevel("23_furnace_lava_sw"), "m_animationTrolleyMove", 1f);
+            Player.Frames(20);
+            Assert.True(Player.Find("m_zoneApplyIcicles").GetComponent<ActiveZone>().visible);
+            Assert.Equal(1f, trolley.currentTime);
             Assert.Empty(Engine.exceptions);
         });
     }

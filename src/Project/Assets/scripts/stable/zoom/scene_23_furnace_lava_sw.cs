@@ -72,7 +72,7 @@ public class Scene_23_furnace_lava_sw : QuestScene {
       } else {
         m_animationLeverMove.Rewind();
         m_animationTrolleyMove.Rewind(false);
-        m_animationTrolleyMove.Rewind();
+        m_animationTrolleyMove.Rewind(true);
         m_zoneApplyIcicles.Show();
         m_zoneTipLever.Show();
       }
