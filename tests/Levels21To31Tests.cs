@@ -375,6 +375,36 @@ public class Levels21To31Tests
     }
 
     [Fact]
+    public void StarsZoom_TheForgedStarsAppliedStayApplied_WhenTheZoomIsOpenedAgain()
+    {
+        Isolated.Run(() =>
+        {
+            Play.Level("23_furnace_lava_sw");
+            for (int visit = 0; visit < 2; visit++)
+            {
+                var applyStars = BuiltAnimation(() => Player.Click("m_zoneZoomStars"), "m_animationApplyForgedStars", 1f);
+                // the stars' places stay empty until a star is put there, as the scene holds them
+                for (int i = 0; i < 16; i++)
+                    Player.Find("m_layerStarRight[" + i + "]").GetComponent<Sprite>().Hide();
+                Play.Until("23_zoom_stars");
+                Player.Frames(10);
+                if (visit == 0)
+                {
+                    Play.UseTool("20_forged_stars", "m_zoneApplyForgedStars");
+                    Player.Frames(60);
+                }
+                Assert.True(GameState.Has("23_forged_stars_applied"));
+                Assert.False(GameState.Has("23_stars_done"));
+                Assert.Equal(1f, applyStars.currentTime);
+                Player.Click("close_button");
+                Play.Until("23_furnace_lava_sw");
+                Player.Frames(10);
+            }
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
     public void TableLavaCave_TheMoldFilledGivesTheLiquidChess()
     {
         Isolated.Run(() =>

@@ -45,7 +45,7 @@ public class Scene_23_zoom_stars : ZoomSceneBig {
         };
       } else {
         m_animationApplyForgedStars.Rewind(false);
-        m_animationApplyForgedStars.Rewind();
+        m_animationApplyForgedStars.Rewind(true);
         StartGame();
       }
     }, Cursor.Type.Apply, false);
