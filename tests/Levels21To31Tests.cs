@@ -33,6 +33,24 @@ public class Levels21To31Tests
         Player.Frames(10);
     }
 
+    // Loads a level or opens a zoom and, once it is built and before its Start restores what was done there, gives
+    // its animation of that name a length: the placeholders' last no time, where a rewind to the start and one to
+    // the end meet.
+    static CompositionSequence BuiltAnimation(System.Action load, string name, float duration)
+    {
+        var old = Player.Find(name);
+        load();
+        var built = Player.Find(name);
+        for (int i = 0; i < 600 && (built == null || built == old); i++)
+        {
+            Player.Frames(1);
+            built = Player.Find(name);
+        }
+        var animation = built.GetComponent<CompositionSequence>();
+        animation.duration = duration;
+        return animation;
+    }
+
     static int Pieces(string tool) { return Tools.Have(tool) ? Tools.Get(tool).piecesFound : 0; }
 
     // Clicks two pieces of a list one after the other, which swaps them, and waits until they are back.
@@ -320,6 +338,27 @@ public class Levels21To31Tests
     }
 
     [Fact]
+    public void FurnaceLava_TheTrolleyMovedIsStillAtTheFurnace_WhenTheFurnaceIsEnteredAgain()
+    {
+        Isolated.Run(() =>
+        {
+            Play.Level("23_furnace_lava_sw");
+            GameState.Set("23_stars_done");
+            GameState.Set("23_gate_open");
+            var trolley = BuiltAnimation(() => App.LoadLevel("23_furnace_lava_sw"), "m_animationTrolleyMove", 1f);
+            Player.Frames(20);
+            Player.Click("m_zoneTrolleyMove");
+            Player.Frames(60);
+            Assert.Equal(1f, trolley.currentTime);
+            trolley = BuiltAnimation(() => App.LoadLevel("23_furnace_lava_sw"), "m_animationTrolleyMove", 1f);
+            Player.Frames(20);
+            Assert.True(Player.Find("m_zoneApplyIcicles").GetComponent<ActiveZone>().visible);
+            Assert.Equal(1f, trolley.currentTime);
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
     public void StarsZoom_TheMoldIsTaken_AndTheForgedStarsApplied()
     {
         Isolated.Run(() =>
@@ -331,6 +370,36 @@ public class Levels21To31Tests
             Assert.False(GameState.Has("23_cannot_move_star_0"));
             Play.UseTool("20_forged_stars", "m_zoneApplyForgedStars");
             Assert.True(GameState.Has("23_forged_stars_applied"));
+            Assert.Empty(Engine.exceptions);
+        });
+    }
+
+    [Fact]
+    public void StarsZoom_TheForgedStarsAppliedStayApplied_WhenTheZoomIsOpenedAgain()
+    {
+        Isolated.Run(() =>
+        {
+            Play.Level("23_furnace_lava_sw");
+            for (int visit = 0; visit < 2; visit++)
+            {
+                var applyStars = BuiltAnimation(() => Player.Click("m_zoneZoomStars"), "m_animationApplyForgedStars", 1f);
+                // the stars' places stay empty until a star is put there, as the scene holds them
+                for (int i = 0; i < 16; i++)
+                    Player.Find("m_layerStarRight[" + i + "]").GetComponent<Sprite>().Hide();
+                Play.Until("23_zoom_stars");
+                Player.Frames(10);
+                if (visit == 0)
+                {
+                    Play.UseTool("20_forged_stars", "m_zoneApplyForgedStars");
+                    Player.Frames(60);
+                }
+                Assert.True(GameState.Has("23_forged_stars_applied"));
+                Assert.False(GameState.Has("23_stars_done"));
+                Assert.Equal(1f, applyStars.currentTime);
+                Player.Click("close_button");
+                Play.Until("23_furnace_lava_sw");
+                Player.Frames(10);
+            }
             Assert.Empty(Engine.exceptions);
         });
     }
